@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour of its own; every hook is a no-op.
+/// </summary>
+public class MoveSkillEffect_PullToLane0 : MoveSkillEffect
+{
+    public override void AttachWhenReserved(SkillTile targetRow)
+    {
+    }
+
+    public override void DetachWhenCanceledReserving(SkillTile targetRow)
+    {
+    }
+
+    public override void AttachWhileFindPathAtUnit(SkillTile targetRow, CharacterInStage targetUnit)
+    {
+    }
+}

@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Checkout summary for one guest: room and facility use for each period of the day.
+/// </summary>
+public class UICheckoutVisitor : MonoBehaviour
+{
+	[SerializeField]
+	private CharacterThumbnail _visitorThumb;
+
+	[SerializeField]
+	private List<UICheckoutVisitorUsedFacilInfo> _usedFacilInfos;
+
+	[SerializeField]
+	private List<UILabel> _dayIncomeValues;
+
+	private void Awake()
+	{
+		ResetInfos();
+	}
+
+	private void ResetInfos()
+	{
+		for (int i = 0; i < _usedFacilInfos.Count; i++)
+		{
+			_usedFacilInfos[i].InitForEmpty();
+		}
+	}
+
+	public void InitVisitorInfo(CharacterInStage refVisitor)
+	{
+		// Slots are reset first so a reused row shows nothing from the previous guest.
+		ResetInfos();
+		_visitorThumb.SetCharacterThumbnail(refVisitor);
+		CampStatOnStage campStatOnStage = ((refVisitor.Camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea);
+		RoomTile roomTile = campStatOnStage.RoomTiles.Find((RoomTile x) => x.Visitors.Exists((CharacterInStage y) => y == refVisitor));
+		bool isUsedFacility = false;
+		for (PeriodOfDay key = PeriodOfDay.MORNING; key <= PeriodOfDay.NIGHT; key = (PeriodOfDay)((int)key + 1))
+		{
+			bool flag = false;
+			bool flag2 = false;
+			UsingInfoAtRoom? usingInfoAtRoom = roomTile.FindUsingInfoAtRoom(refVisitor.SpawnID, key);
+			if (usingInfoAtRoom.HasValue)
+			{
+				flag = true;
+				isUsedFacility = true;
+				_usedFacilInfos[(int)key].InitUsedRoomInfo(usingInfoAtRoom.Value);
+			}
+			// Only the first facility found for a period is shown.
+			foreach (FacilTile facilTile in campStatOnStage.FacilTiles)
+			{
+				UsingInfoAtFacil? usingInfoAtFacil = facilTile.FindUsingInfoAtFacil(refVisitor.SpawnID, key);
+				if (usingInfoAtFacil.HasValue)
+				{
+					flag2 = true;
+					_usedFacilInfos[(int)key].InitUsedFacilInfo(usingInfoAtFacil.Value);
+					break;
+				}
+			}
+			if (flag || flag2)
+			{
+				_usedFacilInfos[(int)key].ShowUsedFacilitiesInfo(isUsedFacility: true);
+			}
+			else if (isUsedFacility)
+			{
+				_usedFacilInfos[(int)key].ShowUsedFacilitiesInfo(isUsedFacility: true);
+			}
+			else
+			{
+				_usedFacilInfos[(int)key].ShowUsedFacilitiesInfo(isUsedFacility: false);
+			}
+			_dayIncomeValues[0].text = "+";
+			_dayIncomeValues[1].text = "+";
+			_dayIncomeValues[2].text = "+";
+			_dayIncomeValues[3].text = "+";
+		}
+	}
+
+	public void SetEmpty()
+	{
+		_visitorThumb.SetEmpty();
+	}
+}

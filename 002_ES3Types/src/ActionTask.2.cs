@@ -2,12 +2,6 @@ using UnityEngine;
 
 public abstract partial class ActionTask
 {
-	public abstract bool IsActive { get; }
-
-	public abstract void Update(float dt);
-
-	public abstract void Stop();
-
 	/// <summary>
 	/// Starts the task toward dest. Speed is a multiplier, and callback runs when the task
 	/// completes.

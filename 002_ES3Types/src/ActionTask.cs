@@ -4,7 +4,7 @@ using System;
 /// Base class for movement tasks. The tile map comes from the free-mode manager when StageView is
 /// in free mode, and from the stage manager otherwise.
 /// </summary>
-public abstract class ActionTask
+public abstract partial class ActionTask
 {
     public CharacterInStage target;
 
@@ -19,8 +19,6 @@ public abstract class ActionTask
     }
 
     public abstract bool IsActive { get; }
-
-    public abstract void Start(Tile dest, float speed = 1, Action callback = null);
 
     public abstract void Update(float dt);
 

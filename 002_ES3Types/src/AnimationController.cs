@@ -117,7 +117,7 @@ public class AnimationController
 
     public void LookToCenter()
     {
-        if (_character.Camp == CampType.PLAYER_CAMP)
+        if (_character.Camp == CampType.SEASIDE)
             _skeletonAnimation.Skeleton.ScaleX = -1f;
         else
             _skeletonAnimation.Skeleton.ScaleX = 1f;

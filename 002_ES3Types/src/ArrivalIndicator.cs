@@ -266,7 +266,7 @@ public class ArrivalIndicator : MonoBehaviour
             Vector3 firstPosition = new Vector3(_target.transform.position.x, tileMapTmp.GetTile(_target.Camp, 12, 0).transform.position.y, _target.transform.position.z);
             // OUR camp runs to x = 4.8 with the arrow turned -90 degrees; the other camp runs to
             // -4.8 with +90.
-            Vector3 lastPosition = new Vector3(_target.Camp == CampPosition.OUR ? 4.8f : -4.8f, firstPosition.y, tilePosition.z);
+            Vector3 lastPosition = new Vector3(_target.Camp == CampType.SEASIDE ? 4.8f : -4.8f, firstPosition.y, tilePosition.z);
 
             pointLine.positionCount = 3;
             pointLine.SetPosition(0, _target.transform.position);
@@ -274,7 +274,7 @@ public class ArrivalIndicator : MonoBehaviour
             pointLine.SetPosition(2, lastPosition);
 
             TargetArrow.transform.position = base.transform.InverseTransformVector(lastPosition);
-            TargetArrow.transform.localRotation = Quaternion.Euler(0F, 0F, _target.Camp == CampPosition.OUR ? -90 : 90);
+            TargetArrow.transform.localRotation = Quaternion.Euler(0F, 0F, _target.Camp == CampType.SEASIDE ? -90 : 90);
 
             gameObject.SetActive(true);
 

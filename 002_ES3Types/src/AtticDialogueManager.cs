@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UK.TalraDex.Tools;
 
 public class AtticDialogueManager : MonoBehaviour
 {

@@ -54,7 +54,7 @@ public class QCondition_DueDiligence : QuestCondition
 			// Type 1 fails at once on a battle start, before the visitor can enter the inn.
 			if (_clearType == 1)
 			{
-				if (characterInStage.CurBattleInfo == BattleInfo.NONE)
+				if (characterInStage.CurBattleInfo == BattleInfo.NoBattle)
 				{
 					return QuestDoneType.SUCCESS;
 				}

@@ -508,7 +508,7 @@ public class BoardTileDetail : MonoBehaviour
         }
 
         // Index 1 picks the town variant of the fame and doubt icons, and 0 every other camp.
-        int camp = refSpace.CampType == CampType.TOWN ? 1 : 0;
+        int camp = refSpace.CampType == CampType.MOUNTAIN ? 1 : 0;
         _imgValueIcons[1].spriteName = DICommonResourceNames.SpriteName_FameIcon_Color[camp];
         if (refSpace.IsRoomSpace)
         {
@@ -750,7 +750,7 @@ public class BoardTileDetail : MonoBehaviour
 
     private void ShowCostInfos(CampType camp, int costCampToken, int costGoldToken)
     {
-        _imgCostCampToken.spriteName = (camp == CampType.TOWN) ? "h_token_mou" : "h_token_sea";
+        _imgCostCampToken.spriteName = (camp == CampType.MOUNTAIN) ? "h_token_mou" : "h_token_sea";
         _labelCostCampToken.text = costCampToken.ToString();
 
         // 추가 비용(혼합형, 모두형) 재화가 있을 때만 보여질 수 있도록

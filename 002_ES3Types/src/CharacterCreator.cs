@@ -162,7 +162,7 @@ public static class CharacterCreator
         {
             if (!vrQTypes.Contains(refQuest.ConditionType)) { continue; }
             // Quests already at or past the visit-done state are not marked again.
-            if (refQuest.State >= Quest.QuestState.DONE_VISIT) { continue; }
+            if (refQuest.State >= QuestState.DONE_VISIT) { continue; }
 
             bool completeCharge = false;
             switch (refQuest.ConditionType)
@@ -230,7 +230,7 @@ public static class CharacterCreator
         CharacterForBattle character4UIBattle = characterObj.AddComponent<CharacterForBattle>();
         character4UIBattle.transform.SetParent(parent);
         // Places the two camps on opposite sides of the popup, 150 units apart from center.
-        character4UIBattle.transform.localPosition = new Vector3((character.Camp == CampType.FIRST) ? 150f : -150f, 0, 0);
+        character4UIBattle.transform.localPosition = new Vector3((character.Camp == CampType.SEASIDE) ? 150f : -150f, 0, 0);
         // Scaled to 25 for the popup canvas.
         character4UIBattle.transform.localScale = new Vector3(25, 25, 1);
         character4UIBattle.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);

@@ -259,7 +259,7 @@ public class CharacterForTodayLog : MonoBehaviour
 
         // An OCEAN camp reads CampStat_Mou and every other camp reads CampStat_Sea, as the names
         // stand.
-        var campStat = _body.Camp == CampType.OCEAN ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea;
+        var campStat = _body.Camp == CampType.MOUNTAIN ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea;
         return campStat.FindUsingInfoAtFacilByVisitor(_body, targetPeriod).isOccurHpn;
     }
 }

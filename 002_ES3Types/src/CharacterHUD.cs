@@ -146,7 +146,7 @@ public class CharacterHUD : MonoBehaviour
 	{
 		if (_target.ActionController.SupFXsOnUnit.Find((SupportEffect x) => x.SupType == SupportType.U_ATTR_UP && x.State == SupFxState.RESERVED) != null)
 		{
-			StageTileMap stageTileMap = ((!StageView.Instance.IsFreeMode) ? StageManager.Instance.tileMap : FM_StageManager.Instance.fmTileMap);
+			TileMap stageTileMap = ((!StageView.Instance.IsFreeMode) ? StageManager.Instance.tileMap : FM_StageManager.Instance.fmTileMap);
 			if (_target.WantToEnter && _target.AttrScore < stageTileMap.BasisScoreToEnter)
 			{
 				hudIndicator.SetBalloonAlpha(0.65f);

@@ -566,7 +566,7 @@ public class CharacterInStage : MonoBehaviour
         if(PhaseManager.Instance.CurrentType == PhaseType.EnterInn)
         {
             // A portal accident shows the effect on the opposite camp, so SLOPE and FLAT swap.
-            CampType refCampType = hasPortalHappened ? (_camp == CampType.SLOPE ? CampType.FLAT : CampType.SLOPE) :  _camp;
+            CampType refCampType = hasPortalHappened ? (_camp == CampType.MOUNTAIN ? CampType.SEASIDE : CampType.MOUNTAIN) :  _camp;
             InnManagerOnStage.Instance.ShowPortalEffectOnEnterInn(refCampType, this);
         }
 

@@ -551,7 +551,7 @@ public class CharacterManager : MonoBehaviour {
     public List<CharacterInStage> GetCharactersStayedRoomOnPrevPeriod(CampType targetCamp, sbyte roomPos) {
         // Returns null rather than an empty list in the morning, since there is no earlier period
         // that day; callers must check for it.
-        if (CurPeriod == PeriodOfDay.Morning) return null;
+        if (CurPeriod == PeriodOfDay.MORNING) return null;
         // Relies on the periods being consecutive ints, so that CurPeriod - 1 is the previous
         // period.
         return _stayingCharacters.FindAll(x => !x.UsedFacilTile((int)CurPeriod - 1) && x.Camp == targetCamp && x.ChkInRoomPos == roomPos);
@@ -581,7 +581,7 @@ public class CharacterManager : MonoBehaviour {
         for(int i = 0; i < listCharsForStay.Count; ++i) {
             // In story mode, a guest who stays several times in one morning is checked into a room
             // again instead of registering facilities.
-            if(!StageView.Instance.IsFreeMode && CurPeriod == PeriodOfDay.Morning && InnEventManager.Instance.IsMultiStayGuestAtTodayOnStage(listCharsForStay[i].UName, 1)) {
+            if(!StageView.Instance.IsFreeMode && CurPeriod == PeriodOfDay.MORNING && InnEventManager.Instance.IsMultiStayGuestAtTodayOnStage(listCharsForStay[i].UName, 1)) {
                 UnityEngine.Debug.Log($"### 체류 중 테스트 - MORNING : {listCharsForStay[i].CharName} - {listCharsForStay[i].ChkInRoomPos}");
                 InnManagerOnStage.Instance.ReCheckInForMultipleStay(listCharsForStay[i]);
                 listCharsForStay[i].ActionController.ReCheckInn();
@@ -680,7 +680,7 @@ public class CharacterManager : MonoBehaviour {
                     varUnitHpnType1 = charInStage.VarUnitHpnType[0],
                     varUnitHpnType2 = charInStage.VarUnitHpnType[1],
                     varUnitHpnType3 = charInStage.VarUnitHpnType[2],
-                    hasBattle = charInStage.CurBattleInfo != CharBattleResultInfoType.NONE,
+                    hasBattle = charInStage.CurBattleInfo != BattleInfo.NoBattle,
                     spentGoldAtDay = charInStage.SpentGoldAtDay,
                     unlockPsStep = (sbyte)charInStage.GetCurUnlockedPsStoryLevel,
                     intDeathType = (int)charInStage.CurDeathType
@@ -744,7 +744,7 @@ public class CharacterManager : MonoBehaviour {
     }
     private int GetTotalUnitCountOnNormalAndCrossroad(CharacterGrade grade, CampType camp) {
         return CurCharactersOnField.FindAll(x => x.Camp == camp && x.Grade == grade
-                                                && (x.CurTileType == TileType.Path || x.CurTileType == TileType.Crossroad)
+                                                && (x.CurTileType == TileType.Normal || x.CurTileType == TileType.Crossroad)
         ).Count;
     }
 

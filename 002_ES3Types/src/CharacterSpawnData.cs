@@ -192,7 +192,7 @@ public class CharacterSpawnData
     #region -Public Methods-
     public string SetSpawnID(int turnInfo, int charCount)
     {
-        string campSymbol = (Camp == CampType.FIRST) ? "F" : "S"; // 출신 국가, Symbol
+        string campSymbol = (Camp == CampType.MOUNTAIN) ? "F" : "S"; // 출신 국가, Symbol
         // For example turn 3, count 7, first camp gives "03T07F" before the separator and name.
         return SetSpawnID($"{turnInfo:D2}T{charCount:D2}{campSymbol}");
     }

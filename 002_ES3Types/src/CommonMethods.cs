@@ -958,7 +958,7 @@ public static class CommonMethods
     public static bool IsFlock_SupFX(int intSupFxType)
     {
         SupportType checkSupType = ((SupportType)intSupFxType);
-        if(checkSupType == SupportType.S_FLOCK_6H_2O || checkSupType == SupportType.S_FLOCK_24H)
+        if(checkSupType == SupportType.I_FLOCK_M || checkSupType == SupportType.I_FLOCK_S)
         {
             return true;
         }

@@ -47,6 +47,10 @@ public struct DIConstants
             return false;
         }
     }
+    /// <summary>
+    /// Extra debug logging of the skill lists, on only in development builds.
+    /// </summary>
+    public static bool CopyModeAvaliable => CurBuildType == GameBuildType.DEV;
     public static bool UseStoveSDK { get
         {
             if (CurPlatform == PlatformType.STOVE)
@@ -93,6 +97,11 @@ public struct DIConstants
     public static float StandardMovSpeed = 1f;
     // 게임 시간
     public static int MaxMonthCount = 12;   //actual op is 12
+    /// <summary>
+    /// Weeks in one month (theme); story stage numbers count weeks across themes, so theme 2
+    /// week 2 is stage 6.
+    /// </summary>
+    public static int WeekCountPerMonth => 4;
 
     /// <summary>
     /// FreeMode limits stored as byte, so values above 255 cannot be held.
@@ -498,4 +507,27 @@ public struct DIConstants
     /// </summary>
     public static float RatioInBT_Strong => 0.6f;
     #endregion
+
+    /// <summary>
+    /// Half the height of the 1440-pixel standard UI; screens shorter than twice this use the log
+    /// variant of talk balloons.
+    /// </summary>
+    public static int STANDARD_UI_HARFHEIGHT_INLOG => 720;
+
+    /// <summary>
+    /// Localization keys used from code; each value is its own name.
+    /// </summary>
+    public static class LOC
+    {
+        public const string STRSYS_UI_COMMON_CLOSE = nameof(STRSYS_UI_COMMON_CLOSE);
+        public const string STRSYS_UI_COMMON_CONFIRM = nameof(STRSYS_UI_COMMON_CONFIRM);
+        public const string STRSYS_UI_FM_GAMERESULT_REWARD_DESC1 = nameof(STRSYS_UI_FM_GAMERESULT_REWARD_DESC1);
+        public const string STRSYS_UI_FM_GAMERESULT_REWARD_DESC2 = nameof(STRSYS_UI_FM_GAMERESULT_REWARD_DESC2);
+        public const string STRSYS_UI_HPNDESC_LASTTURN = nameof(STRSYS_UI_HPNDESC_LASTTURN);
+        public const string STRSYS_UI_HPNDESC_NODEADLINE = nameof(STRSYS_UI_HPNDESC_NODEADLINE);
+        public const string STRSYS_UI_HPNDESC_OPTION_NOCOPE_DEFAULT = nameof(STRSYS_UI_HPNDESC_OPTION_NOCOPE_DEFAULT);
+        public const string STRSYS_UI_HPNDESC_REMAINEDTURN = nameof(STRSYS_UI_HPNDESC_REMAINEDTURN);
+        public const string STRSYS_UI_QUESTCARD_REMAINCOUNT = nameof(STRSYS_UI_QUESTCARD_REMAINCOUNT);
+        public const string STRSYS_UI_STAGE_MSG_SUCCESSSTAGE = nameof(STRSYS_UI_STAGE_MSG_SUCCESSSTAGE);
+    }
 }

@@ -36,7 +36,7 @@ public class DialogueGetMemento : MonoBehaviour
         _textDescription.text = Localization.Get(memento.strDesc);
         // Chapter keepsakes show the chapter number and name; ADV keepsakes show a title with the
         // character's name and its thumbnail.
-        if (memento.mementoType == MementoType.CHAPTER)
+        if (memento.mementoType == MementoType.CHAP)
         {
             var chapterKey = TableDataManager.Instance.GetStrKey_Chapter( int.Parse(memento.extraData) );
             _labelItemExtraDesc.text = "#" + memento.extraData + " " + Localization.Get(chapterKey);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Helper;
 using static DialogueManager;
 using Spine.Unity;
 using Spine;

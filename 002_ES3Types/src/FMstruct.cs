@@ -22,7 +22,7 @@ public struct FmWeeeklyRewardInfos
     public FmWeeeklyRewardInfos(FM_WeeklyRewardData refData, bool isBought, int cost)
     {
         camp = (refData != null) ? refData.camp : CampType.NONE;
-        wrType = (refData != null) ? refData.wrType : WrCompoType.NONE;
+        wrType = (refData != null) ? refData.wrType : WrCompoType.ERROR;
         famePoint = (refData != null) ? refData.fmFP : 0;
         refValue1 = (refData != null) ? refData.wrParam1 : 0;
         refValue2 = (refData != null) ? refData.wrParam2 : 0;

@@ -273,7 +273,7 @@ public class FacilTile
         {
             // Any camp other than YELLOW is checked against FALSE_GREEN. The effect's Param must
             // equal the FacilityType enum name exactly.
-            SupportType checkType = (_belongingCamp == CampType.YELLOW ? SupportType.FALSE_YEJI : SupportType.FALSE_GREEN);
+            SupportType checkType = (_belongingCamp == CampType.MOUNTAIN ? SupportType.I_NOFACIL_M : SupportType.I_NOFACIL_S);
             if (InnManagerOnStage.Instance.SupFXsOnInn.Exists(x =>
             x.SupType == checkType && x.State == SupFxState.ACTIVED &&
             x.Param == System.Enum.GetName(typeof(FacilityType), _facilType)))

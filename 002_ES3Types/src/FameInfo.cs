@@ -148,7 +148,7 @@ public class FameInfo
         if(tokenCount > 0)
         {
             InnManagerOnStage.Instance.AddDirectlyTokenAndShowEffect(tokenCount, _camp);
-            if (_camp == CampType.CAMP_MOU)
+            if (_camp == CampType.MOUNTAIN)
             {
                 Debug.Log($"*** [토큰] Add Token: +{tokenCount}(결과 {InnManagerOnStage.Instance.CurTokenMou:D2}(MOU)) By Fame ({CurFameValue + variable} to {tempValue})");
             }
@@ -163,7 +163,7 @@ public class FameInfo
         _curFameValue = tempValue;
 
         // Any camp other than MOU updates the SEA stats.
-        if (_camp == CampType.CAMP_MOU)
+        if (_camp == CampType.MOUNTAIN)
         {
             InnManagerOnStage.Instance.CampStat_Mou.UpdateFameUI(true, tokenCount > 0, variable);
         }
@@ -412,7 +412,7 @@ public class FameInfo
         }
         else
         {
-            if (_curFameTier == FameTier.IRON)
+            if (_curFameTier == FameTier.WOOD)
             {
                 Debug.Log($"*** [Fame] Already On Min Fame Tier - {_camp} / {_curFameTier}");
                 return;

@@ -601,7 +601,7 @@ public class HappeningItem
 
             PeriodOfDay curPeriodOfDay = (StageView.Instance.IsFreeMode) ? FM_StageManager.Instance.CurPeriod : StageManager.Instance.CurPeriodOfDay;
             int requirePeriod = CommonMethods.ConvertStrTurnInfoToInt(_strDuration);
-            int maxPeriod = (int)PeriodOfDay.DAWN - (int)curPeriodOfDay;
+            int maxPeriod = (int)PeriodOfDay.NIGHT - (int)curPeriodOfDay;
             if (_parentHpnCase.State == HpnCaseState.RESERVED) maxPeriod++;
 
             if (requirePeriod > maxPeriod) return false;

@@ -95,8 +95,8 @@ public class HappeningNoticePopup : FunctionPopupBase
         _needToGoNext = false;
 
         // Counts are cleared so a reopen cannot reveal cards left from the previous turn.
-        _listItemCount[(int)HappeningEventType.QUEST] = 0;
-        _listItemCount[(int)HappeningEventType.HAPPENING] = 0;
+        _listItemCount[(int)StageEventType.QUEST] = 0;
+        _listItemCount[(int)StageEventType.HAPPENING] = 0;
         Close();
     }
 
@@ -224,12 +224,12 @@ public class HappeningNoticePopup : FunctionPopupBase
             }
         }
 
-        _listItemCount[(int)HappeningEventType.QUEST] = refQuests == null ? 0 : refQuests.Count;
-        _listItemCount[(int)HappeningEventType.HAPPENING] = refHpnCases == null ? 0 : refHpnCases.Count;
+        _listItemCount[(int)StageEventType.QUEST] = refQuests == null ? 0 : refQuests.Count;
+        _listItemCount[(int)StageEventType.HAPPENING] = refHpnCases == null ? 0 : refHpnCases.Count;
 
         // The second page is queued only when both groups have cards; otherwise the single group
         // shows and the popup closes on the first press.
-        if (_listItemCount[(int)HappeningEventType.QUEST] != 0 && _listItemCount[(int)HappeningEventType.HAPPENING] != 0)
+        if (_listItemCount[(int)StageEventType.QUEST] != 0 && _listItemCount[(int)StageEventType.HAPPENING] != 0)
         {
             _needToGoNext = true;
         }
@@ -263,7 +263,7 @@ public class HappeningNoticePopup : FunctionPopupBase
         {
             SoundManager.Instance.PlaySoundByName("sfx_window_questnotice");
 
-            for (int i = 0; i < _listItemCount[(int)HappeningEventType.QUEST]; i++)
+            for (int i = 0; i < _listItemCount[(int)StageEventType.QUEST]; i++)
             {
                 _questNoticeItems[i].gameObject.SetActive(true);
                 yield return new WaitForSeconds(0.1f);
@@ -273,7 +273,7 @@ public class HappeningNoticePopup : FunctionPopupBase
         {
             SoundManager.Instance.PlaySoundByName("sfx_window_hpnnotice");
 
-            for (int i = 0; i < _listItemCount[(int)HappeningEventType.HAPPENING]; i++)
+            for (int i = 0; i < _listItemCount[(int)StageEventType.HAPPENING]; i++)
             {
                 _hpnNoticeItems[i].gameObject.SetActive(true);
                 yield return new WaitForSeconds(0.1f);
@@ -287,7 +287,7 @@ public class HappeningNoticePopup : FunctionPopupBase
         _isAnimating = false;
 
         // Handle Card Scroll View - When there are over 3 cards
-        SetCardScrollView(isQuest ? _listItemCount[(int)HappeningEventType.QUEST] : _listItemCount[(int)HappeningEventType.HAPPENING]);
+        SetCardScrollView(isQuest ? _listItemCount[(int)StageEventType.QUEST] : _listItemCount[(int)StageEventType.HAPPENING]);
     }
 
     /// <summary>

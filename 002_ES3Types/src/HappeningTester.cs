@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using static NPC;
 
 /// <summary>
 /// Developer browser for happening cards. A dropdown and tab-left/right inputs step through every

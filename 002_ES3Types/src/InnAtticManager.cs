@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 
 using MoreMountains.Feedbacks;
-using GameDB;
 
 /// <summary>
 /// Scene controller for the attic room: loads the room for the current stage, places an indicator

@@ -83,7 +83,7 @@ public class InnCapacityInfo : MonoBehaviour
             
             if(isUpdatedInnUI == true)
             {
-                var campStat = _campType == CampType.CAMP_MOU ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea;
+                var campStat = _campType == CampType.MOUNTAIN ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea;
                 _txtCapacity.text = campStat.CurCapacity_All.ToString();
                 _txtMaxCapacity.text = campStat.MaxCapacity_All.ToString();
             }

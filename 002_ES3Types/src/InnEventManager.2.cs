@@ -15,8 +15,8 @@ public partial class InnEventManager
 
     void SInnE_FM_speEX_01()
     {
-        CampStatInfo mouStat = InnManagerOnStage.Instance.CampStat_Mou;
-        CampStatInfo seaStat = InnManagerOnStage.Instance.CampStat_Sea;
+        CampStatOnStage mouStat = InnManagerOnStage.Instance.CampStat_Mou;
+        CampStatOnStage seaStat = InnManagerOnStage.Instance.CampStat_Sea;
 
         // When both camps have the same fame tier, this is false, so the seaside camp goes first.
         bool mouIsMoreFamousThanSea = mouStat.CurFameTier > seaStat.CurFameTier;

@@ -587,7 +587,7 @@ public partial class InnEventManager
     {
         // isHardMode is true only when the current difficulty is GameDifficulty.easy, so this
         // alert fires on that difficulty alone and returns false on every other one.
-        bool isHardMode = RecordDataManager.Instance.GetCurDifficulty == GameDifficulty.easy;
+        bool isHardMode = RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY;
         if (isHardMode == false)
         {
             return false;
@@ -729,7 +729,7 @@ public partial class InnEventManager
     {
         // Same test as week 31: isHardMode holds only for GameDifficulty.easy, and any other
         // difficulty skips the week 32 battle alert.
-        bool isHardMode = RecordDataManager.Instance.GetCurDifficulty == GameDifficulty.easy;
+        bool isHardMode = RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY;
         if (isHardMode == false)
         {
             return false;
@@ -1112,7 +1112,7 @@ public partial class InnEventManager
         {
             if (StageManager.Instance.IsOccuredEvent("w35_stage_02a") == true || StageManager.Instance.IsOccuredEvent("w35_stage_02c") == true)
             {
-                if (RecordDataManager.Instance.GetCurDifficulty == GameDifficulty.easy)
+                if (RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY)
                 {
                     return ApplyInnEventsOnStage("w35_stage_02b", null);
                 }

@@ -43,8 +43,8 @@ public partial class InnEventManager
         // Only the attack and purify groups count as aggressive; any other group goes on to the
         // counter check.
         bool isAggressiveSkill =
-            battleSkillGroupID == (int)SkillGroup.B_L_ATTACK ||
-            battleSkillGroupID == (int)SkillGroup.B_L_PURIFY;
+            battleSkillGroupID == (int)SkillGroup.B_L_ENGAGE ||
+            battleSkillGroupID == (int)SkillGroup.B_L_CLEAN;
 
         if (isAggressiveSkill)
         {
@@ -64,7 +64,7 @@ public partial class InnEventManager
         }
 
         // A counter skill always blocks the battle, with no event applied.
-        bool isCounterSkill = battleSkillGroupID == (int)SkillGroup.B_M_COUNTER;
+        bool isCounterSkill = battleSkillGroupID == (int)SkillGroup.B_I_GUARD;
         if (isCounterSkill)
         {
             return true;
@@ -390,7 +390,7 @@ public partial class InnEventManager
                 for (int i = 0; i < reservedCasesWithTripItem.Count; i++)
                 {
                     StageView.Instance.HighlightButtonsForTutorial(
-                        (int)FingerType.TapCherry, reservedCasesWithTripItem[i].UName , true);
+                        (int)DoubleCardType.HAPPENING, reservedCasesWithTripItem[i].UName , true);
                 }
                 
                 // Returning true blocks the move and points the player to the highlighted trips.
@@ -767,7 +767,7 @@ public partial class InnEventManager
     private void SInnE_diagW38_S_01A_E()
     {
         StageView.Instance.HighlightButtonsForTutorial(
-                (int)FingerType.TapCherry, 
+                (int)DoubleCardType.HAPPENING, 
                 "hpn_specT10_orderTavern", true);
     }
 

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using RalvaTo;
-using RalvaTo.Forecaster;
-using RalvaTo.Localize;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
@@ -265,7 +262,7 @@ public partial class InnEventManager
 
     private void SInnE_W47_S_02_E(int intCamp)
     {
-        if (intCamp == (int)Camp.BAD_FAMILY)
+        if (intCamp == (int)CampType.SEASIDE)
         {
             if (CommonMethods.IsSaraIndoor)
             {
@@ -293,7 +290,7 @@ public partial class InnEventManager
 
     private void SInnE_W47_S_03_E(int intCamp)
     {
-        if (intCamp == (int)Camp.BAD_FAMILY)
+        if (intCamp == (int)CampType.SEASIDE)
         {
             if (CommonMethods.IsSaraIndoor)
             {
@@ -339,7 +336,7 @@ public partial class InnEventManager
         List<CharacterInStage> newbies = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
 
         // 배달부가 투숙했는지 확인
-        if (!newbies.Exists(x => x.HasSupFX((int)SupportFXID.SUP_COURIER)))
+        if (!newbies.Exists(x => x.HasSupFX((int)SupportType.I_ANISECB)))
         {
             return false;
         }

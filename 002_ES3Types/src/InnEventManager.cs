@@ -37,10 +37,10 @@ public partial class InnEventManager
         if (innEventData == null)
             return;
 
-        InnEventDataLocationType locationType = innEventData.eventLocation;
+        EventLoc locationType = innEventData.eventLocation;
         // Only data tagged LOC_PREINTER is played; data for any other location is ignored without
         // notice.
-        if (locationType != InnEventDataLocationType.LOC_PREINTER)
+        if (locationType != EventLoc.LOC_PREINTER)
             return;
 
         // 1회성 이벤트인 경우 이미 일어난 이벤트인지를 검사
@@ -1051,11 +1051,11 @@ public partial class InnEventManager
         // list searched (MoveSkills or BattleSkills) must match the DataIndexType passed.
         if (SkillManager.Instance.MoveSkills.Exists(x => x.UName == "mSkill_Sara_Promote"))
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Sara_Promote", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Sara_Promote", true);
         }
         else
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Sara_Promote_lv2", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Sara_Promote_lv2", true);
         }
     }
 
@@ -1063,11 +1063,11 @@ public partial class InnEventManager
     {
         if (SkillManager.Instance.MoveSkills.Exists(x => x.UName == "mSkill_Sara_CopyCat"))
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Sara_CopyCat", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Sara_CopyCat", true);
         }
         else
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Sara_CopyCat_lv2", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Sara_CopyCat_lv2", true);
         }
     }
 
@@ -1075,11 +1075,11 @@ public partial class InnEventManager
     {
         if (SkillManager.Instance.MoveSkills.Exists(x => x.UName == "mSkill_Bami_WaitMoment"))
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Bami_WaitMoment", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Bami_WaitMoment", true);
         }
         else
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Bami_WaitMoment_lv2", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Bami_WaitMoment_lv2", true);
         }
     }
 
@@ -1087,11 +1087,11 @@ public partial class InnEventManager
     {
         if (SkillManager.Instance.MoveSkills.Exists(x => x.UName == "mSkill_Bami_Busker"))
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Bami_Busker", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Bami_Busker", true);
         }
         else
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Bami_Busker_lv2", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Bami_Busker_lv2", true);
         }
     }
 
@@ -1099,11 +1099,11 @@ public partial class InnEventManager
     {
         if (SkillManager.Instance.BattleSkills.Exists(x => x.UName == "bSkill_Butter_Engagement"))
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.BATTLE_SKILL, "bSkill_Butter_Engagement", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.BATTLE, "bSkill_Butter_Engagement", true);
         }
         else
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.BATTLE_SKILL, "bSkill_Butter_Engagement_lv2", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.BATTLE, "bSkill_Butter_Engagement_lv2", true);
         }
     }
 
@@ -1113,11 +1113,11 @@ public partial class InnEventManager
         // type each one passes.
         if (SkillManager.Instance.MoveSkills.Exists(x => x.UName == "mSkill_Butter_Ambush"))
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Butter_Ambush", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Butter_Ambush", true);
         }
         else
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_Butter_Ambush_lv2", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_Butter_Ambush_lv2", true);
         }
     }
 
@@ -1125,11 +1125,11 @@ public partial class InnEventManager
     {
         if (SkillManager.Instance.MoveSkills.Exists(x => x.UName == "mSkill_May_SimplePortal"))
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_May_SimplePortal", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_May_SimplePortal", true);
         }
         else
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.MOVE_SKILL, "mSkill_May_SimplePortal_lv2", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.MOVE, "mSkill_May_SimplePortal_lv2", true);
         }
     }
 
@@ -1137,11 +1137,11 @@ public partial class InnEventManager
     {
         if (SkillManager.Instance.BattleSkills.Exists(x => x.UName == "bSkill_May_Cleanup"))
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.BATTLE_SKILL, "bSkill_May_Cleanup", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.BATTLE, "bSkill_May_Cleanup", true);
         }
         else
         {
-            StageView.Instance.HighlightButtonsForTutorial((int)DataIndexType.BATTLE_SKILL, "bSkill_May_Cleanup_lv2", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.BATTLE, "bSkill_May_Cleanup_lv2", true);
         }
     }
 
@@ -1149,32 +1149,32 @@ public partial class InnEventManager
     void SInnE_PointUp_Handout()
     {
         // The first flag differs by skill: Guard passes false, and the others pass true.
-        StageView.Instance.HighlightSkillButtonsForTutorial((int)SupportType.CC_HANDOUT, true, true);
+        StageView.Instance.HighlightSkillButtonsForTutorial((int)SkillGroup.M_I_SIGNBOARD, true, true);
     }
 
     void SInnE_PointUp_FoodStall()
     {
-        StageView.Instance.HighlightSkillButtonsForTutorial((int)SupportType.CC_FOODSTALL, true, true);
+        StageView.Instance.HighlightSkillButtonsForTutorial((int)SkillGroup.M_I_FOODSTALL, true, true);
     }
 
     void SInnE_PointUp_Caffeine()
     {
-        StageView.Instance.HighlightSkillButtonsForTutorial((int)SupportType.CC_CAFFEINE, true, true);
+        StageView.Instance.HighlightSkillButtonsForTutorial((int)SkillGroup.M_I_CAFFEINE, true, true);
     }
 
     void SInnE_PointUp_Wheel()
     {
-        StageView.Instance.HighlightSkillButtonsForTutorial((int)SupportType.CC_WHEEL, true, true);
+        StageView.Instance.HighlightSkillButtonsForTutorial((int)SkillGroup.M_I_WHEEL, true, true);
     }
 
     void SInnE_PointUp_LeafletChap()
     {
-        StageView.Instance.HighlightSkillButtonsForTutorial((int)SupportType.CP_LEAFLET, true, true);
+        StageView.Instance.HighlightSkillButtonsForTutorial((int)SkillGroup.M_I_LEAFLET_CHAP, true, true);
     }
 
     void SInnE_PointUp_Guard()
     {
-        StageView.Instance.HighlightSkillButtonsForTutorial((int)SupportType.BS_GUARD, false, true);
+        StageView.Instance.HighlightSkillButtonsForTutorial((int)SkillGroup.B_I_GUARD, false, true);
     }
 
     void SInnE_ShowSpawnRow()

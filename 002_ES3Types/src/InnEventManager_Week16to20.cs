@@ -351,7 +351,7 @@ public partial class InnEventManager
 
     public bool ShowEventToAlertBattleOnWeek17()
     {
-        if (RecordDataManager.Instance.GetCurDifficulty == Intensity.EASY)
+        if (RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY)
         {
             if (CharacterManager.Instance.GetBattleReadyCharacters.Exists(x => x.UName == _charUName_chote))
             {
@@ -446,7 +446,7 @@ public partial class InnEventManager
     /// </summary>
     public bool ShowEventToAlertBattleOnWeek18()
     {
-        if (RecordDataManager.Instance.GetCurDifficulty == Intensity.EASY)
+        if (RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY)
         {
             if (QuestManager.Instance.IsInProgressQuest("goal_t05s02_1"))
             {
@@ -568,7 +568,7 @@ public partial class InnEventManager
                     var casesNeedTripItem = cases.FindAll(x => x.CurReservedHpnItem.GetTargetCostValue(CostType.SARA) > 0);
                     for (int i = 0; i < casesNeedTripItem.Count; i++)
                     {
-                        StageView.Instance.HighlightButtonsForTutorial((int)ButtonTypeOnToolTip.HPNITEM, casesNeedTripItem[i].UName, true);
+                        StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.HAPPENING, casesNeedTripItem[i].UName, true);
                     }
                     return true;
                 }
@@ -636,7 +636,7 @@ public partial class InnEventManager
 
     public bool ShowEventToAlertBattleOnWeek19()
     {
-        if (RecordDataManager.Instance.GetCurDifficulty == Intensity.EASY)
+        if (RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY)
         {
             if (CharacterManager.Instance.GetBattleReadyCharacters.Exists(x => x.UName == _charUName_chote || x.UName == _charUName_chever))
             {
@@ -667,13 +667,13 @@ public partial class InnEventManager
 
     private void SInnE_diagW20_S_01_E()
     {
-        StageView.Instance.HighlightButtonsForTutorial((int)ButtonTypeOnToolTip.HPNITEM, "hpn_specT05W4_meeting0", true);
+        StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.HAPPENING, "hpn_specT05W4_meeting0", true);
         InnManagerOnStage.Instance.AttachSupEffectForNoTrip(WorkerType.SARA, 7);
     }
 
     private void SInnE_diagW20_S_01A_E()
     {
-        StageView.Instance.HighlightButtonsForTutorial((int)ButtonTypeOnToolTip.HPNITEM, "hpn_specT05W4_meeting0", true);
+        StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.HAPPENING, "hpn_specT05W4_meeting0", true);
     }
 
     private void SInnE_diagW20_S_03_QF_E()
@@ -751,7 +751,7 @@ public partial class InnEventManager
                     var casesNeedTripItem = cases.FindAll(x => x.CurReservedHpnItem.GetTargetCostValue(CostType.SARA) > 0);
                     for (int i = 0; i < casesNeedTripItem.Count; i++)
                     {
-                        StageView.Instance.HighlightButtonsForTutorial((int)ButtonTypeOnToolTip.HPNITEM, casesNeedTripItem[i].UName, true);
+                        StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.HAPPENING, casesNeedTripItem[i].UName, true);
                     }
 
                     return true;
@@ -794,7 +794,7 @@ public partial class InnEventManager
 
     public bool ShowEventToAlertBattleOnWeek20()
     {
-        if (RecordDataManager.Instance.GetCurDifficulty == Intensity.EASY)
+        if (RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY)
         {
             if (CharacterManager.Instance.GetBattleReadyCharacters.Exists(x => x.UName == _charUName_chote || x.UName == _charUName_chever))
             {
@@ -942,9 +942,9 @@ public partial class InnEventManager
         // The seaside heatwave is checked first, so if both have occurred, only the seaside button
         // is highlighted.
         if(HappeningCaseManager.Instance.HasOccuredHpn("hpn_specT06W2_heatwaveS"))
-            StageView.Instance.HighlightButtonsForTutorial((int)ButtonTypeOnToolTip.HPNITEM, "hpn_specT06W2_heatwaveS", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.HAPPENING, "hpn_specT06W2_heatwaveS", true);
         else if (HappeningCaseManager.Instance.HasOccuredHpn("hpn_specT06W2_heatwaveM"))
-            StageView.Instance.HighlightButtonsForTutorial((int)ButtonTypeOnToolTip.HPNITEM, "hpn_specT06W2_heatwaveM", true);
+            StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.HAPPENING, "hpn_specT06W2_heatwaveM", true);
     }
 
     private bool CheckEvent_OnExecuteAfterUnitEnterInn_EnterInnForWeek21()
@@ -969,7 +969,7 @@ public partial class InnEventManager
 
     private void SInnE_diagW24_S_01_E()
     {
-        StageView.Instance.HighlightButtonsForTutorial((int)ButtonTypeOnToolTip.HPNITEM, "hpn_specT06W4_vacation", true);
+        StageView.Instance.HighlightButtonsForTutorial((int)DoubleCardType.HAPPENING, "hpn_specT06W4_vacation", true);
     }
 
     private void SInnE_diagW24_S_02_E()

@@ -495,7 +495,7 @@ public class InnManagerOnStage : MonoBehaviour
         // Quest and theme income goals are rechecked on every change, spends included.
         QuestManager.Instance.Check_AllTypeIncome();
 
-        ThemeCollector themeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        ThemeInfo themeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
         themeInfo.CheckGoal_AllTypeIncome();
 
         UpdateInnGoldUI();
@@ -662,7 +662,7 @@ public class InnManagerOnStage : MonoBehaviour
 
         QuestManager.Instance.Check_AllTypeFame();
 
-        ThemeCollector themeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        ThemeInfo themeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
         themeInfo.CheckGoal_AllTypeFame();
     }
 
@@ -796,7 +796,7 @@ public class InnManagerOnStage : MonoBehaviour
 
         QuestManager.Instance.Check_AllTypeFame();
 
-        ThemeCollector themeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        ThemeInfo themeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
         themeInfo.CheckGoal_AllTypeFame();
     }
     #endregion SupportEffect
@@ -834,7 +834,7 @@ public class InnManagerOnStage : MonoBehaviour
         QuestManager.Instance.Check_ByAfterEnterInn(visitor);
 
         //goals
-        ThemeCollector themeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        ThemeInfo themeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
         themeInfo.CheckGoal_AfterEnterInn(visitor);
 
         Managers.Instance.Achievments.Check_ByBothFullSameTime();

@@ -1,4 +1,4 @@
-public enum InnStatTier { C, CC, B, BB, A, AA, S, SS }
+public enum InnStatTier { C, CC, B, BB, A, AA, S, SS, NONE = -1 }
 
 /// <summary>
 /// Reward tables indexed by InnStatTier, C=0 through SS=7. Two-column rows are inclusive min and

@@ -311,7 +311,7 @@ public class KnowhowBonusManager : MonoBehaviour
         sbyte visLvType = 0;
         sbyte careerLv = 0;
 
-        var khBonusesForEffet = _khBonuses.FindAll(x => x.IsBonusAvailable && x.KhBonusType == KhBonusType.SPAWN_VISITOR_LVTYPE && x.Camp == camp);
+        var khBonusesForEffet = _khBonuses.FindAll(x => x.IsBonusAvailable && x.KhBonusType == KhBonusType.VISITOR && x.Camp == camp);
         if (khBonusesForEffet.Count == 0)
         {
             if (!_isFreeMode)
@@ -423,7 +423,7 @@ public class KnowhowBonusManager : MonoBehaviour
     private void InitPurcahsedInfoFM()
     {
         if (_purcahsedInfoForKnowhowBonus == null || _purcahsedInfoForKnowhowBonus.Count == 0) _purcahsedInfoForKnowhowBonus = new Dictionary<int, byte>();
-        foreach (var data in TableDataManager.Instance.AllKnowhowBonusDatas) _purcahsedInfoForKnowhowBonus.Add(data.uid, (byte)BuyStatus.OWNED);
+        foreach (var data in TableDataManager.Instance.AllKnowhowBonusDatas) _purcahsedInfoForKnowhowBonus.Add(data.uid, (byte)UIkhbBuyState.OWNED);
     }
 
     public void RefreshKnowhowsFmOnNextWeek()

@@ -105,7 +105,7 @@ public class CharacterData
             // A random title is drawn only for NOTHING-grade characters with no fixed title. The
             // pick is random on every read, so repeated reads can differ; cache the value if it
             // must stay stable.
-            if (CharacterGrade.NOTHING == grade && String.IsNullOrEmpty(strTitleBase))
+            if (CharacterGrade.NORMAL == grade && String.IsNullOrEmpty(strTitleBase))
             {
                 string strPool = TableDataManager.Instance.FindNormalTitlePool(titlePool);
 
@@ -135,7 +135,7 @@ public class CharacterData
         {
             // As with StrTitle, a name is drawn from the pool on every read for NOTHING-grade
             // characters with no fixed name, so repeated reads can return different names.
-            if (CharacterGrade.NOTHING == grade && String.IsNullOrEmpty(strNameBase))
+            if (CharacterGrade.NORMAL == grade && String.IsNullOrEmpty(strNameBase))
             {
                 string strPool = TableDataManager.Instance.FindNormalNamePool(namePool);
 
@@ -182,8 +182,8 @@ public class CharacterData
         {
             // Only camps up to CHURCH and grades above NOTHING up to SS are collectable, and never
             // characters marked as not in the pool.
-            if (camp > CampType.CHURCH) return false;
-            if (grade == CharacterGrade.NOTHING || grade > CharacterGrade.SS) return false;
+            if (camp > CampType.SEASIDE) return false;
+            if (grade == CharacterGrade.NORMAL || grade > CharacterGrade.UNIQUE) return false;
             if (isNotInPool) return false;
 
             return true;
@@ -585,7 +585,7 @@ public class InnAtticData
 {
                     public int uid;
                     public string atticUName;
-                    public ActorType eventLocation;
+                    public EventLoc eventLocation;
                     public byte chapter;
                     public byte week;
                     public Int16 index;

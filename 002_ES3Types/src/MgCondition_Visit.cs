@@ -70,7 +70,7 @@ public class MgCondition_Visit : MgCondition
 
             case MgCondType.VISIT_RAREPLUS:
                 // This relies on grade enum order, so rare and every grade above it count.
-                if (refCharacter.Grade >= GradeType.RARE)
+                if (refCharacter.Grade >= CharacterGrade.RARE)
                 {
                     _curVisitorNum++;
                 }

@@ -23,7 +23,7 @@ public class MgCondition_VisitGap : MgCondition
             // The text shows the absolute gap next to the leading camp's emblem: with a gap of -3
             // the torment side leads by 3.
             string absStr = $"{Math.Abs(_curGapCount)}";
-            string tormStr = DICommonResourceNames.SpriteName_CampEmblem[(int)CampType.TORMENT];
+            string tormStr = DICommonResourceNames.SpriteName_CampEmblem[(int)CampType.MOUNTAIN];
             string seaStr = DICommonResourceNames.SpriteName_CampEmblem[(int)CampType.SEASIDE];
 
             if (_curGapCount > 0)
@@ -95,7 +95,7 @@ public class MgCondition_VisitGap : MgCondition
         {
             _curGapCount++;
         }
-        else if (refChr.Camp == CampType.TORMENT)
+        else if (refChr.Camp == CampType.MOUNTAIN)
         {
             _curGapCount--;
         }

@@ -529,8 +529,8 @@ public class MoveSkill
 
             // 서커스단 시달공
             case SkillGroup.M_L_PROMOTE:
-            case SkillGroup.M_IM_BUSKER:
-            case SkillGroup.M_IM_LEAFLET_CHAP:
+            case SkillGroup.M_L_BUSKER:
+            case SkillGroup.M_I_LEAFLET_CHAP:
                 // For these groups the inn sees an extra support effect chosen by camp.
                 AddMseInnForJustUI();
                 break;

@@ -65,7 +65,7 @@ public class MoveSkillEffect_WarpToLobby : MoveSkillEffect
         // 체크 할 인원
         List<CharacterInStage> portalCharacters = CharacterManager.Instance.Characters.FindAll(x =>
         {
-            return ((x.Camp == targetUnit.Camp) && (x.State == CharacterState.ALIVE) && x.ActionController.SupFXsOnUnit.Exists(y => y.UName == "sup_UnitUsePortal"));
+            return ((x.Camp == targetUnit.Camp) && (x.State == CharStateInStage.Alive) && x.ActionController.SupFXsOnUnit.Exists(y => y.UName == "sup_UnitUsePortal"));
         });
         List<CharacterInStage> readyCharacters = CharacterManager.Instance.Characters.FindAll(x =>
         {

@@ -39,7 +39,7 @@ public class MoveTask : ActionTask
         }
 
         // 몬스터 이동속도
-        if (_destTile.type >= TileType.MonsterGate)
+        if (_destTile.type >= TileType.Battle)
         {
             // This relies on TileType ordering, so every type declared at or after MonsterGate
             // counts. timeScale follows speed so steps match movement, e.g. speed 1 gives 1.5 × 2

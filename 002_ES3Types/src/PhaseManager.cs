@@ -218,7 +218,7 @@ public class PhaseManager : MonoBehaviour
                         FM_StageManager.Instance.OnEndTurn(false);
 
                         //!! 여관에 이미 들어온 상황 (최종결과 Phase 전이긴 하지만 어차피 들어온 상황)
-                        if (FM_StageManager.Instance.CurPeriod == PeriodOfDay.Daytime)
+                        if (FM_StageManager.Instance.CurPeriod == PeriodOfDay.MORNING)
                         {
                             AutoSaveStage(FM_StageManager.Instance.DayCountOnWeek, _isFreeMode);
                         }
@@ -226,7 +226,7 @@ public class PhaseManager : MonoBehaviour
                     else
                     {
                         StageManager.Instance.OnEndTurn();
-                        if (StageManager.Instance.CurPeriodOfDay == PeriodOfDay.Daytime)
+                        if (StageManager.Instance.CurPeriodOfDay == PeriodOfDay.MORNING)
                         {
                             AutoSaveStage(StageManager.Instance.DayCount, _isFreeMode);
                         }

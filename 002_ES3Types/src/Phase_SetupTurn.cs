@@ -78,7 +78,7 @@ public class Phase_SetupTurn : Phase
 
         // Day turns show the day banner first and chain into the turn banner. Other periods show
         // only the turn banner.
-        if (CurPeriod == PeriodOfDay.DAY)
+        if (CurPeriod == PeriodOfDay.MORNING)
         {
             PlayDayInfo(callback);
             StageView.Instance.UIQuestCardList.EmphasizeQuestCards();

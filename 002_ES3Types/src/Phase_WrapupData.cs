@@ -7,7 +7,7 @@ public class Phase_WrapupData : Phase
         // 플래그/위습 관련 Quest에 도달 처리
         QuestManager.Instance.Check_WrapupOnEnter();
         // Goal checks use the free mode theme or the story theme, depending on mode.
-        MajorTheme curThemeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+        ThemeInfo curThemeInfo = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
         curThemeInfo.CheckGoal_WrapupOnEnter();
 
         InnEventManager.Instance.CheckToBeRepairedPortalOnThisTurnForQClearTempWeek10();

@@ -58,7 +58,7 @@ public class QCondition_UseStaff : QuestCondition
         // A specific staff type clamps the criterion to that staff's MaxAP. For example, with
         // MaxAP 5 a MORE_USE criterion of 8 becomes 5, and a LESS_USE criterion of 5 or more
         // becomes 4. Without the clamp the goal could not be met or could not be lost.
-        if (_checkInfo != (int)WorkerType.None && _checkInfo != (int)WorkerType.ALL)
+        if (_checkInfo != (int)WorkerType.NONE && _checkInfo != (int)WorkerType.ALL)
         {
             int staffStatApVal;
             switch (_clearType)
@@ -102,7 +102,7 @@ public class QCondition_UseStaff : QuestCondition
             int.TryParse(extraStrParam, out int checkWorkerType);
 
             if (_checkInfo == (int)WorkerType.ALL
-                && (int)curWorkerType > (int)WorkerType.None)
+                && (int)curWorkerType > (int)WorkerType.NONE)
             {
                 _curCount += checkWorkerType;
             }

@@ -59,7 +59,7 @@ public class QCondition_VisitMust : QuestCondition
             // Units already on the field with a grade above NONE are marked directly. The rest are
             // marked through their spawn data.
             if (CharacterManager.Instance.CurCharactersOnField
-                .Exists(x => x.UName == _targetUnitUNames[unitIndex] && x.Grade > Grade.NONE))
+                .Exists(x => x.UName == _targetUnitUNames[unitIndex] && x.Grade > CharacterGrade.NONE))
             {
                 var curChar = CharacterManager.Instance.CurCharactersOnField.Find(x => x.UName == _targetUnitUNames[unitIndex]);
 

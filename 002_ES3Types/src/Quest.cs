@@ -1,5 +1,4 @@
 using UnityEngine;
-using SOLRINOR.Utility;
 
 public class Quest
 {

@@ -932,9 +932,9 @@ public class RecordData
         this.token_SEA = 0;
         this.token_ALL = 0;
 
-        this.abilityOperSum = DIConstants.InitialAbilityExps[(int)AbilityType.Operate];
-        this.abilityServSum = DIConstants.InitialAbilityExps[(int)AbilityType.Serv];
-        this.abilityFoodSum = DIConstants.InitialAbilityExps[(int)AbilityType.Food];
+        this.abilityOperSum = DIConstants.InitialAbilityExps[(int)AbilityType.OPERATION];
+        this.abilityServSum = DIConstants.InitialAbilityExps[(int)AbilityType.SERVICE];
+        this.abilityFoodSum = DIConstants.InitialAbilityExps[(int)AbilityType.FOOD];
 
         this.fameSum_MOU = DIConstants.InitialFame_M;
         this.fame_MOU = DIConstants.InitialFame_M;

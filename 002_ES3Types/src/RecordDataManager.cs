@@ -114,8 +114,8 @@ public class RecordDataManager
                 CharacterGrade i_Grade = cData.grade; // 인큐이면 초기화 안 함
                 // Only the three listed grades pass, so the INCUBUS test adds nothing to the
                 // outcome.
-                if (i_Grade != CharacterGrade.INCUBUS && (i_Grade == CharacterGrade.NORMAL
-                                             || i_Grade == CharacterGrade.SPECIAL || i_Grade == CharacterGrade.UNIQUE))
+                if (i_Grade != CharacterGrade.STORY && (i_Grade == CharacterGrade.NORMAL
+                                             || i_Grade == CharacterGrade.RARE || i_Grade == CharacterGrade.UNIQUE))
                 {
                     CharacterRecordData refBattleData = new(cData);                  
                     _recordData.characters.Add(refBattleData);

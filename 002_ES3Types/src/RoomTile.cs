@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Stage_Common;
 
 public partial class RoomTile
 {
+    /// <summary>
+    /// Levels in one tier of a tile space; each tier's tiles have this many consecutive uids.
+    /// </summary>
+    public const int IndivDataCount = 3;
+
     int _uid;
     string _uName;
     string _strName;

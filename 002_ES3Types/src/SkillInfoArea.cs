@@ -38,7 +38,7 @@ public class SkillInfoArea : MonoBehaviour
     {
         // isCity and isPlace are computed but do not affect the result; only the alpha step runs.
         bool isCity = (_parentUICtrlComponent.RefSkillTile.SkillTileType == UsableTileType.CITY);
-        bool isPlace = (_parentUICtrlComponent.RefSkillTile.SkillTileType == UsableTileType.PLACES);
+        bool isPlace = (_parentUICtrlComponent.RefSkillTile.SkillTileType == UsableTileType.CROSSROAD);
 
         InitAreaAlpha(nIndex);
     }

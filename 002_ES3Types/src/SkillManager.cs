@@ -54,7 +54,7 @@ public class SkillManager : MonoBehaviour
             }
             else if (bSkillData.generatorType == SkillGeneratorType.Leader)
             {
-                LeaderBattleSkill leaderSkill = SkillCreator.CreateLeaderBattleSkill(bSkillData);
+                BattleSkill leaderSkill = SkillCreator.CreateLeaderBattleSkill(bSkillData);
                 npcUName = leaderSkill.FindNPCInfoForCreateBTCharacter().Item1;
             }
 
@@ -119,7 +119,7 @@ public class SkillManager : MonoBehaviour
                 return null;
             case SkillGeneratorType.Inn:
                 return null;
-            case SkillGeneratorType.Event:
+            case SkillGeneratorType.Weather:
                 return null;
             case SkillGeneratorType.Happening:
                 return null;
@@ -1259,7 +1259,7 @@ public class SkillManager : MonoBehaviour
             SkillTile refSkillTile;
             // Only CENTER and SEASIDE camps map to tile rows; any other camp returns out of the
             // whole method, so later entries for this skill are not placed either.
-            if (campType == CampType.CENTER)
+            if (campType == CampType.MOUNTAIN)
             {
                 refSkillTile = RefSkillTileMap.AdvSkillTiles[tileRow];
             }

@@ -190,7 +190,7 @@ public class SkillTile : MonoBehaviour
 				SupportType type = FX.SupType;
 
 				// 스킬 발동
-				if (type == SupportType.R_CAP_ON_START || type == SupportType.R_CAP_ON_END || type == SupportType.R_LEAFLET)
+				if (type == SupportType.R_PROMOTE || type == SupportType.R_BUSKER || type == SupportType.R_LEAFLET)
 				{
 					// Returns on the first matching effect, so at most one skill effect runs per
 					// tile per move phase even if several qualify.

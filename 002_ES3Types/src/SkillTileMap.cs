@@ -286,7 +286,7 @@ public class SkillTileMap : MonoBehaviour
 		{
 			// Every camp other than MOUNTAIN is looked up among SEASIDE tiles. Find returns null
 			// for an unknown index, which throws on Init.
-			if (savedInfos[i].campType == CampType.MOUNTAIN)
+			if (savedInfos[i].campType == (int)CampType.MOUNTAIN)
 			{
 				// Matched by the serialized Index, not by list position.
 				_advSkillTiles.Find(x => x.Index == savedInfos[i].index).Init(savedInfos[i]);

@@ -146,7 +146,7 @@ public class SpawnManager : MonoBehaviour
         List<CharacterData> spawnPool = new List<CharacterData>();
         spawnPool = TableDataManager.Instance.CharacterDatas
                     .FindAll(x => x.grade == grade && x.camp == camp 
-                    && !x.isNotInPool && x.spineName != "unitDummy" && x.spawnChap <= DIConstants.CurDoneChap);
+                    && !x.isNotInPool && x.spineName != "unitDummy" && x.spawnChap <= (int)DIConstants.CurDoneChap);
 
         return spawnPool;
     }
@@ -1858,7 +1858,7 @@ public class SpawnManager : MonoBehaviour
 
     public void PlaceInitialCharacterOnTile(StageInitPosData baseInitData, Tile targetTile)
     {
-        if (baseInitData.objectType != StageObjType.CHAR_UNCONTROLLABLE || targetTile == null) return;
+        if (baseInitData.objectType != StageObjType.UNIT || targetTile == null) return;
 
         // Initial placements can run before any spawn table exists, so the list is created on
         // demand.

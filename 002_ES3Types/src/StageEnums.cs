@@ -35,6 +35,15 @@ public enum SkillGroup
     B_I_GUARD = 1,
     B_L_ENGAGE = 2,
     B_L_CLEAN = 3,
+    M_S_PROMOTE = 12,
+    M_L_SINGLE_02 = 13,
+    M_L_WORK = 14,
+    M_N_SPECIALSTAFF = 15,
+    M_L_INVESTIGATE = 16,
+    M_L_MONSTER_REPELLENT = 17,
+    A_TURNING_POINT_CHAOS = 18,
+    S_DOUBLE_PACE_SULK = 19,
+    S_LEADER_Caffeine = 20,
 }
 
 public enum SkillState
@@ -123,7 +132,7 @@ public enum SupFxState
 }
 
 /// <summary>
-/// Prefix blocks: R_ 0 to 8, U_ 21 to 40, BT_U_ 50 to 54, I_ 70 to 103, NOT_USE 999.
+/// Prefix blocks: R_ 0 to 8, U_ 21 to 42, BT_U_ 50 to 54, I_ 70 to 103, NOT_USE 999.
 /// </summary>
 public enum SupportType
 {
@@ -156,6 +165,8 @@ public enum SupportType
     U_WANNABUY_AE = 38,
     U_COLDNESS = 39,
     U_NODOUBT = 40,
+    U_connect_NCharVisitToM = 41,
+    U_connect_NCharVisitToS = 42,
     BT_U_PROVOKE = 50,
     BT_U_AVOID = 51,
     BT_U_TOKEN_UP = 52,
@@ -489,7 +500,7 @@ public enum WorkerState
 }
 
 /// <summary>
-/// NONE is -1; a zero-filled field reads WISPIE.
+/// NONE is -1; a zero-filled field reads WISPIE. ALL (99) stands for every worker in conditions.
 /// </summary>
 public enum WorkerType
 {
@@ -499,6 +510,7 @@ public enum WorkerType
     BAMI = 3,
     MAY = 4,
     NONE = -1,
+    ALL = 99,
 }
 
 public enum WrCompoType

@@ -464,7 +464,7 @@ public class StageView : StageViewBase
                 QuestManager.Instance.Check_BeforeBattle();
                 // Free mode and story keep their progress in different types, and both are used
                 // through IThemeProgInfo.
-                var curInfo = IsFreeMode ? (IThemeProgInfo)FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
+                var curInfo = IsFreeMode ? (ThemeInfo)FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
                 curInfo.CheckGoal_BeforeBattle();
                 
                 if (IsUnavailableByQuestFailedByBattle)
@@ -621,7 +621,7 @@ public class StageView : StageViewBase
 
         // SPECIAL characters skip the check for a spawn already reserved next turn, so they can be
         // reserved more than once.
-        if (chData.grade != CharacterGrade.SPECIAL && 
+        if (chData.grade != CharacterGrade.NORMAL && 
             SpawnManager.Instance.FindCharSpawnData(chData, nextTurnCount, nextTurnCount, false) != null)
         {
             Debug.LogError("##### Not Valid - Already Be Reserved To Spawn Next Turn");

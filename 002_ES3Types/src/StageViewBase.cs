@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Belrolix.UnitControl;
 
 public class StageViewBase : ViewBase
 {
@@ -507,7 +506,7 @@ public class StageViewBase : ViewBase
         {
 			// Walks every worker type from SARA to MILDA by enum order, so new types must lie
 			// inside that range to appear; types with no worker are skipped.
-			for (WorkerType type = WorkerType.SARA; type <= WorkerType.MILDA; type++)
+			for (WorkerType type = WorkerType.SARA; type <= WorkerType.MAY; type++)
             {
 				var thisWorker = WorkerManager.Instance.Workers.Find(x => x.WorkerType == type);
                 if (thisWorker != null)

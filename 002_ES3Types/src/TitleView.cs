@@ -10,7 +10,6 @@ using UnityEngine.U2D;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Threading;
-using DI.DB;
 
 /// <summary>
 /// Title screen. titleMenuMode is 0 before the menu opens, 1 while it is shown and 2 while settings

@@ -1,4 +1,3 @@
-using GameDB;
 using UnityEngine;
 using Febucci.UI;
 

@@ -223,7 +223,7 @@ public class UIBoardTileBase : MonoBehaviour
         PeriodOfDay curPeriod = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurPeriod : StageManager.Instance.CurPeriodOfDay;
         var visitors = refFacilTile.VisitorsInPrevPeriod;
         // No visitors are shown at dawn.
-        if (curPeriod == PeriodOfDay.Dawn || visitors == null)
+        if (curPeriod == PeriodOfDay.NONE || visitors == null)
             return;
 
         CreateVisitorCharacter(visitors);

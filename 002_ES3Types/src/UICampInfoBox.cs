@@ -18,8 +18,8 @@ public class UICampInfoBox : MonoBehaviour
     /// </summary>
     public void InitUI(CampType camp, int[] values)
     {
-        _imgCampFlag.spriteName = camp == CampType.FOREST ? "preparing_campflag_forest" : "preparing_campflag_seaside";
-        _imgCampEmblem.spriteName = camp == CampType.FOREST ? "preparing_campemblem_forest" : "preparing_campemblem_seaside"; 
+        _imgCampFlag.spriteName = camp == CampType.MOUNTAIN ? "preparing_campflag_forest" : "preparing_campflag_seaside";
+        _imgCampEmblem.spriteName = camp == CampType.MOUNTAIN ? "preparing_campemblem_forest" : "preparing_campemblem_seaside"; 
         
         _txtDoubt.text = string.Format("{0}%", values[0]);
         _txtFame.text = string.Format("{0}", values[1]);

@@ -90,12 +90,12 @@ public class UICheckoutVisitorList : MonoBehaviour
         switch (_camp)
         {
             case CampType.MOUNTAIN:
-                WorkerType workerTypeForMou = CommonMethods.IsBamiIndoor ? WorkerType.BARMI_INDOOR : WorkerType.NONE; // 체크아웃 바미의 이미지
+                WorkerType workerTypeForMou = CommonMethods.IsBamiIndoor ? WorkerType.BAMI : WorkerType.NONE; // 체크아웃 바미의 이미지
                 _imgCheckoutStaff.spriteName = DICommonResourceNames.GetSpriteName_ForCheckoutStaff(workerTypeForMou);
                 break;
 
             case CampType.SEASIDE:
-                WorkerType workerTypeForSea = CommonMethods.IsSaraIndoor ? WorkerType.SARAH_INDOOR : WorkerType.NONE; // 체크아웃 사라의 이미지
+                WorkerType workerTypeForSea = CommonMethods.IsSaraIndoor ? WorkerType.SARA : WorkerType.NONE; // 체크아웃 사라의 이미지
                 _imgCheckoutStaff.spriteName = DICommonResourceNames.GetSpriteName_ForCheckoutStaff(workerTypeForSea);
                 break;
         }

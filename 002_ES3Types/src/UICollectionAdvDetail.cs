@@ -35,7 +35,7 @@ public class UICollectionAdvDetail : MonoBehaviour
     /// </summary>
     public void Show(string characterUName, bool isStranger = false)
     {
-        Define.CharacterRecordData refRecordData = RecordDataManager.Instance.Characters.Find(x => x.UName == characterUName);
+        CharacterRecordData refRecordData = RecordDataManager.Instance.Characters.Find(x => x.UName == characterUName);
         CharacterData characterData = TableDataManager.Instance.FindCharacterData(characterUName);
 
         if (characterData == null)
@@ -229,7 +229,7 @@ public class UICollectionAdvDetail : MonoBehaviour
     }
     
     /// <param name="refRecordData">모험가 각각에 대한 당신의 방문, 생존, 전투 기록 정보를 참조할 객체 (RecordDataManager를 통해 받아와야 함)</param>
-    private void SetRecordInfo(Define.CharacterRecordData refRecordData)
+    private void SetRecordInfo(CharacterRecordData refRecordData)
     {
         // Record order is visits, deaths (in battle plus outside battle), battles. A zero is shown
         // as "-".

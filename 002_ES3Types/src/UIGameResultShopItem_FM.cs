@@ -85,7 +85,7 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 	{
 		_nIndex = nIndex;
 		// NONE hides the card and marks it empty, and no other fields are touched.
-		if (rewardInfos.wrType == WrCompoType.NONE)
+		if (rewardInfos.wrType == WrCompoType.ERROR)
 		{
 			Debug.Log("Empty Shop Item on Weekly Reward");
 			base.gameObject.SetActive(value: false);

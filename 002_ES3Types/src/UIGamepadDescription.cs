@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using StateMachines.MainGame;
 using UnityEngine;
 using UnityEngine.InputSystem;
 

@@ -76,7 +76,7 @@ public class UIHappeningEffectGroup : MonoBehaviour
                     CostImgs[i].gameObject.SetActive(false);
                 }
                 CostImgs[0].gameObject.SetActive(true);
-                CostImgs[0].spriteName = DICommonResourceNames.GetSpriteHpnCostIconName_CostType((int)CostType.DRIEGOLD);
+                CostImgs[0].spriteName = DICommonResourceNames.GetSpriteHpnCostIconName_CostType((int)CostType.GOLD);
                 CostLabels[0].gameObject.SetActive(false);
                 CostLabels[0].text = refHpnItem.SelectCostTypeAndValue(1).Item2.ToString();
                 validStageCount++;

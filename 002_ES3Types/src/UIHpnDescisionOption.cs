@@ -1,6 +1,5 @@
 using Coffee.UIEffects;
 using System.Collections;
-using TableDataTypes;
 using TMPro;
 using UnityEngine;
 

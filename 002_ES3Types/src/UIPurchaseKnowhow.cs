@@ -112,7 +112,7 @@ public class UIPurchaseKnowhow : MonoBehaviour
 
     // 공명도 표시 :
     int curFameRank = _selectedCamp == CampType.SEASIDE ?
-    LobbyManager.Instance.InnStatus.CampStatInLobby_Sea.CurFameTier : LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.CurFameTier;
+    (int)LobbyManager.Instance.InnStatus.CampStatInLobby_Sea.CurFameTier : (int)LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.CurFameTier;
 
     // Icons at index curFameRank and above get true; with rank 2, icons 0 and 1 get false and
     // icons 2 and up get true.

@@ -147,7 +147,7 @@ public class UISavePointInStageMenu : MonoBehaviour
 			}
 			// Loading the current day's autosave is refused during the morning move phase of that
 			// same day.
-			if (PhaseManager.Instance.CurrentType == PhaseType.Move && StageManager.Instance.CurPeriodOfDay == PeriodOfTimeType.MORNING && nIndex + 1 == StageManager.Instance.DayCount)
+			if (PhaseManager.Instance.CurrentType == PhaseType.Move && StageManager.Instance.CurPeriodOfDay == PeriodOfDay.MORNING && nIndex + 1 == StageManager.Instance.DayCount)
 			{
 				CommonToastMsg.Show(ToastMsgType.Default, Localization.Get("STRSYS_UI_TOASTMSG_CANNOT_QUICKLOAD_SAMETURN"));
 				return false;

@@ -353,7 +353,7 @@ public class UISaveSlot : MonoBehaviour
             CommonMethods.LoadGame(_slotNumForSaveLoad);
             // Clear views are assumed to be consecutive enum values starting at the first theme.
             // Theme 1 maps to StoryClearView, and theme 2 to the next value.
-            ViewLoader.Instance.LoadView((ViewType)((int)ViewType.StoryClearView + RecordDataManager.Instance.CurThemeNum - 1));
+            ViewLoader.Instance.LoadView((ViewType)((int)ViewType.Theme01PrologueView + RecordDataManager.Instance.CurThemeNum - 1));
         }
         else
         {
@@ -418,7 +418,7 @@ public class UISaveSlot : MonoBehaviour
                 if (CommonMethods.IsInterimClearData(_slotNumForSaveLoad))
                 {
                     CommonMethods.LoadGame(_slotNumForSaveLoad);
-                    ViewLoader.Instance.LoadView((ViewType)((int)ViewType.StoryClearView + RecordDataManager.Instance.CurThemeNum - 1));
+                    ViewLoader.Instance.LoadView((ViewType)((int)ViewType.Theme01PrologueView + RecordDataManager.Instance.CurThemeNum - 1));
                 }
                 else
                 {

@@ -1,18 +1,6 @@
 using UnityEngine;
 using System.Runtime.CompilerServices;
 
-public enum ViewType
-{
-    TitleView, 
-    CreditView, 
-    SaveLoadView,
-    PrologueView,
-	StageView,
-    EpilogueView,
-    YearlyResultView,
-    ExtrasView
-}
-
 /// <summary>
 /// Base for screens. IsEntered is false after Load and Quit and true only after Enter.
 /// </summary>

@@ -1,10 +1,8 @@
-using Newtonsoft.Json.Bson;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
-using UGUIHelper;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

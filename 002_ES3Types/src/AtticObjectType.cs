@@ -1,0 +1,5 @@
+public enum AtticObjectType
+{
+    OBJECT = 0,
+    WISP = 1,
+}

@@ -1,0 +1,6 @@
+public enum BSE_PickType
+{
+    OVERRIDE = 0,
+    CAMPALL = 1,
+    CAMPRANDOM = 2,
+}

@@ -1,0 +1,5 @@
+public enum BSE_State
+{
+    Normal = 0,
+    Ready = 1,
+}

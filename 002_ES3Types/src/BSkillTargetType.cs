@@ -1,0 +1,6 @@
+public enum BSkillTargetType
+{
+    UNIT = 0,
+    CAMP = 1,
+    ALL = 2,
+}

@@ -1,0 +1,5 @@
+public enum CharExpressionType
+{
+    DISPLEASED = 0,
+    FREAK_OUT = 1,
+}

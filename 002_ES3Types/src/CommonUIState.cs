@@ -1,0 +1,5 @@
+public enum CommonUIState
+{
+    Using = 0,
+    Disabled = 1,
+}

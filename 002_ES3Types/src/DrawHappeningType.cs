@@ -1,0 +1,5 @@
+public enum DrawHappeningType
+{
+    BLACK_MARKET = 0,
+    LOCAL_EVENT = 1,
+}

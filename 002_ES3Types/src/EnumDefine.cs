@@ -1,0 +1,7 @@
+/// <summary>
+/// Holder that files import with "using static EnumDefine"; the game's enums and constants they use are
+/// declared at global scope.
+/// </summary>
+public static class EnumDefine
+{
+}

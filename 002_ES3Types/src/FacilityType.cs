@@ -1,0 +1,6 @@
+public enum FacilityType
+{
+    CAFE = 0,
+    TAVERN = 1,
+    RESTRAUNT = 2,
+}

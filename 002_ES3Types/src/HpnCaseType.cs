@@ -1,0 +1,4 @@
+public enum HpnCaseType
+{
+    U_ADV = 0,
+}

@@ -1,0 +1,5 @@
+public enum HpnEnforceType
+{
+    NOT_ENFORCE = 0,
+    DIRECT_FIRMUP = 1,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Inn space position indices, compared with a space's position index.
+/// </summary>
+public enum InnTilePos
+{
+    C3_officeSection_lowerFloor = 0,
+    C3_officeSection_upperFloor = 1,
+    CenterLowerLob_rightPart = 2,
+}

@@ -1,0 +1,4 @@
+public enum MSE_OccurTileType
+{
+    ONLY_START = 0,
+}

@@ -1,0 +1,5 @@
+public enum MSE_PickUnitType
+{
+    ALL = 0,
+    WANT_ENTER = 1,
+}

@@ -1,0 +1,4 @@
+public enum MSE_State
+{
+    Normal = 0,
+}

@@ -1,0 +1,6 @@
+public enum MSkillInstallType
+{
+    Empty = 0,
+    Overlap = 1,
+    Absolute = 2,
+}

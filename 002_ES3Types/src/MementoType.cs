@@ -1,0 +1,5 @@
+public enum MementoType
+{
+    ADV = 0,
+    CHAP = 1,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Move skill data group ids; 0 is no group.
+/// </summary>
+public enum MvSkillGroup
+{
+    R_GRP_CONTRACT = 1,
+    E_GRP_WORK_PARTNER = 2,
+    A_GRP_PRAGMATISM = 3,
+}

@@ -1,0 +1,5 @@
+public enum PlatformType
+{
+    STEAM = 0,
+    STOVE = 1,
+}

@@ -1,0 +1,5 @@
+public enum QuestGrade
+{
+    ESSENTIAL = 0,
+    OPTIONAL = 1,
+}

@@ -1,0 +1,5 @@
+public enum QuestRewardState
+{
+    Ready = 0,
+    Done = 1,
+}

@@ -1,0 +1,20 @@
+public enum QuestRewardType
+{
+    NONE = 0,
+    GOLD = 1,
+    FAME = 2,
+    DOUBT = 3,
+    TOKEN_MOU = 4,
+    TOKEN_SEA = 5,
+    TOKEN_ALL = 6,
+    TOKEN_FM = 7,
+    ABIL_OPER = 8,
+    ABIL_SERV = 9,
+    ABIL_FOOD = 10,
+    ABIL_ALL = 11,
+    DRAWHPNI = 12,
+    COURIER_CB = 13,
+    DURABILITY = 14,
+    GAMEOVER = 15,
+    ETC = 16,
+}

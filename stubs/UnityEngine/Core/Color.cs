@@ -1,0 +1,72 @@
+// Stand-in for Unity's UnityEngine.Color (plain, for running the game's scripts without the engine).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Color : IEquatable<Color>
+    {
+        public float r, g, b, a;
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
+        public static Color red => new Color(1f, 0f, 0f, 1f);
+        public static Color green => new Color(0f, 1f, 0f, 1f);
+        public static Color blue => new Color(0f, 0f, 1f, 1f);
+        public static Color white => new Color(1f, 1f, 1f, 1f);
+        public static Color black => new Color(0f, 0f, 0f, 1f);
+        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
+        public static Color cyan => new Color(0f, 1f, 1f, 1f);
+        public static Color magenta => new Color(1f, 0f, 1f, 1f);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
+        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+        public float this[int i]
+        {
+            get => i switch { 0 => r, 1 => g, 2 => b, 3 => a, _ => throw new IndexOutOfRangeException() };
+            set { switch (i) { case 0: r = value; break; case 1: g = value; break; case 2: b = value; break; case 3: a = value; break; default: throw new IndexOutOfRangeException(); } }
+        }
+
+        public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
+        public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
+        public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
+        public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
+        public static Color operator *(float d, Color x) => x * d;
+        public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
+        public static bool operator ==(Color x, Color y) => x.Equals(y);
+        public static bool operator !=(Color x, Color y) => !x.Equals(y);
+        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
+        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
+
+        public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
+        public static Color LerpUnclamped(Color x, Color y, float t) => new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
+
+        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
+        public float maxColorComponent => MathF.Max(r, MathF.Max(g, b));
+
+        public static void RGBToHSV(Color c, out float H, out float S, out float V)
+        {
+            float max = MathF.Max(c.r, MathF.Max(c.g, c.b)), min = MathF.Min(c.r, MathF.Min(c.g, c.b)), d = max - min;
+            V = max; S = max > 0f ? d / max : 0f;
+            if (d <= 0f) { H = 0f; return; }
+            float h;
+            if (max == c.r) h = (c.g - c.b) / d + (c.g < c.b ? 6f : 0f);
+            else if (max == c.g) h = (c.b - c.r) / d + 2f;
+            else h = (c.r - c.g) / d + 4f;
+            H = h / 6f;
+        }
+        public static Color HSVToRGB(float H, float S, float V)
+        {
+            H = H - MathF.Floor(H);
+            float h = H * 6f; int i = (int)MathF.Floor(h) % 6; float f = h - MathF.Floor(h);
+            float p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
+            return i switch { 0 => new Color(V, t, p), 1 => new Color(q, V, p), 2 => new Color(p, V, t), 3 => new Color(p, q, V), 4 => new Color(t, p, V), _ => new Color(V, p, q) };
+        }
+
+        public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
+        public override bool Equals(object o) => o is Color c && Equals(c);
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+    }
+}

@@ -1,0 +1,87 @@
+// Stand-in only: blank placeholders for what a prefab or scene with blank art would hold in a component's
+// serialized fields (engine objects, and the never-null strings, lists and serializable classes of Unity's serializer).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        internal const int MaxDepth = 4;
+
+        // Once, when a component is added to a blank prefab/scene object (depth = how deep that object is among placeholders).
+        internal static void Fill(Component c, GameObject owner, int depth)
+        {
+            if (depth > MaxDepth) return;
+            FillObject(c, c.GetType(), owner, depth);
+        }
+
+        // A blank asset (a ScriptableObject loaded by path): its strings, lists and asset references, no objects.
+        internal static void FillAsset(Object asset) => FillObject(asset, asset.GetType(), null, 0);
+
+        private static void FillObject(object target, Type type, GameObject owner, int depth)
+        {
+            for (var t = type; !SerializationRules.IsCore(t) && t != typeof(ValueType); t = t.BaseType)
+            {
+                if (SerializationRules.IsStub(t)) continue;   // the stand-ins' own fields hold what the code sets
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!SerializationRules.IsSerializedField(f)) continue;
+                    if (f.GetValue(target) != null) continue;
+                    object ph;
+                    try { ph = Make(f.FieldType, f.Name, owner, depth); }
+                    catch (Exception e) { Debug.LogWarning("No placeholder for " + t.Name + "." + f.Name + ": " + e.Message); ph = null; }
+                    if (ph != null) f.SetValue(target, ph);
+                }
+            }
+        }
+
+        private static object Make(Type ft, string fieldName, GameObject owner, int depth)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (ft.IsAbstract) return null;
+            if (owner == null && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) return null;
+            if (ft == typeof(GameObject)) return depth < MaxDepth ? NewChild(owner, fieldName, depth + 1) : null;
+            if (ft == typeof(Transform)) return depth < MaxDepth ? NewChild(owner, fieldName, depth + 1).transform : null;
+            if (typeof(Component).IsAssignableFrom(ft))
+            {
+                if (depth >= MaxDepth) return null;
+                return NewChild(owner, fieldName, depth + 1).AddComponent(ft);
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(ft))
+            {
+                var so = ScriptableObject.CreateInstance(ft);
+                so.name = fieldName;
+                return so;
+            }
+            if (typeof(Object).IsAssignableFrom(ft))
+            {
+                var o = (Object)Activator.CreateInstance(ft, true);
+                o.name = fieldName;
+                return o;
+            }
+            if (!ft.IsValueType && depth < MaxDepth && ft.IsDefined(typeof(SerializableAttribute), false))
+            {
+                object inst;
+                try { inst = Activator.CreateInstance(ft, true); } catch (MissingMethodException) { return null; }
+                FillObject(inst, ft, owner, depth + 1);
+                return inst;
+            }
+            return null;
+        }
+
+        private static GameObject NewChild(GameObject owner, string name, int depth)
+        {
+            var g = new GameObject(name, true) { m_BlankDepth = depth };
+            g.m_IsAsset = false;
+            g.transform.m_Parent = owner.transform;
+            owner.transform.m_Children.Add(g.transform);
+            if (owner.IsLive) UnityHost.s_Objects.Add(g);
+            return g;
+        }
+    }
+}

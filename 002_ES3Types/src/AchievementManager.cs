@@ -28,7 +28,6 @@ public class AchievementManager : MonoBehaviour
 
     private Dictionary<int, AchievementData> _achieveDict = new Dictionary<int, AchievementData>();
     private HashSet<int> _unlockedUids = new HashSet<int>();
-    private bool _isSteamReady;
 
     /// <summary>
     /// Called once by Managers: Steam stats are used only where Steamworks is on and a client
@@ -36,8 +35,8 @@ public class AchievementManager : MonoBehaviour
     /// </summary>
     public void Initialize()
     {
-        _isSteamReady = DIConstants.UseSteamworks && SteamAPI.IsSteamRunning();
-        if (!_isSteamReady)
+        bool isSteamReady = DIConstants.UseSteamworks && SteamAPI.IsSteamRunning();
+        if (!isSteamReady)
             Debug.Log("[Achievement] Steam is not running - achievements are kept for this run only");
 
         InitAchieveDict();

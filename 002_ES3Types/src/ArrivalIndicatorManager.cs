@@ -51,7 +51,7 @@ public class ArrivalIndicatorManager : MonoBehaviour
 		arrivalIndicator.Attach(target);
 		Color unitGradeColor = DICommonResourceNames.GetUnitGradeColor(target.Grade, false);
 		arrivalIndicator.SetPointColor(unitGradeColor);
-		arrivalIndicator.SetPointFocused(target: false);
+		arrivalIndicator.SetPointFocused(isFocus: false);
 		return arrivalIndicator;
 	}
 

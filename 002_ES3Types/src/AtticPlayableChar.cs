@@ -101,6 +101,9 @@ public class AtticPlayableChar : MonoBehaviour
             return;
         }
 
+        if (Managers.Instance == null || Managers.Instance.InputActions == null)
+            return;
+
         float inputX = Managers.Instance.InputActions.FindActionMap("UI").FindAction("Navigate").ReadValue<Vector2>().x;
         if (Mathf.Abs(inputX) < 0.1f)
         {

@@ -590,7 +590,7 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     /// <param name="targetCamp"></param>
     /// <returns></returns>
-    public int GetDoubtVar(CampType targetCamp, bool isInBattlePhase)
+    public int GetDoubtVar(CampType targetCamp, bool isInBattlePhase = false)
     {
         switch (targetCamp)
         {

@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class BattleStartEffect : MonoBehaviour
 {
-    [SerializeField] private Animator _animator;
     [SerializeField] private float _playTime = 1.5f;
 
     public void Play(Action callback)

@@ -837,7 +837,7 @@ public class CharacterInStage : MonoBehaviour
             || skillUName == "mSkill_Inn_Wheel_lv3"
         )
         {
-            AnimationController.ChangeState(AnimationStateType.Idle_front, lockState: false);
+            AnimationController.ChangeState(AnimationStateType.Idle_front, returnToPrevType: false);
         }
         else if (supportEffect.SupType == SupportType.U_COLDNESS)
         {

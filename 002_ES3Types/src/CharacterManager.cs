@@ -49,8 +49,8 @@ public class CharacterManager : MonoBehaviour {
     public void AddCharacter(CharacterInStage character) {
         _characters.Add(character);
     }
-    public void RemoveCharacter(CharacterInStage character, bool isNeedUpdateDB = false) {
-        if (isNeedUpdateDB)
+    public void RemoveCharacter(CharacterInStage character, bool isAddedDepartureCount = false) {
+        if (isAddedDepartureCount)
             RecordWhenDestroyCharInThisStage(character);
 
         _characters.Remove(character);
@@ -263,7 +263,7 @@ public class CharacterManager : MonoBehaviour {
     public void SetBeInBattleExceptionForStoryEvent() {
         _beInBattle = true;
     }
-    public bool CheckOccurringBattle(bool isJustOnEnter, bool isByReserveSkill) {
+    public bool CheckOccurringBattle(bool isJustOnEnter = true, bool isByReserveSkill = false) {
         bool mt = _characters.Exists(x => x.ReadyToEnter == true && x.Camp == CampType.MOUNTAIN);
         bool sd = _characters.Exists(x => x.ReadyToEnter == true && x.Camp == CampType.SEASIDE);
         // A battle occurs exactly when both camps have someone ready to enter.

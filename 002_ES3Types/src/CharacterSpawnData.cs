@@ -217,9 +217,9 @@ public class CharacterSpawnData
     }
 
     // 방문/도망에 따른 보정
-    public int SetAttrScore_VisitOrNot(bool isVisit)
+    public int SetAttrScore_VisitOrNot(bool visitOrNot)
     {
-        if (isVisit)
+        if (visitOrNot)
         {
             // A visit gives 50..60 and a run-away 40..48, since the upper bound is exclusive.
             _attrScore = (sbyte)UnityEngine.Random.Range(50, 61);

@@ -323,7 +323,7 @@ public static class CommonMethods
     }
 
     // 파라미터 체크
-    public static (bool, int) ConvertSupParamToInt(string parameter)
+    public static (bool isPercentage, int value) ConvertSupParamToInt(string parameter)
     {
         if((parameter??"") == "")
         {
@@ -619,7 +619,7 @@ public static class CommonMethods
         return result;
     }
 
-    public static (int, int, int) GetAbilityInfos(int sumExps)
+    public static (int curLV, int curLVExp, int leftExp) GetAbilityInfos(int sumExps)
     {
         // Returns (level, experience gained inside this level, experience span of this level).
         int calculatedLV = GetAbilityLV(sumExps);
@@ -1223,7 +1223,7 @@ public static class CommonMethods
             isFreeMode = true
         };
 
-        string strCurTM = DIConstants.CurVerInfoM_FM;
+        VerInfoMigration strCurTM = DIConstants.CurVerInfoM_FM;
 
         int[] uids = FM_StageManager.Instance.CurFmThemeInfo.GetCurWeekUIDs;
         int spawnNumsOnWeekMou = FM_StageManager.Instance.GetSpawnNumOnWeek(CampType.MOUNTAIN);
@@ -1246,7 +1246,7 @@ public static class CommonMethods
         string[] equipMoveSkillUNames = FM_StageManager.Instance.GetEquipperMoveSkillUNames;
         string[] equipBattleSkillUNames = FM_StageManager.Instance.GetEquipperBattleSkillUNames;
 
-        int fmWeekCount = FM_StageManager.Instance.CurFmThemeInfo.RefParam;
+        string fmWeekCount = FM_StageManager.Instance.CurFmThemeInfo.RefParam;
 
         // 2-1. 주차별 Thema 정보 저장하기
         FmWeeklyRecordData fmWeeklyRecordData = new FmWeeklyRecordData
@@ -1268,9 +1268,9 @@ public static class CommonMethods
             curTotalVisitorsCount_Sea = curTotalVisitorsCount_Sea,
             curTotalBattleCount = curTotalBattleCount,
 
-            beUpgradeSkillUID = beUpgradedSkillIDs,
-            equipMoveSkillUNames = equipMoveSkillUNames,
-            equipBattleSkillUNames = equipBattleSkillUNames,
+            beUpgradeSkillUID = beUpgradedSkillIDs.Length > 0 ? beUpgradedSkillIDs[0] : 0,
+            equipMoveSkillUNames = string.Join(DIConstants.SeparatorChar, equipMoveSkillUNames),
+            equipBattleSkillUNames = string.Join(DIConstants.SeparatorChar, equipBattleSkillUNames),
             refParam = fmWeekCount
         };
 
@@ -1385,7 +1385,7 @@ public static class CommonMethods
     }
 
     // int slotNumber = 00 ~ 99 까지
-    public static void SaveGame(int slotNumber, bool isAutosave)
+    public static void SaveGame(int slotNumber, bool isAutosave = false)
     {
         // Story saves are refused while a free-mode stage is open. Free mode uses its own keys.
         if (ViewLoader.Instance.CurrentViewType == ViewType.StageView && StageView.Instance.IsFreeMode == true)

@@ -16,7 +16,7 @@ public class CommonToastMsg : UIMecanimEffect
 	private static readonly int defaultPrintY = 400;
 	private static readonly int spaceY = -140;
 
-	public static void Show(ToastMsgType type, string descText)
+	public static void Show(ToastMsgType type, string msg)
 	{
 		// Once more than 10 toasts are showing, new ones are dropped silently.
 		if (_msgs.Count > 10)
@@ -34,7 +34,7 @@ public class CommonToastMsg : UIMecanimEffect
 		CommonToastMsg instanceComponent = instanceObj.GetComponent<CommonToastMsg>();
 		_msgs.Add(instanceComponent);
 
-		instanceComponent.SetContents(type, descText);
+		instanceComponent.SetContents(type, msg);
 	}
 
 	private void SetContents(ToastMsgType type, string descText)

@@ -108,7 +108,7 @@ public struct DIConstants
     /// </summary>
     public static byte FM_WEEK_MAX = 10;
     public static byte FM_REROLL_MAX = 2;
-    public static byte FM_WREWARDS_MAX = 4; //for fame gain reward condition (table: optional fame pt)
+    public const byte FM_WREWARDS_MAX = 4; //for fame gain reward condition (table: optional fame pt)
     /// <summary>
     /// FreeMode Cost<br />
     /// 0: 무료<br />

@@ -721,7 +721,7 @@ public class DialoguePortraitPopup : MonoBehaviour
     /// <summary>
     /// OnDisable calls this as well, so it also runs when no dialogue is active, with null data.
     /// </summary>
-    public void EndDialogue(DialogueManager.NodeData data)
+    public void EndDialogue(DialogueManager.NodeData data = null)
     {
         SoundManager.Instance.StopTextTypingSound();
 

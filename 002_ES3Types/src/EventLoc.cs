@@ -1,7 +1,8 @@
 /// <summary>
-/// Where an inn event plays; the number also picks the dialogue background sprite.
+/// Where an inn event plays (0 is the stage); the number also picks the dialogue background
+/// sprite. LOC_PREINTER events play before an intermission.
 /// </summary>
 public enum EventLoc
 {
-    LOC_PREINTER = 0,
+    LOC_PREINTER = 1,
 }

@@ -445,7 +445,7 @@ public class FM_WeeklyRewardController
         _innStatFM.RecordUpgrade(wResultData.uid);
         _innStatFM.IncreaseFamePoints(wResultData);
 
-        UnityEngine.Debug.Log(string.Format("##### FREE MODE - FamePoints: MOU {0:D2} / SEA {1:D2}", _innStatFM.FamePoints.point_Mou, _innStatFM.FamePoints.point_Sea));
+        UnityEngine.Debug.Log(string.Format("##### FREE MODE - FamePoints: MOU {0:D2} / SEA {1:D2}", _innStatFM.FamePoints.fp_mou, _innStatFM.FamePoints.fp_sea));
 
         // A bought reward is removed from the master pool, so later weeks and rerolls never offer
         // it again.

@@ -33,5 +33,8 @@ public class FmWeeklyRecordData
     /// </summary>
     public string   equipMoveSkillUNames;
     public string   equipBattleSkillUNames;
-    public int      refParam;
+    /// <summary>
+    /// The free-mode theme's running parameter (ThemeInfo.RefParam).
+    /// </summary>
+    public string   refParam;
 }

@@ -40,7 +40,7 @@ public class FunctionPopupBase : MonoBehaviour
 
     System.Action _closeCallback = null;
 
-    public static T CreateWindow<T>(string path, System.Action closeCallback) where T : FunctionPopupBase
+    public static T CreateWindow<T>(string path, System.Action closeCallback = null) where T : FunctionPopupBase
     {
         GameObject prefab = Resources.Load<GameObject>(path);
 

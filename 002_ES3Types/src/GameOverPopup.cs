@@ -216,7 +216,7 @@ public class GameOverPopup : FunctionPopupBase
     /// Free mode goes straight on to the result view after judging goals early; story mode only
     /// restores the stage UI.
     /// </summary>
-    public override void Close(Action callback)
+    public override void Close(Action callback = null)
     {
         StageView.Instance.SetStageviewUIActive(true);
 

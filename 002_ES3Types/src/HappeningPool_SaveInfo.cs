@@ -15,6 +15,10 @@ public struct SaveInfo_HpnIdsPerTurn
     public sbyte            unitKeywordForQuest;
     public sbyte            totalSign;
     public string           implicationEvtsUName;
+    /// <summary>
+    /// Per turn, the happening case uNames drawn on it, joined with DIConstants.SeparatorChar.
+    /// </summary>
+    public string[]         hpnCaseUNames;
 }
 
 public struct SaveInfo_HpnCase
@@ -24,10 +28,35 @@ public struct SaveInfo_HpnCase
     public int              gotAE;
     public int              gotDoubt;
     public string           tlcSituationUName;
+
+    public string           uName;
+    /// <summary>
+    /// HpnCaseState as int.
+    /// </summary>
+    public int              hpnCaseState;
+    public int              deadline;
+    public int              remainedTurn;
+    public bool             isHidden;
+    /// <summary>
+    /// The coped items' uNames joined with DIConstants.SeparatorChar; their saved items follow
+    /// the drawn item in the item array.
+    /// </summary>
+    public string           copedItems;
+    public string           unitSpawnID;
+    public string           noticeEventName;
+    public bool             isUnitHpn;
+    public string           facilIDForUnitHpn;
 }
 
 public struct SaveInfo_HpnItem
 {
-    public string           itemUName;
-    public int              itemState;
+    public string           uName;
+    /// <summary>
+    /// HpnItemState as int.
+    /// </summary>
+    public int              hpnItemState;
+    public int              duration;
+    public int              remainedTurn;
+    public string           parentCaseUName;
+    public bool             isResultB;
 }

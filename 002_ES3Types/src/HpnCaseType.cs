@@ -1,4 +1,7 @@
+/// <summary>
+/// A happening case's kind; 0 is a plain case, U_ADV one tied to an adventurer.
+/// </summary>
 public enum HpnCaseType
 {
-    U_ADV = 0,
+    U_ADV = 1,
 }

@@ -92,7 +92,7 @@ public partial class InnEventManager {
             return false;
         }
 
-        MoveSkill reservedSkill = BattleManager.Instance.ReservedSkill;
+        BattleSkill reservedSkill = BattleManager.Instance.ReservedSkill;
 
         // A missing reserved skill becomes an empty name, so it counts as "not the engagement
         // skill" and blocks the start.

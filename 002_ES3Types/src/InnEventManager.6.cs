@@ -352,7 +352,7 @@ public partial class InnEventManager
 
             // The event is keyed to the camp of the first newcomer, not necessarily the one
             // holding the leaflet.
-            return ApplyInnEventsOnStage("w47_stage_02e", (int)(newbies[0].Camp));
+            return ApplyInnEventsOnStage("w47_stage_02e", new object[] { (int)(newbies[0].Camp) });
         }
         else if (!StageManager.Instance.IsOccuredEvent("w47_stage_03e"))
         {
@@ -361,7 +361,7 @@ public partial class InnEventManager
                 return false;
             }
 
-            return ApplyInnEventsOnStage("w47_stage_03e", (int)(newbies[0].Camp));
+            return ApplyInnEventsOnStage("w47_stage_03e", new object[] { (int)(newbies[0].Camp) });
         }
 
         return false;

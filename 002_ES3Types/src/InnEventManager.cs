@@ -395,7 +395,7 @@ public partial class InnEventManager
 
 
     //--------------------------PrevCostFormula만 발동했을 때--------------------------
-    public bool CheckEvent_UseCharacterTokenOnStory(CostType costType, bool isOnMovePhase, bool isBySkill)
+    public bool CheckEvent_UseCharacterTokenOnStory(CostType costType, bool isOnMovePhase = false, bool isBySkill = true)
     {
         if (StageView.Instance.IsFreeMode)
         {
@@ -732,7 +732,7 @@ public partial class InnEventManager
     /// </summary>
     /// <param name="candidates"></param>
     /// <returns></returns>
-    public (int, int) GetSpecCountVacancyBySpecaiGuest(List<CharacterInStage> candidates, CampType camp = CampType.NONE)
+    public (int suiteVacancy, int commonVacancy) GetSpecCountVacancyBySpecaiGuest(List<CharacterInStage> candidates, CampType camp = CampType.NONE)
     {
         if (StageView.Instance.IsFreeMode)
         {
@@ -932,7 +932,7 @@ public partial class InnEventManager
         // The quest is created for the next turn index, for example TurnCount 0 gives 1.
         int curStageNum = StageManager.Instance.TurnCount + 1;
 
-        bool isSuccess = QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t01S03_s2", curStageNum);
+        bool isSuccess = QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t01S03_s2", curStageNum).Count > 0;
     }
 
     void SInnE_diagW03_S07_E() // 진입불가 일괄 적용

@@ -278,7 +278,7 @@ public class KnowhowBonus
     /// Every non-VISITOR bonus reads as all zeros.
     /// </summary>
     public (sbyte, sbyte, sbyte) GetParamsOnVisitorType
-        => _khBonusType == KhBonusType.VISITOR ? (_params[0], _params[1], _params[2]) : (0, 0, 0);
+        => _khBonusType == KhBonusType.VISITOR ? (_params[0], _params[1], _params[2]) : ((sbyte)0, (sbyte)0, (sbyte)0);
 
     public sbyte GetParamOnDoutbMaxType
         => (_khBonusType == KhBonusType.DOUBT_MAX) ? (_params[0]) : (sbyte)0;

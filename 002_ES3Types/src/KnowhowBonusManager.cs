@@ -118,7 +118,7 @@ public class KnowhowBonusManager : MonoBehaviour
     /// and token costs are not checked, so PURCHASABLE here does not guarantee BuyKnowhowBonus
     /// succeeds.
     /// </summary>
-    public UIkhbBuyState GetPurchasableInfoForUI(KnowhowBonus khBonus, bool isInLobby )
+    public UIkhbBuyState GetPurchasableInfoForUI(KnowhowBonus khBonus, bool isInLobby = true)
     {
         if (khBonus == null) return UIkhbBuyState.FAILED;
         if (khBonus.IsBought) return UIkhbBuyState.BOUGHT;
@@ -237,7 +237,7 @@ public class KnowhowBonusManager : MonoBehaviour
     /// bonus bought after spending succeeds, so a failed spend leaves the status unchanged. Tokens
     /// are always spent from lobby state even when isInLobby is false.
     /// </summary>
-    public bool BuyKnowhowBonus(KnowhowBonus targetKhBonus, bool isInLobby)
+    public bool BuyKnowhowBonus(KnowhowBonus targetKhBonus, bool isInLobby = true)
     {
         bool isPurchasable = IsPurchasableKhBonus(targetKhBonus, isInLobby);
         if (!isPurchasable) return false;

@@ -165,7 +165,7 @@ public class CharacterData
     /// </summary>
     /// <param name="curChap"></param>
     /// <returns></returns>
-    public bool IsSpawnableOnStory(SByte curChap)
+    public bool IsSpawnableOnStory(SByte curChap = SByte.MaxValue) // no chapter given: only the pool flag counts
     {
         // Characters marked as not in the pool never spawn, whatever the chapter.
         if (isNotInPool) return false;

@@ -1078,7 +1078,7 @@ public class MoveSkill
                 case "theme07_stage04":
                     if (!isJustCheck)
                     {
-                        if (InnEventManager.Instance.CheckEvent_UseCharacterTokenOnStory(_costType, isCostType: true, isJuctCheck: true))
+                        if (InnEventManager.Instance.CheckEvent_UseCharacterTokenOnStory(_costType, isOnMovePhase: true, isBySkill: true))
                         {
                             return false;
                         }

@@ -1,11 +1,12 @@
 /// <summary>
-/// A turn's phases in the order they run.
+/// A turn's phases in the order they run: the next phase is the current one plus 1, and Result
+/// wraps back to SetupTurn.
 /// </summary>
 public enum PhaseType
 {
     None = 0,
-    PreNotice = 1,
-    SetupTurn = 2,
+    SetupTurn = 1,
+    PreNotice = 2,
     Move = 3,
     Battle = 4,
     EnterInn = 5,

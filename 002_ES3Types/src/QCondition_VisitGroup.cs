@@ -49,7 +49,7 @@ public class QCondition_VisitGroup : QuestCondition
         {
             string spawnDataUName = SpawnManager.Instance
                 .GetSpawnUNameBySpecEventSpawnRule(_orgParamArr[i], _refQuest.Camp);
-            var refData = AddQuestMarkOnCharSpawnData(spawnDataUName, curTurn, true);
+            var refData = AddQuestMarkOnCharSpawnData(spawnDataUName, curTurn, true, false);
             for (int j = 0; j < _refMseName.Length; j++)
             {
                 // Every marked spawn gets both group move-skill effects reserved, so it spawns

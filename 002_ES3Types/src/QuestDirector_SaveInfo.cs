@@ -2,7 +2,7 @@ using UnityEngine;
 
 public struct SaveInfo_QuestIdsPerTurn
 {
-    public string[]     questUNamesPerTurn;
+    public string[]     questUNames;
 }
 
 public struct SaveInfo_Quest
@@ -21,4 +21,16 @@ public struct SaveInfo_Quest
     public  sbyte       plotID;
     public  sbyte       uFactor;
     public  string      couplePair;
+
+    public string       uName;
+    /// <summary>
+    /// QuestDoneType as int.
+    /// </summary>
+    public int          questDoneType;
+    public int          deadline;
+    public int          curRemainedTurn;
+    public SaveInfo_QuestCondition qCondition;
+    public string       noticeEventName;
+    public string       successEventName;
+    public string       failedEventName;
 }

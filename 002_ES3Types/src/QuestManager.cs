@@ -164,16 +164,18 @@ public class QuestManager : MonoBehaviour
 
     /// <summary>
     /// Makes the named quests (several may be joined with the separator) and puts them on the draw
-    /// table of the given turn. A turn outside the stage or an unknown name is skipped.
+    /// table of the given turn. A turn outside the stage or an unknown name is skipped. Returns
+    /// the quests made, in name order (empty if none).
     /// </summary>
-    public void MakeQuestItemsAndAddToDrawnTable(string questUNames, int targetTurn)
+    public List<Quest> MakeQuestItemsAndAddToDrawnTable(string questUNames, int targetTurn)
     {
-        if (string.IsNullOrEmpty(questUNames)) return;
+        List<Quest> madeQuests = new List<Quest>();
+        if (string.IsNullOrEmpty(questUNames)) return madeQuests;
 
         if (targetTurn < 1 || targetTurn > _questDrawTable.Length)
         {
             Debug.Log($"[Quest] {questUNames} - turn {targetTurn} is out of this stage");
-            return;
+            return madeQuests;
         }
 
         foreach (string uName in questUNames.Split(DIConstants.SeparatorChar))
@@ -189,7 +191,9 @@ public class QuestManager : MonoBehaviour
             quest.Init(data);
             _allQuestItems.Add(quest);
             _questDrawTable[targetTurn - 1].Add(uName);
+            madeQuests.Add(quest);
         }
+        return madeQuests;
     }
 
     /// <summary>

@@ -416,7 +416,7 @@ public class CampStatOnStage
     /// sums are short and can overflow on large days. The ability order is operation, service,
     /// food.
     /// </summary>
-    public (short, short, short, short[]) CalculateCampStatsVarInAllDay()
+    public (short doubt, short famousA, short income, short[] abilityExp) CalculateCampStatsVarInAllDay()
     {
         short doubtVarSum = 0;
         short fameVarSum = 0;

@@ -46,7 +46,7 @@ public class RecordDataManager
     /// These properties return the record's own collections, so edits made through them change the
     /// saved state directly.
     /// </summary>
-    public Dictionary<string, (sbyte curDay, sbyte maxDayn)> PurchaseInfoOnSpaces => _recordData.purchaseInfoOnSpaces;
+    public Dictionary<string, (sbyte ownedStep, sbyte boughtStep)> PurchaseInfoOnSpaces => _recordData.purchaseInfoOnSpaces;
     public Dictionary<int, byte> PurchasedInfoOnKhBonuses => _recordData.purchaseInfoForKnowhowBonus;
     public List<CharacterRecordData> Characters => _recordData.characters;
     public List<string> LockedMoveSkillUNames => _recordData.lockedMoveSkillUNames;

@@ -2,8 +2,9 @@ using UnityEngine;
 
 public struct SaveInfo_InnEvents
 { 
-    public string    key; 
+    public string    innEventUName; 
     public uint      payload;
+    public bool      eventResult;
 }
 
 public struct SaveInfo_HpnSkillGuest

@@ -1152,10 +1152,10 @@ public class SkillManager : MonoBehaviour
     /// <summary>
     /// 이동 경로를 재계산하고, 몬스터들과 관련된, 이벤트나 배틀 같은 것들을 갱신합니다.
     /// </summary>
-    public void ReCalculatePathForMoveSkill(bool bySkill)
+    public void ReCalculatePathForMoveSkill(bool bySkill = true)
     {
         CharacterManager.Instance.ReCalculatePathForMoveSkill();
-        CharacterManager.Instance.CheckOccurringBattle(byRePath: false, bySkill);
+        CharacterManager.Instance.CheckOccurringBattle(isJustOnEnter: false, bySkill);
         RefTileMap.ResetCharactersOnTiles();
         StageView.Instance.StageRoomInfo.ShowBattleInfo();
     }

@@ -268,7 +268,7 @@ public class StageManager : MonoBehaviour
         StageView.Instance.SetStaffUIActive(isMayorShowUp);
     }
 
-    public void InitWhenQuickLoad(int dayIndex, bool isForContinue)
+    public void InitWhenQuickLoad(int dayIndex, bool isForContinue = true)
     {
         // Existing characters, tiles and timeline data are cleared before the chosen day is
         // rebuilt, so nothing from the current state survives.

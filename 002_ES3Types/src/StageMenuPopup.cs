@@ -212,7 +212,7 @@ public class StageMenuPopup : FunctionPopupBase
 	}
 
 
-	public override void Close(System.Action callback)
+	public override void Close(System.Action callback = null)
 	{
 		base.Close(callback);
 		Managers.Instance.InputActions.FindActionMap("UI").FindAction("Tab").performed -= OnTab;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Free mode's daily stage autosave: one slot per day of the week, filled at each day's save and
@@ -109,7 +108,7 @@ public class StageSaveManager
     /// </summary>
     public void SaveStageData(int dayCount, bool isFreeMode)
     {
-        int slot = Mathf.Clamp(dayCount, 1, DayCountOfSlots) - 1;
+        int slot = dayCount - 1;
         StageDailyRecordData[] slots = AutosaveData;
 
         slots[slot].isSaved = true;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-public class StageViewBase : ViewBase
+public abstract class StageViewBase : ViewBase
 {
 	public override ViewType ViewType { get; }
 

@@ -11,7 +11,7 @@ public static class TextEffect
     /// The label must hold an integer, otherwise nothing animates and callback is never invoked; an
     /// equal value also exits without callback.
     /// </summary>
-    public static IEnumerator StartChangeValue(UILabel uiLabel, float duration, float targetNumber, bool addPlusSign, Action<bool> callback, float targetScale = 1.5f)
+    public static IEnumerator StartChangeValue(UILabel uiLabel, float duration, float targetNumber, bool addPlusSign = false, Action<bool> callback = null, float targetScale = 1.5f)
     {
         float currentTime = 0;
         
@@ -44,7 +44,7 @@ public static class TextEffect
         baseScale.PlayForward();
     }
 
-    public static void SetAlphaByValue(UILabel uiLabel, float targetNumber, bool addPlusSign, float minAlpha, float maxAlpha)
+    public static void SetAlphaByValue(UILabel uiLabel, float targetNumber, bool addPlusSign = true, float minAlpha = 0.5f, float maxAlpha = 1f)
     {
         // minAlpha applies only to exactly zero.
         uiLabel.text = addPlusSign ? AddPlusSign(targetNumber) : targetNumber.ToString();

@@ -105,7 +105,7 @@ public class Tile : MonoBehaviour
 
 	//--------------------------------
 	// 길 찾기 후 도착했다는 기록
-	public void RecordCharacterToFindPath(CharacterInStage character, int turnCount)
+	public void RecordCharacterToFindPath(CharacterInStage character, int turnCount = 0)
 	{
 		// Tiles on the skill-tile lane can hold several arrivers; all other lanes keep only the
 		// last one.

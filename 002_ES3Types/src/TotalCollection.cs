@@ -136,7 +136,7 @@ public class TotalCollection
 
 	private Dictionary<int, ValueTuple<bool, bool>> _achieveFlags = new Dictionary<int, ValueTuple<bool, bool>>();
 
-	public IReadOnlyDictionary<int, ValueTuple<bool, bool>> InnEventFlags
+	public IReadOnlyDictionary<int, (bool isOccured, bool isNew)> InnEventFlags
 	{
 		get
 		{
@@ -160,7 +160,7 @@ public class TotalCollection
 		}
 	}
 
-	public IReadOnlyDictionary<int, ValueTuple<bool, bool>> ColGalleryFlags
+	public IReadOnlyDictionary<int, (bool isWatched, bool isNew)> ColGalleryFlags
 	{
 		get
 		{
@@ -176,7 +176,7 @@ public class TotalCollection
 		}
 	}
 
-	public IReadOnlyDictionary<int, ValueTuple<bool, bool>> MementoFlags
+	public IReadOnlyDictionary<int, (bool isTaken, bool isNew)> MementoFlags
 	{
 		get
 		{

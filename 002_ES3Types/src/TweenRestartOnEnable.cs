@@ -27,7 +27,7 @@ public class TweenRestartOnEnable : MonoBehaviour
     /// Restarts from the beginning every tween on the target whose tweenGroup matches, activating
     /// the target first; mActive counts the tweens started.
     /// </summary>
-    public void Play(bool forward)
+    public void Play(bool forward = true)
     {
         mActive = 0;
         // Falls back to this object because OnEnable can run before Start fills tweenTarget.

@@ -211,7 +211,7 @@ public class UICheckoutVisitorList : MonoBehaviour
         _charTilemap[0].transform.parent.gameObject.SetActive(true);
         for (int i = 0; i < _charsForCheckout.Count; i++)
         {
-            int spawnID = _charsForCheckout[i].SpawnID;
+            string spawnID = _charsForCheckout[i].SpawnID;
             // Character i walks to _charTilemap[i], so there must be at least as many tilemap
             // targets as characters.
             _charsForCheckout[i].PlayComeIn(_charTilemap[i].transform.position, () =>
@@ -233,7 +233,7 @@ public class UICheckoutVisitorList : MonoBehaviour
         }
         for (int i = 0; i < _charsForCheckout.Count; i++)
         {
-            int spawnID = _charsForCheckout[i].SpawnID;
+            string spawnID = _charsForCheckout[i].SpawnID;
             // The callback runs once per character, not once for all of them.
             _charsForCheckout[i].PlayGoOut(_checkOutPoint.transform.position, _goOutPoint.transform.position, i, () =>
             {

@@ -14,9 +14,9 @@ public class UICheckoutVisitorUsedFacilInfo : MonoBehaviour
 
     private bool _isEmpty = false;
 
-    public void ShowUsedFacilitiesInfo(bool isShow = true)
+    public void ShowUsedFacilitiesInfo(bool isUsedFacility = true)
     {
-        this.gameObject.SetActive(isShow);
+        this.gameObject.SetActive(isUsedFacility);
     }
 
     /// <summary>

@@ -82,7 +82,7 @@ public class UIGamepadDescription : MonoBehaviour
         _gridList.Reposition();
     }
 
-    public void SetDescListGroup(int nIndex)
+    public void SetDescListGroup(int nIndex = -1)
     {
         // 모두 비활성화 해보자.
         foreach (var list_of_list in _listOfLists)

@@ -125,6 +125,23 @@ public class UIHappeningCard : UIHappeningCardBase
     }
 
     /// <summary>
+    /// Opens the decision popup of the card's case, or refreshes it in place when it is already
+    /// open. Only an open case (normal or reserved) can be decided on.
+    /// </summary>
+    public void ClickHappeningCard()
+    {
+        if (_refHpnCase == null || !gameObject.activeInHierarchy)
+            return;
+        if (hpnCardButton != null && !hpnCardButton.isEnabled)
+            return;
+        if (CurState != HpnCaseState.NORMAL && CurState != HpnCaseState.RESERVED)
+            return;
+
+        HappeningDecisionPopup popup = HappeningDecisionPopup.Instance;
+        popup.ShowHpnDecisionPopup(_refHpnCase, popup.IsOpened);
+    }
+
+    /// <summary>
     /// Up leads to up (the card itself keeps the focus), down to the given object.
     /// </summary>
     public void SetKeyNavigation(GameObject up, GameObject down)

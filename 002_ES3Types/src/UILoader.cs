@@ -42,14 +42,7 @@ public static class UILoader
             _prefabsByPath[path] = prefab;
         }
 
-        Transform trans = Spawn(prefab);
-        if (trans != null)
-        {
-            // The last path part names the instance, as the prefab would.
-            int slash = path.LastIndexOf('/');
-            trans.name = slash >= 0 ? path.Substring(slash + 1) : path;
-        }
-        return trans;
+        return Spawn(prefab);
     }
 
     /// <summary>

@@ -37,9 +37,9 @@ public class UILobbyMenuHeader : MonoBehaviour
         if (innStatus == null)
             return;
 
-        _labelTokens[0].text = innStatus.CurTokenSea.ToString();
-        _labelTokens[1].text = innStatus.CurTokenMou.ToString();
-        _labelTokens[2].text = innStatus.CurTokenAll.ToString();
+        SetTokenLabel(0, innStatus.CurTokenSea);
+        SetTokenLabel(1, innStatus.CurTokenMou);
+        SetTokenLabel(2, innStatus.CurTokenAll);
     }
 
     public void UpdateTokenAndAllInnExpUI()
@@ -79,7 +79,17 @@ public class UILobbyMenuHeader : MonoBehaviour
                 return;
         }
 
+        // A header without this slot shows no ability.
+        if (index >= _expItems.Length)
+            return;
+
         (int curLV, int curLVExp, int leftExp) = innStatus.GetCurAbilInfosForUI(abilityType);
         _expItems[index].SetExpValue(curLVExp, leftExp, curLV, expName, DICommonResourceNames.ExpIconName[index]);
+    }
+
+    private void SetTokenLabel(int index, int value)
+    {
+        if (index < _labelTokens.Length)
+            _labelTokens[index].text = value.ToString();
     }
 }

@@ -29,7 +29,7 @@ public class UILongPressButton : UIButtonCallbackController
     }
 
     // Cancel버튼에 OnPress 부르기
-    public void StartPress(bool rightKey)
+    public void StartPress(bool withAutoRepeat = true)
     {
         if (this.gameObject.activeSelf == false)
         {
@@ -37,7 +37,7 @@ public class UILongPressButton : UIButtonCallbackController
             this.gameObject.SetActive(true);
         }
 
-        if (rightKey == false)
+        if (withAutoRepeat == false)
             return;
 
         _isPressed = true;

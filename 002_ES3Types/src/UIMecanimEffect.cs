@@ -3,13 +3,11 @@ using UnityEngine;
 /// <summary>
 /// Base of UI effects played by an Animator clip. The clip's end calls OnFinished, which runs the
 /// stored callback once; subclasses override OnFinished to hide and despawn themselves. The clip
-/// is timed from the moment the effect is shown.
+/// is timed from the moment the effect is shown, and again from the moment a new callback is
+/// given (a subclass's Play restarting the clip).
 /// </summary>
 public class UIMecanimEffect : MonoBehaviour
 {
-    [SerializeField]
-    protected Animator _animator;
-
     /// <summary>
     /// Seconds from showing to the end of the clip.
     /// </summary>
@@ -20,6 +18,8 @@ public class UIMecanimEffect : MonoBehaviour
 
     private float _elapsedTime;
     private bool _isPlaying;
+    // The callback the running clip was started for.
+    private System.Action _timedCallback;
 
     protected virtual void OnEnable()
     {
@@ -29,6 +29,13 @@ public class UIMecanimEffect : MonoBehaviour
 
     protected virtual void Update()
     {
+        if (_callback != null && _callback != _timedCallback)
+        {
+            _timedCallback = _callback;
+            _elapsedTime = 0f;
+            _isPlaying = true;
+        }
+
         if (!_isPlaying)
             return;
 
@@ -50,6 +57,7 @@ public class UIMecanimEffect : MonoBehaviour
 
         System.Action callback = _callback;
         _callback = null;
+        _timedCallback = null;
         callback?.Invoke();
     }
 }

@@ -103,7 +103,7 @@ public static class UITextReplacer
     /// Sprite tokens are replaced first and colour tags second; tokens found in no map are left as
     /// written.
     /// </summary>
-    public static string ReplaceToRichText(string text, bool isLightBg = false)
+    public static string ReplaceToRichText(this string text, bool isLightBg = false)
     {
         if (string.IsNullOrEmpty(text))
             return text;

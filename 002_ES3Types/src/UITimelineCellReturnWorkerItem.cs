@@ -22,6 +22,8 @@ public class UITimelineCellReturnWorkerItem : MonoBehaviour
     public void ReflectWispState()
     {
         TlcWorkerState state = _item != null ? _item.TlcWispState : TlcWorkerState.NONE;
+        if (_imgWorker == null)
+            return;
 
         switch (state)
         {

@@ -49,7 +49,7 @@ public class WispiesHelpPopup : FunctionPopupBase
     public override void Show(System.Action callback = null)
     {
         _popupAnimator.Play("OpenPopup");
-        _fmTokenInfo.Set(InnManagerOnStage.Instance.FM_curToken, isInteractable: true);
+        _fmTokenInfo.Set(InnManagerOnStage.Instance.FM_curToken, isDirectly: true);
         FmWispieItemInfo[] fmWispieItemInfos = FM_StageManager.Instance.GetFmWispieItemInfos;
         // The loop runs over the shop data, so _shopItemList needs at least that many entries.
         // Each entry receives its index for buying.

@@ -81,15 +81,21 @@ public static class Localization
         }
     }
 
-    /// <summary>The current language's text for the key, or the key where there is none.</summary>
-    public static string Get(string key, bool warnIfMissing = false)
+    /// <summary>
+    /// The current language's text for the key, or the key where there is none. With
+    /// autoTransOnFail, a key with no text in the current language gives the text of the file's
+    /// first language instead, if it has one.
+    /// </summary>
+    public static string Get(string key, bool autoTransOnFail = false)
     {
         if (string.IsNullOrEmpty(key)) return key;
         string lang = language;
         if (s_Texts.TryGetValue(key, out var texts) && s_LanguageIndex >= 0 && s_LanguageIndex < texts.Length
             && !string.IsNullOrEmpty(texts[s_LanguageIndex]))
             return texts[s_LanguageIndex];
-        if (warnIfMissing) Debug.LogWarning("Localization key not found: '" + key + "' for language " + lang);
+        if (autoTransOnFail && texts != null && texts.Length > 0 && !string.IsNullOrEmpty(texts[0]))
+            return texts[0];
+        if (autoTransOnFail) Debug.LogWarning("Localization key not found: '" + key + "' for language " + lang);
         return key;
     }
 

@@ -34,12 +34,8 @@ namespace UnityEngine
         }
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static string version => "1.0";
-        public static string productName => "Game";
-        public static string companyName => "";
         public static RuntimePlatform platform =>
             OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;

@@ -42,27 +42,6 @@ namespace UnityEngine
         public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
         public static Color LerpUnclamped(Color x, Color y, float t) => new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-        public float maxColorComponent => MathF.Max(r, MathF.Max(g, b));
-
-        public static void RGBToHSV(Color c, out float H, out float S, out float V)
-        {
-            float max = MathF.Max(c.r, MathF.Max(c.g, c.b)), min = MathF.Min(c.r, MathF.Min(c.g, c.b)), d = max - min;
-            V = max; S = max > 0f ? d / max : 0f;
-            if (d <= 0f) { H = 0f; return; }
-            float h;
-            if (max == c.r) h = (c.g - c.b) / d + (c.g < c.b ? 6f : 0f);
-            else if (max == c.g) h = (c.b - c.r) / d + 2f;
-            else h = (c.r - c.g) / d + 4f;
-            H = h / 6f;
-        }
-        public static Color HSVToRGB(float H, float S, float V)
-        {
-            H = H - MathF.Floor(H);
-            float h = H * 6f; int i = (int)MathF.Floor(h) % 6; float f = h - MathF.Floor(h);
-            float p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
-            return i switch { 0 => new Color(V, t, p), 1 => new Color(q, V, p), 2 => new Color(p, V, t), 3 => new Color(p, q, V), 4 => new Color(t, p, V), _ => new Color(V, p, q) };
-        }
 
         public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
         public override bool Equals(object o) => o is Color c && Equals(c);

@@ -155,18 +155,23 @@ namespace UnityEngine
             if (v is Array arr)
             {
                 if (arr.Rank != 1) return false;
+                if (typeof(Delegate).IsAssignableFrom(t.GetElementType())) return false;
                 var na = Array.CreateInstance(t.GetElementType(), arr.Length);
                 map[v] = na;
                 for (int i = 0; i < arr.Length; i++)
-                    if (TryClone(arr.GetValue(i), map, stub, depth + 1, out var e)) na.SetValue(e, i);
+                {
+                    var item = arr.GetValue(i);
+                    na.SetValue(TryClone(item, map, stub, depth + 1, out var e) ? e : item, i);
+                }
                 result = na; return true;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
+                if (typeof(Delegate).IsAssignableFrom(t.GetGenericArguments()[0])) return false;
                 var nl = (IList)Activator.CreateInstance(t);
                 map[v] = nl;
                 foreach (var item in (IList)v)
-                    nl.Add(TryClone(item, map, stub, depth + 1, out var e) ? e : null);
+                    nl.Add(TryClone(item, map, stub, depth + 1, out var e) ? e : item);
                 result = nl; return true;
             }
             if (typeof(Delegate).IsAssignableFrom(t)) return false;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Quaternion (plain, for running the game's scripts without the engine).
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -42,7 +43,7 @@ namespace UnityEngine
             float m = MathF.Sqrt(Dot(q, q));
             return m < 1e-12f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
-        public Quaternion normalized => Normalize(this);
+        [JsonIgnore] public Quaternion normalized => Normalize(this);
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -56,7 +57,7 @@ namespace UnityEngine
             AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
-        public Vector3 eulerAngles
+        [JsonIgnore] public Vector3 eulerAngles
         {
             get
             {
@@ -86,80 +87,6 @@ namespace UnityEngine
         {
             float d = MathF.Min(MathF.Abs(Dot(Normalize(a), Normalize(b))), 1f);
             return d > 0.999999f ? 0f : MathF.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            var f = forward.normalized;
-            if (f.sqrMagnitude < 1e-10f) return identity;
-            var r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 1e-10f) r = Vector3.Cross(Mathf.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f);
-            r = r.normalized;
-            var u = Vector3.Cross(f, r);
-            // Columns r, u, f form the rotation matrix.
-            float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
-            float trace = m00 + m11 + m22;
-            Quaternion q;
-            if (trace > 0f)
-            {
-                float s = MathF.Sqrt(trace + 1f) * 2f;
-                q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-            }
-            else if (m00 > m11 && m00 > m22)
-            {
-                float s = MathF.Sqrt(1f + m00 - m11 - m22) * 2f;
-                q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-            }
-            else if (m11 > m22)
-            {
-                float s = MathF.Sqrt(1f + m11 - m00 - m22) * 2f;
-                q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-            }
-            else
-            {
-                float s = MathF.Sqrt(1f + m22 - m00 - m11) * 2f;
-                q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-            }
-            return Normalize(q);
-        }
-
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            var a = from.normalized; var b = to.normalized;
-            float d = Vector3.Dot(a, b);
-            if (d < -0.999999f)
-            {
-                var axis = Vector3.Cross(Vector3.right, a);
-                if (axis.sqrMagnitude < 1e-6f) axis = Vector3.Cross(Vector3.up, a);
-                return AngleAxis(180f, axis);
-            }
-            var c = Vector3.Cross(a, b);
-            return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-        }
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            a = Normalize(a); b = Normalize(b);
-            float d = Dot(a, b);
-            if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-            if (d > 0.9995f) return LerpUnclamped(a, b, t);
-            float th = MathF.Acos(d), s = MathF.Sin(th);
-            float wa = MathF.Sin((1f - t) * th) / s, wb = MathF.Sin(t * th) / s;
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-        }
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / angle));
         }
 
         public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);

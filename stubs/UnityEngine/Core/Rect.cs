@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Rect and Bounds (plain, for running the game's scripts without the engine).
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -14,8 +15,13 @@ namespace UnityEngine
         public float y { get => m_YMin; set => m_YMin = value; }
         public float width { get => m_Width; set => m_Width = value; }
         public float height { get => m_Height; set => m_Height = value; }
-        public Vector2 position { get => new Vector2(m_XMin, m_YMin); set { m_XMin = value.x; m_YMin = value.y; } }
-        public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
+        [JsonIgnore] public Vector2 position { get => new Vector2(m_XMin, m_YMin); set { m_XMin = value.x; m_YMin = value.y; } }
+        [JsonIgnore] public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
+        [JsonIgnore] public float xMin { get => m_XMin; set { float xmax = xMax; m_XMin = value; m_Width = xmax - m_XMin; } }
+        [JsonIgnore] public float yMin { get => m_YMin; set { float ymax = yMax; m_YMin = value; m_Height = ymax - m_YMin; } }
+        [JsonIgnore] public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
+        [JsonIgnore] public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
+
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
         public bool Equals(Rect o) => m_XMin.Equals(o.m_XMin) && m_YMin.Equals(o.m_YMin) && m_Width.Equals(o.m_Width) && m_Height.Equals(o.m_Height);
@@ -33,8 +39,8 @@ namespace UnityEngine
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 extents { get => m_Extents; set => m_Extents = value; }
         public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 min => m_Center - m_Extents;
-        public Vector3 max => m_Center + m_Extents;
+        [JsonIgnore] public Vector3 min => m_Center - m_Extents;
+        [JsonIgnore] public Vector3 max => m_Center + m_Extents;
 
         public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
         public static bool operator !=(Bounds a, Bounds b) => !(a == b);

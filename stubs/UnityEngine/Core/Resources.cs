@@ -18,7 +18,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => m_Text ??= DecodeText(m_Bytes);
         public byte[] bytes => m_Bytes;
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
 
         private static string DecodeText(byte[] b)
@@ -110,7 +109,6 @@ namespace UnityEngine
             return req;
         }
 
-        public static void UnloadAsset(Object assetToUnload) { }
 
         // A blank prefab: an object that runs nothing until instantiated, holding the component named like the path's last part.
         private static GameObject LoadPrefab(string path)

@@ -76,7 +76,6 @@ namespace UnityEngine.SceneManagement
                 foreach (var root in UnityHost.s_Roots.ToArray())
                     if (!root.m_Destroyed && !root.gameObject.m_DontDestroyOnLoad) UnityHost.DestroyNow(root.gameObject);
                 s_Active = scene;
-                Time.timeSinceLevelLoad = 0f;
             }
             sceneLoaded?.Invoke(scene, mode);
         }

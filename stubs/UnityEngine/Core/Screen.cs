@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public static int width => s_Width;
         public static int height => s_Height;
-        public static float dpi => 96f;
         public static FullScreenMode fullScreenMode { get => s_Mode; set => s_Mode = value; }
         public static bool fullScreen
         {

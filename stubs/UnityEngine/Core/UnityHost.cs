@@ -52,7 +52,6 @@ namespace UnityEngine
                 Time.unscaledDeltaTime = deltaTime;
                 Time.deltaTime = deltaTime * Time.timeScale;
                 Time.time += Time.deltaTime;
-                Time.timeSinceLevelLoad += Time.deltaTime;
                 Time.unscaledTime += deltaTime;
                 Time.realtimeSinceStartup += deltaTime;
 
@@ -65,15 +64,8 @@ namespace UnityEngine
                 while (fdt > 0f && s_FixedAccumulator >= fdt - 1e-6f)
                 {
                     s_FixedAccumulator -= fdt;
-                    Time.fixedTime += fdt;
-                    Time.fixedUnscaledTime += Time.timeScale > 0f ? fdt / Time.timeScale : fdt;
-                    Time.inFixedTimeStep = true;
-                    try
-                    {
-                        foreach (var mb in s_Behaviours.ToArray())
-                            if (Runs(mb) && mb.Msgs.FixedUpdate != null) Messages.Call(mb, mb.Msgs.FixedUpdate);
-                    }
-                    finally { Time.inFixedTimeStep = false; }
+                    foreach (var mb in s_Behaviours.ToArray())
+                        if (Runs(mb) && mb.Msgs.FixedUpdate != null) Messages.Call(mb, mb.Msgs.FixedUpdate);
                 }
 
                 RunPendingStarts();

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Vector4 (plain, for running the game's scripts without the engine).
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -20,9 +21,9 @@ namespace UnityEngine
             set { switch (i) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException(); } }
         }
 
-        public float sqrMagnitude => x * x + y * y + z * z + w * w;
-        public float magnitude => MathF.Sqrt(sqrMagnitude);
-        public Vector4 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
+        [JsonIgnore] public float sqrMagnitude => x * x + y * y + z * z + w * w;
+        [JsonIgnore] public float magnitude => MathF.Sqrt(sqrMagnitude);
+        [JsonIgnore] public Vector4 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
         public void Set(float nx, float ny, float nz, float nw) { x = nx; y = ny; z = nz; w = nw; }
 
         public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);

@@ -127,8 +127,8 @@ namespace UnityEngine.InputSystem
             m_Pressed = true;
             m_PressFrame = InputControl.EventFrame;
             (m_Control as ButtonControl)?.Set(true);
-            started?.Invoke(new CallbackContext(this, InputActionPhase.Started, m_Control, m_Value));
-            performed?.Invoke(new CallbackContext(this, InputActionPhase.Performed, m_Control, m_Value));
+            Fire(started, new CallbackContext(this, InputActionPhase.Started, m_Control, m_Value));
+            Fire(performed, new CallbackContext(this, InputActionPhase.Performed, m_Control, m_Value));
         }
 
         /// <summary>Stand-in only: releases a pressed action (canceled fires, the value reads as default).</summary>
@@ -138,7 +138,18 @@ namespace UnityEngine.InputSystem
             m_Pressed = false;
             m_ReleaseFrame = InputControl.EventFrame;
             (m_Control as ButtonControl)?.Set(false);
-            canceled?.Invoke(new CallbackContext(this, InputActionPhase.Canceled, m_Control, null));
+            Fire(canceled, new CallbackContext(this, InputActionPhase.Canceled, m_Control, null));
+        }
+
+        /// <summary>As the Input System does, an exception in one callback is logged (and kept in UnityHost.Exceptions) and the others still run.</summary>
+        private static void Fire(Action<CallbackContext> handlers, CallbackContext context)
+        {
+            if (handlers == null) return;
+            foreach (Action<CallbackContext> h in handlers.GetInvocationList())
+            {
+                try { h(context); }
+                catch (Exception e) { UnityHost.ReportException(e); }
+            }
         }
 
         // ------------------------------------------------
@@ -290,7 +301,7 @@ namespace UnityEngine.InputSystem
         }
     }
 
-    /// <summary>The player's input: its actions are the game's (from the input actions file) and are enabled while it is.</summary>
+    /// <summary>The player's input: its actions are the game's (from the input actions file), enabled.</summary>
     public class PlayerInput : MonoBehaviour
     {
         private static readonly List<PlayerInput> s_All = new List<PlayerInput>();
@@ -323,16 +334,13 @@ namespace UnityEngine.InputSystem
         /// <summary>The first control scheme of the actions until the host switches.</summary>
         public string currentControlScheme => m_Scheme ??= actions.controlSchemeNames.FirstOrDefault();
 
-        public event Action<PlayerInput> onControlsChanged;
-
-        /// <summary>Switches scheme (e.g. "Gamepad"); on a change, sends OnControlsChanged to the object's scripts and raises onControlsChanged.</summary>
+        /// <summary>Switches scheme (e.g. "Gamepad"); on a change, sends OnControlsChanged to the object's scripts.</summary>
         public bool SwitchCurrentControlScheme(string controlScheme, params InputDevice[] devices)
         {
             if (!actions.controlSchemeNames.Contains(controlScheme)) return false;
             if (currentControlScheme == controlScheme) return true;
             m_Scheme = controlScheme;
             SendControlsChanged();
-            onControlsChanged?.Invoke(this);
             return true;
         }
 
@@ -346,7 +354,8 @@ namespace UnityEngine.InputSystem
                 {
                     var m = t.GetMethod("OnControlsChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, new[] { typeof(PlayerInput) }, null);
                     if (m == null) continue;
-                    m.Invoke(mb, new object[] { this });
+                    try { m.Invoke(mb, new object[] { this }); }
+                    catch (System.Reflection.TargetInvocationException e) { UnityHost.ReportException(e.InnerException ?? e); }
                     break;
                 }
             }

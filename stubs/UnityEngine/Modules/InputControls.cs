@@ -27,7 +27,6 @@ namespace UnityEngine.InputSystem
     {
         private readonly Dictionary<string, InputControl> m_Controls = new Dictionary<string, InputControl>(StringComparer.OrdinalIgnoreCase);
 
-        internal string layout => GetType().Name;
         /// <summary>The device's control of that name (buttons and keys are made on first use).</summary>
         internal InputControl Control(string controlName)
         {
@@ -39,7 +38,7 @@ namespace UnityEngine.InputSystem
             return c;
         }
 
-        protected T Add<T>(string controlName) where T : InputControl, new()
+        private protected T Add<T>(string controlName) where T : InputControl, new()
         {
             var c = new T { name = controlName, device = this };
             m_Controls[controlName] = c;

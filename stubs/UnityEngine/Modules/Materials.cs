@@ -13,8 +13,6 @@ namespace UnityEngine
             if (!s_Ids.TryGetValue(name, out int id)) { id = s_Ids.Count + 1; s_Ids[name] = id; }
             return id;
         }
-
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     /// <summary>Property values by id; shared by Material and MaterialPropertyBlock.</summary>

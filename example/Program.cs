@@ -6,6 +6,7 @@
 //   call Type.Method [args]  call a public method of the live object of that type (what an NGUI button calls)
 //   action Map/Action        perform an input action of the game's input actions
 //   click Name               click the NGUI button of the active object with that name
+//   show Type.member         print a field or property of the live object of that type
 //   quit                     end the run
 using System;
 using System.Linq;
@@ -34,6 +35,7 @@ static class Program
                     case "call": Call(words[1], words.Skip(2).ToArray()); Run(1); break;
                     case "action": Perform(words[1]); Run(1); break;
                     case "click": Click(words[1]); Run(1); break;
+                    case "show": Show(words[1]); break;
                     case "quit": return 0;
                     default: Console.WriteLine("unknown command: " + words[0]); break;
                 }
@@ -47,8 +49,7 @@ static class Program
     // animation event that calls LogoScene.OnFinish; the host plays that part.
     static void Boot()
     {
-        var managers = UnityHost.AddSceneObject<Managers>("Managers");
-        BootScene.Fill(managers);
+        BootScene.Make();
         var logo = UnityHost.AddSceneObject<LogoScene>("LogoScene");
         Run(120);
         logo.OnFinish();
@@ -80,6 +81,30 @@ static class Program
         var values = parameters.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         object instance = method.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no live " + type.Name);
         method.Invoke(instance, values);
+    }
+
+    // Type.member[.member...]: a field or property of the live object of that type, and on through what it holds.
+    static void Show(string target)
+    {
+        var path = target.Split('.');
+        int start = 1;
+        Type type = null;
+        for (; start < path.Length && type == null; start++)
+            type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(string.Join(".", path.Take(start)))).FirstOrDefault(t => t != null);
+        start--;
+        if (type == null) throw new ArgumentException("no type in " + target);
+        object value = null;
+        for (int i = start; i < path.Length; i++)
+        {
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+            var member = type.GetMember(path[i], all).FirstOrDefault() ?? throw new ArgumentException("no member " + path[i]);
+            bool isStatic = member is FieldInfo f ? f.IsStatic : ((PropertyInfo)member).GetMethod.IsStatic;
+            if (i == start && !isStatic) value = UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no live " + type.Name);
+            value = member is FieldInfo field ? field.GetValue(value) : ((PropertyInfo)member).GetValue(value);
+            if (value == null) break;
+            type = value.GetType();
+        }
+        Console.WriteLine(target + " = " + (value ?? "null"));
     }
 
     static object Parse(string text, Type type) =>

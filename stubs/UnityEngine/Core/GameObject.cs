@@ -66,7 +66,11 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
-            if (m_BlankDepth >= 0) Placeholders.Fill(c, this, m_BlankDepth);
+            if (m_BlankDepth >= 0)
+            {
+                Placeholders.Fill(c, this, m_BlankDepth);
+                UnityHost.RaiseBlankComponentAdded(c);
+            }
             if (c is MonoBehaviour mb)
             {
                 if (IsLive) UnityHost.s_Behaviours.Add(mb);

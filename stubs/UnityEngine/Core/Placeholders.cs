@@ -9,7 +9,10 @@ namespace UnityEngine
 {
     internal static class Placeholders
     {
-        internal const int MaxDepth = 4;
+        internal const int MaxDepth = 8;
+        // Blank art lists a few entries in an array or list of engine objects that a prefab or scene would fill in (the
+        // game's two camps and its handful of tiers, grades and slots fit): this many, down to this depth.
+        internal const int BlankListLength = 4, BlankListDepth = 3;
 
         // Once, when a component is added to a blank prefab/scene object (depth = how deep that object is among placeholders).
         internal static void Fill(Component c, GameObject owner, int depth)
@@ -29,7 +32,9 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!SerializationRules.IsSerializedField(f)) continue;
-                    if (f.GetValue(target) != null) continue;
+                    // Unity's serializer replaces what a field initializer put there, so an empty list is filled too.
+                    var current = f.GetValue(target);
+                    if (current != null && !(current is ICollection { Count: 0 })) continue;
                     object ph;
                     try { ph = Make(f.FieldType, f.Name, owner, depth); }
                     catch (Exception e) { Debug.LogWarning("No placeholder for " + t.Name + "." + f.Name + ": " + e.Message); ph = null; }
@@ -41,8 +46,20 @@ namespace UnityEngine
         private static object Make(Type ft, string fieldName, GameObject owner, int depth)
         {
             if (ft == typeof(string)) return "";
-            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
-            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            var element = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+            if (element == null) { }
+            else if (owner == null || depth > BlankListDepth || !typeof(Object).IsAssignableFrom(element) || element.IsAbstract)
+                return ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft);
+            else
+            {
+                var list = ft.IsArray ? Array.CreateInstance(element, BlankListLength) : (IList)Activator.CreateInstance(ft);
+                for (int i = 0; i < BlankListLength; i++)
+                {
+                    var entry = Make(element, fieldName + i, owner, depth);
+                    if (ft.IsArray) list[i] = entry; else list.Add(entry);
+                }
+                return list;
+            }
             if (ft.IsAbstract) return null;
             if (owner == null && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) return null;
             if (ft == typeof(GameObject)) return depth < MaxDepth ? NewChild(owner, fieldName, depth + 1) : null;
@@ -74,7 +91,7 @@ namespace UnityEngine
             return null;
         }
 
-        private static GameObject NewChild(GameObject owner, string name, int depth)
+        internal static GameObject NewChild(GameObject owner, string name, int depth)
         {
             var g = new GameObject(name, true) { m_BlankDepth = depth };
             g.m_IsAsset = false;

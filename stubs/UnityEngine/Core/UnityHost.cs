@@ -113,6 +113,21 @@ namespace UnityEngine
             return c;
         }
 
+        /// <summary>
+        /// Raised when a component is added to a blank prefab or scene object (after its placeholders), so the host can
+        /// add what the prefab or scene file would hold beside it.
+        /// </summary>
+        public static event Action<Component> BlankComponentAdded;
+
+        internal static void RaiseBlankComponentAdded(Component c) => BlankComponentAdded?.Invoke(c);
+
+        /// <summary>
+        /// Adds a blank child to a prefab or scene object, as the prefab or scene file would hold it (for the host's
+        /// part of what those files contain); components added to it get blank placeholders too.
+        /// </summary>
+        public static GameObject AddBlankChild(GameObject parent, string name) =>
+            Placeholders.NewChild(parent, name, Math.Max(parent.m_BlankDepth, 0) + 1);
+
         // ---------------------------------------------------------------- registry and hierarchy
 
         internal static void Register(GameObject go)

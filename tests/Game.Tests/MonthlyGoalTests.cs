@@ -1,0 +1,95 @@
+using Xunit;
+
+/// <summary>
+/// The monthly goals of a theme (theme 1: MG_001 and MG_003 count visitors, 10/15/20 and 20/25/30 by
+/// difficulty; MG_002 counts rare visitors) and the theme rank they give (B 1, A 2, S 3 successes).
+/// </summary>
+public class MonthlyGoalTests : GameTest
+{
+    static ThemeInfo Theme => RecordDataManager.Instance.CurThemeInfo;
+    static MonthlyGoal Goal(int uid) => Theme.CurMonGoals.Find(x => x.UID == uid);
+
+    // Puts a goal where a day's autosave would have it: open, with this verdict and visitor count.
+    static MonthlyGoal Restore(int uid, MgCondState condState, string count)
+    {
+        MonthlyGoal goal = Goal(uid);
+        goal.InitByQuickLoad(new SaveInfo_MonthlyGoal
+        {
+            uid = uid, mgState = (byte)MgState.IN_PROGRESS, mgCondState = (byte)condState, mgCond_curValue = count,
+        });
+        return goal;
+    }
+
+    [Fact]
+    public void ANewThemeHasItsTableGoalsOpenAndUndecided()
+    {
+        RecordDataManager.Instance.InitNewGame();
+        Assert.Equal(new[] { 600001, 600002, 600003 }, Theme.CurMonGoals.ConvertAll(x => x.UID));
+        Assert.All(Theme.CurMonGoals, g =>
+        {
+            Assert.Equal(MgState.IN_PROGRESS, g.State);
+            Assert.Equal(MgCondState.NOT_YET, g.MgCondState);
+            Assert.IsType<MgCondition_Visit>(g.CheckAction);
+        });
+        Assert.Equal("0/10", Goal(600001).CheckAction.RefStrForProgressInfo);
+    }
+
+    [Fact]
+    public void AVisitGoalSucceedsExactlyAtTheCriterionOfTheCurrentDifficulty()
+    {
+        RecordDataManager.Instance.InitNewGame();
+
+        MonthlyGoal goal = Restore(600001, MgCondState.NOT_YET, "9");
+        goal.ReloadByChangeDifficulty(DifficultyType.EASY);
+        Assert.Equal(MgCondState.NOT_YET, goal.MgCondState);
+
+        goal = Restore(600001, MgCondState.NOT_YET, "10");
+        goal.ReloadByChangeDifficulty(DifficultyType.EASY);
+        Assert.Equal(MgCondState.SUCCESS, goal.MgCondState);
+
+        // A harder month asks for 15: the same count is no longer enough.
+        goal.ReloadByChangeDifficulty(DifficultyType.NORMAL);
+        Assert.Equal(MgCondState.NOT_YET, goal.MgCondState);
+        Assert.Equal("10/15", goal.CheckAction.RefStrForProgressInfo);
+    }
+
+    [Fact]
+    public void AtTheMonthsEndAnUnreachedGoalFailsAndAJudgedGoalNoLongerChanges()
+    {
+        RecordDataManager.Instance.InitNewGame();
+        MonthlyGoal reached = Restore(600001, MgCondState.SUCCESS, "10");
+        MonthlyGoal pending = Restore(600003, MgCondState.NOT_YET, "19");
+
+        reached.FinalJudge();
+        pending.FinalJudge();
+        Assert.Equal(MgCondState.SUCCESS, reached.MgCondState);
+        Assert.Equal(MgCondState.FAILED, pending.MgCondState);
+        Assert.Equal(MgState.DONE, pending.State);
+
+        // Neither an easier difficulty nor later events reopen a judged goal.
+        pending.ReloadByChangeDifficulty(DifficultyType.EASY);
+        pending.CheckGoal(null, "");
+        Assert.Equal(MgCondState.FAILED, pending.MgCondState);
+    }
+
+    [Fact]
+    public void TheThemeSettlesAfterItsFourthWeekWithTheRankItsSuccessesEarn()
+    {
+        RecordDataManager.Instance.InitNewGame();
+        Restore(600001, MgCondState.SUCCESS, "10");
+        Restore(600002, MgCondState.SUCCESS, "1");
+        Restore(600003, MgCondState.NOT_YET, "3");
+        Assert.Equal(WeekProgress.WEEK1, Theme.CurWeekProgress);
+
+        for (int week = 1; week < 4; week++) Theme.UpdateInfoWhenClearStage();
+        Assert.Equal(4, Theme.WeeklyNum);
+        Assert.Equal(MgState.IN_PROGRESS, Goal(600003).State);
+
+        Theme.UpdateInfoWhenClearStage();
+        Assert.Equal(WeekProgress.DONE, Theme.CurWeekProgress);
+        Assert.Equal(4, Theme.WeeklyNum);
+        Assert.All(Theme.CurMonGoals, g => Assert.Equal(MgState.DONE, g.State));
+        Assert.Equal(MgCondState.FAILED, Goal(600003).MgCondState);
+        Assert.Equal(ThemeRank.RANK_A, Theme.ThemeRank);
+    }
+}

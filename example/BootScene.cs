@@ -4,22 +4,31 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using AkilliMum.SRP.D2WeatherEffects.URP;
+using Febucci.UI;
+using Spine.Unity;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
+using Zenvelin.UGUIComponentsForSettings;
 
 public static class BootScene
 {
-    // The root objects of each scene, by scene name; every scene has the view, popup, field and room layers.
+    // The root objects of each scene, by scene name; every scene has the interface root and the view, popup, field and
+    // room layers.
     static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]>
     {
+        ["InnGame"] = new[] { typeof(StageManager), typeof(InnManagerOnStage), typeof(UISkillTilePool), typeof(ArrivalCharThumbManager) },
     };
 
-    // Prefabs whose file is named otherwise than the script they hold.
+    // Prefabs whose file is named otherwise than the script they hold (by path, or by folder where it ends in '/').
     static readonly (string path, Type script)[] prefabScripts =
     {
         ("Prefabs/UI/Popups/Rulebook", typeof(UIRulebook)),
         ("Prefabs/UI/Popups/CollectionPopup", typeof(UICollectionPopup)),
+        ("Prefabs/UI/Popups/SettingsPopup", typeof(UILanguageControlDropdown)),
         ("Prefabs/UI/Popups/CommonDifficultyPopup", typeof(DifficultyPopup)),
         ("Prefabs/UI/Popups/CommonNoticePopup", typeof(NoticePopup)),
         ("Prefabs/UI/Popups/CommonOkCancelPopup", typeof(OkCancelPopup)),
@@ -33,24 +42,144 @@ public static class BootScene
         ("Prefabs/Effects/VfxFreezingOnStage", typeof(CFX_AutoDestructShuriken)),
         ("Prefabs/Effects/VfxUnitDeathOnStage", typeof(CFX_AutoDestructShuriken)),
         ("Prefabs/Effects/VfxUnitDeath", typeof(CFX_AutoDestructShuriken)),
-        ("Prefabs/Models/ModelBase", typeof(Spine.Unity.SkeletonAnimation)),
+        ("Prefabs/Models/ModelBase", typeof(SkeletonAnimation)),
+        ("Prefabs/InnBoardTiles/", typeof(UIBoardTileGroup)),
     };
 
     // How many entries a prefab's serialized arrays and lists hold where the stand-in's few blank ones don't fit the code.
     static readonly (string path, string field, int count)[] prefabEntries =
     {
         ("Prefabs/UI/Views/TitleView", "TitleView._snsButtons", 7),
+        ("Prefabs/UI/Views/CollectionView", "UICollectionPopup._tabButtons", 6),
+        ("Prefabs/UI/Popups/CollectionPopup", "UICollectionPopup._tabButtons", 6),
         ("Prefabs/UI/Popups/DialoguePortraitPopup", "DialoguePortraitPopup.simpleComments", 1),
         ("Prefabs/UI/Views/InnLobbyView", "UIMGoalStickerList._objLineRanks", 3),
-        // Each camp's board: one room space and one facility space, at positions 0 and 1.
-        ("Prefabs/UI/Views/InnLobbyView", "InnLobbyTileGroup._arrayRoomTiles", 1),
-        ("Prefabs/UI/Views/InnLobbyView", "InnLobbyTileGroup._arrayfacilTiles", 1),
     };
 
-    // Scripts that the prefabs always hold beside another script.
+    // Scripts that the prefabs hold beside another script, where that script takes it with GetComponent.
     static readonly (Type script, Type companion)[] companions =
     {
+        (typeof(CameraControl), typeof(SpringPosition)),
+        (typeof(CameraControl), typeof(TweenPosition)),
+        (typeof(CharacterForCheckout), typeof(EventTrigger)),
+        (typeof(CharacterForCheckout), typeof(SkeletonAnimation)),
+        (typeof(CharacterForTodayLog), typeof(EventTrigger)),
+        (typeof(CharacterForTodayLog), typeof(SkeletonAnimation)),
+        (typeof(CloudFlowEffect), typeof(SpriteRenderer)),
+        (typeof(CommonDIButton), typeof(TweenScale)),
+        (typeof(DialogueCommentSimple), typeof(TweenScale)),
+        (typeof(InnButton), typeof(EventTrigger)),
+        (typeof(InnManagerOnStage), typeof(InnAnimationController)),
+        (typeof(SkillEffectIcon), typeof(TweenScale)),
+        (typeof(SkillInfoTile), typeof(SkillTile)),
+        (typeof(SkillSlotInputHandler), typeof(SkillInfoType)),
+        (typeof(UIAtticIndicator), typeof(TweenScale)),
+        (typeof(UIBattleSkillCard), typeof(UIKeyNavigationIfNotDialogue)),
+        (typeof(UIBoardTile), typeof(UIButton)),
         (typeof(UIBoardTile), typeof(UIKeyNavigationToClick)),
+        (typeof(UICameraControl), typeof(Camera)),
+        (typeof(UICampStatusFame), typeof(UIShowToolip)),
+        (typeof(UICampStatusIncome), typeof(TweenRestartOnEnable)),
+        (typeof(UICampStatusIncome), typeof(UIWidget)),
+        (typeof(UIExecuteOnUpdate), typeof(UIWidget)),
+        (typeof(UIInnSupEffectIcon), typeof(TweenScale)),
+        (typeof(UIKeyInfo), typeof(UIWidget)),
+        (typeof(UIKeyNavigationToClick), typeof(UIButton)),
+        (typeof(UILabelFlowPanel), typeof(UIPanel)),
+        (typeof(UILanguageControl), typeof(BoxCollider)),
+        (typeof(UILanguageControlDropdown), typeof(DropDownUGUI)),
+        (typeof(UIMoveSkillCard), typeof(UIKeyNavigationIfNotDialogue)),
+        (typeof(UIScrollviewScrollByGamepad), typeof(UIScrollView)),
+        (typeof(UIStatusExp), typeof(TweenPosition)),
+        (typeof(UITMPLocalize), typeof(TMP_Text)),
+        (typeof(UITimelineCellReturnWorkerItem), typeof(TimelineCellReturnWorkerItem)),
+        (typeof(UITokenInfo), typeof(TweenPosition)),
+        (typeof(UIWorkerToken), typeof(TweenScale)),
+    };
+
+    // Scripts that the prefabs hold on an object that another script's field points to, where that script takes
+    // them with GetComponent.
+    static readonly (Type script, string field, Type companion)[] fieldCompanions =
+    {
+        (typeof(ArrivalIndicator), "pointSprite", typeof(Collider2D)),
+        (typeof(ArrivalIndicator), "pointSprite", typeof(EventTrigger)),
+        (typeof(ArrivalIndicator), "pointSprite", typeof(TweenScale)),
+        (typeof(BattleWindow), "objDoubtVar", typeof(UIShowToolip)),
+        (typeof(CharacterHUD), "unitStatusInfo", typeof(UISprite)),
+        (typeof(CharacterInfoToolTip), "charHudIndicator", typeof(UIShowToolip)),
+        (typeof(DialogueCommentSimple), "imgArrow", typeof(TweenPosition)),
+        (typeof(DialogueCommentSimple), "labelComment", typeof(TweenAlpha)),
+        (typeof(DialoguePortraitAnimation), "NPCPortrait", typeof(MeshRenderer)),
+        (typeof(DialoguePortraitPopup), "_textComment", typeof(TypewriterByCharacter)),
+        (typeof(DialoguePortraitPopup), "dialogueContainer", typeof(UIPanel)),
+        (typeof(FreeModeView), "_btn_continue", typeof(UIButtonCallbackController)),
+        (typeof(FreeModeView), "_btn_start", typeof(UIButtonCallbackController)),
+        (typeof(HappeningNoticePopup), "_cardScrollView", typeof(UIPanel)),
+        (typeof(MGoalInfoPopup), "_mGoalPopupBase", typeof(TweenPosition)),
+        (typeof(PowerComparisonGauge), "_thumb_varBox", typeof(UI2DSprite)),
+        (typeof(QuestInfoPopup), "_hpnCard", typeof(TweenPosition)),
+        (typeof(QuestInfoPopup), "_hpnCard", typeof(TweenScale)),
+        (typeof(QuestInfoPopup), "_questCard", typeof(TweenPosition)),
+        (typeof(QuestInfoPopup), "_questCard", typeof(TweenScale)),
+        (typeof(TitleView), "_continueGame", typeof(UIButtonTitleMenu)),
+        (typeof(TitleView), "_loadGame", typeof(UIButtonTitleMenu)),
+        (typeof(TitleView), "_newGame", typeof(UIButtonTitleMenu)),
+        (typeof(TitleView), "titleMenuSet", typeof(UIWidget)),
+        (typeof(UIButtonControlOnExtras), "_targetObject", typeof(Renderer)),
+        (typeof(UISkillCardList), "moveSkillCardObj", typeof(UIMoveSkillCard)),
+        (typeof(UISkillCardList), "battleSkillCardObj", typeof(UIBattleSkillCard)),
+        (typeof(BoardTileDetailCard), "_refHpnCard", typeof(UIHappeningCard)),
+        (typeof(UICampStatusFame), "_effectRefreshGauge", typeof(UITweener)),
+        (typeof(UICampStatusInfo), "damageBg", typeof(TweenAlpha)),
+        (typeof(UICampStatusInfo), "lab_doubt", typeof(UIShowToolip)),
+        (typeof(UICampStatusInfo), "lab_doubt_var", typeof(TweenAlpha)),
+        (typeof(UICharacterThumbForCapInfo), "_objSuiteIcon", typeof(TweenScale)),
+        (typeof(UICharacterThumbForCapInfo), "_objSuiteIcon", typeof(UISprite)),
+        (typeof(UICollectionAdvThumbItem), "_thumbRoot", typeof(TweenScale)),
+        (typeof(UICollectionAdventurers), "_containerRight", typeof(TweenAlpha)),
+        (typeof(UICollectionDialogues), "_containerRight", typeof(TweenAlpha)),
+        (typeof(UIDiagCommentBalloon), "_textComment", typeof(TypewriterByCharacter)),
+        (typeof(UIDialogueImageLoader), "_uiSprite", typeof(TweenAlpha)),
+        (typeof(UIEventCountInfo), "_imgIcon", typeof(UIShowToolip)),
+        (typeof(UIEventCountInfo), "_imgIconGroupB", typeof(UIShowToolip)),
+        (typeof(UIExecuteButton), "_btnLabel", typeof(UILocalize)),
+        (typeof(UIFameTierPlate), "_labelTitle", typeof(UILocalize)),
+        (typeof(UIHappeningCard), "hpnCardButton", typeof(UIKeyNavigation)),
+        (typeof(UIInnBoardFameTier), "gaugeFame", typeof(UIShowToolip)),
+        (typeof(UIInnSupEffectIcon), "_iconImg", typeof(UIShowToolip)),
+        (typeof(UIQuestCard), "_animCardRoot", typeof(TweenScale)),
+        (typeof(UIQuestCard), "questCardButton", typeof(UISprite)),
+        (typeof(UISkillCardList), "saraSkillGrid", typeof(TweenRestartOnEnable)),
+        (typeof(UISkillTile), "_btnDelete", typeof(UIKeyNavigationOnDeleteBtn)),
+        (typeof(UISkillTile), "_btnSetup", typeof(UIKeyNavigation)),
+        (typeof(UIStatusExp), "expIcon", typeof(UIShowToolip)),
+        (typeof(UIStatusExp), "lab_expVariable", typeof(TweenAlpha)),
+        (typeof(UIStatusGold), "_varGoldText", typeof(TweenAlpha)),
+        (typeof(UISubTabButton), "_labelTitle", typeof(UILocalize)),
+        (typeof(WeatherEffect), "_mainCamera", typeof(CameraControl)),
+        (typeof(WeatherEffect), "_mainCamera", typeof(D2FogsSprite)),
+        (typeof(WeatherEffect), "_mainCamera", typeof(D2SnowsSprite)),
+        (typeof(WeatherEffect), "lighteningObj", typeof(TweenAlpha)),
+    };
+
+    // Objects that a script's field points to and that the prefabs save inactive (popups shown only for a moment).
+    static readonly (Type script, string field)[] inactiveFields =
+    {
+        (typeof(UIStatusExp), "lab_expVariable"),
+    };
+
+    // Children that a prefab lays out under the object of a script's field ("Script.field"), each holding a script.
+    static readonly (string path, string field, Type script, int count)[] prefabChildren =
+    {
+        ("Prefabs/UI/Views/CollectionView", "UICollectionAdventurers._gridList", typeof(UICollectionAdvThumbItem), 12),
+        ("Prefabs/UI/Popups/CollectionPopup", "UICollectionAdventurers._gridList", typeof(UICollectionAdvThumbItem), 12),
+    };
+
+    // Objects that a prefab holds inactive until the code shows them: what a script's field ("Script.field") refers to.
+    static readonly (string path, string field)[] prefabInactive =
+    {
+        ("Prefabs/UI/Views/CollectionView", "UICollectionGallery._eventCG"),
+        ("Prefabs/UI/Popups/CollectionPopup", "UICollectionGallery._eventCG"),
     };
 
     // The boot scene: the main camera and the Managers object (with its PlayerInput, the sound manager and one
@@ -63,10 +192,25 @@ public static class BootScene
         {
             hooked = true;
             SceneManager.sceneLoaded += (scene, mode) => FillScene(scene.name);
+            UnityHost.BlankPrefabLoaded += (path, prefab) =>
+            {
+                foreach (var (prefix, script) in prefabScripts)
+                    if (path.StartsWith(prefix) && prefab.GetComponent(script) == null) prefab.AddComponent(script);
+            };
             UnityHost.BlankComponentAdded += component =>
             {
+                if (component is TileMap map) LayTiles(map);
+                if (component is InnLobbyTileGroup || component is UIInnBoard || component is TodayLogBoardTilesByCamp) LayBoard(component);
                 foreach (var (script, companion) in companions)
                     if (script.IsInstanceOfType(component) && component.GetComponent(companion) == null) component.gameObject.AddComponent(companion);
+                foreach (var (script, field) in inactiveFields)
+                    if (script.IsInstanceOfType(component)) ((Component)Get(component, field)).gameObject.SetActive(false);
+                foreach (var (script, field, companion) in fieldCompanions)
+                {
+                    if (!script.IsInstanceOfType(component)) continue;
+                    var target = Get(component, field) switch { Component c => c.gameObject, GameObject g => g, _ => null };
+                    if (target != null && target.GetComponent(companion) == null) target.AddComponent(companion);
+                }
             };
         }
         PreparePrefabs();
@@ -85,27 +229,73 @@ public static class BootScene
 
     static void FillScene(string name)
     {
-        UnityHost.AddSceneObject<Camera>("Main Camera").gameObject.tag = "MainCamera";
-        foreach (var layer in new[] { typeof(ViewLayer), typeof(PopupLayer), typeof(FieldLayer), typeof(RoomLayer) })
+        var camera = UnityHost.AddSceneObject<Camera>("Main Camera");
+        camera.gameObject.tag = "MainCamera";
+        if (name == "InnGame") camera.gameObject.AddComponent<CameraControl>();
+        foreach (var layer in new[] { typeof(UIRoot), typeof(ViewLayer), typeof(PopupLayer), typeof(FieldLayer), typeof(RoomLayer) })
             UnityHost.AddSceneObject(layer);
         if (sceneObjects.TryGetValue(name, out var types))
             foreach (var type in types) UnityHost.AddSceneObject(type);
     }
 
+    // The stage's roads, as the stage scene lays them out for each camp: three lanes from the spawn row up to a
+    // crossroad, where a guest with enough fame turns in to the inn's entrance and the rest go past and away.
+    const int CrossroadRow = 10, GoAwayRow = 11, EnterRow = 12;
+
+    static void LayTiles(TileMap map)
+    {
+        foreach (var camp in new[] { CampType.MOUNTAIN, CampType.SEASIDE })
+            for (int row = 0; row <= EnterRow; row++)
+                for (int lane = 0; lane < 3; lane++)
+                {
+                    var tile = UnityHost.AddBlankChild(map.gameObject, $"Tile_{camp}_{row}_{lane}").AddComponent<Tile>();
+                    tile.camp = camp;
+                    tile.tilePos = new TileIndex(row, lane);
+                    tile.type = row == 0 ? TileType.Spawn : row < CrossroadRow ? TileType.Normal : row == CrossroadRow ? TileType.Crossroad
+                        : row == GoAwayRow ? TileType.GoAway : TileType.Enter;
+                    tile.nextRow1 = row == CrossroadRow ? GoAwayRow : row + 1;
+                    tile.nextRow2 = EnterRow;
+                    tile.transform.localPosition = new Vector3((camp == CampType.MOUNTAIN ? -1 : 1) * (2 + lane), row, 0);
+                }
+    }
+
+    // A camp's inn board: six facility spaces (positions 0 to 5), then seven room spaces (6 to 12).
+    const int FacilSpaces = 6, RoomSpaces = 7;
+
+    static void LayBoard(Component board)
+    {
+        bool slots = board is TodayLogBoardTilesByCamp;
+        foreach (var (field, first, count) in slots
+            ? new[] { ("_facilTileSlots", 0, FacilSpaces), ("_roomTileSlots", FacilSpaces, RoomSpaces) }
+            : new[] { ("_arrayfacilTiles", 0, FacilSpaces), ("_arrayRoomTiles", FacilSpaces, RoomSpaces) })
+        {
+            var tiles = new UIBoardTile[count];
+            var objects = new List<GameObject>();
+            for (int i = 0; i < count; i++)
+            {
+                var child = UnityHost.AddBlankChild(board.gameObject, field + i);
+                objects.Add(child);
+                if (slots) continue;
+                tiles[i] = child.AddComponent<UIBoardTile>();
+                Set(tiles[i], "_posIndex", first + i);
+            }
+            Set(board, field, slots ? objects : tiles);
+        }
+    }
+
     static void PreparePrefabs()
     {
-        foreach (var (path, script) in prefabScripts) Resources.Load<GameObject>(path).AddComponent(script);
         foreach (var (path, field, count) in prefabEntries) Entries(path, field, count);
-        foreach (var board in Resources.Load<GameObject>("Prefabs/UI/Views/InnLobbyView").GetComponentsInChildren<InnLobbyTileGroup>(true))
-            Set(((UIBoardTile[])Get(board, "_arrayfacilTiles"))[0], "_posIndex", 1);
+        foreach (var (path, field, script, count) in prefabChildren)
+            foreach (var target in FieldObjects(path, field))
+                for (int i = 0; i < count; i++) UnityHost.AddBlankChild(target, script.Name + i).AddComponent(script);
+        foreach (var (path, field) in prefabInactive)
+            foreach (var target in FieldObjects(path, field)) target.SetActive(false);
         // The title's social buttons: SetSnsButtons reaches the seventh.
         var title = Resources.Load<GameObject>("Prefabs/UI/Views/TitleView").GetComponent<TitleView>();
-        title.titleMenuSet.AddComponent<UIWidget>();
         // The build info label sits in a box of its own, which the title hides by build.
         var demoLabel = (Component)Get(title, "_demoLabel");
         demoLabel.transform.SetParent(UnityHost.AddBlankChild(title.gameObject, "BuildInfo").transform);
-        foreach (var entry in new[] { "_newGame", "_loadGame", "_continueGame" })
-            ((Component)Get(title, entry)).gameObject.AddComponent<UIButtonTitleMenu>();
         for (var view = ViewType.Theme01PrologueView; view <= ViewType.Theme12PrologueView; view++) OneHub(view.ToString());
     }
 
@@ -136,6 +326,15 @@ public static class BootScene
             }
             info.SetValue(script, list);
         }
+    }
+
+    // The objects that a script's field ("Script.field", a script in the prefab's tree) refers to.
+    static IEnumerable<GameObject> FieldObjects(string prefab, string scriptField)
+    {
+        var names = scriptField.Split('.');
+        foreach (var owner in Resources.Load<GameObject>(prefab).GetComponentsInChildren<MonoBehaviour>(true))
+            if (owner.GetType().Name == names[0])
+                yield return Get(owner, names[1]) switch { Component c => c.gameObject, GameObject g => g, _ => null };
     }
 
     static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);

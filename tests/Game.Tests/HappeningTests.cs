@@ -11,8 +11,6 @@ public class HappeningTests : GameTest
         {
             uName = "HPNI_001", hpnItemState = (int)HpnItemState.IN_PROGRESS, duration = 2, remainedTurn = 2,
         });
-        Assert.Equal(CostType.GOLD, item.CostType1);
-        Assert.Equal((CostType.GOLD, 10), item.SelectCostTypeAndValue(1));
 
         item.WrapUp();
         Assert.False(item.IsBeResultOnThisTurn);

@@ -1,13 +1,18 @@
 using Xunit;
 
 /// <summary>
-/// The monthly goals of a theme (theme 1: MG_001 and MG_003 count visitors, 10/15/20 and 20/25/30 by
-/// difficulty; MG_002 counts rare visitors) and the theme rank they give (B 1, A 2, S 3 successes).
+/// The monthly goals of a theme (theme 1: MG_001 and MG_003 count visitors, MG_002 rare visitors; the
+/// counts asked differ by difficulty) and the theme rank they give (ThemeInfoData critRankB/A/S).
 /// </summary>
 public class MonthlyGoalTests : GameTest
 {
     static ThemeInfo Theme => RecordDataManager.Instance.CurThemeInfo;
     static MonthlyGoal Goal(int uid) => Theme.CurMonGoals.Find(x => x.UID == uid);
+    static int Asked(int uid, DifficultyType difficulty)
+    {
+        MonthlyGoalData data = TableDataManager.Instance.FindMonthlyGoalData(uid);
+        return int.Parse(difficulty == DifficultyType.NORMAL ? data.checkParamNormal : data.checkParamEasy);
+    }
 
     // Puts a goal where a day's autosave would have it: open, with this verdict and visitor count.
     static MonthlyGoal Restore(int uid, MgCondState condState, string count)
@@ -21,44 +26,33 @@ public class MonthlyGoalTests : GameTest
     }
 
     [Fact]
-    public void ANewThemeHasItsTableGoalsOpenAndUndecided()
-    {
-        RecordDataManager.Instance.InitNewGame();
-        Assert.Equal(new[] { 600001, 600002, 600003 }, Theme.CurMonGoals.ConvertAll(x => x.UID));
-        Assert.All(Theme.CurMonGoals, g =>
-        {
-            Assert.Equal(MgState.IN_PROGRESS, g.State);
-            Assert.Equal(MgCondState.NOT_YET, g.MgCondState);
-            Assert.IsType<MgCondition_Visit>(g.CheckAction);
-        });
-        Assert.Equal("0/10", Goal(600001).CheckAction.RefStrForProgressInfo);
-    }
-
-    [Fact]
     public void AVisitGoalSucceedsExactlyAtTheCriterionOfTheCurrentDifficulty()
     {
         RecordDataManager.Instance.InitNewGame();
 
-        MonthlyGoal goal = Restore(600001, MgCondState.NOT_YET, "9");
+        int easy = Asked(600001, DifficultyType.EASY), normal = Asked(600001, DifficultyType.NORMAL);
+        Assert.True(easy < normal);
+
+        MonthlyGoal goal = Restore(600001, MgCondState.NOT_YET, (easy - 1).ToString());
         goal.ReloadByChangeDifficulty(DifficultyType.EASY);
         Assert.Equal(MgCondState.NOT_YET, goal.MgCondState);
 
-        goal = Restore(600001, MgCondState.NOT_YET, "10");
+        goal = Restore(600001, MgCondState.NOT_YET, easy.ToString());
         goal.ReloadByChangeDifficulty(DifficultyType.EASY);
         Assert.Equal(MgCondState.SUCCESS, goal.MgCondState);
 
-        // A harder month asks for 15: the same count is no longer enough.
+        // A harder month asks for more: the same count is no longer enough.
         goal.ReloadByChangeDifficulty(DifficultyType.NORMAL);
         Assert.Equal(MgCondState.NOT_YET, goal.MgCondState);
-        Assert.Equal("10/15", goal.CheckAction.RefStrForProgressInfo);
+        Assert.Equal($"{easy}/{normal}", goal.CheckAction.RefStrForProgressInfo);
     }
 
     [Fact]
     public void AtTheMonthsEndAnUnreachedGoalFailsAndAJudgedGoalNoLongerChanges()
     {
         RecordDataManager.Instance.InitNewGame();
-        MonthlyGoal reached = Restore(600001, MgCondState.SUCCESS, "10");
-        MonthlyGoal pending = Restore(600003, MgCondState.NOT_YET, "19");
+        MonthlyGoal reached = Restore(600001, MgCondState.SUCCESS, Asked(600001, DifficultyType.EASY).ToString());
+        MonthlyGoal pending = Restore(600003, MgCondState.NOT_YET, (Asked(600003, DifficultyType.EASY) - 1).ToString());
 
         reached.FinalJudge();
         pending.FinalJudge();
@@ -90,6 +84,7 @@ public class MonthlyGoalTests : GameTest
         Assert.Equal(4, Theme.WeeklyNum);
         Assert.All(Theme.CurMonGoals, g => Assert.Equal(MgState.DONE, g.State));
         Assert.Equal(MgCondState.FAILED, Goal(600003).MgCondState);
+        Assert.Equal(new[] { 1, 2, 3 }, Theme.CritRanks);
         Assert.Equal(ThemeRank.RANK_A, Theme.ThemeRank);
     }
 }

@@ -3,7 +3,7 @@ using Xunit;
 /// <summary>
 /// The story save through the game's own calls: CommonMethods.SaveGame writes the slot info and the
 /// RecordDataManager (with its RecordData, ThemeInfo and MonthlyGoals through their ES3UserType_ classes),
-/// LoadGame reads them back into the live manager.
+/// LoadGame reads them back into the live manager; the total collection (ColDictInfos) is saved beside it.
 /// </summary>
 public class SaveLoadTests : GameTest
 {
@@ -13,10 +13,13 @@ public class SaveLoadTests : GameTest
     public void ASavedGameLoadsBackWithItsRecordAndMonthlyGoals()
     {
         BootScene.Make();
+        TotalCollection collection = Managers.Instance.CurTotalCollection;
+        collection.InitDicts(); // as the title does
         Record.InitNewGame(1, DifficultyType.HARD);
         Record.RecordData.gold = 321;
         Record.RecordData.token_SEA = 4;
         Record.TurnOnInnEventFlag("EVENT_001", true);
+        Assert.True(Record.TurnOnColMementoFlag(711001));
         Record.CurThemeInfo.CurMonGoals[0].InitByQuickLoad(new SaveInfo_MonthlyGoal
         {
             uid = 600001, mgState = (byte)MgState.IN_PROGRESS, mgCondState = (byte)MgCondState.NOT_YET, mgCond_curValue = "7",
@@ -34,12 +37,19 @@ public class SaveLoadTests : GameTest
         Assert.Equal(4, Record.RecordData.token_SEA);
         Assert.Equal(DifficultyType.HARD, Record.GetCurDifficulty);
         Assert.True(Record.IsOccuredEvent("EVENT_001"));
+        Assert.True(Record.HasUnlockedMemento(711001));
         Assert.False(Record.IsNewInitForLobby);
         MonthlyGoal goal = Record.CurThemeInfo.CurMonGoals.Find(x => x.UID == 600001);
         Assert.Equal(MgCondState.NOT_YET, goal.MgCondState);
         Assert.Equal("7", goal.CurValueForCheck_Sum);
         // The condition is rebuilt from the saved count, against the loaded difficulty's criterion.
-        Assert.Equal("7/20", goal.CheckAction.RefStrForProgressInfo);
+        Assert.Equal($"7/{TableDataManager.Instance.FindMonthlyGoalData(600001).checkParamHard}", goal.CheckAction.RefStrForProgressInfo);
+
+        // The total collection, saved beside the slot, loads back into the live one.
+        collection.InitDicts();
+        Assert.False(collection.MementoFlags[711001].isTaken);
+        Assert.True(CommonMethods.LoadCurTotalCollection());
+        Assert.True(collection.MementoFlags[711001].isTaken);
     }
 
     [Fact]

@@ -14,9 +14,11 @@ public class TableDataTests : GameTest
         Assert.Null(Tables.FindQuestData("NO_SUCH_QUEST"));
 
         // By stage number when asked, else by uid: the same number names different rows.
-        Assert.Equal("WEEK_02", Tables.FindWeekInitData(2, byStageNumber: true).uName);
+        WeekInitData secondStage = Tables.FindWeekInitData(2, byStageNumber: true);
+        Assert.Equal(2, secondStage.stageNumber);
+        Assert.Same(secondStage, Tables.FindWeekInitData(secondStage.uid));
+        Assert.Same(secondStage, Tables.FindWeekInitData(secondStage.uName));
         Assert.Null(Tables.FindWeekInitData(2));
-        Assert.Equal(2, Tables.FindWeekInitData(120002).stageNumber);
 
         Assert.Equal("THEME_01_TITLE", Tables.GetStrKey_Chapter(1));
         Assert.Equal("", Tables.GetStrKey_Chapter(99));

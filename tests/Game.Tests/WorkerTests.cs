@@ -7,12 +7,18 @@ public class WorkerTests : GameTest
     [Fact]
     public void WispiesPickedForAUseAreBusyUntilTheyComeBack()
     {
-        UnityHost.AddSceneObject<StageView>();
+        var stageView = UnityHost.AddSceneObject<StageView>();
+        // The wisp tokens of the stage prefab carry the scale tween their emphasis plays.
+        foreach (var token in stageView.GetComponentsInChildren<UIWorkerToken>(true)) token.gameObject.AddComponent<TweenScale>();
         UnityHost.AddSceneObject<InnManagerOnStage>();
         WorkerManager workers = WorkerManager.Instance;
         workers.CreateWispiesOnStage(3);
-        Assert.True(workers.HasEnoughWorkerCost(WorkerType.WISPIE, 3));
-        Assert.False(workers.HasEnoughWorkerCost(WorkerType.WISPIE, 4));
+        // The cost check a skill or happening choice makes.
+        Assert.True(CommonMethods.HasEnoughCost(CostType.WISPIE, 3));
+        Assert.False(CommonMethods.HasEnoughCost(CostType.WISPIE, 4));
+        // Story mode never runs short of gold; a doubt cost needs a camp.
+        Assert.True(CommonMethods.HasEnoughCost(CostType.GOLD, 1_000_000));
+        Assert.False(CommonMethods.HasEnoughCost(CostType.DOUBT, 0));
 
         var use = new object();
         workers.SelectWorker(use, WorkerType.WISPIE, 2);

@@ -48,7 +48,7 @@ namespace UnityEngine
             if (ft == typeof(string)) return "";
             var element = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
             if (element == null) { }
-            else if (owner == null || depth > BlankListDepth || !typeof(Object).IsAssignableFrom(element) || element.IsAbstract)
+            else if (depth > BlankListDepth || !typeof(Object).IsAssignableFrom(element) || element.IsAbstract)
                 return ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft);
             else
             {
@@ -61,18 +61,27 @@ namespace UnityEngine
                 return list;
             }
             if (ft.IsAbstract) return null;
-            if (owner == null && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) return null;
-            if (ft == typeof(GameObject)) return depth < MaxDepth ? NewChild(owner, fieldName, depth + 1) : null;
-            if (ft == typeof(Transform)) return depth < MaxDepth ? NewChild(owner, fieldName, depth + 1).transform : null;
+            if (ft == typeof(GameObject))
+            {
+                if (depth >= MaxDepth) return null;
+                // A prefab reference named after a script (cloudFlowEffect, _vfxTileExpand) holds that script, as a prefab
+                // path does.
+                var go = Blank(owner, fieldName, depth + 1);
+                var script = Resources.FindType(ScriptName(fieldName));
+                if (script != null && typeof(Component).IsAssignableFrom(script) && !script.IsAbstract) go.AddComponent(script);
+                return go;
+            }
+            if (ft == typeof(Transform)) return depth < MaxDepth ? Blank(owner, fieldName, depth + 1).transform : null;
             if (typeof(Component).IsAssignableFrom(ft))
             {
                 if (depth >= MaxDepth) return null;
-                return NewChild(owner, fieldName, depth + 1).AddComponent(ft);
+                return Blank(owner, fieldName, depth + 1).AddComponent(ft);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(ft))
             {
                 var so = ScriptableObject.CreateInstance(ft);
                 so.name = fieldName;
+                if (depth < MaxDepth) FillObject(so, ft, null, depth + 1);
                 return so;
             }
             if (typeof(Object).IsAssignableFrom(ft))
@@ -90,6 +99,16 @@ namespace UnityEngine
             }
             return null;
         }
+
+        private static string ScriptName(string fieldName)
+        {
+            var name = fieldName.TrimStart('_');
+            return name.Length == 0 ? name : char.ToUpperInvariant(name[0]) + name.Substring(1);
+        }
+
+        // A blank child of the object, or, for an asset (no object), a blank prefab of its own.
+        private static GameObject Blank(GameObject owner, string name, int depth) =>
+            owner != null ? NewChild(owner, name, depth) : new GameObject(name, true) { m_BlankDepth = depth };
 
         internal static GameObject NewChild(GameObject owner, string name, int depth)
         {

@@ -119,6 +119,7 @@ namespace UnityEngine
             var type = FindType(name);
             if (type != null && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) go.AddComponent(type);
             s_Prefabs[path] = go;
+            UnityHost.RaiseBlankPrefabLoaded(path, go);
             return go;
         }
 
@@ -137,7 +138,7 @@ namespace UnityEngine
         }
 
         // A class by its plain name in any loaded assembly; the game's own classes win over the stand-ins'.
-        private static Type FindType(string name)
+        internal static Type FindType(string name)
         {
             var asms = AppDomain.CurrentDomain.GetAssemblies();
             if (s_TypesByName == null || asms.Length != s_AssemblyCount)

@@ -121,6 +121,11 @@ namespace UnityEngine
 
         internal static void RaiseBlankComponentAdded(Component c) => BlankComponentAdded?.Invoke(c);
 
+        /// <summary>Raised when Resources makes a blank prefab for a path, so the host can give it what the prefab file holds.</summary>
+        public static event Action<string, GameObject> BlankPrefabLoaded;
+
+        internal static void RaiseBlankPrefabLoaded(string path, GameObject prefab) => BlankPrefabLoaded?.Invoke(path, prefab);
+
         /// <summary>
         /// Adds a blank child to a prefab or scene object, as the prefab or scene file would hold it (for the host's
         /// part of what those files contain); components added to it get blank placeholders too.
@@ -160,6 +165,8 @@ namespace UnityEngine
 
         internal static void RequestQuit(int exitCode)
         {
+            // As Unity does on quitting, the preferences are written to disk.
+            PlayerPrefs.Save();
             QuitRequested = true;
             QuitCalled?.Invoke(exitCode);
         }

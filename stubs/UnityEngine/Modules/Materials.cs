@@ -28,6 +28,7 @@ namespace UnityEngine
     {
         internal readonly MaterialProperties m_Props = new MaterialProperties();
 
+        private Material() { }   // a blank material of blank art
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {

@@ -43,6 +43,8 @@ public static class BootScene
         ("Prefabs/Effects/VfxUnitDeathOnStage", typeof(CFX_AutoDestructShuriken)),
         ("Prefabs/Effects/VfxUnitDeath", typeof(CFX_AutoDestructShuriken)),
         ("Prefabs/Models/ModelBase", typeof(SkeletonAnimation)),
+        ("Prefabs/Models/ModelBase", typeof(MeshRenderer)),
+        ("Prefabs/Models/ModelBase", typeof(EventTrigger)),
         ("Prefabs/InnBoardTiles/", typeof(UIBoardTileGroup)),
     };
 
@@ -129,6 +131,11 @@ public static class BootScene
         (typeof(UISkillCardList), "moveSkillCardObj", typeof(UIMoveSkillCard)),
         (typeof(UISkillCardList), "battleSkillCardObj", typeof(UIBattleSkillCard)),
         (typeof(BoardTileDetailCard), "_refHpnCard", typeof(UIHappeningCard)),
+        (typeof(DialoguePortraitPopup), "playerChoicePrefab", typeof(DialogueChoiceButton)),
+        (typeof(InnAtticManager), "_uiRefInteractDiag", typeof(UIAtticIndicator)),
+        (typeof(UIDotNavigation), "_refDot", typeof(UISprite)),
+        (typeof(UIHappeningCardList), "_hpnCardObject", typeof(UIHappeningCard)),
+        (typeof(UIQuestCardList), "_questCardObject", typeof(UIQuestCard)),
         (typeof(UICampStatusFame), "_effectRefreshGauge", typeof(UITweener)),
         (typeof(UICampStatusInfo), "damageBg", typeof(TweenAlpha)),
         (typeof(UICampStatusInfo), "lab_doubt", typeof(UIShowToolip)),
@@ -166,20 +173,13 @@ public static class BootScene
     static readonly (Type script, string field)[] inactiveFields =
     {
         (typeof(UIStatusExp), "lab_expVariable"),
+        (typeof(UICollectionGallery), "_eventCG"),
     };
 
-    // Children that a prefab lays out under the object of a script's field ("Script.field"), each holding a script.
-    static readonly (string path, string field, Type script, int count)[] prefabChildren =
+    // Children that the prefabs lay out under the object that a script's field points to, each holding a script.
+    static readonly (Type script, string field, Type child, int count)[] fieldChildren =
     {
-        ("Prefabs/UI/Views/CollectionView", "UICollectionAdventurers._gridList", typeof(UICollectionAdvThumbItem), 12),
-        ("Prefabs/UI/Popups/CollectionPopup", "UICollectionAdventurers._gridList", typeof(UICollectionAdvThumbItem), 12),
-    };
-
-    // Objects that a prefab holds inactive until the code shows them: what a script's field ("Script.field") refers to.
-    static readonly (string path, string field)[] prefabInactive =
-    {
-        ("Prefabs/UI/Views/CollectionView", "UICollectionGallery._eventCG"),
-        ("Prefabs/UI/Popups/CollectionPopup", "UICollectionGallery._eventCG"),
+        (typeof(UICollectionAdventurers), "_gridList", typeof(UICollectionAdvThumbItem), 12),
     };
 
     // The boot scene: the main camera and the Managers object (with its PlayerInput, the sound manager and one
@@ -191,7 +191,6 @@ public static class BootScene
         if (!hooked)
         {
             hooked = true;
-            SceneManager.sceneLoaded += (scene, mode) => FillScene(scene.name);
             UnityHost.BlankPrefabLoaded += (path, prefab) =>
             {
                 foreach (var (prefix, script) in prefabScripts)
@@ -205,6 +204,9 @@ public static class BootScene
                     if (script.IsInstanceOfType(component) && component.GetComponent(companion) == null) component.gameObject.AddComponent(companion);
                 foreach (var (script, field) in inactiveFields)
                     if (script.IsInstanceOfType(component)) ((Component)Get(component, field)).gameObject.SetActive(false);
+                foreach (var (script, field, child, count) in fieldChildren)
+                    if (script.IsInstanceOfType(component))
+                        for (int i = 0; i < count; i++) UnityHost.AddBlankChild(((Component)Get(component, field)).gameObject, child.Name + i).AddComponent(child);
                 foreach (var (script, field, companion) in fieldCompanions)
                 {
                     if (!script.IsInstanceOfType(component)) continue;
@@ -213,6 +215,8 @@ public static class BootScene
                 }
             };
         }
+        // The host's Reset drops the scene handlers, so this one is added on every boot.
+        SceneManager.sceneLoaded += (scene, mode) => FillScene(scene.name);
         PreparePrefabs();
         FillScene("Boot");
         var managers = UnityHost.AddSceneObject<Managers>("Managers");
@@ -286,11 +290,6 @@ public static class BootScene
     static void PreparePrefabs()
     {
         foreach (var (path, field, count) in prefabEntries) Entries(path, field, count);
-        foreach (var (path, field, script, count) in prefabChildren)
-            foreach (var target in FieldObjects(path, field))
-                for (int i = 0; i < count; i++) UnityHost.AddBlankChild(target, script.Name + i).AddComponent(script);
-        foreach (var (path, field) in prefabInactive)
-            foreach (var target in FieldObjects(path, field)) target.SetActive(false);
         // The title's social buttons: SetSnsButtons reaches the seventh.
         var title = Resources.Load<GameObject>("Prefabs/UI/Views/TitleView").GetComponent<TitleView>();
         // The build info label sits in a box of its own, which the title hides by build.
@@ -326,15 +325,6 @@ public static class BootScene
             }
             info.SetValue(script, list);
         }
-    }
-
-    // The objects that a script's field ("Script.field", a script in the prefab's tree) refers to.
-    static IEnumerable<GameObject> FieldObjects(string prefab, string scriptField)
-    {
-        var names = scriptField.Split('.');
-        foreach (var owner in Resources.Load<GameObject>(prefab).GetComponentsInChildren<MonoBehaviour>(true))
-            if (owner.GetType().Name == names[0])
-                yield return Get(owner, names[1]) switch { Component c => c.gameObject, GameObject g => g, _ => null };
     }
 
     static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);

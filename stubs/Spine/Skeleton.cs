@@ -17,7 +17,14 @@ namespace Spine
         public string Name { get; set; }
         public List<Skin> Skins { get; } = new List<Skin> { new Skin("default") };
 
-        public Skin FindSkin(string skinName) => Skins.Find(s => s.Name == skinName);
+        // A blank asset holds every skin it is asked for, as it does animations.
+        public Skin FindSkin(string skinName)
+        {
+            if (string.IsNullOrEmpty(skinName)) return null;
+            var skin = Skins.Find(s => s.Name == skinName);
+            if (skin == null) Skins.Add(skin = new Skin(skinName));
+            return skin;
+        }
 
         // A blank asset holds every animation it is asked for.
         public Animation FindAnimation(string name)

@@ -68,7 +68,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Quit is recorded (UnityHost.QuitRequested) and raised (UnityHost.QuitCalled); the process goes on.</summary>
+        /// <summary>Quit writes the PlayerPrefs to disk, is recorded (UnityHost.QuitRequested) and raised (UnityHost.QuitCalled); the process goes on.</summary>
         public static void Quit() => UnityHost.RequestQuit(0);
         public static void Quit(int exitCode) => UnityHost.RequestQuit(exitCode);
 

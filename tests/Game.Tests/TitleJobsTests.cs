@@ -1,0 +1,103 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The title menu's jobs other than new game and continue/load: settings, extras (collection), credits
+/// and quit, each called as the menu's buttons call them.
+/// </summary>
+public class TitleJobsTests : GameTest
+{
+    static ViewType CurrentView => ViewLoader.Instance.CurrentViewType;
+
+    static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
+
+    // Boots as the example does and opens the title menu with any key.
+    static TitleView OpenTitleMenu()
+    {
+        BootScene.Make();
+        var logo = UnityHost.AddSceneObject<LogoScene>("LogoScene");
+        UnityHost.RunFrames(120);
+        logo.OnFinish();
+        Seconds(4);
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("AnyKey").Perform();
+        Seconds(2);
+        var title = Live<TitleView>();
+        Assert.True(title.titleMenuSet.activeSelf);
+        return title;
+    }
+
+    [Fact]
+    public void SettingsChangeTheLanguageWhichTheNextRunKeeps()
+    {
+        var title = OpenTitleMenu();
+        title.PopupSettings();
+        Seconds(1);
+        var popup = SettingsPopup.Instance;
+        Assert.True(popup.IsOpened);
+
+        string chosen = Localization.knownLanguages[1];
+        popup.GetComponent<UILanguageControlDropdown>().DropDownUGUI.SelectedIndex = 1;
+        Assert.Equal(chosen, Localization.language);
+        popup.ClickClose();
+        Seconds(1);
+        Assert.False(popup.IsOpened);
+        Assert.True(title.titleMenuSet.activeSelf);
+        Assert.Empty(UnityHost.Exceptions);
+
+        // Quitting writes the preferences; the next run starts in the chosen language.
+        Application.Quit();
+        UnityHost.Reset();
+        Assert.Equal(chosen, Localization.language);
+    }
+
+    [Fact]
+    public void ExtrasOpenTheCollectionsGalleryAndGoBackToTheTitle()
+    {
+        OpenTitleMenu().PopupExtras();
+        Seconds(2);
+        Assert.Equal(ViewType.ExtrasView, CurrentView);
+
+        Live<ExtrasView>().GoCollection();
+        Seconds(2);
+        Assert.Equal(ViewType.CollectionView, CurrentView);
+        var collection = Live<UICollectionPopup>();
+        collection.SetMenuTab(3);
+        Assert.True(collection.tabGallery.gameObject.activeSelf);
+        Assert.False(collection.tabAdventurers.gameObject.activeSelf);
+
+        Live<CollectionView>().GoBack();
+        Seconds(2);
+        Assert.Equal(ViewType.ExtrasView, CurrentView);
+        Live<ExtrasView>().GoBack();
+        Seconds(2);
+        Assert.Equal(ViewType.TitleView, CurrentView);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+
+    [Fact]
+    public void CreditsOpenAndGoBackToTheTitle()
+    {
+        OpenTitleMenu().PopupCredit();
+        Seconds(2);
+        Assert.Equal(ViewType.CreditView, CurrentView);
+
+        Live<CreditView>().GoBack();
+        Seconds(2);
+        Assert.Equal(ViewType.TitleView, CurrentView);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+
+    [Fact]
+    public void QuitAsksFirstAndThenQuits()
+    {
+        OpenTitleMenu().ClickQuitGame();
+        Seconds(1);
+        var confirm = Live<OkCancelPopup>();
+        Assert.NotNull(confirm);
+        Assert.False(UnityHost.QuitRequested);
+
+        confirm.Ok();
+        Assert.True(UnityHost.QuitRequested);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+}

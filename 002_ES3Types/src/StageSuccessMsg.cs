@@ -1,29 +1,7 @@
-using System;
-using System.Collections;
-using UnityEngine;
-
 /// <summary>
-/// The stage-clear message with the week number. It shows for its length, then calls back and
-/// goes back to the pool.
+/// The stage-clear message with the week number.
 /// </summary>
-public class StageSuccessMsg : MonoBehaviour
+public class StageSuccessMsg : NumberBannerMsg
 {
-    [SerializeField] private UILabel _labelStageNum;
-    [SerializeField] private float _playTime = 2.0f;
-
-    public void Play(int stageNum, Action callback)
-    {
-        _labelStageNum.text = stageNum.ToString();
-
-        gameObject.SetActive(true);
-        StartCoroutine(PlayRoutine(callback));
-    }
-
-    private IEnumerator PlayRoutine(Action callback)
-    {
-        yield return new WaitForSeconds(_playTime);
-
-        callback?.Invoke();
-        UILoader.Despawn(transform);
-    }
+    StageSuccessMsg() { _playTime = 2f; }
 }

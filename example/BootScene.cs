@@ -169,6 +169,19 @@ public static class BootScene
         (typeof(WeatherEffect), "lighteningObj", typeof(TweenAlpha)),
     };
 
+    // Fields typed as a base class whose object in the prefab holds a script derived from it.
+    static readonly (Type script, string field, Type held)[] fieldScripts =
+    {
+        (typeof(StageMenuPopup), "_systemTab", typeof(StageMenuSystemTab)),
+    };
+
+    // Entries of a script's list whose field the prefabs point back at that script (the card that the items sit on).
+    static readonly (Type script, string list, string field)[] ownerFields =
+    {
+        (typeof(UIHappeningCard), "_workerItems", "_uiHpnCard"),
+        (typeof(UIHappeningCard), "_goldItems", "_uiHpnCard"),
+    };
+
     // Objects that a script's field points to and that the prefabs save inactive (popups shown only for a moment).
     static readonly (Type script, string field)[] inactiveFields =
     {
@@ -180,6 +193,8 @@ public static class BootScene
     static readonly (Type script, string field, Type child, int count)[] fieldChildren =
     {
         (typeof(UICollectionAdventurers), "_gridList", typeof(UICollectionAdvThumbItem), 12),
+        // Rows for the stage continue slot, the autosave and the ten numbered slots.
+        (typeof(SaveLoadView), "_gridSavePoints", typeof(UISaveSlot), 12),
     };
 
     // The boot scene: the main camera and the Managers object (with its PlayerInput, the sound manager and one
@@ -207,6 +222,20 @@ public static class BootScene
                 foreach (var (script, field, child, count) in fieldChildren)
                     if (script.IsInstanceOfType(component))
                         for (int i = 0; i < count; i++) UnityHost.AddBlankChild(((Component)Get(component, field)).gameObject, child.Name + i).AddComponent(child);
+                foreach (var (script, list, field) in ownerFields)
+                    if (script.IsInstanceOfType(component))
+                        foreach (var entry in (System.Collections.IEnumerable)Get(component, list))
+                        {
+                            if (Get(entry, field) is Component blank && blank != component) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                            Set(entry, field, component);
+                        }
+                foreach (var (script, field, held) in fieldScripts)
+                    if (script.IsInstanceOfType(component))
+                    {
+                        var blank = (Component)Get(component, field);
+                        Set(component, field, blank.gameObject.AddComponent(held));
+                        UnityEngine.Object.DestroyImmediate(blank);
+                    }
                 foreach (var (script, field, companion) in fieldCompanions)
                 {
                     if (!script.IsInstanceOfType(component)) continue;

@@ -138,7 +138,7 @@ public class StageMenuPopup : FunctionPopupBase
 	public void SetMenuTab(int targetTab)
 	{
 		// Tab switching is blocked while another popup or a dialogue is running.
-		if(Popups.Count > 0)
+		if(PopupBase.Popups.Count > 0)
 			return;
 
 		if(!DialoguePortraitPopup.Instance.isEnd)
@@ -232,7 +232,7 @@ public class StageMenuPopup : FunctionPopupBase
 
 	private void OnTab(InputAction.CallbackContext context)
 	{
-		if(Popups.Count > 0 || UIRulebook.Instance.IsOpened || SettingsPopup.Instance.IsOpened)
+		if(PopupBase.Popups.Count > 0 || UIRulebook.Instance.IsOpened || SettingsPopup.Instance.IsOpened)
 			return;
 
 		if(!DialoguePortraitPopup.Instance.isEnd)
@@ -250,7 +250,7 @@ public class StageMenuPopup : FunctionPopupBase
 
 	private void OnNavigate(InputAction.CallbackContext context)
 	{
-		if(Popups.Count > 0 || UIRulebook.Instance.IsOpened || SettingsPopup.Instance.IsOpened)
+		if(PopupBase.Popups.Count > 0 || UIRulebook.Instance.IsOpened || SettingsPopup.Instance.IsOpened)
 			return;
 
 		if(!DialoguePortraitPopup.Instance.isEnd)

@@ -21,7 +21,6 @@ namespace Spine
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1f;
         public float MixDuration { get; set; }
-        public float AnimationEnd => Animation.Duration;
         public bool IsComplete => TrackTime >= Animation.Duration;
 
         internal void OnStart() => Start?.Invoke(this);
@@ -61,11 +60,6 @@ namespace Spine
 
         public TrackEntry GetCurrent(int trackIndex) => tracks.TryGetValue(trackIndex, out var e) ? e : null;
 
-        public void ClearTracks()
-        {
-            foreach (var e in tracks.Values) e.OnEnd();
-            tracks.Clear();
-        }
 
         public void Update(float delta)
         {

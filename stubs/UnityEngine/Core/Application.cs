@@ -34,7 +34,6 @@ namespace UnityEngine
         }
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static bool isEditor => false;
         public static string version => "1.0";
         public static RuntimePlatform platform =>
             OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;

@@ -4,10 +4,7 @@ namespace UnityEngine.Assertions
     public static class Assert
     {
         private static void Fail(string what, string message) => Debug.LogError("Assertion failed: " + what + (message != null ? " " + message : ""));
-        public static void IsTrue(bool condition, string message = null) { if (!condition) Fail("Value was False", message); }
-        public static void IsFalse(bool condition, string message = null) { if (condition) Fail("Value was True", message); }
         public static void IsNull(object value, string message = null) { if (!(value == null || (value is Object o && o == null))) Fail("Value was not Null", message); }
-        public static void IsNotNull(object value, string message = null) { if (value == null || (value is Object o && o == null)) Fail("Value was Null", message); }
         public static void AreEqual<T>(T expected, T actual, string message = null) { if (!Equals(expected, actual)) Fail("Values are not equal. Expected: " + expected + " == " + actual, message); }
         public static void AreNotEqual<T>(T expected, T actual, string message = null) { if (Equals(expected, actual)) Fail("Values are equal: " + expected, message); }
     }
@@ -16,5 +13,5 @@ namespace UnityEngine.Assertions
 namespace UnityEngine.PlayerLoop
 {
     // The namespace of Unity's player-loop phase markers; the game imports it without using a member.
-    public struct Initialization { }
+    internal struct PlayerLoopNamespace { }
 }

@@ -24,30 +24,6 @@ namespace UnityEngine
     {
         // "#RGB", "#RGBA", "#RRGGBB", "#RRGGBBAA", or a color name (red, cyan, blue, darkblue, lightblue, purple, yellow,
         // lime, fuchsia, white, silver, grey/gray, black, orange, brown, maroon, green, olive, navy, teal, aqua, magenta).
-        public static bool TryParseHtmlString(string htmlString, out Color color)
-        {
-            color = new Color(0f, 0f, 0f, 1f);
-            if (string.IsNullOrEmpty(htmlString)) return false;
-            string s = htmlString.Trim();
-            if (s[0] != '#')
-            {
-                string hex = NamedHex(s.ToLowerInvariant());
-                if (hex == null) return false;
-                s = hex;
-            }
-            s = s.Substring(1);
-            foreach (char ch in s) if (!Uri.IsHexDigit(ch)) return false;
-            if (s.Length == 3 || s.Length == 4)
-            {
-                string e = "";
-                foreach (char ch in s) e += new string(ch, 2);
-                s = e;
-            }
-            if (s.Length != 6 && s.Length != 8) return false;
-            byte P(int i) => byte.Parse(s.Substring(i, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-            color = new Color32(P(0), P(2), P(4), s.Length == 8 ? P(6) : (byte)255);
-            return true;
-        }
 
         private static string NamedHex(string name) => name switch
         {

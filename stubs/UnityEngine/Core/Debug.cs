@@ -24,7 +24,6 @@ namespace UnityEngine
         public static void LogFormat(Object context, string format, params object[] args) => Write(null, Fmt(format, args), context);
         public static void LogWarning(object message) => Write("Warning", message, null);
         public static void LogWarning(object message, Object context) => Write("Warning", message, context);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning", Fmt(format, args), null);
         public static void LogError(object message) => Write("Error", message, null);
         public static void LogError(object message, Object context) => Write("Error", message, context);
         public static void LogErrorFormat(string format, params object[] args) => Write("Error", Fmt(format, args), null);

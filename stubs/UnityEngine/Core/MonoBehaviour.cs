@@ -73,7 +73,6 @@ namespace UnityEngine
 
         // ---- Invoke ----
         public void Invoke(string methodName, float time) => UnityHost.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => UnityHost.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => UnityHost.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => UnityHost.CancelInvoke(this, methodName);
     }

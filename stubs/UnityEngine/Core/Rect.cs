@@ -37,7 +37,6 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
         public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
         public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
         [JsonIgnore] public Vector3 min => m_Center - m_Extents;
         [JsonIgnore] public Vector3 max => m_Center + m_Extents;

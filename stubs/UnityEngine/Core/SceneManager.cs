@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
         internal int m_Handle;
         public string name => m_Name;
         public int buildIndex => m_BuildIndex;
-        public bool isLoaded => m_Handle != 0;
-        public bool IsValid() => m_Handle != 0;
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene o) => m_Handle == o.m_Handle;

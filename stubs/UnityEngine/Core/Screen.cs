@@ -18,19 +18,11 @@ namespace UnityEngine
 
         public static int width => s_Width;
         public static int height => s_Height;
-        public static FullScreenMode fullScreenMode { get => s_Mode; set => s_Mode = value; }
         public static bool fullScreen
         {
             get => s_Mode != FullScreenMode.Windowed;
             set => s_Mode = value ? (s_Mode == FullScreenMode.Windowed ? FullScreenMode.FullScreenWindow : s_Mode) : FullScreenMode.Windowed;
         }
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
-        public static Resolution[] resolutions => new[]
-        {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
-        };
 
         public static void SetResolution(int width, int height, bool fullscreen) =>
             SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);

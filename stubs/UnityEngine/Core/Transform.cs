@@ -17,7 +17,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = Quaternion.Normalize(value); }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
         // ---- world values (composed through the parents) ----
         public Vector3 position
@@ -81,10 +80,6 @@ namespace UnityEngine
                 m_LocalScale = DivScale(ws, ps);
             }
         }
-        public void DetachChildren()
-        {
-            foreach (var ch in m_Children.ToArray()) ch.SetParent(null, true);
-        }
         public bool IsChildOf(Transform parent)
         {
             for (var t = this; t != null; t = t.m_Parent) if (ReferenceEquals(t, parent)) return true;
@@ -113,7 +108,6 @@ namespace UnityEngine
             if (!s.Remove(this)) return;
             s.Insert(Math.Clamp(index, 0, s.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();

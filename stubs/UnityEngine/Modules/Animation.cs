@@ -8,7 +8,6 @@ namespace UnityEngine
         internal string m_Name;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-        public bool IsName(string name) => m_Name == name;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject

@@ -256,13 +256,6 @@ namespace UnityEngine.InputSystem
         public void Enable() { foreach (var m in Maps) m.Enable(); }
         public void Disable() { foreach (var m in Maps) m.Disable(); }
 
-        /// <summary>Reads the plain JSON form: { "maps": [ { "name", "actions": [ { "name", "type", "bindings": [ { "path", "name"? } ] } ] } ], "controlSchemes": [ { "name" } ] }.</summary>
-        public static InputActionAsset FromJson(string json)
-        {
-            var asset = CreateInstance<InputActionAsset>();
-            asset.Read(json);
-            return asset;
-        }
 
         private void Read(string json)
         {

@@ -197,12 +197,20 @@ public static class BootScene
         (typeof(SaveLoadView), "_gridSavePoints", typeof(UISaveSlot), 12),
     };
 
+    // The animation a skeleton of a script's field starts looping, as the scene sets it.
+    static readonly (Type script, string field, string animation)[] startAnimations =
+    {
+        (typeof(InnAnimationController), "innAnimation", "close"),
+    };
+
     // The boot scene: the main camera and the Managers object (with its PlayerInput, the sound manager and one
     // font per known language) that lives on across scenes.
     static bool hooked;
 
     public static Managers Make()
     {
+        // The sound folder holds the game's sound data assets.
+        UnityHost.AssetTypeOf = path => path.StartsWith("Audio/") ? typeof(SoundDataAsset) : null;
         if (!hooked)
         {
             hooked = true;
@@ -214,9 +222,17 @@ public static class BootScene
             UnityHost.BlankComponentAdded += component =>
             {
                 if (component is TileMap map) LayTiles(map);
+                if (component is SkillTileMap skillMap) LaySkillTiles(skillMap);
                 if (component is InnLobbyTileGroup || component is UIInnBoard || component is TodayLogBoardTilesByCamp) LayBoard(component);
                 foreach (var (script, companion) in companions)
                     if (script.IsInstanceOfType(component) && component.GetComponent(companion) == null) component.gameObject.AddComponent(companion);
+                foreach (var (script, field, animation) in startAnimations)
+                    if (script.IsInstanceOfType(component))
+                    {
+                        var skeleton = (SkeletonAnimation)Get(component, field);
+                        skeleton.AnimationName = animation;
+                        skeleton.loop = true;
+                    }
                 foreach (var (script, field) in inactiveFields)
                     if (script.IsInstanceOfType(component)) ((Component)Get(component, field)).gameObject.SetActive(false);
                 foreach (var (script, field, child, count) in fieldChildren)
@@ -271,9 +287,9 @@ public static class BootScene
             foreach (var type in types) UnityHost.AddSceneObject(type);
     }
 
-    // The stage's roads, as the stage scene lays them out for each camp: three lanes from the spawn row up to a
-    // crossroad, where a guest with enough fame turns in to the inn's entrance and the rest go past and away.
-    const int CrossroadRow = 10, GoAwayRow = 11, EnterRow = 12;
+    // The stage's roads, as the stage scene lays them out for each camp: three lanes from the spawn row, through a
+    // way point row where visitors step in, up to a crossroad, where a guest with enough fame turns in to the inn's entrance and the rest go past and away.
+    const int FirstRoadRow = 2, CrossroadRow = 10, GoAwayRow = 11, EnterRow = 12;
 
     static void LayTiles(TileMap map)
     {
@@ -284,12 +300,29 @@ public static class BootScene
                     var tile = UnityHost.AddBlankChild(map.gameObject, $"Tile_{camp}_{row}_{lane}").AddComponent<Tile>();
                     tile.camp = camp;
                     tile.tilePos = new TileIndex(row, lane);
-                    tile.type = row == 0 ? TileType.Spawn : row < CrossroadRow ? TileType.Normal : row == CrossroadRow ? TileType.Crossroad
-                        : row == GoAwayRow ? TileType.GoAway : TileType.Enter;
+                    tile.type = row == 0 ? TileType.Spawn : row < FirstRoadRow ? TileType.SpawnWP : row < CrossroadRow ? TileType.Normal
+                        : row == CrossroadRow ? TileType.Crossroad : row == GoAwayRow ? TileType.GoAway : TileType.Enter;
                     tile.nextRow1 = row == CrossroadRow ? GoAwayRow : row + 1;
                     tile.nextRow2 = EnterRow;
+                    // Each road row has its skill tile, where the inn's move skills are set.
+                    tile.relatedSkillTileIndex = tile.type == TileType.Normal ? row - FirstRoadRow : -1;
                     tile.transform.localPosition = new Vector3((camp == CampType.MOUNTAIN ? -1 : 1) * (2 + lane), row, 0);
                 }
+    }
+
+    static void LaySkillTiles(SkillTileMap map)
+    {
+        foreach (var camp in new[] { CampType.MOUNTAIN, CampType.SEASIDE })
+            for (int row = FirstRoadRow; row < CrossroadRow; row++)
+            {
+                var child = UnityHost.AddBlankChild(map.gameObject, $"SkillTile_{camp}_{row}");
+                child.AddComponent<SkillInfoTile>();   // and the skill tile that sits beside it
+                var skillTile = child.GetComponent<SkillTile>();
+                Set(skillTile, "_index", row - FirstRoadRow);
+                Set(skillTile, "_closeTileRow", row);
+                Set(skillTile, "_camp", camp);
+                Set(skillTile, "_skillTileType", UsableTileType.NormalTile);
+            }
     }
 
     // A camp's inn board: six facility spaces (positions 0 to 5), then seven room spaces (6 to 12).

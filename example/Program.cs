@@ -5,7 +5,7 @@
 //   seconds S                run S seconds of frames
 //   call Type.Method [args]  call a public method of the live object of that type (what an NGUI button calls)
 //   action Map/Action        perform an input action of the game's input actions
-//   click Name               click the NGUI button of the active object with that name
+//   click Name               click the active object with that name (its NGUI button or its scripts' OnClick)
 //   show Type.member         print a field or property of the live object of that type
 //   quit                     end the run
 using System;
@@ -117,10 +117,13 @@ static class Program
         action.Perform();
     }
 
+    // A click on the active object of that name: its NGUI button, or the OnClick of its scripts.
     static void Click(string name)
     {
-        var button = UnityEngine.Object.FindObjectsOfType<UIButton>().FirstOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy)
-            ?? throw new ArgumentException("no active button " + name);
-        button.Click();
+        var button = UnityEngine.Object.FindObjectsOfType<UIButton>().FirstOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
+        if (button != null) { button.Click(); return; }
+        var target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy)
+            ?? throw new ArgumentException("no active object " + name);
+        target.gameObject.SendMessage("OnClick");
     }
 }

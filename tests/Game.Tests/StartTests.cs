@@ -27,8 +27,7 @@ public class StartTests : GameTest
         Assert.Empty(UnityHost.Exceptions);
     }
 
-    [Fact]
-    public void ANewGameGoesThroughThePrologueAndTheLobbyIntoItsFirstStage()
+    static void IntoTheFirstStage()
     {
         Boot();
         Object.FindObjectOfType<TitleView>().StartNewGame();
@@ -43,10 +42,34 @@ public class StartTests : GameTest
         Seconds(15);
         Object.FindObjectOfType<CameraControl>().OnFinishStartAnimation();
         Seconds(20);
+    }
+
+    [Fact]
+    public void ANewGameGoesThroughThePrologueAndTheLobbyIntoItsFirstStage()
+    {
+        IntoTheFirstStage();
 
         Assert.Equal(ViewType.StageView, ViewLoader.Instance.CurrentViewType);
         Assert.Equal(1, RecordDataManager.Instance.CurStageNum);
         Assert.NotNull(PhaseManager.Instance.CurrentPhase);
         Assert.Empty(UnityHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheFirstTurnPlaysThroughItsPhasesIntoTheNextTurn()
+    {
+        IntoTheFirstStage();
+
+        // The player reads the turn's notices and executes each phase that waits for them.
+        for (int second = 0; second < 120 && StageManager.Instance.TurnCount < 2; second++)
+        {
+            var notice = Object.FindObjectOfType<HappeningNoticePopup>();
+            if (notice != null) notice.CloseHpnNotice();
+            else Object.FindObjectOfType<UIExecuteButton>().gameObject.SendMessage("OnClick");
+            Seconds(1);
+        }
+
+        Assert.Empty(UnityHost.Exceptions);
+        Assert.Equal(2, StageManager.Instance.TurnCount);
     }
 }

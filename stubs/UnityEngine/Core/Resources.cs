@@ -69,6 +69,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(path)) return null;
             path = path.Replace('\\', '/').Trim('/');
             var type = systemTypeInstance;
+            if (type == null || type == typeof(Object)) type = UnityHost.AssetTypeOf?.Invoke(path) ?? type;
             if (type == null || type == typeof(Object))
             {
                 var named = FindType(LastPart(path));

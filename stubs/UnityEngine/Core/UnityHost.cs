@@ -121,6 +121,12 @@ namespace UnityEngine
 
         internal static void RaiseBlankComponentAdded(Component c) => BlankComponentAdded?.Invoke(c);
 
+        /// <summary>
+        /// What asset type a Resources path holds, where the host knows it (the project's asset files would tell); null
+        /// leaves it to the path's name.
+        /// </summary>
+        public static Func<string, Type> AssetTypeOf;
+
         /// <summary>Raised when Resources makes a blank prefab for a path, so the host can give it what the prefab file holds.</summary>
         public static event Action<string, GameObject> BlankPrefabLoaded;
 

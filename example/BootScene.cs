@@ -49,13 +49,16 @@ public static class BootScene
     };
 
     // How many entries a prefab's serialized arrays and lists hold where the stand-in's few blank ones don't fit the code.
-    static readonly (string path, string field, int count)[] prefabEntries =
+    static readonly (Type script, string field, int count)[] entries =
     {
-        ("Prefabs/UI/Views/TitleView", "TitleView._snsButtons", 7),
-        ("Prefabs/UI/Views/CollectionView", "UICollectionPopup._tabButtons", 6),
-        ("Prefabs/UI/Popups/CollectionPopup", "UICollectionPopup._tabButtons", 6),
-        ("Prefabs/UI/Popups/DialoguePortraitPopup", "DialoguePortraitPopup.simpleComments", 1),
-        ("Prefabs/UI/Views/InnLobbyView", "UIMGoalStickerList._objLineRanks", 3),
+        (typeof(TitleView), "_snsButtons", 7),
+        (typeof(UICollectionPopup), "_tabButtons", 6),
+        (typeof(DialoguePortraitPopup), "simpleComments", 1),
+        (typeof(UIMGoalStickerList), "_objLineRanks", 3),
+        (typeof(InnCheckoutPopup), "weatherIcons", 5),     // a stage's five days
+        (typeof(GameResultPopup), "_objTokens", 3),        // the all, seaside and mountain tokens
+        (typeof(GameResultPopup), "_labelTokens", 3),
+        (typeof(UIQuickLoad), "_allTurn", 20),              // a stage's twenty turns, five days of four
     };
 
     // Scripts that the prefabs hold beside another script, where that script takes it with GetComponent.
@@ -221,6 +224,8 @@ public static class BootScene
             };
             UnityHost.BlankComponentAdded += component =>
             {
+                foreach (var (script, field, count) in entries)
+                    if (script.IsInstanceOfType(component)) Entries(component, field, count);
                 if (component is TileMap map) LayTiles(map);
                 if (component is SkillTileMap skillMap) LaySkillTiles(skillMap);
                 if (component is InnLobbyTileGroup || component is UIInnBoard || component is TodayLogBoardTilesByCamp) LayBoard(component);
@@ -351,8 +356,6 @@ public static class BootScene
 
     static void PreparePrefabs()
     {
-        foreach (var (path, field, count) in prefabEntries) Entries(path, field, count);
-        // The title's social buttons: SetSnsButtons reaches the seventh.
         var title = Resources.Load<GameObject>("Prefabs/UI/Views/TitleView").GetComponent<TitleView>();
         // The build info label sits in a box of its own, which the title hides by build.
         var demoLabel = (Component)Get(title, "_demoLabel");
@@ -367,26 +370,21 @@ public static class BootScene
         Set(Get(prologue, "_startPoint"), "_next", null);
     }
 
-    // A serialized array or list ("Script.field", a script in the prefab's tree), given the entries that the prefab
-    // lists: blank children, or their components.
-    static void Entries(string prefab, string scriptField, int count)
+    // A serialized array or list of a script, given the entries that the prefab lists: blank children, or their
+    // components.
+    static void Entries(Component script, string field, int count)
     {
-        var names = scriptField.Split('.');
-        foreach (var script in Resources.Load<GameObject>(prefab).GetComponentsInChildren<MonoBehaviour>(true))
+        var info = Field(script.GetType(), field);
+        var type = info.FieldType;
+        var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+        var list = type.IsArray ? Array.CreateInstance(element, count) : (System.Collections.IList)Activator.CreateInstance(type);
+        for (int i = 0; i < count; i++)
         {
-            if (script.GetType().Name != names[0]) continue;
-            var info = Field(script.GetType(), names[1]);
-            var type = info.FieldType;
-            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-            var list = type.IsArray ? Array.CreateInstance(element, count) : (System.Collections.IList)Activator.CreateInstance(type);
-            for (int i = 0; i < count; i++)
-            {
-                var child = UnityHost.AddBlankChild(script.gameObject, names[1] + i);
-                object entry = element == typeof(GameObject) ? child : element == typeof(Transform) ? child.transform : child.AddComponent(element);
-                if (type.IsArray) list[i] = entry; else list.Add(entry);
-            }
-            info.SetValue(script, list);
+            var child = UnityHost.AddBlankChild(script.gameObject, field + i);
+            object entry = element == typeof(GameObject) ? child : element == typeof(Transform) ? child.transform : child.AddComponent(element);
+            if (type.IsArray) list[i] = entry; else list.Add(entry);
         }
+        info.SetValue(script, list);
     }
 
     static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);

@@ -56,20 +56,34 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void TheFirstTurnPlaysThroughItsPhasesIntoTheNextTurn()
+    public void TheFirstStagePlaysThroughItsTurnsAndDaysIntoTheNextWeeksLobby()
     {
         IntoTheFirstStage();
 
-        // The player reads the turn's notices and executes each phase that waits for them.
-        for (int second = 0; second < 120 && StageManager.Instance.TurnCount < 2; second++)
+        // The player answers what each turn asks: a happening that must be answered now, the turn's
+        // notices, the day's checkout, the stage's result and any other popup, and executes each phase
+        // that waits.
+        for (int second = 0; second < 600 && ViewLoader.Instance.CurrentViewType == ViewType.StageView; second++)
         {
+            var decision = Object.FindObjectOfType<HappeningDecisionPopup>();
             var notice = Object.FindObjectOfType<HappeningNoticePopup>();
-            if (notice != null) notice.CloseHpnNotice();
-            else Object.FindObjectOfType<UIExecuteButton>().gameObject.SendMessage("OnClick");
+            var checkout = Object.FindObjectOfType<InnCheckoutPopup>();
+            var result = Object.FindObjectOfType<GameResultPopup>();
+            if (decision != null) { decision.ClickHpnItem(0); decision.Close(); }
+            else if (PhaseManager.Instance.CurrentType == PhaseType.Move && HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire)
+                System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), card => card.RefHpnCase?.State == HpnCaseState.NORMAL && card.RefHpnCase.RemainedTurn <= 0).ClickHappeningCard();
+            else if (notice != null) notice.CloseHpnNotice();
+            else if (checkout != null) checkout.OK();
+            else if (result != null) result.ClickToNext();
+            else if (FunctionPopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is FunctionPopupBase popup) popup.Close();
+            else if (PopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is PopupBase message) message.Ok();
+            else if (PhaseManager.Instance.IsRequireUserReady) Object.FindObjectOfType<StageView>().ExecutePhaseAction();
             Seconds(1);
         }
+        Seconds(10);
 
         Assert.Empty(UnityHost.Exceptions);
-        Assert.Equal(2, StageManager.Instance.TurnCount);
+        Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
+        Assert.Equal(2, RecordDataManager.Instance.CurStageNum);
     }
 }

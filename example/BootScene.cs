@@ -20,7 +20,7 @@ public static class BootScene
     // room layers.
     static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]>
     {
-        ["InnGame"] = new[] { typeof(StageManager), typeof(InnManagerOnStage), typeof(UISkillTilePool), typeof(ArrivalCharThumbManager) },
+        ["InnGame"] = new[] { typeof(StageManager), typeof(InnManagerOnStage), typeof(UISkillTilePool), typeof(ArrivalCharThumbManager), typeof(FM_StageManager) },
     };
 
     // Prefabs whose file is named otherwise than the script they hold (by path, or by folder where it ends in '/').
@@ -110,6 +110,8 @@ public static class BootScene
         (typeof(ArrivalIndicator), "pointSprite", typeof(EventTrigger)),
         (typeof(ArrivalIndicator), "pointSprite", typeof(TweenScale)),
         (typeof(BattleWindow), "objDoubtVar", typeof(UIShowToolip)),
+        (typeof(BattleWindow), "gridAdvUnits", typeof(UIGrid)),
+        (typeof(BattleWindow), "gridPilUnits", typeof(UIGrid)),
         (typeof(CharacterHUD), "unitStatusInfo", typeof(UISprite)),
         (typeof(CharacterInfoToolTip), "charHudIndicator", typeof(UIShowToolip)),
         (typeof(DialogueCommentSimple), "imgArrow", typeof(TweenPosition)),
@@ -190,6 +192,13 @@ public static class BootScene
     {
         (typeof(UIStatusExp), "lab_expVariable"),
         (typeof(UICollectionGallery), "_eventCG"),
+        (typeof(UIStatusGold), "_varGoldText"),
+    };
+
+    // Entries of a script's array that the prefabs save inactive (labels shown only for a moment).
+    static readonly (Type script, string field)[] inactiveEntries =
+    {
+        (typeof(UITokenInfo), "_labelTokenVars"),   // the token change labels, "+n" shown for a moment
     };
 
     // Children that the prefabs lay out under the object that a script's field points to, each holding a script.
@@ -204,6 +213,12 @@ public static class BootScene
     static readonly (Type script, string field, string animation)[] startAnimations =
     {
         (typeof(InnAnimationController), "innAnimation", "close"),
+    };
+
+    // Values that the prefabs set on the object a script's field points to, where the blank default doesn't fit the code.
+    static readonly (Type script, string field, string member, object value)[] fieldValues =
+    {
+        (typeof(UIEnterInnInfoByCamp), "_tableTiles", "columns", 3),   // room tiles three a row (two with a dormitory)
     };
 
     // The boot scene: the main camera and the Managers object (with its PlayerInput, the sound manager and one
@@ -238,6 +253,11 @@ public static class BootScene
                         skeleton.AnimationName = animation;
                         skeleton.loop = true;
                     }
+                foreach (var (script, field, member, value) in fieldValues)
+                    if (script.IsInstanceOfType(component)) Set(Get(component, field), member, value);
+                foreach (var (script, field) in inactiveEntries)
+                    if (script.IsInstanceOfType(component))
+                        foreach (Component entry in (System.Collections.IEnumerable)Get(component, field)) entry.gameObject.SetActive(false);
                 foreach (var (script, field) in inactiveFields)
                     if (script.IsInstanceOfType(component)) ((Component)Get(component, field)).gameObject.SetActive(false);
                 foreach (var (script, field, child, count) in fieldChildren)

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A tile space of the free mode. It starts empty and, unlike the story's space, does not read the
+/// A tile space of the free mode. It starts empty (a default tile at its first step) and, unlike the story's space, does not read the
 /// purchase record: weekly rewards raise it one step at a time (TryToGetInnTile), and a continued
 /// game sets the step it had reached (TryToUpgardeInnTile_Continue). Each step is one tile, three
 /// levels per tier as in the story.
@@ -33,6 +33,9 @@ public class FM_TileSpace : TileSpace
         _curStep = 0;
         _ownedStep = 0;
         _unlockStep = (sbyte)_fmTileUidList.Length;
+
+        // A default tile (its first tier opens at -1: already bought) is there from the start.
+        if (_fmTileUidList.Length > 0 && baseData.GetOpenStageNums[0] == -1) SetStep(1);
 
         return this;
     }

@@ -327,6 +327,8 @@ public class HappeningCaseManager : MonoBehaviour
         }
         foreach (RoomTile room in InnTileManager.Instance.GetStayingRoomsOnCurPeriod)
         {
+            // A room reacts only on a guest that a reaction can fall on (the room's own count of them).
+            if (room.CurStayingGuestCountForReactHpn(_isFreeMode ? FM_StageManager.Instance.CurPeriod : StageManager.Instance.CurPeriodOfDay) == 0) continue;
             string caseUName = PickReactHpn(room.CountNoHpn, room.DictReactedHpnInfos);
             if (caseUName == null) continue;
             string visitorSID = room.ChooseVisitorAndRecordOccurHpnOnCurPeriod();

@@ -341,7 +341,7 @@ public class MonthlyResultView : ViewBase
         InitNextTheme();
         // Week intro views are laid out in enum order after WeekIntroView, so the current theme
         // number offsets to the next intro; reordering ViewType breaks this.
-        ViewLoader.Instance.LoadView((ViewType)((int)ViewType.Theme01PrologueView - 1 + myThemeInfo));
+        ViewLoader.Instance.LoadView((ViewType)((int)ViewType.Theme01PrologueView + myThemeInfo));
     }
     #region 월간목표 상세 보기
     public void ShowMonthlyGoalDetailed()

@@ -251,7 +251,8 @@ public class SoundManager : MonoBehaviour
         LoopSoundController loopSoundController;
         // There is one looping source per asset name. Calling this again reuses that source and
         // its controller, and the parent object is only applied when the source is first made.
-        if (!_loopAudios.TryGetValue(soundDataAsset.name, out AudioSource audioSource))
+        // A source made in a scene that has since been unloaded is gone: it is made anew.
+        if (!_loopAudios.TryGetValue(soundDataAsset.name, out AudioSource audioSource) || audioSource == null)
         {
             GameObject audioObj = new GameObject("LoopSound@" + soundDataAsset.name);
             audioSource = audioObj.AddComponent<AudioSource>();
@@ -263,7 +264,7 @@ public class SoundManager : MonoBehaviour
 
             loopSoundController = audioObj.AddComponent<LoopSoundController>();
             
-            _loopAudios.Add(soundDataAsset.name, audioSource); 
+            _loopAudios[soundDataAsset.name] = audioSource; 
         }
         else
         {

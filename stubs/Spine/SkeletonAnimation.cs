@@ -17,8 +17,9 @@ namespace Spine.Unity
         public SpriteMaskInteraction maskInteraction;
         public bool loop;
         public float timeScale = 1f;
-        Skeleton skeletonInstance;
-        AnimationState stateInstance;
+        // Runtime state: an instantiated copy initializes its own from the fields above.
+        [System.NonSerialized] Skeleton skeletonInstance;
+        [System.NonSerialized] AnimationState stateInstance;
 
         public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
         public Skeleton Skeleton { get { if (skeletonInstance == null) Initialize(false); return skeletonInstance; } }

@@ -133,7 +133,8 @@ namespace UnityEngine
                 bool stub = SerializationRules.IsStub(f.DeclaringType);
                 if (stub)
                 {
-                    if (f.IsStatic || f.IsLiteral || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    // [NonSerialized] marks a stand-in's runtime state, which a copy builds anew.
+                    if (f.IsStatic || f.IsLiteral || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                 }
                 else if (!SerializationRules.IsSerializedField(f)) continue;
                 var v = f.GetValue(src);

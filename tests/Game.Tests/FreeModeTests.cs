@@ -50,8 +50,8 @@ public class FreeModeTests : GameTest
         }
         Seconds(10);
 
+        // A cleared week shows its result and goes on to the next; a failed one ends the run in the result view.
         Assert.Empty(UnityHost.Exceptions);
-        Assert.True(resultShown);
-        Assert.True(ViewLoader.Instance.CurrentViewType == ViewType.FM_ResultView || FM_StageManager.Instance.CurWeek == 2);
+        Assert.True(ViewLoader.Instance.CurrentViewType == ViewType.FM_ResultView || resultShown && FM_StageManager.Instance.CurWeek == 2);
     }
 }

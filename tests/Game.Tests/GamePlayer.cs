@@ -42,10 +42,12 @@ static class GamePlayer
     // notices, the day's checkout, the stage's result and any other popup, and executes each phase
     // that waits, until the stage is left. In a battle, the window's opening animation ends with
     // its event (the host's part, calling SetReady) and the player ends the battle with its button.
-    public static void PlayStage()
+    // A happening is answered with its first choice, or its last (free mode's gold) where asked.
+    public static void PlayStage(System.Func<bool> playing = null, bool lastChoice = false)
     {
+        playing ??= () => ViewLoader.Instance.CurrentViewType == ViewType.StageView;
         bool battleReady = false;
-        for (int second = 0; second < 600 && ViewLoader.Instance.CurrentViewType == ViewType.StageView; second++)
+        for (int second = 0; second < 600 && playing(); second++)
         {
             var battle = BattleWindow.Instance;
             bool inBattle = PhaseManager.Instance.CurrentType == PhaseType.Battle && battle != null && battle.gameObject.activeInHierarchy;
@@ -57,12 +59,14 @@ static class GamePlayer
             var notice = Object.FindObjectOfType<HappeningNoticePopup>();
             var checkout = Object.FindObjectOfType<InnCheckoutPopup>();
             var result = Object.FindObjectOfType<GameResultPopup>();
-            if (decision != null) { decision.ClickHpnItem(0); decision.Close(); }
+            var weekResult = Object.FindObjectOfType<GameResultPopup_FM>();
+            if (decision != null) { decision.ClickHpnItem(lastChoice ? decision.RefHpnCase.HpnWhenCoped.Length - 1 : 0); decision.Close(); }
             else if (PhaseManager.Instance.CurrentType == PhaseType.Move && HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire)
                 System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), card => card.RefHpnCase?.State == HpnCaseState.NORMAL && card.RefHpnCase.RemainedTurn <= 0).ClickHappeningCard();
             else if (notice != null) notice.CloseHpnNotice();
             else if (checkout != null) checkout.OK();
             else if (result != null) result.ClickToNext();
+            else if (weekResult != null) weekResult.ClickToNext();
             else if (FunctionPopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is FunctionPopupBase popup) popup.Close();
             else if (PopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is PopupBase message) message.Ok();
             else if (inBattle && !battleReady) { battle.SetReady(); battleReady = true; }

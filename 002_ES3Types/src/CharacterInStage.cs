@@ -395,9 +395,8 @@ public class CharacterInStage : MonoBehaviour
         {
             _varUnitHpnType[i] = spawnData.VarUnitHpnType[i];
         }
-        // Holds one slot per period of the day, indexed by its value (NONE, before the morning, stays
-        // unused). -1 means no facility was used in that period.
-        _useFacilPosPerPeriod = new sbyte[5] { -1, -1, -1, -1, -1 };
+        // Holds one slot per period of the day. -1 means no facility was used in that period.
+        _useFacilPosPerPeriod = new sbyte[4] { -1, -1, -1, -1 };
         _spawnID = spawnData.SpawnID;
 
 

@@ -1,12 +1,13 @@
 /// <summary>
-/// NONE is 0 and the four turns of a day follow from 1, so code can step to the previous period
-/// by subtracting one and loop periods from 1 to the count of values.
+/// The four turns of a day, MORNING to NIGHT as 0 to 3, so that they index the four-slot
+/// arrays kept per period and code can step to the previous period by subtracting one. NONE,
+/// before the first period, stands outside them.
 /// </summary>
 public enum PeriodOfDay
 {
-    NONE = 0,
-    MORNING = 1,
-    MIDDAY = 2,
-    EVENING = 3,
-    NIGHT = 4,
+    NONE = -1,
+    MORNING = 0,
+    MIDDAY = 1,
+    EVENING = 2,
+    NIGHT = 3,
 }

@@ -138,7 +138,7 @@ public class UICheckoutVisitorList : MonoBehaviour
             _listState.SetState("Normal");
             _grid_allVisitors.gameObject.SetActive(true);
 
-            bool[] isShowedPeriod = new bool[5];
+            bool[] isShowedPeriod = new bool[4] {false, false, false, false};
             for (int i = 0; i < _uiCheckoutVisitors.Count; i++)
             {
                 // Slots past the guest count but within capacity are drawn empty; slots past
@@ -167,7 +167,7 @@ public class UICheckoutVisitorList : MonoBehaviour
                 {
                     _uiCheckoutVisitors[i].SetCharacterThumbnail(visitors[i]);
                     // Each check-in period is labelled once, on the first guest listed from that
-                    // period; the array holds one flag per PeriodOfDay value (NONE to NIGHT).
+                    // period; the array size assumes CheckInPeriod casts to 0..3.
                     if (!isShowedPeriod[(int)visitors[i].CheckInPeriod])
                     {
                         isShowedPeriod[(int)visitors[i].CheckInPeriod] = true;

@@ -627,7 +627,7 @@ public class CharacterManager : MonoBehaviour {
 
     public void SetCharacterInfosForUpdateDBWhenQuickLoad(int dayIndex) {
         _dictRefCharInfoForDB.Clear();
-        var refInfoDBs = RecordDataManager.Instance.QuickLoadStageData_refInfoDBs(dayIndex);
+        var refInfoDBs = StageView.Instance.IsFreeMode ? StageSaveManager.Instance.AutosaveData[dayIndex].refInfoDB_UnitStats : RecordDataManager.Instance.QuickLoadStageData_refInfoDBs(dayIndex);
         if (refInfoDBs == null) return;
 
         for (int i = 0; i < refInfoDBs.Length; ++i) {

@@ -350,11 +350,11 @@ public class FM_ResultView : ViewBase
         yield return new WaitForSeconds(0.2f);
         _objMaxAPs.SetActive(true);
         SoundManager.Instance.PlaySoundByName("sfx_weeklyresult_quest_success");
-        // Reads worker types 1 to 4, so _text_maxAPs needs at least four labels; a staff member who
-        // has not joined the run shows x0.
+        // Reads worker types 1 to 4, so _text_maxAPs needs at least four labels and FindStaff must
+        // return a worker for each type.
         for (int i = 0; i < 4; i++)
         {
-            int count_btl = WorkerManager.Instance.FindStaff((WorkerType)(i + 1))?.MaxAP ?? 0;
+            int count_btl = WorkerManager.Instance.FindStaff((WorkerType)(i + 1)).MaxAP;
 
             _text_maxAPs[i].text = string.Format("x{0}", count_btl);
         }

@@ -204,8 +204,9 @@ public class FM_StageManager : MonoBehaviour
         _weeklyRewardCon.Init_Continue(weeklyData, saveData);
 
         SetUpWeekInfo(weeklyData.weekInitUIDs);
-        // The saved total is that of the saved day's first turn.
-        _turnCountOnWeek = (saveData.curDay - 1) * TurnsPerDay + 1;
+        // The saved total is that of the moment of the save; the quick load moves it back to the
+        // saved day's first turn.
+        _turnCountOnWeek = _turnCountTotal - (_curWeek - 1) * WeekTurnLength;
         // The week's spawn numbers and quest are the saved ones, not drawn again.
         _spawnNumOnWeekMou = weeklyData.spawnNumsOnWeekMou;
         _spawnNumOnWeekSea = weeklyData.spawnNumsOnWeekSea;
@@ -215,7 +216,7 @@ public class FM_StageManager : MonoBehaviour
         SkillManager.Instance.InitForContniueFM(weeklyData);
         SetUpWorkers();
 
-        InitManagersForWeek(true);
+        InitManagersForWeek(true, saveData);
 
         return saveData.curDay - 1;
     }
@@ -272,11 +273,13 @@ public class FM_StageManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Every week: spawns, skill tiles, happenings, quests and weather of the week's setup row.
+    /// Every week: spawns, skill tiles, happenings, quests and weather of the week's setup row. A
+    /// continued week takes the guests it saved instead of drawing them.
     /// </summary>
-    private void InitManagersForWeek(bool isAtFirstWeek)
+    private void InitManagersForWeek(bool isAtFirstWeek, StageSaveData? savedStage = null)
     {
-        SpawnManager.Instance.InitSpawnTimeTableEveryWeek_FM(isAtFirstWeek);
+        if (savedStage == null) SpawnManager.Instance.InitSpawnTimeTableEveryWeek_FM(isAtFirstWeek);
+        else SpawnManager.Instance.InitSpawnTiemTableAndSpawnDataListOnContinue(savedStage.Value.allSpawnDatas, savedStage.Value.curDay);
         fmSkillTileMap.InitSkillTiles(_curWeekInitData);
         HappeningCaseManager.Instance.InitNewHpnCaseDrawnTable();
         QuestManager.Instance.InitForNewStage(false);

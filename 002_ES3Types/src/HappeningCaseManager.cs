@@ -99,7 +99,8 @@ public class HappeningCaseManager : MonoBehaviour
     }
 
     /// <summary>
-    /// New stage: the week's early, middle and late cases are spread over the thirds of the stage.
+    /// New stage: the week's early, middle and late cases are spread over the thirds of the stage,
+    /// and the happening reserved in the lobby comes first.
     /// </summary>
     public void InitNewHpnCaseDrawnTable()
     {
@@ -113,6 +114,10 @@ public class HappeningCaseManager : MonoBehaviour
         RegisterWeekCases(weekInitData.hpnCasesEarly, 1, third);
         RegisterWeekCases(weekInitData.hpnCasesMid, third + 1, third * 2);
         RegisterWeekCases(weekInitData.hpnCasesLate, third * 2 + 1, length);
+
+        // The local happening reserved in the lobby comes at the stage's first turn.
+        int reservedUID = _isFreeMode ? 0 : RecordDataManager.Instance.RecordData.reservedHpnUID;
+        if (reservedUID != 0) MakeHpnCaseAndAddToDrawnTable(TableDataManager.Instance.FindHappeningCaseData(reservedUID).uName, 1);
     }
 
     private void RegisterWeekCases(string caseUNames, int firstTurn, int lastTurn)

@@ -48,6 +48,8 @@ public class LobbyManager : MonoBehaviour
     /// </summary>
     public void InitForNewWeek(bool isNewGame)
     {
+        // The week's lobby is autosaved as it is entered, before the week's setup changes the record.
+        CommonMethods.AutoSaveGameOnLobby();
         _isEnteringStage = false;
         _curWeekInitData = TableDataManager.Instance.FindWeekInitData(RecordDataManager.Instance.CurWeekCode);
 
@@ -55,6 +57,8 @@ public class LobbyManager : MonoBehaviour
         KnowhowBonusManager.Instance.InitForNewWeekInLobby();
 
         _innStatus = new InnStatusInLobby();
+        // The fame tiers go up while the status is made; the achievement reads them once it is held.
+        Managers.Instance.Achievments.Check_ByUpgradeFameTier();
 
         _reserveHpnManager.InitForNewWeek();
         _exchangeTokenManager.InitForNewWeek();
@@ -77,6 +81,7 @@ public class LobbyManager : MonoBehaviour
         KnowhowBonusManager.Instance.InitOnLoadSavedataInLobby();
 
         _innStatus = new InnStatusInLobby();
+        Managers.Instance.Achievments.Check_ByUpgradeFameTier();
 
         _reserveHpnManager.InitForLoadWeek();
         _exchangeTokenManager.InitForLoadWeek();

@@ -177,6 +177,26 @@ public class MonthlyGoal
             case MgCondType.QUEST_SUCCESS:
             case MgCondType.QUEST_FAILED:
                 return new MgCondition_QuestDone();
+            case MgCondType.EARN_GOLD:
+                return new MgCondition_EarnGold();
+            case MgCondType.FAME_BOTH:
+                return new MgCondition_FameBoth();
+            case MgCondType.FAME_MORE:
+                return new MgCondition_FameMore();
+            case MgCondType.INNTILE_LEVEL:
+                return new MgCondition_InnTileLevel();
+            case MgCondType.QUEST_GROUP_ALL:
+                return new MgCondition_QuestGroupAll();
+            case MgCondType.SUBQUEST_MORE:
+                return new MgCondition_SubQueMore();
+            case MgCondType.ANISE_CB:
+                return new MgCondition_AniseCB();
+            case MgCondType.CLEAR_CHAP:
+                return new MgCondition_ClearChap();
+            case MgCondType.VISIT_SUITE:
+                return new MgCondition_VisitSuite();
+            case MgCondType.STAFF_COUNT:
+                return new MgCondition_StaffCount();
             default:
                 return null;
         }

@@ -428,7 +428,7 @@ public class StageManager : MonoBehaviour
 
     private void SetUpWispWorker()
     {
-        int curWispNum = RecordDataManager.Instance.RecordData.wispNum;
+        int curWispNum = RecordDataManager.Instance.RecordData.wispNum + InnTileManager.Instance.GetSumOfTileSpaceIncludedBonusWorker((int)WorkerType.WISPIE);
         WorkerManager.Instance.CreateWispiesOnStage(curWispNum);
     }
 

@@ -112,6 +112,7 @@ public class StageSaveManager
         StageDailyRecordData[] slots = AutosaveData;
 
         slots[slot].isSaved = true;
+        slots[slot].workerInfos = MakeSaveInfo_Workers();
         slots[slot].mSkillInfos = MakeSaveInfo_MSkills();
         slots[slot].bSkillInfos = MakeSaveInfo_BSkills();
         slots[slot].skillTileInfos = MakeSaveInfo_SkillTiles();
@@ -130,6 +131,22 @@ public class StageSaveManager
         string[] copy = new string[source.Length];
         Array.Copy(source, copy, source.Length);
         return copy;
+    }
+
+    private SaveInfo_Worker[] MakeSaveInfo_Workers()
+    {
+        List<Worker> refWorkers = WorkerManager.Instance.Workers;
+        SaveInfo_Worker[] infos = new SaveInfo_Worker[refWorkers.Count];
+        for (int i = 0; i < refWorkers.Count; ++i)
+        {
+            infos[i].workerType = (int)refWorkers[i].WorkerType;
+            infos[i].workerState = (int)refWorkers[i].WorkerState;
+            infos[i].remainedTurnToReturn = refWorkers[i].RemainedTurnToReturn;
+            infos[i].refObjUName = refWorkers[i].RefObjUName;
+            infos[i].refObjType = refWorkers[i].RefObjType;
+            infos[i].workerCurAP = refWorkers[i].CurAP;
+        }
+        return infos;
     }
 
     private SaveInfo_mSkill[] MakeSaveInfo_MSkills()

@@ -138,6 +138,7 @@ public class UIHappeningCard : UIHappeningCardBase
             return;
 
         HappeningDecisionPopup popup = HappeningDecisionPopup.Instance;
+        HappeningCaseManager.Instance.ChangeHpnProgressBool(true);
         popup.ShowHpnDecisionPopup(_refHpnCase, popup.IsOpened);
     }
 

@@ -46,8 +46,8 @@ public class WorkerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A staff member joins when one of their skills is open; their points are the cost of their
-    /// dearest skill.
+    /// A staff member joins when one of their skills is open, and in a free run each of the four
+    /// is there; their points are the cost of their dearest skill and the facilities' bonus points.
     /// </summary>
     public void CreateStaffsOnStage()
     {
@@ -55,9 +55,9 @@ public class WorkerManager : MonoBehaviour
         foreach (WorkerType staffType in StaffTypes)
         {
             int maxAP = FindMaxSkillCost(staffType);
-            if (maxAP > 0)
+            if (maxAP > 0 || StageView.Instance.IsFreeMode)
             {
-                _workers.Add(new Worker(staffType, maxAP));
+                _workers.Add(new Worker(staffType, maxAP + InnTileManager.Instance.GetSumOfTileSpaceIncludedBonusWorker((int)staffType)));
             }
         }
         UpdateUIAllWorkerInfo();
@@ -105,7 +105,7 @@ public class WorkerManager : MonoBehaviour
                 if (type == WorkerType.WISPIE && info.workerCurAP == 0 && string.IsNullOrEmpty(info.refObjUName)) continue;
                 if (type == WorkerType.NONE) continue;
 
-                int maxAP = type == WorkerType.WISPIE ? 1 : FindMaxSkillCost(type);
+                int maxAP = type == WorkerType.WISPIE ? 1 : FindMaxSkillCost(type) + InnTileManager.Instance.GetSumOfTileSpaceIncludedBonusWorker((int)type);
                 _workers.Add(new Worker(info, maxAP));
             }
         }
@@ -278,23 +278,12 @@ public class WorkerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A free-mode staff reward: one more point for that staff member, who joins at the first
-    /// step.
+    /// A free-mode staff reward: one more point for that staff member.
     /// </summary>
     public void UpgradeStaffsActionPointOnFM(int intWorkerType, int step)
     {
-        WorkerType workerType = (WorkerType)intWorkerType;
-        Worker staff = FindStaff(workerType);
-        if (staff == null)
-        {
-            if (!CommonMethods.IsStaffWorker(workerType)) return;
-            _workers.Add(new Worker(workerType, 1));
-        }
-        else
-        {
-            staff.IncreaseMaxAP(1);
-        }
-        Debug.Log($"[FM] Staff {workerType} AP up (step {step})");
+        FindStaff((WorkerType)intWorkerType).IncreaseMaxAP(1);
+        Debug.Log($"[FM] Staff {(WorkerType)intWorkerType} AP up (step {step})");
         UpdateUIAllWorkerInfo();
     }
 

@@ -53,7 +53,7 @@ static class GamePlayer
             bool inBattle = PhaseManager.Instance.CurrentType == PhaseType.Battle && battle != null && battle.gameObject.activeInHierarchy;
             if (!inBattle) battleReady = false;
             // The second week's tutorial has the player guard in its battle: the skill's card, then a camp.
-            var guard = inBattle && RecordDataManager.Instance.CurWeekCode == "theme01_stage02" && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g")
+            var guard = inBattle && !StageView.Instance.IsFreeMode && RecordDataManager.Instance.CurWeekCode == "theme01_stage02" && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g")
                 ? SkillManager.Instance.BattleSkills.Find(skill => skill.UName == "bSkill_Inn_Guard") : null;
             var decision = Object.FindObjectOfType<HappeningDecisionPopup>();
             var notice = Object.FindObjectOfType<HappeningNoticePopup>();

@@ -1,0 +1,134 @@
+using Steamworks;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Parts of the game's own code that its jobs join, played from the start: the last week of the first
+/// month with a reserved happening, a new kind of monthly goal, the next month's lobby (fame tiers,
+/// achievement, autosave row); and a free run (its staff, its continue, a room reward, its settlement).
+/// </summary>
+public class GameCodeJobsTests : GameTest
+{
+    static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
+
+    [Fact]
+    public void TheFirstMonthsLastWeekDrawsItsReservedHappeningAndTheNextMonthsLobbyKeepsTheNewTiers()
+    {
+        GamePlayer.Boot();
+        CommonMethods.StartNewGame(4); // as the save view's new game does with the week typed in
+        Seconds(3);
+        Live<NewGameView>().ClickDifficultyNormal();
+        Seconds(10);
+
+        // The lobby reserves the mountain's local happening for a camp token.
+        int tokens = LobbyManager.Instance.InnStatus.CurTokenMou;
+        Live<InnLobbyView>().ShowManageImageMenu();
+        Seconds(1);
+        Live<UIManageImage>().ClickMountainDirectly();
+        Assert.Equal(tokens - 1, LobbyManager.Instance.InnStatus.CurTokenMou);
+        string reserved = TableDataManager.Instance.FindHappeningCaseData(LobbyManager.Instance.ReserveHpnManager.CurReservedHpnUID).uName;
+
+        // The stage draws it at its first turn; the wispies count the bought facility's bonus point.
+        GamePlayer.EnterStage();
+        Assert.Equal(RecordDataManager.Instance.RecordData.wispNum + 1, WorkerManager.Instance.WispieWorkers.Count);
+        var card = System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), c => c.RefHpnCase?.UName == reserved);
+        card.ClickHappeningCard();
+        Seconds(1);
+        Assert.True(HappeningCaseManager.Instance.IsOnHpnProgress); // the cards hold while it is open
+        Live<HappeningDecisionPopup>().Close();
+        Assert.False(HappeningCaseManager.Instance.IsOnHpnProgress);
+
+        // The month's gold goal is counted and judged with the others.
+        GamePlayer.PlayStage();
+        Assert.Equal(ViewType.MonthlyResultView, ViewLoader.Instance.CurrentViewType);
+        MonthlyGoal goldGoal = RecordDataManager.Instance.CurThemeInfo.CurMonGoals.Find(g => g.ConditionType == MgCondType.EARN_GOLD);
+        Assert.IsType<MgCondition_EarnGold>(goldGoal.CheckAction);
+        Assert.Equal(MgCondState.SUCCESS, goldGoal.MgCondState);
+        Seconds(10);
+        MonthlyResultView.Instance.ClickButtonClose();
+        Seconds(12);
+
+        // The second month's lobby: both camps rise to bronze, whose achievement is set through Steam;
+        // the lobby's autosave row holds the new week, and the reservation is spent.
+        Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
+        Assert.Equal(FameTier.BRONZE, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.CurFameTier);
+        Assert.Equal(FameTier.BRONZE, LobbyManager.Instance.InnStatus.CampStatInLobby_Sea.CurFameTier);
+        var bronze = TableDataManager.Instance.AchievementDatas.Find(a => a.uid == (int)AchievementUid.reputation_bronze);
+        Assert.True(SteamUserStats.GetAchievement(bronze.GetRegisterID, out bool achieved) && achieved);
+        Assert.Equal(5, ES3.Load<SaveSlotInfo>(DIConstants.SaveKeyPrefix_slotInfo + "00", DIConstants.SaveFilePath).curWeek);
+        Assert.Equal(0, RecordDataManager.Instance.RecordData.reservedHpnUID);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+
+    static void OpenFreeMode(bool toContinue)
+    {
+        Live<TitleView>().PopupExtras();
+        Seconds(2);
+        Live<ExtrasView>().GoFreemode();
+        Seconds(2);
+        if (toContinue) Live<FreeModeView>().HoverContinue();
+        Live<FreeModeView>().ClickToStart();
+        Seconds(1);
+        if (toContinue) Live<OkCancelPopup>().Ok();
+        Seconds(15);
+        Live<CameraControl>().OnFinishStartAnimation();
+        Seconds(20);
+    }
+
+    [Fact]
+    public void AFreeRunHasItsStaffContinuesFromItsSaveBuysARoomAndSettles()
+    {
+        GamePlayer.Boot();
+        OpenFreeMode(false);
+        foreach (WorkerType staff in new[] { WorkerType.SARA, WorkerType.BUTTER, WorkerType.BAMI, WorkerType.MAY })
+            Assert.NotNull(WorkerManager.Instance.FindStaff(staff));
+
+        // Into the second day, then back to the title (which saves the run) and on again from its save.
+        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 6, lastChoice: true);
+        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
+        Seconds(1);
+        Live<StageMenuSystemTab>().ClickReturnToTitle();
+        Seconds(1);
+        Live<OkCancelPopup>().Ok();
+        Seconds(5);
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("AnyKey").Perform();
+        Seconds(2);
+        OpenFreeMode(true);
+
+        // The run stands at the saved day's first turn, with that day's guests, and waits for the player.
+        Assert.True(StageView.Instance.IsFreeMode);
+        Assert.Equal(5, FM_StageManager.Instance.TurnCountOnWeek);
+        Assert.Equal(5, FM_StageManager.Instance.TurnCountTotal);
+        Assert.Equal(PhaseType.Move, PhaseManager.Instance.CurrentType);
+        Assert.All(StageSaveManager.Instance.QuickLoadUnitStats(1), unit => Assert.Contains(SpawnManager.Instance.AllCharSpawnData, data => data.SpawnID == unit.spawnID));
+
+        // The week is cleared (the stage's test button) and its shop sells a room.
+        StageView.Instance.OnClickDevStageClearBtn();
+        Seconds(10);
+        GameResultPopup_FM.Instance.ClickToNext();
+        Seconds(3);
+        FmWeeeklyRewardInfos[] rewards = FM_StageManager.Instance.GetThisWeeklyRewardInfos;
+        int room = System.Array.FindIndex(rewards, r => r.wrType == WrCompoType.ROOM);
+        GameResultPopup_FM.Instance.GetComponentsInChildren<UIGameResultShopItem_FM>(true)[room].ClickToBuy();
+        Assert.True(FM_StageManager.Instance.GetThisWeeklyRewardInfos[room].isBought);
+        GameResultPopup_FM.Instance.ClickToNext();
+        Seconds(10);
+
+        // The next week's stage has the room at its own space, and its guests check out.
+        Assert.Equal(2, FM_StageManager.Instance.CurWeek);
+        RoomTile bought = InnTileManager.Instance.FindRoomTileAtStage((sbyte)rewards[room].refValue1, (int)rewards[room].camp);
+        Assert.Equal(rewards[room].refValue1, bought.PosIndex);
+        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 6, lastChoice: true);
+
+        // Settling the run shows its result, with each staff member's points.
+        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
+        Seconds(1);
+        Live<StageMenuSystemTab>().ClickSettlementFreeMode();
+        Seconds(1);
+        Live<OkCancelPopup>().Ok();
+        Seconds(15);
+        Assert.Equal(ViewType.FM_ResultView, ViewLoader.Instance.CurrentViewType);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+}

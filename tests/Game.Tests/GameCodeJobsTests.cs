@@ -86,6 +86,7 @@ public class GameCodeJobsTests : GameTest
 
         // Into the second day, then back to the title (which saves the run) and on again from its save.
         GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 6, lastChoice: true);
+        var guests = SpawnManager.Instance.AllCharSpawnData.ConvertAll(data => data.SpawnID);
         StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
         Seconds(1);
         Live<StageMenuSystemTab>().ClickReturnToTitle();
@@ -96,12 +97,12 @@ public class GameCodeJobsTests : GameTest
         Seconds(2);
         OpenFreeMode(true);
 
-        // The run stands at the saved day's first turn, with that day's guests, and waits for the player.
+        // The run stands at the saved day's first turn, with the week's guests, and waits for the player.
         Assert.True(StageView.Instance.IsFreeMode);
         Assert.Equal(5, FM_StageManager.Instance.TurnCountOnWeek);
         Assert.Equal(5, FM_StageManager.Instance.TurnCountTotal);
         Assert.Equal(PhaseType.Move, PhaseManager.Instance.CurrentType);
-        Assert.All(StageSaveManager.Instance.QuickLoadUnitStats(1), unit => Assert.Contains(SpawnManager.Instance.AllCharSpawnData, data => data.SpawnID == unit.spawnID));
+        Assert.Equal(guests, SpawnManager.Instance.AllCharSpawnData.ConvertAll(data => data.SpawnID));
 
         // The week is cleared (the stage's test button) and its shop sells a room.
         StageView.Instance.OnClickDevStageClearBtn();

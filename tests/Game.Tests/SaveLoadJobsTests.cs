@@ -112,7 +112,7 @@ public class SaveLoadJobsTests : GameTest
         Live<TitleView>().PopupSaveLoad();
         Seconds(3);
         Assert.Equal(ViewType.SaveLoadView, CurrentView);
-        Live<UISaveSlot>().ClickBtn(); // slot 01
+        Object.FindObjectsOfType<UISaveSlot>()[1].ClickBtn(); // slot 01, after the lobby's autosave row (00)
         Seconds(1);
         Live<OkCancelPopup>().Ok();
         Seconds(10);

@@ -222,12 +222,24 @@ public static class BootScene
         (typeof(UITokenInfo), "_labelTokenVars"),   // the token change labels, "+n" shown for a moment
     };
 
+    // Entries of a script's array that the prefabs lay out together in a box of their own, which the script hides and shows.
+    static readonly (Type script, string field)[] boxedEntries =
+    {
+        (typeof(UIManageInn), "_campTab"),   // the camp tabs, hidden while both camps are seen
+    };
+
     // Children that the prefabs lay out under the object that a script's field points to, each holding a script.
     static readonly (Type script, string field, Type child, int count)[] fieldChildren =
     {
         (typeof(UICollectionAdventurers), "_gridList", typeof(UICollectionAdvThumbItem), 12),
         // Rows for the stage continue slot, the autosave and the ten numbered slots.
         (typeof(SaveLoadView), "_gridSavePoints", typeof(UISaveSlot), 12),
+    };
+
+    // Children that the prefabs lay out under a script's own object, each holding a script with a value set by its index.
+    static readonly (Type script, Type child, int count, string member, Func<int, object> value)[] children =
+    {
+        (typeof(UISkillCardList), typeof(UIDrawSkillCard), 2, "_drawHappeningType", i => i),   // the black market's and the local event's
     };
 
     // The animation a skeleton of a script's field starts looping, as the scene sets it.
@@ -288,11 +300,20 @@ public static class BootScene
                 foreach (var (script, field) in inactiveEntries)
                     if (script.IsInstanceOfType(component))
                         foreach (Component entry in (System.Collections.IEnumerable)Get(component, field)) entry.gameObject.SetActive(false);
+                foreach (var (script, field) in boxedEntries)
+                    if (script.IsInstanceOfType(component))
+                    {
+                        var box = UnityHost.AddBlankChild(component.gameObject, field + "Box").transform;
+                        foreach (Component entry in (System.Collections.IEnumerable)Get(component, field)) entry.transform.SetParent(box);
+                    }
                 foreach (var (script, field) in inactiveFields)
                     if (script.IsInstanceOfType(component)) ((Component)Get(component, field)).gameObject.SetActive(false);
                 foreach (var (script, field, child, count) in fieldChildren)
                     if (script.IsInstanceOfType(component))
                         for (int i = 0; i < count; i++) UnityHost.AddBlankChild(((Component)Get(component, field)).gameObject, child.Name + i).AddComponent(child);
+                foreach (var (script, child, count, member, value) in children)
+                    if (script.IsInstanceOfType(component))
+                        for (int i = 0; i < count; i++) Set(UnityHost.AddBlankChild(component.gameObject, child.Name + i).AddComponent(child), member, value(i));
                 foreach (var (script, list, field) in ownerFields)
                     if (script.IsInstanceOfType(component))
                         foreach (var entry in (System.Collections.IEnumerable)Get(component, list))

@@ -267,6 +267,7 @@ public class StageView : StageViewBase
             CharacterInfoToolTip.Instance.Init();
             UIRulebook.Instance.Init();
             GameOverPopup.Instance.Init();
+            foreach (var drawCard in skillCardListForMoveAndBattle.GetComponentsInChildren<UIDrawSkillCard>(true)) drawCard.InitCard();
             if (_isFreeMode)
             {
                 GameResultPopup_FM.Instance.Init();

@@ -354,6 +354,10 @@ public class UISkillCardList : MonoBehaviour {
 			skillCard.SetButtonActive(battleSkillVisible);
 		}
 
+		foreach (var drawCard in GetComponentsInChildren<UIDrawSkillCard>(true)) {
+			drawCard.SetButtonActive(moveSkillVisible);
+		}
+
 		// The background shrink tween runs at half the move speed.
 		TweenWidth.Begin(_imgDockBg, speed * 0.5f, (int)(totalWidth * totalScale));
 

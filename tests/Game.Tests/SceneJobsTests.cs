@@ -1,9 +1,11 @@
+using System;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
-/// Jobs that rest on the host's scene and prefab contents: the lobby's room management and know-how, played from the
-/// start as the player plays them.
+/// Jobs that rest on the host's scene and prefab contents, played from the start as the player plays them: the
+/// lobby's rooms and know-how, the stage's move skills and draw cards.
 /// </summary>
 public class SceneJobsTests : GameTest
 {
@@ -27,56 +29,128 @@ public class SceneJobsTests : GameTest
         Assert.Equal(3, RecordDataManager.Instance.CurStageNum);
     }
 
-    [Fact]
-    public void TheLobbyExpandsAndRefundsRoomsAndKnowhowWithCampTokensAndRefusesWithout()
+    // A space of the camp whose next level the inn may take this week, tokens aside.
+    static TileSpace Expandable(CampType camp)
     {
-        IntoTheThirdWeeksLobby(seaside: 2, mountain: 0, all: 1);
+        var tiles = InnTileManager.Instance;
+        for (int pos = 0; pos < 13; pos++)
+        {
+            var space = tiles.FindTileSpaceForUIInnBoard(pos, camp);
+            if (space != null && space.HasPurchasableThisWeek && !space.HasRestrictByStoryEvent && (space.IsRoomSpace
+                ? tiles.CheckEnoughToBuyExceptTokens(space.PurchasableRoomTile) : tiles.CheckEnoughToBuyExceptTokens(space.PurchasableFacilTile)))
+                return space;
+        }
+        return null;
+    }
+
+    static (int camp, int all) Cost(TileSpace space) => space.IsRoomSpace
+        ? (space.PurchasableRoomTile.CostCampToken, space.PurchasableRoomTile.CostGoldToken)
+        : (space.PurchasableFacilTile.CostCampToken, space.PurchasableFacilTile.CostGoldToken);
+
+    [Fact]
+    public void TheThirdWeekBuysAndRefundsInTheLobbyAndPlacesSkillsAndDrawsInTheStage()
+    {
+        IntoTheThirdWeeksLobby(seaside: 5, mountain: 0, all: 5);
         var lobby = Live<InnLobbyView>();
 
-        // Managing the rooms opens on the seaside board's last room, which can take its next level.
+        // Rooms: a seaside space is expanded with its tokens, a mountain one refused without, the first refunded.
         lobby.ShowManageInnMenu();
         Seconds(1);
-        var detail = lobby.manageInn.BoardTileDetail;
-        var room = lobby.manageInn.SelectedUIBoardTile.RefSpace;
-        Assert.Equal(CampType.SEASIDE, room.CampType);
-        sbyte step = room.BoughtStep;
-        detail.ClickExpandButton();
+        var manage = lobby.manageInn;
+        // The board's spaces are made anew after each trade: each is found again by its place.
+        var seaside = Expandable(CampType.SEASIDE);
+        TileSpace Seaside() => InnTileManager.Instance.FindTileSpaceForUIInnBoard(seaside.PosIndex, CampType.SEASIDE);
+        var (campCost, allCost) = Cost(seaside);
+        sbyte step = seaside.BoughtStep;
+        manage.SelectTileAndShowDetail(seaside);
+        manage.BoardTileDetail.ClickExpandButton();
         Seconds(1);
-        Assert.Equal(step + 1, room.BoughtStep);
-        Assert.Equal((1, 0), (Inn.CurTokenSea, Inn.CurTokenAll));
+        Assert.Equal(step + 1, Seaside().BoughtStep);
+        Assert.Equal((5 - campCost, 5 - allCost), (Inn.CurTokenSea, Inn.CurTokenAll));
 
-        // The mountain board's first facility: no mountain token, refused.
-        var facility = InnTileManager.Instance.FindTileSpaceForUIInnBoard(0, CampType.MOUNTAIN);
-        Assert.True(facility.HasPurchasableThisWeek);
-        lobby.manageInn.SelectTileAndShowDetail(facility);
-        detail.ClickExpandButton();
+        var mountain = Expandable(CampType.MOUNTAIN);
+        Assert.True(Cost(mountain).camp > 0);
+        manage.SelectTileAndShowDetail(mountain);
+        manage.BoardTileDetail.ClickExpandButton();
         Seconds(1);
-        Assert.Equal(facility.OwnedStep, facility.BoughtStep);
+        Assert.Equal(mountain.OwnedStep, InnTileManager.Instance.FindTileSpaceForUIInnBoard(mountain.PosIndex, CampType.MOUNTAIN).BoughtStep);
 
-        // The room's new level is refunded: its tokens come back.
-        lobby.manageInn.SelectTileAndShowDetail(room);
-        detail.ClickRefundButton();
+        manage.SelectTileAndShowDetail(Seaside());
+        manage.BoardTileDetail.ClickRefundButton();
         Seconds(1);
-        Assert.Equal(step, room.BoughtStep);
-        Assert.Equal((2, 1), (Inn.CurTokenSea, Inn.CurTokenAll));
+        Assert.Equal(step, Seaside().BoughtStep);
+        Assert.Equal((5, 5), (Inn.CurTokenSea, Inn.CurTokenAll));
 
-        // Know-how: the seaside board's first step is bought and refunded; the mountain one is refused.
+        // Know-how: the seaside board's first step (its first slot) is bought and refunded; the mountain one is refused.
         lobby.ShowPurchaseKnowhowMenu();
         Seconds(1);
         var knowhow = lobby.purchaseKnowhow;
-        var seaside = KnowhowBonusManager.Instance.KnowhowBonus.Find(x => x.Camp == CampType.SEASIDE && x.Category == 1 && x.OrderByCategory == 1);
+        KnowhowBonus First(CampType camp) => KnowhowBonusManager.Instance.KnowhowBonus.Find(x => x.Camp == camp && x.Category == 1 && x.OrderByCategory == 1);
         knowhow.ClickToBuy();
         Seconds(1);
-        Assert.True(seaside.IsBought);
-        Assert.Equal(2 - seaside.CostCampToken, Inn.CurTokenSea);
+        Assert.True(First(CampType.SEASIDE).IsBought);
+        Assert.Equal(5 - First(CampType.SEASIDE).CostCampToken, Inn.CurTokenSea);
         knowhow.ClickToRefund();
         Seconds(1);
-        Assert.True(seaside.IsNotBuy);
-        Assert.Equal(2, Inn.CurTokenSea);
+        Assert.True(First(CampType.SEASIDE).IsNotBuy);
+        Assert.Equal(5, Inn.CurTokenSea);
         knowhow.ClickToMountainTab();
         knowhow.ClickToBuy();
         Seconds(1);
-        Assert.True(KnowhowBonusManager.Instance.KnowhowBonus.Find(x => x.Camp == CampType.MOUNTAIN && x.Category == 1 && x.OrderByCategory == 1).IsNotBuy);
+        Assert.True(First(CampType.MOUNTAIN).IsNotBuy);
+
+        // The stage's first move phase.
+        GamePlayer.EnterStage();
+        GamePlayer.PlayStage(() => PhaseManager.Instance.CurrentType != PhaseType.Move);
+        Assert.Equal(PhaseType.Move, PhaseManager.Instance.CurrentType);
+        PlaceAndDeleteAMoveSkill();
+        UseTheLocalEventsDrawCard();
         Assert.Empty(UnityHost.Exceptions);
+    }
+
+    // A move skill's card is picked (the skill mode's transition plays), the skill placed on an open tile slot and
+    // deleted from it; a slot takes nothing while no skill is picked.
+    static void PlaceAndDeleteAMoveSkill()
+    {
+        var cards = StageView.Instance.skillCardListForMoveAndBattle;
+        var skill = SkillManager.Instance.MoveSkills.Find(x => x.State == SkillState.NORMAL && cards.GetUIMoveSkillCardBySkill(x) != null);
+        cards.GetUIMoveSkillCardBySkill(skill).ClickSkillCard();
+        Seconds(1);
+        Assert.Equal(SkillState.SELECTED, skill.State);
+        Assert.True(StageView.Instance.IsOnSkillMode);
+
+        var slots = Object.FindObjectsOfType<SkillInfoType>();
+        var slot = Array.Find(slots, x => x.IsActiveSlot);
+        slot.ClickSkillTileBtn();
+        Seconds(1);
+        Assert.Equal(SkillState.RESERVED, skill.State);
+        Assert.False(StageView.Instance.IsOnSkillMode);
+        Assert.Same(skill, slot._parentUICtrlComponent.RefSkillTile.RefSkillOnTile);
+
+        var other = Array.Find(slots, x => x != slot && x._parentUICtrlComponent.RefSkillTile.RefSkillOnTile == null);
+        other.ClickSkillTileBtn();
+        Seconds(1);
+        Assert.Null(other._parentUICtrlComponent.RefSkillTile.RefSkillOnTile);
+
+        Array.Find(Object.FindObjectsOfType<UISkillTile>(), x => x.BtnDeleteObj.activeSelf).ClickToDelete();
+        Seconds(1);
+        Assert.Null(slot._parentUICtrlComponent.RefSkillTile.RefSkillOnTile);
+        Assert.NotEqual(SkillState.RESERVED, skill.State);
+    }
+
+    // The local event's draw card draws its happening once a theme; a second use is refused.
+    static void UseTheLocalEventsDrawCard()
+    {
+        var local = InnManagerOnStage.Instance.LocalEventCon;
+        var card = Array.Find(Object.FindObjectsOfType<UIDrawSkillCard>(), x => x.name.EndsWith("1"));
+        Assert.True(local.CanOccurLocalEvent);
+        card.ClickDrawCard();
+        Seconds(1);
+        Assert.Equal(3, local.CurUseWeekCount);
+        var drawn = HappeningCaseManager.Instance.DrawnHpnCases.FindAll(x => x.UName == "hpn_reg_volunteer").Count;
+        Assert.Equal(1, drawn);
+        card.ClickDrawCard();
+        Seconds(1);
+        Assert.Equal(drawn, HappeningCaseManager.Instance.DrawnHpnCases.FindAll(x => x.UName == "hpn_reg_volunteer").Count);
     }
 }

@@ -12,6 +12,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
+using UnityEngine.Rendering.PostProcessing;
+using Zenvelin.SettingsGenerator;
 using Zenvelin.UGUIComponentsForSettings;
 
 public static class BootScene
@@ -252,6 +254,18 @@ public static class BootScene
     static readonly (Type script, string field, string member, object value)[] fieldValues =
     {
         (typeof(UIEnterInnInfoByCamp), "_tableTiles", "columns", 3),   // room tiles three a row (two with a dormitory)
+        (typeof(SaveLoadView), "_inputfield", "mValue", "1"),           // the first week, where its "New Game" starts
+    };
+
+    // The settings asset's bool settings by id: full screen, and the effect setting, whose connection switches off the
+    // settings volume's effect (on when the setting is off).
+    const string FullScreenSetting = "FullScreen", EffectOffSetting = "PostProcessingEffectOff";
+
+    // The toggles that a settings menu's prefab holds, each of a bool setting of the settings asset.
+    static readonly (string path, string toggle, string setting)[] settingToggles =
+    {
+        ("Prefabs/UI/Popups/SettingsPopup", "FullScreenToggle", FullScreenSetting),
+        ("Prefabs/UI/Popups/SettingsPopup", "EffectToggle", EffectOffSetting),
     };
 
     // The boot scene: the main camera and the Managers object (with its PlayerInput, the sound manager and one
@@ -269,6 +283,13 @@ public static class BootScene
             {
                 foreach (var (prefix, script) in prefabScripts)
                     if (path.StartsWith(prefix) && prefab.GetComponent(script) == null) prefab.AddComponent(script);
+                foreach (var (prefabPath, name, setting) in settingToggles)
+                    if (path == prefabPath)
+                    {
+                        var toggle = UnityHost.AddBlankChild(prefab, name).AddComponent<ToggleUGUI>();
+                        toggle.SettingsProvider = Managers.Instance.SettingsProvider;
+                        toggle.SettingID = setting;
+                    }
             };
             UnityHost.BlankComponentAdded += component =>
             {
@@ -349,6 +370,13 @@ public static class BootScene
             foreach (var language in Localization.knownLanguages) fonts.Add(new Font { name = language });
             Set(managers, field, fonts);
         }
+        // The settings asset: its full screen setting, and its effect setting over the scene's settings volume, whose
+        // saved value the asset puts through at load.
+        managers.FullScreenID = FullScreenSetting;
+        managers.gameObject.AddComponent<SettingsVolume>();
+        var effectOff = managers.SettingsProvider.Settings.GetOrCreateBool(EffectOffSetting, false);
+        effectOff.SetConnection(new PostProcessingEffectEnabledConnectionBuiltIn<PostProcessEffectSettings>());
+        effectOff.GetConnection().Set(effectOff.GetValue());
         return managers;
     }
 

@@ -1,11 +1,14 @@
 using System;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using Xunit;
+using Zenvelin.SettingsGenerator;
+using Zenvelin.UGUIComponentsForSettings;
 using Object = UnityEngine.Object;
 
 /// <summary>
 /// Jobs that rest on the host's scene and prefab contents, played from the start as the player plays them: the
-/// lobby's rooms and know-how, the stage's move skills and draw cards.
+/// lobby's rooms and know-how, the stage's move skills and draw cards, the save view's new game, the settings.
 /// </summary>
 public class SceneJobsTests : GameTest
 {
@@ -152,5 +155,57 @@ public class SceneJobsTests : GameTest
         card.ClickDrawCard();
         Seconds(1);
         Assert.Equal(drawn, HappeningCaseManager.Instance.DrawnHpnCases.FindAll(x => x.UName == "hpn_reg_volunteer").Count);
+    }
+
+    [Fact]
+    public void TheSaveViewsNewGameStartsTheFirstWeek()
+    {
+        GamePlayer.Boot();
+        Live<TitleView>().PopupSaveLoad();
+        Seconds(3);
+        Assert.Equal(ViewType.SaveLoadView, ViewLoader.Instance.CurrentViewType);
+        Live<SaveLoadView>().ClickNewGame();
+        Seconds(3);
+        Assert.Equal(ViewType.NewGameView, ViewLoader.Instance.CurrentViewType);
+        Live<NewGameView>().ClickDifficultyNormal();
+        Seconds(10);
+        Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
+        Assert.Equal(1, RecordDataManager.Instance.CurStageNum);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+
+    static ToggleUGUI Toggle(string name) => SettingsPopup.Instance.transform.Find(name).GetComponent<ToggleUGUI>();
+
+    static bool EffectIsOn => SettingsVolume.Instance.GetOrAddComponent<PostProcessEffectSettings>().active;
+
+    [Fact]
+    public void FullScreenAndTheEffectSettingTakeEffectAndAreKeptAfterARestart()
+    {
+        GamePlayer.Boot();
+        Live<TitleView>().PopupSettings();
+        Seconds(1);
+        Assert.True(Toggle("FullScreenToggle").IsOn);
+        Assert.True(Screen.fullScreen);
+        Assert.True(EffectIsOn);
+
+        Toggle("FullScreenToggle").OnClick();
+        Toggle("EffectToggle").OnClick();
+        Seconds(1);
+        Assert.False(Screen.fullScreen);
+        Assert.False(EffectIsOn);
+        SettingsPopup.Instance.ClickClose();
+        Seconds(1);
+
+        // A restart: the window and the settings are as they were left.
+        Application.Quit();
+        UnityHost.Reset();
+        GamePlayer.Boot();
+        Assert.False(Screen.fullScreen);
+        Assert.False(EffectIsOn);
+        Live<TitleView>().PopupSettings();
+        Seconds(1);
+        Assert.False(Toggle("FullScreenToggle").IsOn);
+        Assert.True(Toggle("EffectToggle").IsOn);
+        Assert.Empty(UnityHost.Exceptions);
     }
 }

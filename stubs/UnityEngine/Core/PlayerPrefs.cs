@@ -40,6 +40,8 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Values[key] = new JValue(value);
         public static void SetFloat(string key, float value) => Values[key] = new JValue(value);
         public static void SetString(string key, string value) => Values[key] = new JValue(value ?? "");
+        public static int GetInt(string key, int defaultValue = 0) =>
+            Values.TryGetValue(key, out var v) && v.Type == JTokenType.Integer ? v.Value<int>() : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) =>
             Values.TryGetValue(key, out var v) && (v.Type == JTokenType.Float || v.Type == JTokenType.Integer) ? v.Value<float>() : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>

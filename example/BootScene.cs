@@ -283,6 +283,7 @@ public static class BootScene
             {
                 foreach (var (prefix, script) in prefabScripts)
                     if (path.StartsWith(prefix) && prefab.GetComponent(script) == null) prefab.AddComponent(script);
+                if (path.StartsWith(AtticRooms)) LayAtticRoom(prefab, int.Parse(path.Substring(AtticRooms.Length)));
                 foreach (var (prefabPath, name, setting) in settingToggles)
                     if (path == prefabPath)
                     {
@@ -453,6 +454,29 @@ public static class BootScene
             }
             Set(board, field, slots ? objects : tiles);
         }
+    }
+
+    // A week's attic room, as its prefab lays it out along the floor that Sara walks: the collection's object, and a
+    // character for each of the week's attic dialogues.
+    const string AtticRooms = "Prefabs/Attic/AtticLobby_s";
+
+    static void LayAtticRoom(GameObject room, int week)
+    {
+        var group = room.AddComponent<AtticRoomGroup>();
+        foreach (var blank in group.AtticObjects) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+        var objects = new List<AtticObject> { AtticThing(room, "Collection", AtticObjectType.OBJECT, "collection", -3f) };
+        foreach (var attic in TableDataManager.Instance.InnAtticDatas)
+            if (attic.week == week) objects.Add(AtticThing(room, attic.atticUName, AtticObjectType.CHARACTER, attic.atticUName, 1.5f * objects.Count));
+        Set(group, "_atticObjects", objects.ToArray());
+    }
+
+    static AtticObject AtticThing(GameObject room, string name, AtticObjectType type, string dialogue, float x)
+    {
+        var thing = UnityHost.AddBlankChild(room, name).AddComponent<AtticObject>();
+        Set(thing, "_objectType", type);
+        Set(thing, "_atticDiagName", dialogue);
+        thing.transform.localPosition = new Vector3(x, 0, 0);
+        return thing;
     }
 
     static void PreparePrefabs()

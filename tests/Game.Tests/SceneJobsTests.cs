@@ -208,4 +208,34 @@ public class SceneJobsTests : GameTest
         Assert.True(Toggle("EffectToggle").IsOn);
         Assert.Empty(UnityHost.Exceptions);
     }
+
+    [Fact]
+    public void TheSecondWeeksAtticHoldsItsCharacterWhoseDialoguePlaysAndIsRecorded()
+    {
+        GamePlayer.NewGame();
+        GamePlayer.EnterStage();
+        GamePlayer.PlayStage();
+        Assert.Equal(2, RecordDataManager.Instance.CurStageNum);
+
+        // The lobby opens in the attic: the week's room holds the collection and the week's character.
+        var room = AtticRoomLoader.Instance.CurrentRoomGroup;
+        var character = Array.Find(room.AtticObjects, x => x.ObjectType == AtticObjectType.CHARACTER);
+        Assert.Equal("ATTIC_002", character.AtticDiagName);
+        Assert.Contains(room.AtticObjects, x => x.ObjectType == AtticObjectType.OBJECT && x.AtticDiagName == "collection");
+        int attic = TableDataManager.Instance.InnAtticDatas.Find(x => x.atticUName == "ATTIC_002").uid;
+        Assert.True(Managers.Instance.CurTotalCollection.InnAtticFlags[attic].Item1);
+
+        // Pressing the character's indicator: Sara walks to it and its dialogue plays, a line a click, to its end.
+        character.speechBubbleUI.OnPress(true);
+        Seconds(2);
+        Assert.Equal(character.transform.position.x, InnAtticManager.Instance.Sara.transform.position.x, 2);
+        Assert.True(AtticDialogueManager.isActive);
+        Assert.False(AtticDialogueManager.nodeData.isPlayer);
+        UIAtticDialogue.Instance.Interact();
+        Assert.True(AtticDialogueManager.nodeData.isPlayer);
+        UIAtticDialogue.Instance.Interact();
+        Seconds(1);
+        Assert.False(AtticDialogueManager.isActive);
+        Assert.Empty(UnityHost.Exceptions);
+    }
 }

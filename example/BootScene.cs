@@ -23,6 +23,11 @@ public static class BootScene
     static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]>
     {
         ["InnGame"] = new[] { typeof(StageManager), typeof(InnManagerOnStage), typeof(UISkillTilePool), typeof(ArrivalCharThumbManager), typeof(FM_StageManager) },
+        // The developer's test scenes, each its tester.
+        ["HappeningTester"] = new[] { typeof(HappeningTester) },
+        ["QuestTester"] = new[] { typeof(QuestTester) },
+        ["DialogueTester"] = new[] { typeof(DialogueTester) },
+        ["FontAssetTester"] = new[] { typeof(FontAssetTester) },
     };
 
     // Prefabs whose file is named otherwise than the script they hold (by path, or by folder where it ends in '/').
@@ -195,6 +200,14 @@ public static class BootScene
         (typeof(WeatherEffect), "_mainCamera", typeof(D2FogsSprite)),
         (typeof(WeatherEffect), "_mainCamera", typeof(D2SnowsSprite)),
         (typeof(WeatherEffect), "lighteningObj", typeof(TweenAlpha)),
+        (typeof(HappeningTester), "_refButton", typeof(UILabel)),   // the list's entry, a labelled button
+        (typeof(QuestTester), "_refButton", typeof(UILabel)),
+    };
+
+    // Objects that a script's field points to whose tweens the scene saves disabled, to play only when the code plays them.
+    static readonly (Type script, string field)[] stillTweens =
+    {
+        (typeof(QuestTester), "_questcardThumb"),   // the tester's card, which no quest list lays out
     };
 
     // Fields typed as a base class whose object in the prefab holds a script derived from it.
@@ -248,6 +261,12 @@ public static class BootScene
     static readonly (Type script, string field, string animation)[] startAnimations =
     {
         (typeof(InnAnimationController), "innAnimation", "close"),
+    };
+
+    // Values that the scenes set on a script's field, where the blank default doesn't fit the code.
+    static readonly (Type script, string field, Func<object> value)[] values =
+    {
+        (typeof(DialogueTester), "dialogueName", () => TableDataManager.Instance.DiagDatas[0].diagSceneName),   // a dialogue of the data
     };
 
     // Values that the prefabs set on the object a script's field points to, where the blank default doesn't fit the code.
@@ -308,6 +327,8 @@ public static class BootScene
                         skeleton.AnimationName = animation;
                         skeleton.loop = true;
                     }
+                foreach (var (script, field, value) in values)
+                    if (script.IsInstanceOfType(component)) Set(component, field, value());
                 foreach (var (script, field, member, value) in fieldValues)
                     if (script.IsInstanceOfType(component)) Set(Get(component, field), member, value);
                 foreach (var (script, field, member, value) in entryValues)
@@ -328,6 +349,9 @@ public static class BootScene
                         var box = UnityHost.AddBlankChild(component.gameObject, field + "Box").transform;
                         foreach (Component entry in (System.Collections.IEnumerable)Get(component, field)) entry.transform.SetParent(box);
                     }
+                foreach (var (script, field) in stillTweens)
+                    if (script.IsInstanceOfType(component))
+                        foreach (var tween in ((Component)Get(component, field)).GetComponentsInChildren<UITweener>(true)) tween.enabled = false;
                 foreach (var (script, field) in inactiveFields)
                     if (script.IsInstanceOfType(component)) ((Component)Get(component, field)).gameObject.SetActive(false);
                 foreach (var (script, field, child, count) in fieldChildren)
@@ -379,6 +403,13 @@ public static class BootScene
         effectOff.SetConnection(new PostProcessingEffectEnabledConnectionBuiltIn<PostProcessEffectSettings>());
         effectOff.GetConnection().Set(effectOff.GetValue());
         return managers;
+    }
+
+    // A scene opened on its own, as the editor plays it: the boot scene's Managers, then that scene's objects.
+    public static void Open(string scene)
+    {
+        Make();
+        SceneManager.LoadScene(scene);
     }
 
     static void FillScene(string name)

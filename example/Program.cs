@@ -8,6 +8,8 @@
 //   click Name               click the active object with that name (its NGUI button or its scripts' OnClick)
 //   show Type.member         print a field or property of the live object of that type
 //   quit                     end the run
+// Given a scene's name (a test scene: HappeningTester, QuestTester, DialogueTester, FontAssetTester, TestPopup), the start
+// opens that scene instead of the title, as the editor plays it.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -17,9 +19,9 @@ static class Program
 {
     static ViewType shownView = ViewType.None;
 
-    static int Main()
+    static int Main(string[] args)
     {
-        Boot();
+        if (args.Length > 0) Open(args[0]); else Boot();
         string line;
         while (!UnityHost.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -53,6 +55,12 @@ static class Program
         var logo = UnityHost.AddSceneObject<LogoScene>("LogoScene");
         Run(120);
         logo.OnFinish();
+        Run(60);
+    }
+
+    static void Open(string scene)
+    {
+        BootScene.Open(scene);
         Run(60);
     }
 

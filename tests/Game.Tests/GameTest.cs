@@ -15,6 +15,9 @@ public abstract class GameTest : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveFolder);
         UnityHost.Reset();
+        // As in a new run, no popup of the game is open: its static lists outlive the engine's objects here.
+        PopupBase.Popups.Clear();
+        FunctionPopupBase.Popups.Clear();
     }
 
     protected static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));

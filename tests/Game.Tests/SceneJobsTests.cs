@@ -206,6 +206,8 @@ public class SceneJobsTests : GameTest
         Seconds(1);
         Assert.False(Toggle("FullScreenToggle").IsOn);
         Assert.True(Toggle("EffectToggle").IsOn);
+        SettingsPopup.Instance.ClickClose();
+        Seconds(1);
         Assert.Empty(UnityHost.Exceptions);
     }
 
@@ -292,7 +294,11 @@ public class SceneJobsTests : GameTest
         OpenTestScene<Managers>("TestPopup");
         TestPopup.Show();
         Seconds(1);
-        Assert.NotNull(Live<TestPopup>());
+        var popup = Live<TestPopup>();
+        Assert.Contains(popup, PopupBase.Popups);
+        popup.Close();
+        Seconds(1);
+        Assert.DoesNotContain(popup, PopupBase.Popups);
         Assert.Empty(UnityHost.Exceptions);
     }
 }

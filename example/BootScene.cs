@@ -11,8 +11,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
-using UnityEngine.SceneManagement;
 using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.SceneManagement;
 using Zenvelin.SettingsGenerator;
 using Zenvelin.UGUIComponentsForSettings;
 

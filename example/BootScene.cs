@@ -11,7 +11,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
+using Zenvelin.SettingsGenerator;
 using Zenvelin.UGUIComponentsForSettings;
 
 public static class BootScene
@@ -21,6 +23,11 @@ public static class BootScene
     static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]>
     {
         ["InnGame"] = new[] { typeof(StageManager), typeof(InnManagerOnStage), typeof(UISkillTilePool), typeof(ArrivalCharThumbManager), typeof(FM_StageManager) },
+        // The developer's test scenes, each its tester.
+        ["HappeningTester"] = new[] { typeof(HappeningTester) },
+        ["QuestTester"] = new[] { typeof(QuestTester) },
+        ["DialogueTester"] = new[] { typeof(DialogueTester) },
+        ["FontAssetTester"] = new[] { typeof(FontAssetTester) },
     };
 
     // Prefabs whose file is named otherwise than the script they hold (by path, or by folder where it ends in '/').
@@ -59,6 +66,27 @@ public static class BootScene
         (typeof(GameResultPopup), "_objTokens", 3),        // the all, seaside and mountain tokens
         (typeof(GameResultPopup), "_labelTokens", 3),
         (typeof(UIQuickLoad), "_allTurn", 20),              // a stage's twenty turns, five days of four
+        (typeof(BoardTileDetail), "_labelValues", 6),      // gold, fame, doubt, operation, service, food
+        (typeof(BoardTileDetail), "_labelValueVars", 6),
+        (typeof(BoardTileDetail), "_imgAbilConditions", 3),  // operation, service, food
+        (typeof(BoardTileDetail), "_labelAbilConditions", 3),
+        (typeof(UIPurchaseKnowhow), "_listKnowhowItem", KnowhowCategories * KnowhowSteps),
+    };
+
+    // The know-how board: a column for each of the five categories, a row for each step (one a fame tier).
+    const int KnowhowCategories = 5, KnowhowSteps = 5;
+
+    // Values that the prefabs set on each entry of a script's array or list, by the entry's index.
+    static readonly (Type script, string field, string member, Func<int, object> value)[] entryValues =
+    {
+        (typeof(UIPurchaseKnowhow), "_listKnowhowItem", "_khCategoryType", i => i % KnowhowCategories + 1),
+        (typeof(UIPurchaseKnowhow), "_listKnowhowItem", "_orderByCategory", i => (byte)(i / KnowhowCategories + 1)),
+    };
+
+    // Objects that a script's field points to and whose animation switches them off at its end (the host plays it).
+    static readonly (Type script, string field)[] selfHidingFields =
+    {
+        (typeof(UITweenController), "targetObjects"),   // the skill mode's enter and quit transitions
     };
 
     // Scripts that the prefabs hold beside another script, where that script takes it with GetComponent.
@@ -172,6 +200,14 @@ public static class BootScene
         (typeof(WeatherEffect), "_mainCamera", typeof(D2FogsSprite)),
         (typeof(WeatherEffect), "_mainCamera", typeof(D2SnowsSprite)),
         (typeof(WeatherEffect), "lighteningObj", typeof(TweenAlpha)),
+        (typeof(HappeningTester), "_refButton", typeof(UILabel)),   // the list's entry, a labelled button
+        (typeof(QuestTester), "_refButton", typeof(UILabel)),
+    };
+
+    // Objects that a script's field points to whose tweens the scene saves disabled, to play only when the code plays them.
+    static readonly (Type script, string field)[] stillTweens =
+    {
+        (typeof(QuestTester), "_questcardThumb"),   // the tester's card, which no quest list lays out
     };
 
     // Fields typed as a base class whose object in the prefab holds a script derived from it.
@@ -201,6 +237,12 @@ public static class BootScene
         (typeof(UITokenInfo), "_labelTokenVars"),   // the token change labels, "+n" shown for a moment
     };
 
+    // Entries of a script's array that the prefabs lay out together in a box of their own, which the script hides and shows.
+    static readonly (Type script, string field)[] boxedEntries =
+    {
+        (typeof(UIManageInn), "_campTab"),   // the camp tabs, hidden while both camps are seen
+    };
+
     // Children that the prefabs lay out under the object that a script's field points to, each holding a script.
     static readonly (Type script, string field, Type child, int count)[] fieldChildren =
     {
@@ -209,16 +251,40 @@ public static class BootScene
         (typeof(SaveLoadView), "_gridSavePoints", typeof(UISaveSlot), 12),
     };
 
+    // Children that the prefabs lay out under a script's own object, each holding a script with a value set by its index.
+    static readonly (Type script, Type child, int count, string member, Func<int, object> value)[] children =
+    {
+        (typeof(UISkillCardList), typeof(UIDrawSkillCard), 2, "_drawHappeningType", i => i),   // the black market's and the local event's
+    };
+
     // The animation a skeleton of a script's field starts looping, as the scene sets it.
     static readonly (Type script, string field, string animation)[] startAnimations =
     {
         (typeof(InnAnimationController), "innAnimation", "close"),
     };
 
+    // Values that the scenes set on a script's field, where the blank default doesn't fit the code.
+    static readonly (Type script, string field, Func<object> value)[] values =
+    {
+        (typeof(DialogueTester), "dialogueName", () => TableDataManager.Instance.DiagDatas[0].diagSceneName),   // a dialogue of the data
+    };
+
     // Values that the prefabs set on the object a script's field points to, where the blank default doesn't fit the code.
     static readonly (Type script, string field, string member, object value)[] fieldValues =
     {
         (typeof(UIEnterInnInfoByCamp), "_tableTiles", "columns", 3),   // room tiles three a row (two with a dormitory)
+        (typeof(SaveLoadView), "_inputfield", "mValue", "1"),           // the first week, where its "New Game" starts
+    };
+
+    // The settings asset's bool settings by id: full screen, and the effect setting, whose connection switches off the
+    // settings volume's effect (on when the setting is off).
+    const string FullScreenSetting = "FullScreen", EffectOffSetting = "PostProcessingEffectOff";
+
+    // The toggles that a settings menu's prefab holds, each of a bool setting of the settings asset.
+    static readonly (string path, string toggle, string setting)[] settingToggles =
+    {
+        ("Prefabs/UI/Popups/SettingsPopup", "FullScreenToggle", FullScreenSetting),
+        ("Prefabs/UI/Popups/SettingsPopup", "EffectToggle", EffectOffSetting),
     };
 
     // The boot scene: the main camera and the Managers object (with its PlayerInput, the sound manager and one
@@ -236,6 +302,14 @@ public static class BootScene
             {
                 foreach (var (prefix, script) in prefabScripts)
                     if (path.StartsWith(prefix) && prefab.GetComponent(script) == null) prefab.AddComponent(script);
+                if (path.StartsWith(AtticRooms)) LayAtticRoom(prefab, int.Parse(path.Substring(AtticRooms.Length)));
+                foreach (var (prefabPath, name, setting) in settingToggles)
+                    if (path == prefabPath)
+                    {
+                        var toggle = UnityHost.AddBlankChild(prefab, name).AddComponent<ToggleUGUI>();
+                        toggle.SettingsProvider = Managers.Instance.SettingsProvider;
+                        toggle.SettingID = setting;
+                    }
             };
             UnityHost.BlankComponentAdded += component =>
             {
@@ -253,16 +327,39 @@ public static class BootScene
                         skeleton.AnimationName = animation;
                         skeleton.loop = true;
                     }
+                foreach (var (script, field, value) in values)
+                    if (script.IsInstanceOfType(component)) Set(component, field, value());
                 foreach (var (script, field, member, value) in fieldValues)
                     if (script.IsInstanceOfType(component)) Set(Get(component, field), member, value);
+                foreach (var (script, field, member, value) in entryValues)
+                    if (script.IsInstanceOfType(component))
+                    {
+                        int i = 0;
+                        foreach (var entry in (System.Collections.IEnumerable)Get(component, field)) Set(entry, member, value(i++));
+                    }
+                foreach (var (script, field) in selfHidingFields)
+                    if (script.IsInstanceOfType(component))
+                        foreach (GameObject target in (System.Collections.IEnumerable)Get(component, field)) target.AddComponent<SelfHidingAnimation>();
                 foreach (var (script, field) in inactiveEntries)
                     if (script.IsInstanceOfType(component))
                         foreach (Component entry in (System.Collections.IEnumerable)Get(component, field)) entry.gameObject.SetActive(false);
+                foreach (var (script, field) in boxedEntries)
+                    if (script.IsInstanceOfType(component))
+                    {
+                        var box = UnityHost.AddBlankChild(component.gameObject, field + "Box").transform;
+                        foreach (Component entry in (System.Collections.IEnumerable)Get(component, field)) entry.transform.SetParent(box);
+                    }
+                foreach (var (script, field) in stillTweens)
+                    if (script.IsInstanceOfType(component))
+                        foreach (var tween in ((Component)Get(component, field)).GetComponentsInChildren<UITweener>(true)) tween.enabled = false;
                 foreach (var (script, field) in inactiveFields)
                     if (script.IsInstanceOfType(component)) ((Component)Get(component, field)).gameObject.SetActive(false);
                 foreach (var (script, field, child, count) in fieldChildren)
                     if (script.IsInstanceOfType(component))
                         for (int i = 0; i < count; i++) UnityHost.AddBlankChild(((Component)Get(component, field)).gameObject, child.Name + i).AddComponent(child);
+                foreach (var (script, child, count, member, value) in children)
+                    if (script.IsInstanceOfType(component))
+                        for (int i = 0; i < count; i++) Set(UnityHost.AddBlankChild(component.gameObject, child.Name + i).AddComponent(child), member, value(i));
                 foreach (var (script, list, field) in ownerFields)
                     if (script.IsInstanceOfType(component))
                         foreach (var entry in (System.Collections.IEnumerable)Get(component, list))
@@ -298,7 +395,21 @@ public static class BootScene
             foreach (var language in Localization.knownLanguages) fonts.Add(new Font { name = language });
             Set(managers, field, fonts);
         }
+        // The settings asset: its full screen setting, and its effect setting over the scene's settings volume, whose
+        // saved value the asset puts through at load.
+        managers.FullScreenID = FullScreenSetting;
+        managers.gameObject.AddComponent<SettingsVolume>();
+        var effectOff = managers.SettingsProvider.Settings.GetOrCreateBool(EffectOffSetting, false);
+        effectOff.SetConnection(new PostProcessingEffectEnabledConnectionBuiltIn<PostProcessEffectSettings>());
+        effectOff.GetConnection().Set(effectOff.GetValue());
         return managers;
+    }
+
+    // A scene opened on its own, as the editor plays it: the boot scene's Managers, then that scene's objects.
+    public static void Open(string scene)
+    {
+        Make();
+        SceneManager.LoadScene(scene);
     }
 
     static void FillScene(string name)
@@ -342,6 +453,8 @@ public static class BootScene
             {
                 var child = UnityHost.AddBlankChild(map.gameObject, $"SkillTile_{camp}_{row}");
                 child.AddComponent<SkillInfoTile>();   // and the skill tile that sits beside it
+                // The tile's slot, where a move skill is placed and deleted.
+                UnityHost.AddBlankChild(child, "Slot").AddComponent<SkillSlotInputHandler>();
                 var skillTile = child.GetComponent<SkillTile>();
                 Set(skillTile, "_index", row - FirstRoadRow);
                 Set(skillTile, "_closeTileRow", row);
@@ -372,6 +485,29 @@ public static class BootScene
             }
             Set(board, field, slots ? objects : tiles);
         }
+    }
+
+    // A week's attic room, as its prefab lays it out along the floor that Sara walks: the collection's object, and a
+    // character for each of the week's attic dialogues.
+    const string AtticRooms = "Prefabs/Attic/AtticLobby_s";
+
+    static void LayAtticRoom(GameObject room, int week)
+    {
+        var group = room.AddComponent<AtticRoomGroup>();
+        foreach (var blank in group.AtticObjects) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+        var objects = new List<AtticObject> { AtticThing(room, "Collection", AtticObjectType.OBJECT, "collection", -3f) };
+        foreach (var attic in TableDataManager.Instance.InnAtticDatas)
+            if (attic.week == week) objects.Add(AtticThing(room, attic.atticUName, AtticObjectType.CHARACTER, attic.atticUName, 1.5f * objects.Count));
+        Set(group, "_atticObjects", objects.ToArray());
+    }
+
+    static AtticObject AtticThing(GameObject room, string name, AtticObjectType type, string dialogue, float x)
+    {
+        var thing = UnityHost.AddBlankChild(room, name).AddComponent<AtticObject>();
+        Set(thing, "_objectType", type);
+        Set(thing, "_atticDiagName", dialogue);
+        thing.transform.localPosition = new Vector3(x, 0, 0);
+        return thing;
     }
 
     static void PreparePrefabs()
@@ -409,8 +545,26 @@ public static class BootScene
 
     static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);
 
-    static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
+    static void Set(object target, string field, object value)
+    {
+        var info = Field(target.GetType(), field);
+        info.SetValue(target, info.FieldType.IsEnum && value is int number ? Enum.ToObject(info.FieldType, number) : value);
+    }
 
     static FieldInfo Field(Type type, string name) => type == null ? null :
         type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) ?? Field(type.BaseType, name);
+}
+
+// The host's part of an animation that ends by switching its object off: it plays for a moment once the object is shown.
+public class SelfHidingAnimation : MonoBehaviour
+{
+    const float Length = 0.3f;
+    float shownAt;
+
+    void OnEnable() => shownAt = Time.time;
+
+    void Update()
+    {
+        if (Time.time - shownAt >= Length) gameObject.SetActive(false);
+    }
 }

@@ -264,7 +264,7 @@ public class ArrivalIndicator : MonoBehaviour
             // Enter path has three points: from the character to the height of tile (12, 0), then
             // across to the stage edge at the tile's depth.
             Vector3 firstPosition = new Vector3(_target.transform.position.x, tileMapTmp.GetTile(_target.Camp, 12, 0).transform.position.y, _target.transform.position.z);
-            // OUR camp runs to x = 4.8 with the arrow turned -90 degrees; the other camp runs to
+            // The SEASIDE camp runs to x = 4.8 with the arrow turned -90 degrees; the other camp runs to
             // -4.8 with +90.
             Vector3 lastPosition = new Vector3(_target.Camp == CampType.SEASIDE ? 4.8f : -4.8f, firstPosition.y, tilePosition.z);
 

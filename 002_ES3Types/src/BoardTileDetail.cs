@@ -507,7 +507,7 @@ public class BoardTileDetail : MonoBehaviour
             SetLabelValueVars(0, hasUpgrdFacil, golddd[0], golddd[1]);
         }
 
-        // Index 1 picks the town variant of the fame and doubt icons, and 0 every other camp.
+        // Index 1 picks the mountain variant of the fame and doubt icons, and 0 every other camp.
         int camp = refSpace.CampType == CampType.MOUNTAIN ? 1 : 0;
         _imgValueIcons[1].spriteName = DICommonResourceNames.SpriteName_FameIcon_Color[camp];
         if (refSpace.IsRoomSpace)

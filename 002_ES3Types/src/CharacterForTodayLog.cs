@@ -257,8 +257,7 @@ public class CharacterForTodayLog : MonoBehaviour
         if (curPeriod != PeriodOfDay.MORNING)
             targetPeriod = curPeriod - 1;
 
-        // An OCEAN camp reads CampStat_Mou and every other camp reads CampStat_Sea, as the names
-        // stand.
+        // A MOUNTAIN camp reads CampStat_Mou and every other camp reads CampStat_Sea.
         var campStat = _body.Camp == CampType.MOUNTAIN ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea;
         return campStat.FindUsingInfoAtFacilByVisitor(_body, targetPeriod).isOccurHpn;
     }

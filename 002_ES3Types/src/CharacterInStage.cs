@@ -565,7 +565,7 @@ public class CharacterInStage : MonoBehaviour
 
         if(PhaseManager.Instance.CurrentType == PhaseType.EnterInn)
         {
-            // A portal accident shows the effect on the opposite camp, so SLOPE and FLAT swap.
+            // A portal accident shows the effect on the opposite camp, so MOUNTAIN and SEASIDE swap.
             CampType refCampType = hasPortalHappened ? (_camp == CampType.MOUNTAIN ? CampType.SEASIDE : CampType.MOUNTAIN) :  _camp;
             InnManagerOnStage.Instance.ShowPortalEffectOnEnterInn(refCampType, this);
         }

@@ -271,7 +271,7 @@ public class FacilTile
     {
         get
         {
-            // Any camp other than YELLOW is checked against FALSE_GREEN. The effect's Param must
+            // Any camp other than MOUNTAIN is checked against I_NOFACIL_S. The effect's Param must
             // equal the FacilityType enum name exactly.
             SupportType checkType = (_belongingCamp == CampType.MOUNTAIN ? SupportType.I_NOFACIL_M : SupportType.I_NOFACIL_S);
             if (InnManagerOnStage.Instance.SupFXsOnInn.Exists(x =>

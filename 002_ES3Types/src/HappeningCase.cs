@@ -18,7 +18,6 @@ public class HappeningCase
     private bool _useHpnCard;
     private string _noticeEventName;
     private string _strDeadline;
-    private short _reactTypeID;
     private bool _useNoticePopup;
     private bool _hideExpireInfo;
     private bool _needVisitor;
@@ -44,7 +43,6 @@ public class HappeningCase
     public string L10N_DecisionDesc => Localization.Get(_strDesc);
     public string L10N_NoticeDesc => Localization.Get(_strNotice);
     public string NoticeEventName => _noticeEventName;
-    public short ReactTypeID => _reactTypeID;
     public bool UseHpnCard => _useHpnCard;
     public bool UseNoticePopup => _useNoticePopup;
     public bool HideExpireInfo => _hideExpireInfo;
@@ -178,7 +176,6 @@ public class HappeningCase
         _useHpnCard = baseData.useHpnCard;
         _noticeEventName = baseData.noticeEvent;
         _strDeadline = baseData.deadline;
-        _reactTypeID = baseData.reactTypeID;
         _useNoticePopup = baseData.useNoticePopup;
         _hideExpireInfo = baseData.hideExpireInfo;
         _needVisitor = baseData.needVisitor;

@@ -585,7 +585,7 @@ public partial class InnEventManager
 
     public bool ShowEventToAlertBattleOnWeek31()
     {
-        // isHardMode is true only when the current difficulty is GameDifficulty.easy, so this
+        // isHardMode is true only when the current difficulty is DifficultyType.EASY, so this
         // alert fires on that difficulty alone and returns false on every other one.
         bool isHardMode = RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY;
         if (isHardMode == false)
@@ -727,7 +727,7 @@ public partial class InnEventManager
 
     public bool ShowEventToAlertBattleOnWeek32()
     {
-        // Same test as week 31: isHardMode holds only for GameDifficulty.easy, and any other
+        // Same test as week 31: isHardMode holds only for DifficultyType.EASY, and any other
         // difficulty skips the week 32 battle alert.
         bool isHardMode = RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY;
         if (isHardMode == false)

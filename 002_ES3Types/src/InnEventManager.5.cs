@@ -40,8 +40,8 @@ public partial class InnEventManager
         // Cond: Exists an active skill
         int battleSkillGroupID = curReservedSkill.GroupID;
 
-        // Only the attack and purify groups count as aggressive; any other group goes on to the
-        // counter check.
+        // Only the engage and clean groups count as aggressive; any other group goes on to the
+        // guard check.
         bool isAggressiveSkill =
             battleSkillGroupID == (int)SkillGroup.B_L_ENGAGE ||
             battleSkillGroupID == (int)SkillGroup.B_L_CLEAN;
@@ -63,7 +63,7 @@ public partial class InnEventManager
             }
         }
 
-        // A counter skill always blocks the battle, with no event applied.
+        // A guard skill always blocks the battle, with no event applied.
         bool isCounterSkill = battleSkillGroupID == (int)SkillGroup.B_I_GUARD;
         if (isCounterSkill)
         {

@@ -102,7 +102,7 @@ public class CharacterData
     {
         get
         {
-            // A random title is drawn only for NOTHING-grade characters with no fixed title. The
+            // A random title is drawn only for NORMAL-grade characters with no fixed title. The
             // pick is random on every read, so repeated reads can differ; cache the value if it
             // must stay stable.
             if (CharacterGrade.NORMAL == grade && String.IsNullOrEmpty(strTitleBase))
@@ -133,7 +133,7 @@ public class CharacterData
     {
         get
         {
-            // As with StrTitle, a name is drawn from the pool on every read for NOTHING-grade
+            // As with StrTitle, a name is drawn from the pool on every read for NORMAL-grade
             // characters with no fixed name, so repeated reads can return different names.
             if (CharacterGrade.NORMAL == grade && String.IsNullOrEmpty(strNameBase))
             {
@@ -180,7 +180,7 @@ public class CharacterData
     {
         get
         {
-            // Only camps up to CHURCH and grades above NOTHING up to SS are collectable, and never
+            // Only camps up to SEASIDE and grades above NORMAL up to UNIQUE are collectable, and never
             // characters marked as not in the pool.
             if (camp > CampType.SEASIDE) return false;
             if (grade == CharacterGrade.NORMAL || grade > CharacterGrade.UNIQUE) return false;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Tracks the difference between seaside and torment visitors: seaside adds one, torment takes one
+/// Tracks the difference between seaside and mountain visitors: seaside adds one, mountain takes one
 /// away. The goal compares the size of that gap with the criterion.
 /// </summary>
 public class MgCondition_VisitGap : MgCondition
@@ -21,7 +21,7 @@ public class MgCondition_VisitGap : MgCondition
         get
         {
             // The text shows the absolute gap next to the leading camp's emblem: with a gap of -3
-            // the torment side leads by 3.
+            // the mountain side leads by 3.
             string absStr = $"{Math.Abs(_curGapCount)}";
             string tormStr = DICommonResourceNames.SpriteName_CampEmblem[(int)CampType.MOUNTAIN];
             string seaStr = DICommonResourceNames.SpriteName_CampEmblem[(int)CampType.SEASIDE];

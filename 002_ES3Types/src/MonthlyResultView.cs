@@ -339,8 +339,8 @@ public class MonthlyResultView : ViewBase
 
         // 다음 주차 시작
         InitNextTheme();
-        // Week intro views are laid out in enum order after WeekIntroView, so the current theme
-        // number offsets to the next intro; reordering ViewType breaks this.
+        // Theme prologue views are laid out in enum order from Theme01PrologueView, so the current
+        // theme number offsets to the next theme's prologue; reordering ViewType breaks this.
         ViewLoader.Instance.LoadView((ViewType)((int)ViewType.Theme01PrologueView + myThemeInfo));
     }
     #region 월간목표 상세 보기

@@ -41,7 +41,7 @@ public class MoveTask : ActionTask
         // 몬스터 이동속도
         if (_destTile.type >= TileType.Battle)
         {
-            // This relies on TileType ordering, so every type declared at or after MonsterGate
+            // This relies on TileType ordering, so every type declared at or after Battle
             // counts. timeScale follows speed so steps match movement, e.g. speed 1 gives 1.5 × 2
             // = 3.
             _moveSpeed *= 2f;

@@ -112,7 +112,7 @@ public class RecordDataManager
             if (cData.camp == CampType.MOUNTAIN || cData.camp == CampType.SEASIDE)
             {
                 CharacterGrade i_Grade = cData.grade; // 인큐이면 초기화 안 함
-                // Only the three listed grades pass, so the INCUBUS test adds nothing to the
+                // Only the three listed grades pass, so the STORY test adds nothing to the
                 // outcome.
                 if (i_Grade != CharacterGrade.STORY && (i_Grade == CharacterGrade.NORMAL
                                              || i_Grade == CharacterGrade.RARE || i_Grade == CharacterGrade.UNIQUE))

@@ -1257,7 +1257,7 @@ public class SkillManager : MonoBehaviour
             CampType campType = ele.CampType;
             bool doForce = ele.IsForce;
             SkillTile refSkillTile;
-            // Only CENTER and SEASIDE camps map to tile rows; any other camp returns out of the
+            // Only MOUNTAIN and SEASIDE camps map to tile rows; any other camp returns out of the
             // whole method, so later entries for this skill are not placed either.
             if (campType == CampType.MOUNTAIN)
             {

@@ -1,18 +1,18 @@
 using System;
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
 /// The "stage start" banner: week number, title and the commenter's opening line. It shows for
 /// its length, then calls back and goes back to the pool.
 /// </summary>
-public class StageStartEffect : MonoBehaviour
+public class StageStartEffect : BannerEffect
 {
     [SerializeField] private UILabel _labelStageNum;
     [SerializeField] private UILabel _labelTitle;
     [SerializeField] private UILabel _labelComment;
     [SerializeField] private UISprite _imgCommenter;
-    [SerializeField] private float _playTime = 2.5f;
+
+    StageStartEffect() { _playTime = 2.5f; }
 
     public void Play(int stageNum, string title, int commenter, string comment, Action callback)
     {
@@ -26,15 +26,6 @@ public class StageStartEffect : MonoBehaviour
         _imgCommenter.gameObject.SetActive(hasComment);
         _imgCommenter.spriteName = DICommonResourceNames.GetSpriteName_CommenterIcon(commenter);
 
-        gameObject.SetActive(true);
-        StartCoroutine(PlayRoutine(callback));
-    }
-
-    private IEnumerator PlayRoutine(Action callback)
-    {
-        yield return new WaitForSeconds(_playTime);
-
-        callback?.Invoke();
-        UILoader.Despawn(transform);
+        Show(callback);
     }
 }

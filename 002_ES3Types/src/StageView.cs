@@ -462,8 +462,8 @@ public class StageView : StageViewBase
                 // The quest and goal checks before battle run before the failure flag is read,
                 // because that flag depends on them.
                 QuestManager.Instance.Check_BeforeBattle();
-                // Free mode and story keep their progress in different types, and both are used
-                // through IThemeProgInfo.
+                // Free mode and story each keep their progress in a ThemeInfo of their own manager,
+                // and it is used the same way.
                 var curInfo = IsFreeMode ? (ThemeInfo)FM_StageManager.Instance.CurFmThemeInfo : RecordDataManager.Instance.CurThemeInfo;
                 curInfo.CheckGoal_BeforeBattle();
                 
@@ -619,7 +619,7 @@ public class StageView : StageViewBase
         
         int nextTurnCount = CommonMethods.CurTurnCount + 1;
 
-        // SPECIAL characters skip the check for a spawn already reserved next turn, so they can be
+        // NORMAL characters skip the check for a spawn already reserved next turn, so they can be
         // reserved more than once.
         if (chData.grade != CharacterGrade.NORMAL && 
             SpawnManager.Instance.FindCharSpawnData(chData, nextTurnCount, nextTurnCount, false) != null)

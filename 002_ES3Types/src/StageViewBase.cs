@@ -504,7 +504,7 @@ public abstract class StageViewBase : ViewBase
     {
         if (isActive == true)
         {
-			// Walks every worker type from SARA to MILDA by enum order, so new types must lie
+			// Walks every worker type from SARA to MAY by enum order, so new types must lie
 			// inside that range to appear; types with no worker are skipped.
 			for (WorkerType type = WorkerType.SARA; type <= WorkerType.MAY; type++)
             {

@@ -10,8 +10,6 @@ using UnityEngine;
 /// </summary>
 public class ThemeInfo
 {
-    public const int WeekCountOfTheme = 4;
-
     #region Members (saved by ES3UserType_ThemeInfo)
     private int _uid;
     private int _themeNum;
@@ -33,7 +31,7 @@ public class ThemeInfo
     /// <summary>
     /// 1 to 4; a finished theme stays on its last week.
     /// </summary>
-    public int WeeklyNum => _curWeekProgress == WeekProgress.DONE ? WeekCountOfTheme : CommonMethods.ConvertWeekProgressToNum(_curWeekProgress);
+    public int WeeklyNum => _curWeekProgress == WeekProgress.DONE ? DIConstants.WeekCountPerMonth : CommonMethods.ConvertWeekProgressToNum(_curWeekProgress);
     public DifficultyType[] CurDifficultyAtEachWeek => _curDifficultyAtEachWeek;
     /// <summary>
     /// (minimum goal, challenge goal) of gold for the month.
@@ -157,7 +155,7 @@ public class ThemeInfo
     public void UpdateCurThemeInfoForLoadGame(ThemeProgressInfo progressInfo)
     {
         _curWeekProgress = progressInfo.weekProgress;
-        _curDifficultyAtEachWeek = new DifficultyType[WeekCountOfTheme];
+        _curDifficultyAtEachWeek = new DifficultyType[DIConstants.WeekCountPerMonth];
         if (progressInfo.diffcultiesEachWeek != null)
         {
             for (int i = 0; i < _curDifficultyAtEachWeek.Length && i < progressInfo.diffcultiesEachWeek.Length; i++)

@@ -222,7 +222,7 @@ public class UIBoardTileBase : MonoBehaviour
     {
         PeriodOfDay curPeriod = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.CurPeriod : StageManager.Instance.CurPeriodOfDay;
         var visitors = refFacilTile.VisitorsInPrevPeriod;
-        // No visitors are shown at dawn.
+        // No visitors are shown outside the day's periods (NONE).
         if (curPeriod == PeriodOfDay.NONE || visitors == null)
             return;
 

@@ -159,13 +159,13 @@ public class UIHappeningEffectGroup : MonoBehaviour
     }
 
     // 발생할 이벤트의 결과 효과(False) 혹은 결과(True)를 보여줌
-    public void SetHappeningEffect(HappeningItem refHpnItem, bool? isShowResult = null)
+    public void SetHappeningEffect(HappeningItem refHpnItem, bool isShowResult = false)
     {
         // 효과 연출 횟수 스텝을 수량 비례로 0~2회 생성해서 딕셔너리로 만든다
         _effectIconInfos = new Dictionary<int, string[]>();
         isNoIcon = false;
 
-        InitEffectIconInfosFromHpnEffect(refHpnItem, isShowResult ?? _isInResultPopup); // unspecified: result icons when this group is the result popup's
+        InitEffectIconInfosFromHpnEffect(refHpnItem, isShowResult);
         // Same fill order as the decision view, but in the result popup the icons stay hidden
         // until PlayEffectIconAppear shows them.
         for (int i = 0; i < _refEffectIcon.Length; i++)

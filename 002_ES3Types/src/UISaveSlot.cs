@@ -351,8 +351,8 @@ public class UISaveSlot : MonoBehaviour
         else if (CommonMethods.IsInterimClearData(_slotNumForSaveLoad))
         {
             CommonMethods.LoadGame(_slotNumForSaveLoad);
-            // Clear views are assumed to be consecutive enum values starting at the first theme.
-            // Theme 1 maps to StoryClearView, and theme 2 to the next value.
+            // Prologue views are assumed to be consecutive enum values starting at the first theme.
+            // Theme 1 maps to Theme01PrologueView, and theme 2 to the next value.
             ViewLoader.Instance.LoadView((ViewType)((int)ViewType.Theme01PrologueView + RecordDataManager.Instance.CurThemeNum - 1));
         }
         else

@@ -71,6 +71,35 @@ public static class NGUIMath
         if (maxRect > maxArea) offset -= maxRect - maxArea;
         return offset;
     }
+
+    /// <summary>
+    /// The span of the widgets under root, in root's own space (yMax is the top); a widget on root
+    /// itself counts only when withRoot is set. Zero where there is none.
+    /// </summary>
+    internal static Rect WidgetRect(Transform root, bool withRoot)
+    {
+        bool any = false;
+        float minX = 0f, maxX = 0f, minY = 0f, maxY = 0f;
+        foreach (var w in root.GetComponentsInChildren<UIWidget>())
+        {
+            if (w == null || (!withRoot && w.transform == root)) continue;
+            var c = w.transform == root ? Vector3.zero : root.InverseTransformPoint(w.transform.position);
+            float left = w.pivot == UIWidget.Pivot.Left ? c.x : w.pivot == UIWidget.Pivot.Right ? c.x - w.width : c.x - w.width * 0.5f;
+            float right = left + w.width;
+            float bottom = c.y - w.height * 0.5f, top = c.y + w.height * 0.5f;
+            if (!any)
+            {
+                any = true;
+                minX = left; maxX = right; minY = bottom; maxY = top;
+            }
+            else
+            {
+                minX = Mathf.Min(minX, left); maxX = Mathf.Max(maxX, right);
+                minY = Mathf.Min(minY, bottom); maxY = Mathf.Max(maxY, top);
+            }
+        }
+        return any ? new Rect(minX, minY, maxX - minX, maxY - minY) : Rect.zero;
+    }
 }
 
 public static class NGUIText

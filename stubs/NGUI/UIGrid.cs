@@ -82,8 +82,8 @@ public class UITable : UIWidgetContainer
             if (child != null && child.gameObject.activeSelf) children.Add(child);
         }
 
-        var bounds = new Span[children.Count];
-        for (int i = 0; i < children.Count; ++i) bounds[i] = Extent(children[i]);
+        var bounds = new Rect[children.Count];
+        for (int i = 0; i < children.Count; ++i) bounds[i] = NGUIMath.WidgetRect(children[i], true);
 
         int cols = columns > 0 ? columns : Mathf.Max(1, children.Count);
         int rows = children.Count == 0 ? 0 : (children.Count + cols - 1) / cols;
@@ -116,38 +116,5 @@ public class UITable : UIWidgetContainer
         foreach (var cw in colWidth) w += cw;
         mTableWidth = children.Count == 0 ? 0f : w;
         mTableHeight = -y;
-    }
-
-    private struct Span
-    {
-        public float xMin, xMax, yMin, yMax;
-        public float width => xMax - xMin;
-        public float height => yMax - yMin;
-    }
-
-    // The span of the active widgets under the child, in the child's own space (yMax is the top).
-    private static Span Extent(Transform child)
-    {
-        bool any = false;
-        float minX = 0f, maxX = 0f, minY = 0f, maxY = 0f;
-        foreach (var w in child.GetComponentsInChildren<UIWidget>())
-        {
-            if (w == null) continue;
-            var c = w.transform == child ? Vector3.zero : child.InverseTransformPoint(w.transform.position);
-            float left = w.pivot == UIWidget.Pivot.Left ? c.x : w.pivot == UIWidget.Pivot.Right ? c.x - w.width : c.x - w.width * 0.5f;
-            float right = left + w.width;
-            float bottom = c.y - w.height * 0.5f, top = c.y + w.height * 0.5f;
-            if (!any)
-            {
-                any = true;
-                minX = left; maxX = right; minY = bottom; maxY = top;
-            }
-            else
-            {
-                minX = Mathf.Min(minX, left); maxX = Mathf.Max(maxX, right);
-                minY = Mathf.Min(minY, bottom); maxY = Mathf.Max(maxY, top);
-            }
-        }
-        return any ? new Span { xMin = minX, xMax = maxX, yMin = minY, yMax = maxY } : new Span();
     }
 }

@@ -116,30 +116,10 @@ public class UIScrollView : MonoBehaviour
     {
         var p = panel;
         if (p == null) return Vector2.zero;
-        bool any = false;
-        float minX = 0f, maxX = 0f, minY = 0f, maxY = 0f;
-        foreach (var w in GetComponentsInChildren<UIWidget>())
-        {
-            if (w == null || w.gameObject == gameObject) continue;
-            var c = transform.InverseTransformPoint(w.transform.position);
-            float left = w.pivot == UIWidget.Pivot.Left ? c.x : w.pivot == UIWidget.Pivot.Right ? c.x - w.width : c.x - w.width * 0.5f;
-            float right = left + w.width;
-            float bottom = c.y - w.height * 0.5f, top = c.y + w.height * 0.5f;
-            if (!any)
-            {
-                any = true;
-                minX = left; maxX = right; minY = bottom; maxY = top;
-            }
-            else
-            {
-                minX = Mathf.Min(minX, left); maxX = Mathf.Max(maxX, right);
-                minY = Mathf.Min(minY, bottom); maxY = Mathf.Max(maxY, top);
-            }
-        }
-        if (!any) return Vector2.zero;
+        var span = NGUIMath.WidgetRect(transform, false);
         return new Vector2(
-            p.width > 0f ? Mathf.Max(0f, maxX - minX - p.width) : 0f,
-            p.height > 0f ? Mathf.Max(0f, maxY - minY - p.height) : 0f);
+            p.width > 0f ? Mathf.Max(0f, span.width - p.width) : 0f,
+            p.height > 0f ? Mathf.Max(0f, span.height - p.height) : 0f);
     }
 }
 

@@ -6,11 +6,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16,
-    }
-
     public static class Application
     {
         /// <summary>
@@ -35,8 +30,6 @@ namespace UnityEngine
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string version => "1.0";
-        public static RuntimePlatform platform =>
-            OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
 

@@ -5,8 +5,6 @@ namespace UnityEngine.Assertions
     {
         private static void Fail(string what, string message) => Debug.LogError("Assertion failed: " + what + (message != null ? " " + message : ""));
         public static void IsNull(object value, string message = null) { if (!(value == null || (value is Object o && o == null))) Fail("Value was not Null", message); }
-        public static void AreEqual<T>(T expected, T actual, string message = null) { if (!Equals(expected, actual)) Fail("Values are not equal. Expected: " + expected + " == " + actual, message); }
-        public static void AreNotEqual<T>(T expected, T actual, string message = null) { if (Equals(expected, actual)) Fail("Values are equal: " + expected, message); }
     }
 }
 

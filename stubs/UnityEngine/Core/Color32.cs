@@ -22,29 +22,10 @@ namespace UnityEngine
 
     public static class ColorUtility
     {
-        // "#RGB", "#RGBA", "#RRGGBB", "#RRGGBBAA", or a color name (red, cyan, blue, darkblue, lightblue, purple, yellow,
-        // lime, fuchsia, white, silver, grey/gray, black, orange, brown, maroon, green, olive, navy, teal, aqua, magenta).
-
-        private static string NamedHex(string name) => name switch
-        {
-            "red" => "#ff0000", "cyan" => "#00ffff", "aqua" => "#00ffff", "blue" => "#0000ff", "darkblue" => "#0000a0",
-            "lightblue" => "#add8e6", "purple" => "#800080", "yellow" => "#ffff00", "lime" => "#00ff00", "fuchsia" => "#ff00ff",
-            "magenta" => "#ff00ff", "white" => "#ffffff", "silver" => "#c0c0c0", "grey" => "#808080", "gray" => "#808080",
-            "black" => "#000000", "orange" => "#ffa500", "brown" => "#a52a2a", "maroon" => "#800000", "green" => "#008000",
-            "olive" => "#808000", "navy" => "#000080", "teal" => "#008080",
-            _ => null,
-        };
-
         public static string ToHtmlStringRGB(Color color)
         {
             Color32 c = color;
             return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
-        }
-
-        public static string ToHtmlStringRGBA(Color color)
-        {
-            Color32 c = color;
-            return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutine types (YieldInstruction, Coroutine, WaitForSeconds, WaitForSecondsRealtime,
-// WaitUntil, WaitWhile, CustomYieldInstruction, AsyncOperation) — plain, stepped by UnityHost's frames.
+// CustomYieldInstruction, AsyncOperation) — plain, stepped by UnityHost's frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,36 +60,16 @@ namespace UnityEngine
         public override void Reset() { m_WaitUntil = -1f; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     // Loading work (a scene or a resource) that UnityHost finishes on a later frame.
     public class AsyncOperation : YieldInstruction
     {
         private bool m_IsDone;
-        private Action<AsyncOperation> m_Completed;
         internal Func<bool> m_Finish;   // runs once per frame until it returns true (then the operation is done)
 
         public bool isDone => m_IsDone;
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value?.Invoke(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
         internal override bool KeepWaiting => !m_IsDone;
 
         internal void Complete()
@@ -97,8 +77,6 @@ namespace UnityEngine
             if (m_IsDone) return;
             m_IsDone = true;
             progress = 1f;
-            var c = m_Completed; m_Completed = null;
-            try { c?.Invoke(this); } catch (Exception e) { UnityHost.ReportException(e); }
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         private static System.Random s_Rng = new System.Random();
 
-        public static void InitState(int seed) => s_Rng = new System.Random(seed);
         public static int Range(int minInclusive, int maxExclusive)
         {
             if (minInclusive == maxExclusive) return minInclusive;

@@ -11,10 +11,8 @@ namespace UnityEngine.SceneManagement
     public struct Scene : IEquatable<Scene>
     {
         internal string m_Name;
-        internal int m_BuildIndex;
         internal int m_Handle;
         public string name => m_Name;
-        public int buildIndex => m_BuildIndex;
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene o) => m_Handle == o.m_Handle;
@@ -63,7 +61,7 @@ namespace UnityEngine.SceneManagement
         {
             int idx = s_BuildNames.IndexOf(name);
             if (idx < 0) { s_BuildNames.Add(name); idx = s_BuildNames.Count - 1; }
-            return new Scene { m_Name = name, m_BuildIndex = idx, m_Handle = ++s_NextHandle };
+            return new Scene { m_Name = name, m_Handle = ++s_NextHandle };
         }
 
         private static void DoLoad(string sceneName, LoadSceneMode mode)

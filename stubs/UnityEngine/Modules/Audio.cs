@@ -96,8 +96,6 @@ namespace UnityEngine.Audio
             m_Values.TryGetValue(name, out value);
             return true;
         }
-
-        public bool ClearFloat(string name) => m_Values.Remove(name);
     }
 
     public class AudioMixerGroup : Object

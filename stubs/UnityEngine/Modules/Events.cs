@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEvent, UnityEvent<T>): plain and working; listeners are added, removed and invoked for real.
+// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEvent, UnityEvent<T>): plain and working; listeners are added and invoked for real.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -10,7 +10,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> m_Listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
         public void Invoke() { foreach (var l in m_Listeners.ToArray()) l(); }
     }
 
@@ -18,7 +17,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
         public void Invoke(T0 arg0) { foreach (var l in m_Listeners.ToArray()) l(arg0); }
     }
 }

@@ -324,35 +324,8 @@ namespace UnityEngine.InputSystem
             set { m_Actions = value; m_Actions?.Enable(); }
         }
 
-        /// <summary>The first control scheme of the actions until the host switches.</summary>
+        /// <summary>The first control scheme of the actions.</summary>
         public string currentControlScheme => m_Scheme ??= actions.controlSchemeNames.FirstOrDefault();
-
-        /// <summary>Switches scheme (e.g. "Gamepad"); on a change, sends OnControlsChanged to the object's scripts.</summary>
-        public bool SwitchCurrentControlScheme(string controlScheme, params InputDevice[] devices)
-        {
-            if (!actions.controlSchemeNames.Contains(controlScheme)) return false;
-            if (currentControlScheme == controlScheme) return true;
-            m_Scheme = controlScheme;
-            SendControlsChanged();
-            return true;
-        }
-
-        /// <summary>As PlayerInput's "send messages" notification: every script on the object with OnControlsChanged(PlayerInput) gets it.</summary>
-        private void SendControlsChanged()
-        {
-            if (m_GameObject == null) return;
-            foreach (var mb in m_GameObject.GetComponents<MonoBehaviour>())
-            {
-                for (var t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                {
-                    var m = t.GetMethod("OnControlsChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, new[] { typeof(PlayerInput) }, null);
-                    if (m == null) continue;
-                    try { m.Invoke(mb, new object[] { this }); }
-                    catch (System.Reflection.TargetInvocationException e) { UnityHost.ReportException(e.InnerException ?? e); }
-                    break;
-                }
-            }
-        }
     }
 }
 

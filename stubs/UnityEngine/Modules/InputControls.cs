@@ -117,8 +117,6 @@ namespace UnityEngine.InputSystem
             return d;
         }
 
-        public static void RemoveDevice(InputDevice device) => s_Devices.Remove(device);
-
         internal static T Current<T>() where T : InputDevice
         {
             for (int i = s_Devices.Count - 1; i >= 0; i--)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Video (VideoPlayer, VideoClip): plain, it shows nothing; a clip "plays" for its length in frames of game time and then reaches its loop point.
+// Stand-in for Unity's UnityEngine.Video (VideoPlayer, VideoClip): plain, it shows nothing; a clip "plays" for its length in frames of game time and then stops.
 namespace UnityEngine.Video
 {
     public sealed class VideoClip : Object
@@ -12,7 +12,6 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
 
         public event EventHandler prepareCompleted;
-        public event EventHandler loopPointReached;
 
         private bool m_Preparing;
         private bool m_Prepared;
@@ -59,7 +58,6 @@ namespace UnityEngine.Video
             {
                 m_Playing = false;
                 m_Time = 0;
-                loopPointReached?.Invoke(this);
             }
         }
     }

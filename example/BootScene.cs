@@ -59,6 +59,27 @@ public static class BootScene
         (typeof(GameResultPopup), "_objTokens", 3),        // the all, seaside and mountain tokens
         (typeof(GameResultPopup), "_labelTokens", 3),
         (typeof(UIQuickLoad), "_allTurn", 20),              // a stage's twenty turns, five days of four
+        (typeof(BoardTileDetail), "_labelValues", 6),      // gold, fame, doubt, operation, service, food
+        (typeof(BoardTileDetail), "_labelValueVars", 6),
+        (typeof(BoardTileDetail), "_imgAbilConditions", 3),  // operation, service, food
+        (typeof(BoardTileDetail), "_labelAbilConditions", 3),
+        (typeof(UIPurchaseKnowhow), "_listKnowhowItem", KnowhowCategories * KnowhowSteps),
+    };
+
+    // The know-how board: a column for each of the five categories, a row for each step (one a fame tier).
+    const int KnowhowCategories = 5, KnowhowSteps = 5;
+
+    // Values that the prefabs set on each entry of a script's array or list, by the entry's index.
+    static readonly (Type script, string field, string member, Func<int, object> value)[] entryValues =
+    {
+        (typeof(UIPurchaseKnowhow), "_listKnowhowItem", "_khCategoryType", i => i % KnowhowCategories + 1),
+        (typeof(UIPurchaseKnowhow), "_listKnowhowItem", "_orderByCategory", i => (byte)(i / KnowhowCategories + 1)),
+    };
+
+    // Objects that a script's field points to and whose animation switches them off at its end (the host plays it).
+    static readonly (Type script, string field)[] selfHidingFields =
+    {
+        (typeof(UITweenController), "targetObjects"),   // the skill mode's enter and quit transitions
     };
 
     // Scripts that the prefabs hold beside another script, where that script takes it with GetComponent.
@@ -255,6 +276,15 @@ public static class BootScene
                     }
                 foreach (var (script, field, member, value) in fieldValues)
                     if (script.IsInstanceOfType(component)) Set(Get(component, field), member, value);
+                foreach (var (script, field, member, value) in entryValues)
+                    if (script.IsInstanceOfType(component))
+                    {
+                        int i = 0;
+                        foreach (var entry in (System.Collections.IEnumerable)Get(component, field)) Set(entry, member, value(i++));
+                    }
+                foreach (var (script, field) in selfHidingFields)
+                    if (script.IsInstanceOfType(component))
+                        foreach (GameObject target in (System.Collections.IEnumerable)Get(component, field)) target.AddComponent<SelfHidingAnimation>();
                 foreach (var (script, field) in inactiveEntries)
                     if (script.IsInstanceOfType(component))
                         foreach (Component entry in (System.Collections.IEnumerable)Get(component, field)) entry.gameObject.SetActive(false);
@@ -342,6 +372,8 @@ public static class BootScene
             {
                 var child = UnityHost.AddBlankChild(map.gameObject, $"SkillTile_{camp}_{row}");
                 child.AddComponent<SkillInfoTile>();   // and the skill tile that sits beside it
+                // The tile's slot, where a move skill is placed and deleted.
+                UnityHost.AddBlankChild(child, "Slot").AddComponent<SkillSlotInputHandler>();
                 var skillTile = child.GetComponent<SkillTile>();
                 Set(skillTile, "_index", row - FirstRoadRow);
                 Set(skillTile, "_closeTileRow", row);
@@ -409,8 +441,26 @@ public static class BootScene
 
     static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);
 
-    static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
+    static void Set(object target, string field, object value)
+    {
+        var info = Field(target.GetType(), field);
+        info.SetValue(target, info.FieldType.IsEnum && value is int number ? Enum.ToObject(info.FieldType, number) : value);
+    }
 
     static FieldInfo Field(Type type, string name) => type == null ? null :
         type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) ?? Field(type.BaseType, name);
+}
+
+// The host's part of an animation that ends by switching its object off: it plays for a moment once the object is shown.
+public class SelfHidingAnimation : MonoBehaviour
+{
+    const float Length = 0.3f;
+    float shownAt;
+
+    void OnEnable() => shownAt = Time.time;
+
+    void Update()
+    {
+        if (Time.time - shownAt >= Length) gameObject.SetActive(false);
+    }
 }

@@ -344,7 +344,7 @@ public static class BootScene
 
     // The stage's roads, as the stage scene lays them out for each camp: three lanes from the spawn row, through a
     // way point row where visitors step in, up to a crossroad, where a guest with enough fame turns in to the inn's entrance and the rest go past and away.
-    const int FirstRoadRow = 2, CrossroadRow = 10, GoAwayRow = 11, EnterRow = 12;
+    const int FirstRoadRow = 2, CrossroadRow = 12, GoAwayRow = 13, EnterRow = 14;
 
     static void LayTiles(TileMap map)
     {

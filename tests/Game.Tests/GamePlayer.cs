@@ -27,15 +27,60 @@ static class GamePlayer
         Seconds(10);
     }
 
-    // From the lobby (in whichever mode it starts), through the preparations into the stage.
+    // From the lobby (in whichever mode it starts), through the week's lobby dialogues and the preparations into the
+    // stage; the first week's lobby dialogue goes on into the stage by itself.
     public static void EnterStage()
     {
-        Object.FindObjectOfType<InnLobbyView>().ClickToPreparations();
-        Seconds(2);
-        Object.FindObjectOfType<IntermissionStagePreparing>().EnterGame();
+        bool prepared = false;
+        for (int second = 0; second < 60 && ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView; second++)
+        {
+            if (AnswerDialogue()) { }
+            else if (!prepared) { Object.FindObjectOfType<InnLobbyView>().ClickToPreparations(); prepared = true; }
+            else Object.FindObjectOfType<IntermissionStagePreparing>()?.EnterGame();
+            Seconds(1);
+        }
         Seconds(15);
         Object.FindObjectOfType<CameraControl>().OnFinishStartAnimation();
         Seconds(20);
+    }
+
+    // The dialogue's player: a line goes on with the submit key, and of a choice the player clicks the option given (the
+    // last one if there are fewer). False when no dialogue is open.
+    public static bool AnswerDialogue(int choice = 0)
+    {
+        var popup = Object.FindObjectOfType<DialoguePortraitPopup>();
+        if (popup == null || popup.isEnd) return false;
+        if (DialogueManager.isActive && DialogueManager.nodeData?.isPlayer == true)
+        {
+            var options = System.Array.FindAll(Object.FindObjectsOfType<DialogueChoiceButton>(), option => option.gameObject != popup.playerChoicePrefab);
+            System.Array.Sort(options, (a, b) => a.transform.localPosition.y.CompareTo(b.transform.localPosition.y));
+            if (options.Length > 0) options[System.Math.Min(choice, options.Length - 1)].OnClick();
+        }
+        else Managers.Instance.InputActions.FindActionMap("UI").FindAction("Submit").Perform();
+        return true;
+    }
+
+    // Where the tutorial holds the move back, the player does what it shows: answers a happening that waits, or puts a
+    // move skill on the one skill tile that the tutorial opens for it (a card that has none is put back). False when
+    // nothing is left to try this turn.
+    static bool FollowTutorial(System.Collections.Generic.List<object> tried)
+    {
+        var skills = SkillManager.Instance;
+        var card = System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), c => c.RefHpnCase?.State == HpnCaseState.NORMAL && c.RefHpnCase.CurReservedHpnItem == null && !tried.Contains(c.RefHpnCase));
+        var selected = skills.CurSelectedPlayerMoveSkill;
+        if (card != null) { tried.Add(card.RefHpnCase); card.ClickHappeningCard(); }
+        else if (selected != null)
+        {
+            var tile = System.Array.Find(Object.FindObjectsOfType<SkillTile>(), t => t.IsSelectable);
+            if (tile != null) tile.TryToReserveInnMoveSkillOnRow(); else skills.TryToExcuteMoveSkill(selected);
+        }
+        else if (skills.MoveSkills.Find(s => s.State == SkillState.NORMAL && s.IsSelectable(true) && !tried.Contains(s)) is MoveSkill next)
+        {
+            tried.Add(next);
+            skills.TryToExcuteMoveSkill(next);
+        }
+        else return false;
+        return true;
     }
 
     // The player answers what each turn asks: a happening that must be answered now, the turn's
@@ -47,6 +92,8 @@ static class GamePlayer
     {
         playing ??= () => ViewLoader.Instance.CurrentViewType == ViewType.StageView;
         bool battleReady = false;
+        int heldTurn = -1;
+        var tried = new System.Collections.Generic.List<object>();
         for (int second = 0; second < 600 && playing(); second++)
         {
             var battle = BattleWindow.Instance;
@@ -60,6 +107,10 @@ static class GamePlayer
             var checkout = Object.FindObjectOfType<InnCheckoutPopup>();
             var result = Object.FindObjectOfType<GameResultPopup>();
             var weekResult = Object.FindObjectOfType<GameResultPopup_FM>();
+            bool held = !StageView.Instance.IsFreeMode && StageManager.Instance.NeedsTutorial && PhaseManager.Instance.CurrentType == PhaseType.Move
+                && heldTurn == StageManager.Instance.TurnCount;
+            if (!held) tried.Clear();
+            if (AnswerDialogue()) { Seconds(0.3f); continue; }
             if (decision != null) { decision.ClickHpnItem(lastChoice ? decision.RefHpnCase.HpnWhenCoped.Length - 1 : 0); decision.Close(); }
             else if (PhaseManager.Instance.CurrentType == PhaseType.Move && HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire)
                 System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), card => card.RefHpnCase?.State == HpnCaseState.NORMAL && card.RefHpnCase.RemainedTurn <= 0).ClickHappeningCard();
@@ -78,7 +129,12 @@ static class GamePlayer
                 else if (battle.btnSelectingAdv.isEnabled) battle.ClickToSelectCampMouForReservingSkill();
                 else battle.ClickToSelectCampSeaForReservingSkill();
             }
-            else if (PhaseManager.Instance.IsRequireUserReady) Object.FindObjectOfType<StageView>().ExecutePhaseAction();
+            else if (held && FollowTutorial(tried)) { }
+            else if (PhaseManager.Instance.IsRequireUserReady)
+            {
+                heldTurn = PhaseManager.Instance.CurrentType == PhaseType.Move ? StageManager.Instance.TurnCount : -1;
+                Object.FindObjectOfType<StageView>().ExecutePhaseAction();
+            }
             Seconds(1);
         }
         Seconds(10);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,10 @@ public abstract class GameTest : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveFolder);
         UnityHost.Reset();
+        // A new run starts with no dialogue going, as the dialogue system's static state is in a new process.
+        DialogueManager.EndDialogue();
+        foreach (var handlers in new[] { "OnNodeChange", "OnEnd" })
+            typeof(DialogueManager).GetField(handlers, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     protected static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));

@@ -41,10 +41,7 @@ public class SaveLoadJobsTests : GameTest
     public void ContinueLoadsTheStageSavedOnTheWayBackToTheTitle()
     {
         NewGameIntoTheLobby();
-        Live<IntermissionStagePreparing>().EnterGame();
-        Seconds(15);
-        Live<CameraControl>().OnFinishStartAnimation();
-        Seconds(20);
+        GamePlayer.EnterStage();
         int savedWeek = Record.CurStageNum;
         int savedDay = StageManager.Instance.DayCount;
         int savedGold = Record.RecordData.gold;

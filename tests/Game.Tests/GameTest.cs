@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,10 @@ public abstract class GameTest : IDisposable
         // As in a new run, no popup of the game is open: its static lists outlive the engine's objects here.
         PopupBase.Popups.Clear();
         FunctionPopupBase.Popups.Clear();
+        // A new run starts with no dialogue going, as the dialogue system's static state is in a new process.
+        DialogueManager.EndDialogue();
+        foreach (var handlers in new[] { "OnNodeChange", "OnEnd" })
+            typeof(DialogueManager).GetField(handlers, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     protected static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));

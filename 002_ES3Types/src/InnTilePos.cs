@@ -3,7 +3,7 @@
 /// </summary>
 public enum InnTilePos
 {
-    C3_officeSection_lowerFloor = 0,
-    C3_officeSection_upperFloor = 1,
-    CenterLowerLob_rightPart = 2,
+    C3_officeSection_lowerFloor = 6,
+    C3_officeSection_upperFloor = 7,
+    CenterLowerLob_rightPart = 12,
 }

@@ -70,7 +70,7 @@ static class GamePlayer
             else if (FunctionPopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is FunctionPopupBase popup) popup.Close();
             else if (PopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is PopupBase message) message.Ok();
             else if (inBattle && !battleReady) { battle.SetReady(); battleReady = true; }
-            else if (inBattle && battle.endBattleButton.gameObject.activeInHierarchy) battle.Hide();
+            else if (inBattle && battle.endBattleButton.gameObject.activeInHierarchy) { battle.Hide(); battleReady = false; }
             else if (guard?.State == SkillState.NORMAL) SkillManager.Instance.TryToExcuteBattleSkill(guard);
             else if (guard?.State == SkillState.SELECTED)
             {

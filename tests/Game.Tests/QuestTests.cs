@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// Quests and their conditions, on a stage scene with blank art. QUEST_001 is a mountain VISIT_SUM quest
-/// asking for 3 visitors on EASY, optional, with no reward on failure.
+/// asking for 3 visitors on EASY, optional, costing gold on failure.
 /// </summary>
 public class QuestTests : GameTest
 {

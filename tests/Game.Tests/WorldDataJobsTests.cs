@@ -100,7 +100,7 @@ public class WorldDataJobsTests : GameTest
     [Fact]
     public void AnEssentialQuestThatFailsEndsTheGame()
     {
-        // The thirtieth week's essential goal asks for more guests than a player who buys no rooms receives.
+        // The thirtieth week's essential goal asks for more guests than the inn's first rooms take in a week.
         NewGameAt(30);
         GamePlayer.EnterStage();
         GamePlayer.PlayStage(() => !(GameOverPopup.Instance.IsOpened || ViewLoader.Instance.CurrentViewType != ViewType.StageView));

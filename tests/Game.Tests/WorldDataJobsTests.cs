@@ -55,7 +55,6 @@ public class WorldDataJobsTests : GameTest
     [Fact]
     public void TheFirstMonthPaysQuestsAndHappeningsBringsVisitorsAndEarnsTokensThatTheNextLobbySpends()
     {
-        Random.InitState(15);
         GamePlayer.NewGame();
         var seen = new Seen();
         for (int week = 1; week <= 4; week++) PlayWeek(seen);

@@ -1,4 +1,5 @@
 public enum MSE_OccurTileType
 {
     ONLY_START = 0,
+    ALL = 1,
 }

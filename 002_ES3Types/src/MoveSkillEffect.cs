@@ -47,6 +47,7 @@ public abstract class MoveSkillEffect
         _uName= baseData.uName;
         _effectType = baseData.effectType;
         _pickUnitType = baseData.pickUnitType;
+        _occurTileType = baseData.occurTileType;
         _supFxName= baseData.supFxName;
         _isReferAreaRT = baseData.isReferAreaRT;
         _supDuration = baseData.supDuration;

@@ -3,7 +3,7 @@
 /// </summary>
 public enum MvSkillGroup
 {
-    R_GRP_CONTRACT = 1,
+    R_GRP_CONTRACT = 11,
     E_GRP_WORK_PARTNER = 2,
     A_GRP_PRAGMATISM = 3,
 }

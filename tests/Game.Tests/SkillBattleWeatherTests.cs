@@ -1,0 +1,471 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// A new game played once from the start through its first weeks, as a player plays it: the first two weeks as
+/// GamePlayer plays them, then weeks where the player also picks move skill cards and places them on the skill
+/// tiles' slots, uses the staff, draws guests of both camps to the inn together so that they fight, uses the battle
+/// skills, and brings on the battle's game overs. What the game computed is recorded for the tests below.
+/// </summary>
+public class SkillBattleWeatherPlay : IDisposable
+{
+    readonly string _saveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    public readonly List<string> Exceptions = new();
+    public readonly HashSet<string> Seen = new();                     // what happened, by name
+    public readonly Dictionary<string, int> Values = new();           // what the game computed, by name
+    public readonly Dictionary<WorkerType, int> StaffPoints = new();  // the staff's points when the player's week starts
+    public readonly List<(int mou, int sea, CampType winner, int aliveMou, int aliveSea)> Battles = new();
+
+    MoveSkill _measured;      // the skill whose effect this move measures, and the values before it
+    CampType _measuredCamp;
+    int _fame, _doubt, _income;
+    int _battleSecond;
+    int _stage;
+    readonly HashSet<string> _playedTurns = new();
+
+    public SkillBattleWeatherPlay()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _saveFolder);
+        UnityHost.Reset();
+        GamePlayer.NewGame();
+        SkillSlotsInTheHost();
+        GamePlayer.EnterStage();
+        GamePlayer.PlayStage(() => Observe(playing: false));
+        GamePlayer.EnterStage();
+        GamePlayer.PlayStage(() => Observe(playing: false));
+        // Then the player's weeks: until both battle game overs came (each leads back to its week's lobby), and a
+        // week played to its end.
+        for (_stage = 0; _stage < 6 && !(Seen.Contains("Breakaway") && Seen.Contains("MaxDoubt") && Seen.Contains("WeekPlayed")); _stage++)
+        {
+            // A month's end: its result, then the next theme's prologue into the lobby.
+            if (ViewLoader.Instance.CurrentViewType == ViewType.MonthlyResultView)
+            {
+                UnityHost.RunFrames(60 * 10);
+                MonthlyResultView.Instance.ClickButtonClose();
+                UnityHost.RunFrames(60 * 11);
+            }
+            GamePlayer.EnterStage();
+            if (_stage == 0)
+                foreach (var worker in WorkerManager.Instance.Workers.Where(x => x.IsStaff)) StaffPoints[worker.WorkerType] = worker.CurAP;
+            int week = RecordDataManager.Instance.CurStageNum;
+            GamePlayer.PlayStage(() => Observe(playing: true));
+            if (RecordDataManager.Instance.CurStageNum > week) Seen.Add("WeekPlayed");
+        }
+        Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString()));
+    }
+
+    public void Dispose()
+    {
+        UnityHost.Reset();
+        if (Directory.Exists(_saveFolder)) Directory.Delete(_saveFolder, true);
+    }
+
+    // The skill tiles' slots, as the stage scene holds them (the host gives them once its scene contents have them).
+    static bool _slotsHooked;
+    static void SkillSlotsInTheHost()
+    {
+        if (_slotsHooked) return;
+        _slotsHooked = true;
+        UnityHost.BlankComponentAdded += component =>
+        {
+            if (component is SkillTileMap map)
+                foreach (var tile in map.GetComponentsInChildren<SkillTile>(true))
+                    if (tile.GetComponentInChildren<SkillSlotInputHandler>(true) == null)
+                        UnityHost.AddBlankChild(tile.gameObject, "Slot").AddComponent<SkillSlotInputHandler>();
+        };
+    }
+
+    // The skill mode's transitions end as their animation does, switching their object off (the host's part).
+    static void EndTransitions()
+    {
+        UnityHost.RunFrames(2);
+        foreach (var target in Object.FindObjectOfType<UITweenController>().targetObjects) target.SetActive(false);
+        UnityHost.RunFrames(4);
+    }
+
+    static MoveSkill Move(string uName) => SkillManager.Instance.MoveSkills.Find(x => x.UName == uName);
+    static BattleSkill Battle(string uName) => SkillManager.Instance.BattleSkills.Find(x => x.UName == uName);
+    static Worker Staff(WorkerType type) => WorkerManager.Instance.FindStaff(type);
+    static List<CharacterInStage> Guests => CharacterManager.Instance.CurCharactersOnField;
+    static CampStatOnStage Camp(CampType camp) => camp == CampType.MOUNTAIN ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea;
+
+    static SkillTile FreeTile(CampType camp, int row)
+    {
+        var tiles = camp == CampType.MOUNTAIN ? StageManager.Instance.skillTileMap.AdvSkillTiles : StageManager.Instance.skillTileMap.PilSkillTiles;
+        return tiles.Find(x => x.CloseTileRow == row && x.RefSkillOnTile == null);
+    }
+
+    // The player clicks the skill's card and then the tile's slot; the state the skill is left in.
+    static SkillState PlaceOn(MoveSkill skill, SkillTile tile)
+    {
+        skill.SkillCard.ClickSkillCard();
+        if (skill.State == SkillState.SELECTED || StageView.Instance.IsOnSkillMode) EndTransitions();
+        if (skill.State == SkillState.SELECTED && tile != null)
+        {
+            tile.GetComponentInChildren<SkillInfoType>().ClickSkillTileBtn();
+            EndTransitions();
+        }
+        // A skill the tile would not take is put back (its card clicked again).
+        if (skill.State == SkillState.SELECTED)
+        {
+            skill.SkillCard.ClickSkillCard();
+            EndTransitions();
+        }
+        return skill.State;
+    }
+
+    // The first guest on the road (rows 2 to 9, where the skill tiles are) that the condition takes.
+    static CharacterInStage GuestOnRoad(Func<CharacterInStage, bool> condition) =>
+        Guests.Find(x => x.TilePosition.row >= 2 && x.TilePosition.row <= 9 && condition(x));
+
+    bool Observe(bool playing)
+    {
+        if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
+        if (StageView.Instance.IsOnSkillMode) EndTransitions();
+        ObserveWeather();
+        var phase = PhaseManager.Instance;
+        if (phase.CurrentType != PhaseType.Battle) _battleSecond = 0;
+        // In the first week, a skill that the week has not opened yet is refused.
+        var locked = SkillManager.Instance.MoveSkills.Find(x => x.State == SkillState.LOCKED);
+        if (!Seen.Contains("LockedTried") && locked != null && phase.CurrentType == PhaseType.Move && phase.IsRequireUserReady)
+        {
+            Seen.Add("LockedTried");
+            if (PlaceOn(locked, FreeTile(CampType.MOUNTAIN, 5)) == SkillState.LOCKED && !StageView.Instance.IsOnSkillMode) Seen.Add("LockedRefused");
+        }
+        if (!playing) return true;
+        if (phase.CurrentType == PhaseType.Battle && BattleWindow.Instance.gameObject.activeInHierarchy)
+            PlayBattle();
+        else if (phase.CurrentType == PhaseType.Move && phase.IsRequireUserReady && !HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire
+                 && Object.FindObjectOfType<HappeningDecisionPopup>() == null && _playedTurns.Add($"{_stage}_{StageManager.Instance.TurnCount}"))
+            PlayMove();
+        var gameOver = Object.FindObjectOfType<GameOverPopup>();
+        return gameOver == null || !gameOver.IsOpened || LeaveByGameOver(gameOver);
+    }
+
+    void ObserveWeather()
+    {
+        var map = StageManager.Instance.skillTileMap;
+        foreach (var tile in map.AdvSkillTiles.Concat(map.PilSkillTiles))
+        {
+            string skill = tile.RefSkillOnTile?.UName;
+            if (skill == "mSkill_Wea_MuddyRoad") Values["MuddyRoadCost"] = tile.MoveCost(false);
+            if (skill == "mSkill_Wea_Snowdrift") Values["SnowdriftCost"] = tile.MoveCost(false);
+            if (skill == "mSkill_Wea_IcyRoad") Values["IcyRoadCost"] = tile.MoveCost(false);
+            if (skill == "mSkill_Wea_LightningRow" && tile.SupFXsOnTile.Exists(x => x.SupType == SupportType.R_BEDEATH)) Seen.Add("LightningRow");
+        }
+        if (SkillManager.Instance.MoveSkills.Exists(x => x.UName == "mSkill_Wea_LightningRow" && x.State == SkillState.EXHAUSTED)) Seen.Add("LightningStruck");
+        var inn = InnManagerOnStage.Instance.SupFXsOnInn;
+        if (inn.Exists(x => x.SupType == SupportType.I_COOLDOWN_UP_INNSKILL) && inn.Exists(x => x.SupType == SupportType.I_CANCELSPAWN)) Seen.Add("HeatwaveOnInn");
+        if (inn.Exists(x => x.UName == "sup_Inn_BitterCold")) Seen.Add("BitterColdOnInn");
+        if (Guests.Exists(x => x.ActionController.SupFXsOnUnit.Exists(y => y.SupType == SupportType.U_COLDNESS))) Seen.Add("ColdGuest");
+        var spawns = SpawnManager.Instance.SpawnTimeTable_Forest.Concat(SpawnManager.Instance.SpawnTimeTable_Seaside).Where(x => x != null).SelectMany(x => x);
+        foreach (var spawn in spawns)
+            foreach (var mse in spawn.BeAddMSEbaseDataList) Seen.Add("Spawn:" + mse.uName);
+        if (inn.Exists(x => x.UName == "sup_Inn_Promote")) Seen.Add("PromoteOnInn");
+        if (inn.Exists(x => x.UName == "sup_Inn_Busker")) Seen.Add("BuskerOnInn");
+    }
+
+    void PlayMove()
+    {
+        var sara = Move("mSkill_Sara_Promote");
+        var handout = Move("mSkill_Inn_Handout");
+        _measured = null;
+
+        // A placed skill is deleted from its slot: the skill and its wispie are free again.
+        if (!Seen.Contains("Deleted"))
+        {
+            var wheel = Move("mSkill_Inn_Wheel");
+            var tile = FreeTile(CampType.MOUNTAIN, 2);
+            int free = WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL);
+            if (tile != null && PlaceOn(wheel, tile) == SkillState.RESERVED)
+            {
+                Values["FreeWispies"] = free;
+                Values["FreeWispiesWhilePlaced"] = WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL);
+                tile.GetComponentInChildren<SkillInfoType>().ClickDeleteBtn();
+                if (wheel.State == SkillState.NORMAL && tile.RefSkillOnTile == null
+                    && WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL) == free) Seen.Add("Deleted");
+            }
+        }
+
+        // Guests brought for the next turn, who walk the road together and reach the inn on the same turn: two
+        // mountain guests (the promoted one and the food stall's), one seaside guest (the handout's leaflet).
+        var foodStall = Move("mSkill_Inn_FoodStall");
+        if (sara.State == SkillState.NORMAL && handout.State == SkillState.NORMAL && foodStall.State == SkillState.NORMAL
+            && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue && FreeTile(CampType.MOUNTAIN, 3) != null && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
+        {
+            PlaceOn(sara, FreeTile(CampType.MOUNTAIN, 3));
+            PlaceOn(foodStall, FreeTile(CampType.MOUNTAIN, 4));
+            PlaceOn(handout, FreeTile(CampType.SEASIDE, 3));
+        }
+
+        // The handout draws a guest who did not mean to stay.
+        var drawn = GuestOnRoad(x => !x.WantToEnter && FreeTile(x.Camp, x.TilePosition.row) != null);
+        if (!Seen.Contains("HandoutDrew") && drawn != null && handout.State == SkillState.NORMAL
+            && PlaceOn(handout, FreeTile(drawn.Camp, drawn.TilePosition.row)) == SkillState.RESERVED && drawn.WantToEnter)
+            Seen.Add("HandoutDrew");
+
+        // Caffeine speeds up the guests on its row.
+        var fast = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null && !x.ActionController.SupFXsOnUnit.Exists(y => y.SupType == SupportType.U_SPEED_UP));
+        var caffeine = Move("mSkill_Inn_Caffeine");
+        if (!Values.ContainsKey("CaffeineMove") && fast != null && caffeine.State == SkillState.NORMAL)
+        {
+            int before = fast.CurMovPower;
+            if (PlaceOn(caffeine, FreeTile(fast.Camp, fast.TilePosition.row)) == SkillState.RESERVED)
+            {
+                Values["MoveBeforeCaffeine"] = before;
+                Values["CaffeineMove"] = fast.CurMovPower;
+            }
+        }
+
+        // May's portal (set by the inn, on the road's last row) marks the guests who pass it and can still get a room.
+        var portal = Move("mSkill_May_SimplePortal");
+        var warped = GuestOnRoad(x => x.TilePosition.row >= 6 && FreeTile(x.Camp, 9) != null && InnManagerOnStage.Instance.CountVacancy_Common(x.Camp) > 0);
+        if (!Seen.Contains("PortalMarked") && StaffFreeForAmbushAndPortal && warped != null && portal.State == SkillState.NORMAL
+            && PlaceOn(portal, FreeTile(warped.Camp, 9)) == SkillState.RESERVED
+            && warped.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_USEPORTAL))
+            Seen.Add("PortalMarked");
+
+        // One skill a turn whose effect shows in the camp's figures at the move's end.
+        var bami = Staff(WorkerType.BAMI);
+        var busker = Move("mSkill_Bami_Busker");
+        var ambush = Move("mSkill_Butter_Ambush");
+        var wheelAgain = Move("mSkill_Inn_Wheel");
+        CharacterInStage ahead;
+        if (!Values.ContainsKey("BuskerIncome") && busker.State == SkillState.NORMAL && bami?.CurAP >= busker.CostValue && FreeTile(CampType.SEASIDE, 6) != null)
+            Measure(busker, FreeTile(CampType.SEASIDE, 6));
+        else if (!Values.ContainsKey("FoodStallFame") && foodStall.State == SkillState.NORMAL && (ahead = GuestOnRoad(x => x.TilePosition.row <= 8 && FreeTile(x.Camp, x.TilePosition.row + 1) != null)) != null)
+            Measure(foodStall, FreeTile(ahead.Camp, ahead.TilePosition.row + 1));
+        else if (!Values.ContainsKey("WheelDoubt") && wheelAgain.State == SkillState.NORMAL && (ahead = GuestOnRoad(x => x.TilePosition.row <= 8 && FreeTile(x.Camp, x.TilePosition.row + 1) != null)) != null)
+            Measure(wheelAgain, FreeTile(ahead.Camp, ahead.TilePosition.row + 1));
+        else if (!Values.ContainsKey("AmbushDoubt") && StaffFreeForAmbushAndPortal && ambush.State == SkillState.NORMAL && (ahead = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null)) != null)
+        {
+            Measure(ambush, FreeTile(ahead.Camp, ahead.TilePosition.row));
+            if (ahead.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_ROBBERIED)) Seen.Add("AmbushMarked");
+        }
+
+        // Bami's points are spent on the busker: the waiting skill is refused until they come back.
+        var wait = Move("mSkill_Bami_WaitMoment");
+        if (Values.ContainsKey("BuskerIncome") && bami != null && bami.CurAP < wait.CostValue && wait.State == SkillState.NORMAL)
+        {
+            Values["BamiPoints"] = bami.CurAP;
+            if (PlaceOn(wait, FreeTile(CampType.MOUNTAIN, 9) ?? FreeTile(CampType.MOUNTAIN, 8)) == SkillState.NORMAL) Seen.Add("WaitRefused");
+        }
+        if (bami != null && bami.WorkerState == WorkerState.USING) Seen.Add("BamiOut");
+        if (bami != null && bami.WorkerState == WorkerState.NORMAL && Seen.Contains("BamiOut")) Seen.Add("BamiBack");
+
+        if (_measured == null) return;
+        // The player ends the move; the figures are read when it is over.
+        StageView.Instance.ExecutePhaseAction();
+        for (int frame = 0; frame < 60 * 15 && PhaseManager.Instance.CurrentType == PhaseType.Move; frame++) UnityHost.RunFrames(1);
+        var stat = Camp(_measuredCamp);
+        string name = _measured.UName switch
+        {
+            "mSkill_Bami_Busker" => "BuskerIncome",
+            "mSkill_Inn_FoodStall" => "FoodStallFame",
+            "mSkill_Inn_Wheel" => "WheelDoubt",
+            _ => "AmbushDoubt",
+        };
+        Values[name] = name switch
+        {
+            "BuskerIncome" => stat.SumDirectIncome - _income,
+            "FoodStallFame" => stat.CurFameValue - _fame,
+            _ => stat.CurDoubt - _doubt,
+        };
+        if (name == "AmbushDoubt") Values["AmbushIncome"] = stat.SumDirectIncome - _income;
+    }
+
+    void Measure(MoveSkill skill, SkillTile tile)
+    {
+        var stat = Camp(tile.Camp);
+        (_fame, _doubt, _income) = (stat.CurFameValue, stat.CurDoubt, stat.SumDirectIncome);
+        if (PlaceOn(skill, tile) != SkillState.RESERVED) return;
+        _measured = skill;
+        _measuredCamp = tile.Camp;
+    }
+
+    // Run once the battle window is ready (GamePlayer readies it in the battle's first second), before the player
+    // starts the fight.
+    void PlayBattle()
+    {
+        var window = BattleWindow.Instance;
+        if (++_battleSecond != 2 || window.endBattleButton.gameObject.activeInHierarchy || BattleManager.Instance.isBattleStart) return;
+        var ready = CharacterManager.Instance.GetBattleReadyCharacters;
+        int mou = ready.Count(x => x.Camp == CampType.MOUNTAIN), sea = ready.Count(x => x.Camp == CampType.SEASIDE);
+        var larger = mou >= sea ? CampType.MOUNTAIN : CampType.SEASIDE;
+        var engage = Battle("bSkill_Butter_Engagement");
+        var cleanup = Battle("bSkill_May_Cleanup");
+        var guard = Battle("bSkill_Inn_Guard");
+
+        // Each battle skill applies to the battle's units when it is set on a camp; setting the next one takes back the
+        // one before.
+        if (!Seen.Contains("Polymorph") && Reserve(engage, larger))
+        {
+            var npc = Npc(engage);
+            if (npc.IsEnabled && npc.Camp == larger && BattleManager.Instance.AllBTCharacters.Exists(x => !x.IsNPC && x.Camp == larger && !x.IsEnabled)) Seen.Add("Polymorph");
+        }
+        if (!Seen.Contains("CleanupTookPart") && Reserve(cleanup, CampType.INN) && Npc(cleanup).IsEnabled && !Npc(engage).IsEnabled) Seen.Add("CleanupTookPart");
+        if (!Seen.Contains("GuardTookPart") && Reserve(guard, larger))
+        {
+            var npc = Npc(guard);
+            if (npc.IsEnabled && npc.Camp == larger && !Npc(cleanup).IsEnabled && npc.SupFxOnMe.Exists(x => x.SupType == SupportType.BT_U_PROVOKE)) Seen.Add("GuardTookPart");
+        }
+
+        // The breakaway: the player sides against the camp with more guests (the butter takes its strongest one's
+        // place), and it wins all the same. Then the camps' doubt at its limit, as weeks of play bring it: the camp that
+        // wins with no one on its side passes it.
+        if (!Seen.Contains("Breakaway") && mou != sea)
+            Reserve(engage, larger);
+        else if (Seen.Contains("Breakaway") && !Seen.Contains("MaxDoubt") && mou != sea)
+        {
+            if (SkillManager.Instance.CurReservedPlayerBattleSkill is BattleSkill reserved) { reserved.SkillCard.ClickSkillCard(); EndTransitions(); }
+            foreach (var camp in new[] { CampType.MOUNTAIN, CampType.SEASIDE })
+                InnManagerOnStage.Instance.AddDirectlyDoubtAndUpdateUI(Camp(camp).MaxDoubt - 1 - Camp(camp).CurDoubt, camp);
+        }
+
+        // The player starts the fight and it is played out.
+        int deaths = InnManagerOnStage.Instance.BlackMarketEventCon.DeadAdvsCount_Mou + InnManagerOnStage.Instance.BlackMarketEventCon.DeadAdvsCount_Sea;
+        StageView.Instance.ExecutePhaseAction();
+        for (int frame = 0; frame < 60 * 20 && !window.endBattleButton.gameObject.activeInHierarchy && !(Object.FindObjectOfType<GameOverPopup>()?.IsOpened ?? false); frame++) UnityHost.RunFrames(1);
+        var result = BattleManager.Instance;
+        Battles.Add((mou, sea, result.WinnerCamp, result.AlivedTokens_forest.Count, result.AlivedTokens_seaside.Count));
+        if (result.DeadUNames.Count > 0 && InnManagerOnStage.Instance.BlackMarketEventCon.DeadAdvsCount_Mou + InnManagerOnStage.Instance.BlackMarketEventCon.DeadAdvsCount_Sea > deaths)
+            Seen.Add("BlackMarketCountedDeaths");
+        if (result.IsGameOver_BreakAway) Seen.Add("BreakawayComputed");
+        if (result.IsGameOver_MaxDoubt) Seen.Add("MaxDoubtComputed");
+    }
+
+    // Butter's and May's one point each is kept for their battle skills until those have been set in a battle.
+    bool StaffFreeForAmbushAndPortal => Seen.Contains("Polymorph") && Seen.Contains("CleanupTookPart") || StageManager.Instance.TurnCount >= 15;
+
+    static CharacterForBattle Npc(BattleSkill skill) => BattleManager.Instance.AllBTCharacters.Find(x => x.IsNPC && x.RefSkillUNameForNPC == skill.UName);
+
+    // The player clicks the battle skill's card, then the camp's button (the whole field for a skill on all).
+    static bool Reserve(BattleSkill skill, CampType camp)
+    {
+        if (skill.State == SkillState.RESERVED) return true;
+        skill.SkillCard.ClickSkillCard();
+        if (StageView.Instance.IsOnSkillMode) EndTransitions();
+        if (skill.State != SkillState.SELECTED) return false;
+        var window = BattleWindow.Instance;
+        if (camp == CampType.INN) window.ClickToSelectCampAllForReservingSkill();
+        else if (camp == CampType.MOUNTAIN) window.ClickToSelectCampMouForReservingSkill();
+        else window.ClickToSelectCampSeaForReservingSkill();
+        EndTransitions();
+        return skill.State == SkillState.RESERVED;
+    }
+
+    // The game over's popup: the player goes back to the week's lobby, to play the week again.
+    bool LeaveByGameOver(GameOverPopup popup)
+    {
+        string name = BattleManager.Instance.IsGameOver_BreakAway ? "Breakaway" : BattleManager.Instance.IsGameOver_MaxDoubt ? "MaxDoubt" : "OtherGameOver";
+        int week = RecordDataManager.Instance.CurStageNum;
+        UnityHost.RunFrames(60 * 4);
+        popup.GoToLobby();
+        UnityHost.RunFrames(30);
+        PopupBase.Popups.Find(x => x != null && x.gameObject.activeInHierarchy)?.Ok();
+        UnityHost.RunFrames(60 * 5);
+        if (ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView && RecordDataManager.Instance.CurStageNum == week) Seen.Add(name);
+        return false;
+    }
+}
+
+/// <summary>Move skills, staff, battles and weather, from the one play above.</summary>
+public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeatherPlay>
+{
+    readonly SkillBattleWeatherPlay _play;
+
+    public SkillBattleWeatherTests(SkillBattleWeatherPlay play) { _play = play; }
+
+    [Fact]
+    public void MoveSkillsPlacedOnTheirSlotsChangeTheGuestsAndFiguresTheyTarget()
+    {
+        Assert.Empty(_play.Exceptions);
+        Assert.Contains("LockedRefused", _play.Seen);
+        // A placed skill holds its wispie until it is deleted from its slot.
+        Assert.Equal(_play.Values["FreeWispies"] - 1, _play.Values["FreeWispiesWhilePlaced"]);
+        Assert.Contains("Deleted", _play.Seen);
+        // Support on guests: drawn to the inn, sped up, marked for the portal and for the ambush.
+        Assert.Contains("HandoutDrew", _play.Seen);
+        Assert.Equal(_play.Values["MoveBeforeCaffeine"] + 1, _play.Values["CaffeineMove"]);
+        Assert.Contains("PortalMarked", _play.Seen);
+        Assert.Contains("AmbushMarked", _play.Seen);
+        // Guests brought for the next turn, wanting to stay: by the promotion, the handout's leaflet, the busker.
+        Assert.Contains("Spawn:mse_promote_wantsToEnter_00", _play.Seen);
+        Assert.Contains("Spawn:mse_leaflet_wantEnter", _play.Seen);
+        Assert.Contains("PromoteOnInn", _play.Seen);
+        Assert.Contains("BuskerOnInn", _play.Seen);
+        // The camps' figures: the busker's gold, the food stall's fame, the wheel's lower doubt, the ambush's doubt and gold.
+        Assert.InRange(_play.Values["BuskerIncome"], 20, 25);
+        Assert.True(_play.Values["FoodStallFame"] >= 2);
+        Assert.True(_play.Values["WheelDoubt"] <= -1);
+        Assert.True(_play.Values["AmbushDoubt"] >= 2);
+        Assert.True(_play.Values["AmbushIncome"] >= 7);
+    }
+
+    [Fact]
+    public void StaffComeOnTheStageWithTheirPointsPayForTheirSkillsAndComeBack()
+    {
+        Assert.Empty(_play.Exceptions);
+        // Each staff member's points are the cost of their dearest open skill.
+        Assert.Equal(2, _play.StaffPoints[WorkerType.SARA]);
+        Assert.Equal(2, _play.StaffPoints[WorkerType.BAMI]);
+        Assert.Equal(1, _play.StaffPoints[WorkerType.BUTTER]);
+        Assert.Equal(1, _play.StaffPoints[WorkerType.MAY]);
+        // The busker took Bami's two points: the waiting skill is refused, and Bami comes back after the busker's turns.
+        Assert.Equal(0, _play.Values["BamiPoints"]);
+        Assert.Contains("WaitRefused", _play.Seen);
+        Assert.Contains("BamiOut", _play.Seen);
+        Assert.Contains("BamiBack", _play.Seen);
+    }
+
+    [Fact]
+    public void BattlesHappenInPlayTheirSkillsApplyAndTheOutcomeFollowsTheUnits()
+    {
+        Assert.Empty(_play.Exceptions);
+        Assert.NotEmpty(_play.Battles);
+        // The winner is the camp whose units are left standing; with none left on either side, no one wins.
+        foreach (var (mou, sea, winner, aliveMou, aliveSea) in _play.Battles)
+        {
+            Assert.True(mou > 0 && sea > 0);
+            Assert.Equal(aliveMou > 0 ? CampType.MOUNTAIN : aliveSea > 0 ? CampType.SEASIDE : CampType.NONE, winner);
+        }
+        Assert.Contains("Polymorph", _play.Seen);
+        Assert.Contains("CleanupTookPart", _play.Seen);
+        Assert.Contains("GuardTookPart", _play.Seen);
+        Assert.Contains("BlackMarketCountedDeaths", _play.Seen);
+    }
+
+    [Fact]
+    public void TheBreakawayAndMaxDoubtGameOversComeFromBattlesAndLeadBackToTheWeeksLobby()
+    {
+        Assert.Empty(_play.Exceptions);
+        Assert.Contains("BreakawayComputed", _play.Seen);
+        Assert.Contains("Breakaway", _play.Seen);
+        Assert.Contains("MaxDoubtComputed", _play.Seen);
+        Assert.Contains("MaxDoubt", _play.Seen);
+    }
+
+    [Fact]
+    public void EachWeatherOfTheDaysRunsItsRule()
+    {
+        Assert.Empty(_play.Exceptions);
+        // Rain lays a muddy road, dearer to cross; lightning lays its row and strikes it.
+        Assert.Equal(2, _play.Values["MuddyRoadCost"]);
+        Assert.Contains("LightningRow", _play.Seen);
+        Assert.Contains("LightningStruck", _play.Seen);
+        // The heatwave slows the wispies and cancels guests' visits; snow drifts (dearer) or ices (cheaper) a road.
+        Assert.Contains("HeatwaveOnInn", _play.Seen);
+        Assert.True(_play.Values.ContainsKey("SnowdriftCost") || _play.Values.ContainsKey("IcyRoadCost"));
+        if (_play.Values.TryGetValue("SnowdriftCost", out int drift)) Assert.Equal(3, drift);
+        if (_play.Values.TryGetValue("IcyRoadCost", out int ice)) Assert.Equal(0, ice);
+        // The blizzard chills the inn and the guests on the road or coming to it.
+        Assert.Contains("BitterColdOnInn", _play.Seen);
+        Assert.True(_play.Seen.Contains("ColdGuest") || _play.Seen.Contains("Spawn:mse_blizzard_coldness"));
+    }
+}

@@ -7,8 +7,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// A new game played once from the start through its first weeks, as a player plays it: the first two weeks as
-/// GamePlayer plays them, then weeks where the player also picks move skill cards and places them on the skill
+/// A new game played once from the start through its first weeks, as a player plays it: the weeks before the staff
+/// come as GamePlayer plays them, then weeks where the player also picks move skill cards and places them on the skill
 /// tiles' slots, uses the staff, draws guests of both camps to the inn together so that they fight, uses the battle
 /// skills, and brings on the battle's game overs. What the game computed is recorded for the tests below.
 /// </summary>
@@ -19,7 +19,7 @@ public class SkillBattleWeatherPlay : IDisposable
     public readonly List<string> Exceptions = new();
     public readonly HashSet<string> Seen = new();                     // what happened, by name
     public readonly Dictionary<string, int> Values = new();           // what the game computed, by name
-    public readonly Dictionary<WorkerType, int> StaffPoints = new();  // the staff's points when the player's week starts
+    public readonly Dictionary<WorkerType, int> StaffPoints = new();  // the staff's points when the player's weeks start
     public readonly List<(int mou, int sea, CampType winner, int aliveMou, int aliveSea)> Battles = new();
 
     MoveSkill _measured;      // the skill whose effect this move measures, and the values before it
@@ -35,29 +35,36 @@ public class SkillBattleWeatherPlay : IDisposable
         UnityHost.Reset();
         GamePlayer.NewGame();
         SkillSlotsInTheHost();
-        GamePlayer.EnterStage();
-        GamePlayer.PlayStage(() => Observe(playing: false));
-        GamePlayer.EnterStage();
-        GamePlayer.PlayStage(() => Observe(playing: false));
-        // Then the player's weeks: until both battle game overs came (each leads back to its week's lobby), and a
-        // week played to its end.
-        for (_stage = 0; _stage < 6 && !(Seen.Contains("Breakaway") && Seen.Contains("MaxDoubt") && Seen.Contains("WeekPlayed")); _stage++)
+        // GamePlayer's weeks, until one from the third on where the four staff members are on the stage.
+        for (int week = 1; ; week++)
         {
-            // A month's end: its result, then the next theme's prologue into the lobby.
-            if (ViewLoader.Instance.CurrentViewType == ViewType.MonthlyResultView)
-            {
-                UnityHost.RunFrames(60 * 10);
-                MonthlyResultView.Instance.ClickButtonClose();
-                UnityHost.RunFrames(60 * 11);
-            }
-            GamePlayer.EnterStage();
-            if (_stage == 0)
-                foreach (var worker in WorkerManager.Instance.Workers.Where(x => x.IsStaff)) StaffPoints[worker.WorkerType] = worker.CurAP;
+            EnterStage();
+            if (week >= 3 && WorkerManager.Instance.Workers.Count(x => x.IsStaff) == 4 || week >= 12) break;
+            GamePlayer.PlayStage(() => Observe(playing: false));
+        }
+        foreach (var worker in WorkerManager.Instance.Workers.Where(x => x.IsStaff)) StaffPoints[worker.WorkerType] = worker.CurAP;
+        // Then the player's weeks: until both battle game overs came (each leads back to its week's lobby), a week
+        // was played to its end and each weather was seen.
+        for (_stage = 0; _stage < 8 && !new[] { "Breakaway", "MaxDoubt", "WeekPlayed", "HeatwaveOnInn", "BitterColdOnInn", "LightningStruck" }.All(Seen.Contains); _stage++)
+        {
+            if (_stage > 0) EnterStage();
             int week = RecordDataManager.Instance.CurStageNum;
             GamePlayer.PlayStage(() => Observe(playing: true));
             if (RecordDataManager.Instance.CurStageNum > week) Seen.Add("WeekPlayed");
         }
         Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString()));
+    }
+
+    // From the lobby into the stage; at a month's end, first its result and the next theme's prologue.
+    static void EnterStage()
+    {
+        if (ViewLoader.Instance.CurrentViewType == ViewType.MonthlyResultView)
+        {
+            UnityHost.RunFrames(60 * 10);
+            MonthlyResultView.Instance.ClickButtonClose();
+            UnityHost.RunFrames(60 * 11);
+        }
+        GamePlayer.EnterStage();
     }
 
     public void Dispose()

@@ -880,7 +880,7 @@ public class RecordDataManager
     }
     private SaveInfo_Worker[] InitSaveInfo_Wisps()
     {
-        int totalIDCnt = 8; // 일단 최대로 8개라고 가정.
+        int totalIDCnt = DIConstants.MaxWispNum + 4; // the most wispies and the four staff
         SaveInfo_Worker[] data = new SaveInfo_Worker[totalIDCnt];
         for (int i = 0; i < totalIDCnt; ++i)
         {
@@ -1199,8 +1199,8 @@ public class RecordDataManager
     private void SetSaveInfo_Wisps(int dayCount)
     {
         List<Worker> refWorkers = WorkerManager.Instance.Workers;
-        // Workers.Count must not exceed the length of workerInfos, which is 8 when the slots come
-        // from InitStageRecordData. The array is never resized here.
+        // Workers.Count must not exceed the length of workerInfos: the most wispies and the four
+        // staff when the slots come from InitStageRecordData. The array is never resized here.
         for (int i = 0; i < refWorkers.Count; ++i)
         {
             _autosaveData[dayCount - 1].workerInfos[i].workerType = (int)refWorkers[i].WorkerType;

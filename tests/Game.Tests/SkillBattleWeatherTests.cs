@@ -7,64 +7,54 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// A new game played once from the start through its first weeks, as a player plays it: the weeks before the staff
-/// come as GamePlayer plays them, then weeks where the player also picks move skill cards and places them on the skill
-/// tiles' slots, uses the staff, draws guests of both camps to the inn together so that they fight, uses the battle
-/// skills, and brings on the battle's game overs. What the game computed is recorded for the tests below.
+/// A new game played once from the start, as a player plays it: begun at a week by which the four staff members' skills
+/// are open (the save view's new game takes the week to start from), where the player, besides what GamePlayer does,
+/// picks move skill cards and places them on the skill tiles' slots, uses the staff, brings guests of both camps to the
+/// inn together so that they fight, uses the battle skills and brings on the battle's game overs; the week has each
+/// weather. What the game computed is recorded for the tests below.
 /// </summary>
 public class SkillBattleWeatherPlay : IDisposable
 {
+    const int Week = 16;
+
     readonly string _saveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
     public readonly List<string> Exceptions = new();
     public readonly HashSet<string> Seen = new();                     // what happened, by name
     public readonly Dictionary<string, int> Values = new();           // what the game computed, by name
-    public readonly Dictionary<WorkerType, int> StaffPoints = new();  // the staff's points when the player's weeks start
+    public readonly Dictionary<WorkerType, int> StaffPoints = new();  // the staff's points when the week starts
     public readonly List<(int mou, int sea, CampType winner, int aliveMou, int aliveSea)> Battles = new();
 
-    MoveSkill _measured;      // the skill whose effect this move measures, and the values before it
+    MoveSkill _measured;      // the skill whose effect this move measures, and the camp's figures before it
     CampType _measuredCamp;
     int _fame, _doubt, _income;
     int _battleSecond;
     int _stage;
+    bool _leftEarly, _retry;
     readonly HashSet<string> _playedTurns = new();
 
     public SkillBattleWeatherPlay()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _saveFolder);
         UnityHost.Reset();
-        GamePlayer.NewGame();
+        GamePlayer.Boot();
+        CommonMethods.StartNewGame(Week);
+        UnityHost.RunFrames(60 * 3);
+        Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
+        UnityHost.RunFrames(60 * 10);
         SkillSlotsInTheHost();
-        // GamePlayer's weeks, until one from the third on where the four staff members are on the stage.
-        for (int week = 1; ; week++)
+        // The week is played again from its lobby (after a battle game over, or by the stage menu when a battle did
+        // not bring one) until both battle game overs came; then it is played to its end.
+        for (_stage = 0; _stage < 8 && !Seen.Contains("WeekPlayed"); _stage++)
         {
-            EnterStage();
-            if (week >= 3 && WorkerManager.Instance.Workers.Count(x => x.IsStaff) == 4 || week >= 12) break;
-            GamePlayer.PlayStage(() => Observe(playing: false));
-        }
-        foreach (var worker in WorkerManager.Instance.Workers.Where(x => x.IsStaff)) StaffPoints[worker.WorkerType] = worker.CurAP;
-        // Then the player's weeks: until both battle game overs came (each leads back to its week's lobby), a week
-        // was played to its end and each weather was seen.
-        for (_stage = 0; _stage < 8 && !new[] { "Breakaway", "MaxDoubt", "WeekPlayed", "HeatwaveOnInn", "BitterColdOnInn", "LightningStruck" }.All(Seen.Contains); _stage++)
-        {
-            if (_stage > 0) EnterStage();
-            int week = RecordDataManager.Instance.CurStageNum;
-            GamePlayer.PlayStage(() => Observe(playing: true));
-            if (RecordDataManager.Instance.CurStageNum > week) Seen.Add("WeekPlayed");
+            GamePlayer.EnterStage();
+            if (_stage == 0)
+                foreach (var worker in WorkerManager.Instance.Workers.Where(x => x.IsStaff)) StaffPoints[worker.WorkerType] = worker.CurAP;
+            _leftEarly = false;
+            GamePlayer.PlayStage(Observe);
+            if (!_leftEarly) Seen.Add("WeekPlayed");
         }
         Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString()));
-    }
-
-    // From the lobby into the stage; at a month's end, first its result and the next theme's prologue.
-    static void EnterStage()
-    {
-        if (ViewLoader.Instance.CurrentViewType == ViewType.MonthlyResultView)
-        {
-            UnityHost.RunFrames(60 * 10);
-            MonthlyResultView.Instance.ClickButtonClose();
-            UnityHost.RunFrames(60 * 11);
-        }
-        GamePlayer.EnterStage();
     }
 
     public void Dispose()
@@ -73,7 +63,7 @@ public class SkillBattleWeatherPlay : IDisposable
         if (Directory.Exists(_saveFolder)) Directory.Delete(_saveFolder, true);
     }
 
-    // The skill tiles' slots, as the stage scene holds them (the host gives them once its scene contents have them).
+    // The skill tiles' slots, as the stage scene holds them (where the host's scene contents have none).
     static bool _slotsHooked;
     static void SkillSlotsInTheHost()
     {
@@ -99,20 +89,22 @@ public class SkillBattleWeatherPlay : IDisposable
     static MoveSkill Move(string uName) => SkillManager.Instance.MoveSkills.Find(x => x.UName == uName);
     static BattleSkill Battle(string uName) => SkillManager.Instance.BattleSkills.Find(x => x.UName == uName);
     static Worker Staff(WorkerType type) => WorkerManager.Instance.FindStaff(type);
+    static int FreeWispies => WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL);
     static List<CharacterInStage> Guests => CharacterManager.Instance.CurCharactersOnField;
     static CampStatOnStage Camp(CampType camp) => camp == CampType.MOUNTAIN ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea;
+    static List<SkillTile> Tiles(CampType camp) => camp == CampType.MOUNTAIN ? StageManager.Instance.skillTileMap.AdvSkillTiles : StageManager.Instance.skillTileMap.PilSkillTiles;
+    static SkillTile FreeTile(CampType camp, int row) => Tiles(camp).Find(x => x.CloseTileRow == row && x.RefSkillOnTile == null);
+    static int LastRoadRow => Tiles(CampType.MOUNTAIN).Max(x => x.CloseTileRow);
 
-    static SkillTile FreeTile(CampType camp, int row)
-    {
-        var tiles = camp == CampType.MOUNTAIN ? StageManager.Instance.skillTileMap.AdvSkillTiles : StageManager.Instance.skillTileMap.PilSkillTiles;
-        return tiles.Find(x => x.CloseTileRow == row && x.RefSkillOnTile == null);
-    }
+    // The first guest on the road's skill tile rows that the condition takes.
+    static CharacterInStage GuestOnRoad(Func<CharacterInStage, bool> condition) =>
+        Guests.Find(x => Tiles(x.Camp).Exists(y => y.CloseTileRow == x.TilePosition.row) && condition(x));
 
     // The player clicks the skill's card and then the tile's slot; the state the skill is left in.
     static SkillState PlaceOn(MoveSkill skill, SkillTile tile)
     {
         skill.SkillCard.ClickSkillCard();
-        if (skill.State == SkillState.SELECTED || StageView.Instance.IsOnSkillMode) EndTransitions();
+        if (StageView.Instance.IsOnSkillMode) EndTransitions();
         if (skill.State == SkillState.SELECTED && tile != null)
         {
             tile.GetComponentInChildren<SkillInfoType>().ClickSkillTileBtn();
@@ -127,38 +119,26 @@ public class SkillBattleWeatherPlay : IDisposable
         return skill.State;
     }
 
-    // The first guest on the road (rows 2 to 9, where the skill tiles are) that the condition takes.
-    static CharacterInStage GuestOnRoad(Func<CharacterInStage, bool> condition) =>
-        Guests.Find(x => x.TilePosition.row >= 2 && x.TilePosition.row <= 9 && condition(x));
-
-    bool Observe(bool playing)
+    bool Observe()
     {
         if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
         if (StageView.Instance.IsOnSkillMode) EndTransitions();
         ObserveWeather();
         var phase = PhaseManager.Instance;
         if (phase.CurrentType != PhaseType.Battle) _battleSecond = 0;
-        // In the first week, a skill that the week has not opened yet is refused.
-        var locked = SkillManager.Instance.MoveSkills.Find(x => x.State == SkillState.LOCKED);
-        if (!Seen.Contains("LockedTried") && locked != null && phase.CurrentType == PhaseType.Move && phase.IsRequireUserReady)
-        {
-            Seen.Add("LockedTried");
-            if (PlaceOn(locked, FreeTile(CampType.MOUNTAIN, 5)) == SkillState.LOCKED && !StageView.Instance.IsOnSkillMode) Seen.Add("LockedRefused");
-        }
-        if (!playing) return true;
         if (phase.CurrentType == PhaseType.Battle && BattleWindow.Instance.gameObject.activeInHierarchy)
             PlayBattle();
         else if (phase.CurrentType == PhaseType.Move && phase.IsRequireUserReady && !HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire
                  && Object.FindObjectOfType<HappeningDecisionPopup>() == null && _playedTurns.Add($"{_stage}_{StageManager.Instance.TurnCount}"))
             PlayMove();
         var gameOver = Object.FindObjectOfType<GameOverPopup>();
-        return gameOver == null || !gameOver.IsOpened || LeaveByGameOver(gameOver);
+        if (gameOver != null && gameOver.IsOpened) LeaveByGameOver(gameOver);
+        return !_leftEarly;
     }
 
     void ObserveWeather()
     {
-        var map = StageManager.Instance.skillTileMap;
-        foreach (var tile in map.AdvSkillTiles.Concat(map.PilSkillTiles))
+        foreach (var tile in Tiles(CampType.MOUNTAIN).Concat(Tiles(CampType.SEASIDE)))
         {
             string skill = tile.RefSkillOnTile?.UName;
             if (skill == "mSkill_Wea_MuddyRoad") Values["MuddyRoadCost"] = tile.MoveCost(false);
@@ -180,35 +160,42 @@ public class SkillBattleWeatherPlay : IDisposable
 
     void PlayMove()
     {
+        if (_retry) { ReturnToLobby(); return; }
         var sara = Move("mSkill_Sara_Promote");
         var handout = Move("mSkill_Inn_Handout");
+        var foodStall = Move("mSkill_Inn_FoodStall");
+        var wheel = Move("mSkill_Inn_Wheel");
+        var caffeine = Move("mSkill_Inn_Caffeine");
         _measured = null;
 
-        // A placed skill is deleted from its slot: the skill and its wispie are free again.
-        if (!Seen.Contains("Deleted"))
+        // A placed skill holds its wispie until it is deleted from its slot.
+        if (!Seen.Contains("Deleted") && FreeTile(CampType.MOUNTAIN, 2) is SkillTile spare)
         {
-            var wheel = Move("mSkill_Inn_Wheel");
-            var tile = FreeTile(CampType.MOUNTAIN, 2);
-            int free = WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL);
-            if (tile != null && PlaceOn(wheel, tile) == SkillState.RESERVED)
+            int free = FreeWispies;
+            if (PlaceOn(wheel, spare) == SkillState.RESERVED)
             {
                 Values["FreeWispies"] = free;
-                Values["FreeWispiesWhilePlaced"] = WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL);
-                tile.GetComponentInChildren<SkillInfoType>().ClickDeleteBtn();
-                if (wheel.State == SkillState.NORMAL && tile.RefSkillOnTile == null
-                    && WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL) == free) Seen.Add("Deleted");
+                Values["FreeWispiesWhilePlaced"] = FreeWispies;
+                spare.GetComponentInChildren<SkillInfoType>().ClickDeleteBtn();
+                if (wheel.State == SkillState.NORMAL && spare.RefSkillOnTile == null && FreeWispies == free) Seen.Add("Deleted");
             }
         }
 
         // Guests brought for the next turn, who walk the road together and reach the inn on the same turn: two
-        // mountain guests (the promoted one and the food stall's), one seaside guest (the handout's leaflet).
-        var foodStall = Move("mSkill_Inn_FoodStall");
-        if (sara.State == SkillState.NORMAL && handout.State == SkillState.NORMAL && foodStall.State == SkillState.NORMAL
-            && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue && FreeTile(CampType.MOUNTAIN, 3) != null && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
+        // mountain guests (the promoted one and the food stall's), one seaside guest (the wheel's). The handout goes
+        // out too, and the wispies left are too few for the caffeine.
+        if (sara.State == SkillState.NORMAL && foodStall.State == SkillState.NORMAL && wheel.State == SkillState.NORMAL && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue
+            && FreeTile(CampType.MOUNTAIN, 3) != null && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
         {
             PlaceOn(sara, FreeTile(CampType.MOUNTAIN, 3));
             PlaceOn(foodStall, FreeTile(CampType.MOUNTAIN, 4));
-            PlaceOn(handout, FreeTile(CampType.SEASIDE, 3));
+            PlaceOn(wheel, FreeTile(CampType.SEASIDE, 3));
+            if (handout.State == SkillState.NORMAL && FreeTile(CampType.SEASIDE, 4) is SkillTile tile) PlaceOn(handout, tile);
+            if (caffeine.State == SkillState.NORMAL && FreeWispies < caffeine.CostValue)
+            {
+                Values["FreeWispiesForCaffeine"] = FreeWispies;
+                if (PlaceOn(caffeine, FreeTile(CampType.SEASIDE, 5)) == SkillState.NORMAL) Seen.Add("WispiesRefused");
+            }
         }
 
         // The handout draws a guest who did not mean to stay.
@@ -219,8 +206,7 @@ public class SkillBattleWeatherPlay : IDisposable
 
         // Caffeine speeds up the guests on its row.
         var fast = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null && !x.ActionController.SupFXsOnUnit.Exists(y => y.SupType == SupportType.U_SPEED_UP));
-        var caffeine = Move("mSkill_Inn_Caffeine");
-        if (!Values.ContainsKey("CaffeineMove") && fast != null && caffeine.State == SkillState.NORMAL)
+        if (!Values.ContainsKey("CaffeineMove") && fast != null && caffeine.State == SkillState.NORMAL && FreeWispies >= caffeine.CostValue)
         {
             int before = fast.CurMovPower;
             if (PlaceOn(caffeine, FreeTile(fast.Camp, fast.TilePosition.row)) == SkillState.RESERVED)
@@ -230,11 +216,11 @@ public class SkillBattleWeatherPlay : IDisposable
             }
         }
 
-        // May's portal (set by the inn, on the road's last row) marks the guests who pass it and can still get a room.
+        // May's portal (set on the road's last row) marks the guests who pass it and can still get a room.
         var portal = Move("mSkill_May_SimplePortal");
-        var warped = GuestOnRoad(x => x.TilePosition.row >= 6 && FreeTile(x.Camp, 9) != null && InnManagerOnStage.Instance.CountVacancy_Common(x.Camp) > 0);
+        var warped = GuestOnRoad(x => x.TilePosition.row >= LastRoadRow - 3 && FreeTile(x.Camp, LastRoadRow) != null && InnManagerOnStage.Instance.CountVacancy_Common(x.Camp) > 0);
         if (!Seen.Contains("PortalMarked") && StaffFreeForAmbushAndPortal && warped != null && portal.State == SkillState.NORMAL
-            && PlaceOn(portal, FreeTile(warped.Camp, 9)) == SkillState.RESERVED
+            && PlaceOn(portal, FreeTile(warped.Camp, LastRoadRow)) == SkillState.RESERVED
             && warped.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_USEPORTAL))
             Seen.Add("PortalMarked");
 
@@ -242,18 +228,17 @@ public class SkillBattleWeatherPlay : IDisposable
         var bami = Staff(WorkerType.BAMI);
         var busker = Move("mSkill_Bami_Busker");
         var ambush = Move("mSkill_Butter_Ambush");
-        var wheelAgain = Move("mSkill_Inn_Wheel");
-        CharacterInStage ahead;
+        CharacterInStage guest;
         if (!Values.ContainsKey("BuskerIncome") && busker.State == SkillState.NORMAL && bami?.CurAP >= busker.CostValue && FreeTile(CampType.SEASIDE, 6) != null)
             Measure(busker, FreeTile(CampType.SEASIDE, 6));
-        else if (!Values.ContainsKey("FoodStallFame") && foodStall.State == SkillState.NORMAL && (ahead = GuestOnRoad(x => x.TilePosition.row <= 8 && FreeTile(x.Camp, x.TilePosition.row + 1) != null)) != null)
-            Measure(foodStall, FreeTile(ahead.Camp, ahead.TilePosition.row + 1));
-        else if (!Values.ContainsKey("WheelDoubt") && wheelAgain.State == SkillState.NORMAL && (ahead = GuestOnRoad(x => x.TilePosition.row <= 8 && FreeTile(x.Camp, x.TilePosition.row + 1) != null)) != null)
-            Measure(wheelAgain, FreeTile(ahead.Camp, ahead.TilePosition.row + 1));
-        else if (!Values.ContainsKey("AmbushDoubt") && StaffFreeForAmbushAndPortal && ambush.State == SkillState.NORMAL && (ahead = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null)) != null)
+        else if (!Values.ContainsKey("FoodStallFame") && foodStall.State == SkillState.NORMAL && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row + 1) != null)) != null)
+            Measure(foodStall, FreeTile(guest.Camp, guest.TilePosition.row + 1));
+        else if (!Values.ContainsKey("WheelDoubt") && wheel.State == SkillState.NORMAL && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row + 1) != null)) != null)
+            Measure(wheel, FreeTile(guest.Camp, guest.TilePosition.row + 1));
+        else if (!Values.ContainsKey("AmbushDoubt") && StaffFreeForAmbushAndPortal && ambush.State == SkillState.NORMAL && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null)) != null)
         {
-            Measure(ambush, FreeTile(ahead.Camp, ahead.TilePosition.row));
-            if (ahead.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_ROBBERIED)) Seen.Add("AmbushMarked");
+            Measure(ambush, FreeTile(guest.Camp, guest.TilePosition.row));
+            if (guest.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_ROBBERIED)) Seen.Add("AmbushMarked");
         }
 
         // Bami's points are spent on the busker: the waiting skill is refused until they come back.
@@ -261,7 +246,7 @@ public class SkillBattleWeatherPlay : IDisposable
         if (Values.ContainsKey("BuskerIncome") && bami != null && bami.CurAP < wait.CostValue && wait.State == SkillState.NORMAL)
         {
             Values["BamiPoints"] = bami.CurAP;
-            if (PlaceOn(wait, FreeTile(CampType.MOUNTAIN, 9) ?? FreeTile(CampType.MOUNTAIN, 8)) == SkillState.NORMAL) Seen.Add("WaitRefused");
+            if (PlaceOn(wait, FreeTile(CampType.MOUNTAIN, LastRoadRow)) == SkillState.NORMAL) Seen.Add("WaitRefused");
         }
         if (bami != null && bami.WorkerState == WorkerState.USING) Seen.Add("BamiOut");
         if (bami != null && bami.WorkerState == WorkerState.NORMAL && Seen.Contains("BamiOut")) Seen.Add("BamiBack");
@@ -271,20 +256,13 @@ public class SkillBattleWeatherPlay : IDisposable
         StageView.Instance.ExecutePhaseAction();
         for (int frame = 0; frame < 60 * 15 && PhaseManager.Instance.CurrentType == PhaseType.Move; frame++) UnityHost.RunFrames(1);
         var stat = Camp(_measuredCamp);
-        string name = _measured.UName switch
+        switch (_measured.UName)
         {
-            "mSkill_Bami_Busker" => "BuskerIncome",
-            "mSkill_Inn_FoodStall" => "FoodStallFame",
-            "mSkill_Inn_Wheel" => "WheelDoubt",
-            _ => "AmbushDoubt",
-        };
-        Values[name] = name switch
-        {
-            "BuskerIncome" => stat.SumDirectIncome - _income,
-            "FoodStallFame" => stat.CurFameValue - _fame,
-            _ => stat.CurDoubt - _doubt,
-        };
-        if (name == "AmbushDoubt") Values["AmbushIncome"] = stat.SumDirectIncome - _income;
+            case "mSkill_Bami_Busker": Values["BuskerIncome"] = stat.SumDirectIncome - _income; break;
+            case "mSkill_Inn_FoodStall": Values["FoodStallFame"] = stat.CurFameValue - _fame; break;
+            case "mSkill_Inn_Wheel": Values["WheelDoubt"] = stat.CurDoubt - _doubt; break;
+            default: (Values["AmbushDoubt"], Values["AmbushIncome"]) = (stat.CurDoubt - _doubt, stat.SumDirectIncome - _income); break;
+        }
     }
 
     void Measure(MoveSkill skill, SkillTile tile)
@@ -295,6 +273,9 @@ public class SkillBattleWeatherPlay : IDisposable
         _measured = skill;
         _measuredCamp = tile.Camp;
     }
+
+    // Butter's and May's one point each is kept for their battle skills until those have been set in a battle.
+    bool StaffFreeForAmbushAndPortal => Seen.Contains("Polymorph") && Seen.Contains("CleanupTookPart") || StageManager.Instance.TurnCount >= 15;
 
     // Run once the battle window is ready (GamePlayer readies it in the battle's first second), before the player
     // starts the fight.
@@ -336,19 +317,17 @@ public class SkillBattleWeatherPlay : IDisposable
         }
 
         // The player starts the fight and it is played out.
-        int deaths = InnManagerOnStage.Instance.BlackMarketEventCon.DeadAdvsCount_Mou + InnManagerOnStage.Instance.BlackMarketEventCon.DeadAdvsCount_Sea;
+        var blackMarket = InnManagerOnStage.Instance.BlackMarketEventCon;
+        int deaths = blackMarket.DeadAdvsCount_Mou + blackMarket.DeadAdvsCount_Sea;
         StageView.Instance.ExecutePhaseAction();
         for (int frame = 0; frame < 60 * 20 && !window.endBattleButton.gameObject.activeInHierarchy && !(Object.FindObjectOfType<GameOverPopup>()?.IsOpened ?? false); frame++) UnityHost.RunFrames(1);
         var result = BattleManager.Instance;
         Battles.Add((mou, sea, result.WinnerCamp, result.AlivedTokens_forest.Count, result.AlivedTokens_seaside.Count));
-        if (result.DeadUNames.Count > 0 && InnManagerOnStage.Instance.BlackMarketEventCon.DeadAdvsCount_Mou + InnManagerOnStage.Instance.BlackMarketEventCon.DeadAdvsCount_Sea > deaths)
-            Seen.Add("BlackMarketCountedDeaths");
+        if (result.DeadUNames.Count > 0 && blackMarket.DeadAdvsCount_Mou + blackMarket.DeadAdvsCount_Sea > deaths) Seen.Add("BlackMarketCountedDeaths");
         if (result.IsGameOver_BreakAway) Seen.Add("BreakawayComputed");
         if (result.IsGameOver_MaxDoubt) Seen.Add("MaxDoubtComputed");
+        _retry = !result.IsGameOver_BreakAway && !result.IsGameOver_MaxDoubt && !(Seen.Contains("Breakaway") && Seen.Contains("MaxDoubt"));
     }
-
-    // Butter's and May's one point each is kept for their battle skills until those have been set in a battle.
-    bool StaffFreeForAmbushAndPortal => Seen.Contains("Polymorph") && Seen.Contains("CleanupTookPart") || StageManager.Instance.TurnCount >= 15;
 
     static CharacterForBattle Npc(BattleSkill skill) => BattleManager.Instance.AllBTCharacters.Find(x => x.IsNPC && x.RefSkillUNameForNPC == skill.UName);
 
@@ -368,17 +347,32 @@ public class SkillBattleWeatherPlay : IDisposable
     }
 
     // The game over's popup: the player goes back to the week's lobby, to play the week again.
-    bool LeaveByGameOver(GameOverPopup popup)
+    void LeaveByGameOver(GameOverPopup popup)
     {
         string name = BattleManager.Instance.IsGameOver_BreakAway ? "Breakaway" : BattleManager.Instance.IsGameOver_MaxDoubt ? "MaxDoubt" : "OtherGameOver";
-        int week = RecordDataManager.Instance.CurStageNum;
         UnityHost.RunFrames(60 * 4);
         popup.GoToLobby();
+        if (Confirm()) Seen.Add(name);
+    }
+
+    // The stage menu's return to the lobby: the week is played again from its start.
+    void ReturnToLobby()
+    {
+        _retry = false;
+        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
+        UnityHost.RunFrames(60);
+        Object.FindObjectOfType<StageMenuSystemTab>().ClickReturnToLobby();
+        Confirm();
+    }
+
+    // The player confirms the return; true when the week's lobby is back.
+    bool Confirm()
+    {
         UnityHost.RunFrames(30);
         PopupBase.Popups.Find(x => x != null && x.gameObject.activeInHierarchy)?.Ok();
         UnityHost.RunFrames(60 * 5);
-        if (ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView && RecordDataManager.Instance.CurStageNum == week) Seen.Add(name);
-        return false;
+        _leftEarly = true;
+        return ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView && RecordDataManager.Instance.CurStageNum == Week;
     }
 }
 
@@ -393,16 +387,18 @@ public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeathe
     public void MoveSkillsPlacedOnTheirSlotsChangeTheGuestsAndFiguresTheyTarget()
     {
         Assert.Empty(_play.Exceptions);
-        Assert.Contains("LockedRefused", _play.Seen);
-        // A placed skill holds its wispie until it is deleted from its slot.
+        // A placed skill holds its wispie until it is deleted from its slot; a skill dearer than the wispies left is refused.
         Assert.Equal(_play.Values["FreeWispies"] - 1, _play.Values["FreeWispiesWhilePlaced"]);
         Assert.Contains("Deleted", _play.Seen);
+        Assert.True(_play.Values["FreeWispiesForCaffeine"] < 2);
+        Assert.Contains("WispiesRefused", _play.Seen);
         // Support on guests: drawn to the inn, sped up, marked for the portal and for the ambush.
         Assert.Contains("HandoutDrew", _play.Seen);
         Assert.Equal(_play.Values["MoveBeforeCaffeine"] + 1, _play.Values["CaffeineMove"]);
         Assert.Contains("PortalMarked", _play.Seen);
         Assert.Contains("AmbushMarked", _play.Seen);
-        // Guests brought for the next turn, wanting to stay: by the promotion, the handout's leaflet, the busker.
+        // Guests brought for the next turn, wanting to stay, by the promotion and the leaflets; the inn's marks of the
+        // promotion and the busker.
         Assert.Contains("Spawn:mse_promote_wantsToEnter_00", _play.Seen);
         Assert.Contains("Spawn:mse_leaflet_wantEnter", _play.Seen);
         Assert.Contains("PromoteOnInn", _play.Seen);
@@ -466,7 +462,7 @@ public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeathe
         Assert.Equal(2, _play.Values["MuddyRoadCost"]);
         Assert.Contains("LightningRow", _play.Seen);
         Assert.Contains("LightningStruck", _play.Seen);
-        // The heatwave slows the wispies and cancels guests' visits; snow drifts (dearer) or ices (cheaper) a road.
+        // The heatwave slows the wispies and cancels visits; snow drifts a road (dearer) or ices it (cheaper).
         Assert.Contains("HeatwaveOnInn", _play.Seen);
         Assert.True(_play.Values.ContainsKey("SnowdriftCost") || _play.Values.ContainsKey("IcyRoadCost"));
         if (_play.Values.TryGetValue("SnowdriftCost", out int drift)) Assert.Equal(3, drift);

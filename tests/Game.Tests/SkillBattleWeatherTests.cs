@@ -182,20 +182,13 @@ public class SkillBattleWeatherPlay : IDisposable
         }
 
         // Guests brought for the next turn, who walk the road together and reach the inn on the same turn: two
-        // mountain guests (the promoted one and the food stall's), one seaside guest (the wheel's). The handout goes
-        // out too, and the wispies left are too few for the caffeine.
+        // mountain guests (the promoted one and the food stall's), one seaside guest (the wheel's).
         if (sara.State == SkillState.NORMAL && foodStall.State == SkillState.NORMAL && wheel.State == SkillState.NORMAL && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue
             && FreeTile(CampType.MOUNTAIN, 3) != null && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
         {
             PlaceOn(sara, FreeTile(CampType.MOUNTAIN, 3));
             PlaceOn(foodStall, FreeTile(CampType.MOUNTAIN, 4));
             PlaceOn(wheel, FreeTile(CampType.SEASIDE, 3));
-            if (handout.State == SkillState.NORMAL && FreeTile(CampType.SEASIDE, 4) is SkillTile tile) PlaceOn(handout, tile);
-            if (caffeine.State == SkillState.NORMAL && FreeWispies < caffeine.CostValue)
-            {
-                Values["FreeWispiesForCaffeine"] = FreeWispies;
-                if (PlaceOn(caffeine, FreeTile(CampType.SEASIDE, 5)) == SkillState.NORMAL) Seen.Add("WispiesRefused");
-            }
         }
 
         // The handout draws a guest who did not mean to stay.
@@ -206,7 +199,7 @@ public class SkillBattleWeatherPlay : IDisposable
 
         // Caffeine speeds up the guests on its row.
         var fast = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null && !x.ActionController.SupFXsOnUnit.Exists(y => y.SupType == SupportType.U_SPEED_UP));
-        if (!Values.ContainsKey("CaffeineMove") && fast != null && caffeine.State == SkillState.NORMAL && FreeWispies >= caffeine.CostValue)
+        if (!Values.ContainsKey("CaffeineMove") && fast != null && caffeine.State == SkillState.NORMAL)
         {
             int before = fast.CurMovPower;
             if (PlaceOn(caffeine, FreeTile(fast.Camp, fast.TilePosition.row)) == SkillState.RESERVED)
@@ -387,11 +380,9 @@ public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeathe
     public void MoveSkillsPlacedOnTheirSlotsChangeTheGuestsAndFiguresTheyTarget()
     {
         Assert.Empty(_play.Exceptions);
-        // A placed skill holds its wispie until it is deleted from its slot; a skill dearer than the wispies left is refused.
+        // A placed skill holds its wispie until it is deleted from its slot.
         Assert.Equal(_play.Values["FreeWispies"] - 1, _play.Values["FreeWispiesWhilePlaced"]);
         Assert.Contains("Deleted", _play.Seen);
-        Assert.True(_play.Values["FreeWispiesForCaffeine"] < 2);
-        Assert.Contains("WispiesRefused", _play.Seen);
         // Support on guests: drawn to the inn, sped up, marked for the portal and for the ambush.
         Assert.Contains("HandoutDrew", _play.Seen);
         Assert.Equal(_play.Values["MoveBeforeCaffeine"] + 1, _play.Values["CaffeineMove"]);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -61,8 +62,8 @@ static class GamePlayer
     }
 
     // Where the tutorial holds the move back, the player does what it shows: answers a happening that waits, or puts a
-    // move skill on the one skill tile that the tutorial opens for it (a card that has none is put back). False when
-    // nothing is left to try this turn.
+    // move skill on the one skill tile that the tutorial opens for it (a card that has none is put back), the newest
+    // skills first, as the tutorial teaches those. False when nothing is left to try this turn.
     static bool FollowTutorial(System.Collections.Generic.List<object> tried)
     {
         var skills = SkillManager.Instance;
@@ -74,7 +75,8 @@ static class GamePlayer
             var tile = System.Array.Find(Object.FindObjectsOfType<SkillTile>(), t => t.IsSelectable);
             if (tile != null) tile.TryToReserveInnMoveSkillOnRow(); else skills.TryToExcuteMoveSkill(selected);
         }
-        else if (skills.MoveSkills.Find(s => s.State == SkillState.NORMAL && s.IsSelectable(true) && !tried.Contains(s)) is MoveSkill next)
+        else if (skills.MoveSkills.OrderByDescending(s => TableDataManager.Instance.FindMoveSkillData(s.UID).unlockWeek)
+                     .FirstOrDefault(s => s.State == SkillState.NORMAL && s.IsSelectable(true) && !tried.Contains(s)) is MoveSkill next)
         {
             tried.Add(next);
             skills.TryToExcuteMoveSkill(next);

@@ -16,17 +16,20 @@ public class SceneJobsTests : GameTest
 
     static InnStatusInLobby Inn => LobbyManager.Instance.InnStatus;
 
-    // A new game played through its first two weeks into the third week's lobby; the second week's stage pays the
-    // tokens given (as a quest's or a battle's reward does).
-    static void IntoTheThirdWeeksLobby(int seaside, int mountain, int all)
+    // A new game played through its first two weeks into the third week's lobby; when the second week's stage shows its
+    // result, it pays the tokens given (as a quest's or a battle's reward does) besides those its guests' fame earned,
+    // and the mountain's are spent (as a happening's token cost takes them).
+    static void IntoTheThirdWeeksLobby(int seaside, int all)
     {
         GamePlayer.NewGame();
         GamePlayer.EnterStage();
         GamePlayer.PlayStage();
         GamePlayer.EnterStage();
-        InnManagerOnStage.Instance.AddDirectlyTokenAndShowEffect(seaside, CampType.SEASIDE);
-        InnManagerOnStage.Instance.AddDirectlyTokenAndShowEffect(mountain, CampType.MOUNTAIN);
-        InnManagerOnStage.Instance.AddDirectlyTokenAndShowEffect(all, CampType.INN);
+        GamePlayer.PlayStage(() => ViewLoader.Instance.CurrentViewType == ViewType.StageView && Live<GameResultPopup>() == null);
+        var inn = InnManagerOnStage.Instance;
+        inn.AddDirectlyTokenAndShowEffect(seaside, CampType.SEASIDE);
+        inn.AddDirectlyTokenAndShowEffect(-inn.CurTokenMou, CampType.MOUNTAIN);
+        inn.AddDirectlyTokenAndShowEffect(all, CampType.INN);
         GamePlayer.PlayStage();
         Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
         Assert.Equal(3, RecordDataManager.Instance.CurStageNum);
@@ -53,13 +56,15 @@ public class SceneJobsTests : GameTest
     [Fact]
     public void TheThirdWeekBuysAndRefundsInTheLobbyAndPlacesSkillsAndDrawsInTheStage()
     {
-        IntoTheThirdWeeksLobby(seaside: 5, mountain: 0, all: 5);
+        IntoTheThirdWeeksLobby(seaside: 5, all: 5);
         var lobby = Live<InnLobbyView>();
 
         // Rooms: a seaside space is expanded with its tokens, a mountain one refused without, the first refunded.
         lobby.ShowManageInnMenu();
         Seconds(1);
         var manage = lobby.manageInn;
+        int sea = Inn.CurTokenSea, allTokens = Inn.CurTokenAll;
+        Assert.Equal(0, Inn.CurTokenMou);
         // The board's spaces are made anew after each trade: each is found again by its place.
         var seaside = Expandable(CampType.SEASIDE);
         TileSpace Seaside() => InnTileManager.Instance.FindTileSpaceForUIInnBoard(seaside.PosIndex, CampType.SEASIDE);
@@ -69,7 +74,7 @@ public class SceneJobsTests : GameTest
         manage.BoardTileDetail.ClickExpandButton();
         Seconds(1);
         Assert.Equal(step + 1, Seaside().BoughtStep);
-        Assert.Equal((5 - campCost, 5 - allCost), (Inn.CurTokenSea, Inn.CurTokenAll));
+        Assert.Equal((sea - campCost, allTokens - allCost), (Inn.CurTokenSea, Inn.CurTokenAll));
 
         var mountain = Expandable(CampType.MOUNTAIN);
         Assert.True(Cost(mountain).camp > 0);
@@ -82,7 +87,7 @@ public class SceneJobsTests : GameTest
         manage.BoardTileDetail.ClickRefundButton();
         Seconds(1);
         Assert.Equal(step, Seaside().BoughtStep);
-        Assert.Equal((5, 5), (Inn.CurTokenSea, Inn.CurTokenAll));
+        Assert.Equal((sea, allTokens), (Inn.CurTokenSea, Inn.CurTokenAll));
 
         // Know-how: the seaside board's first step (its first slot) is bought and refunded; the mountain one is refused.
         lobby.ShowPurchaseKnowhowMenu();
@@ -92,11 +97,11 @@ public class SceneJobsTests : GameTest
         knowhow.ClickToBuy();
         Seconds(1);
         Assert.True(First(CampType.SEASIDE).IsBought);
-        Assert.Equal(5 - First(CampType.SEASIDE).CostCampToken, Inn.CurTokenSea);
+        Assert.Equal(sea - First(CampType.SEASIDE).CostCampToken, Inn.CurTokenSea);
         knowhow.ClickToRefund();
         Seconds(1);
         Assert.True(First(CampType.SEASIDE).IsNotBuy);
-        Assert.Equal(5, Inn.CurTokenSea);
+        Assert.Equal(sea, Inn.CurTokenSea);
         knowhow.ClickToMountainTab();
         knowhow.ClickToBuy();
         Seconds(1);

@@ -110,7 +110,7 @@ static class GamePlayer
             var result = Object.FindObjectOfType<GameResultPopup>();
             var weekResult = Object.FindObjectOfType<GameResultPopup_FM>();
             bool held = !StageView.Instance.IsFreeMode && StageManager.Instance.NeedsTutorial && PhaseManager.Instance.CurrentType == PhaseType.Move
-                && heldTurn == StageManager.Instance.TurnCount;
+                && !PhaseManager.Instance.CurrentPhase.HasExecuted && heldTurn == StageManager.Instance.TurnCount;
             if (!held) tried.Clear();
             if (AnswerDialogue()) { Seconds(0.3f); continue; }
             if (decision != null) { decision.ClickHpnItem(lastChoice ? decision.RefHpnCase.HpnWhenCoped.Length - 1 : 0); decision.Close(); }

@@ -733,12 +733,12 @@ public class RecordDataManager
         SetSaveInfo_SpawnInfos(dayCount, CampType.MOUNTAIN);
         SetSaveInfo_SpawnInfos(dayCount, CampType.SEASIDE);
         SetSaveInfo_InnEventFlags(dayCount);
-        SetSaveInfo_DrawnReactHpnIds(dayCount);
-        SetSaveInfo_HpnDrawInfos(dayCount);
+        SetSaveInfo_DrawnReactHpnIds(ref _autosaveData[dayCount - 1]);
+        SetSaveInfo_HpnDrawInfos(ref _autosaveData[dayCount - 1]);
         SetSaveInfo_SpecEventDrawInfos(dayCount);
-        SetSaveInfo_HpnCaseAndItemInfos(dayCount);
-        SetSaveInfo_QuestDrawInfos(dayCount);
-        SetSaveInfo_QuestInfos(dayCount);
+        SetSaveInfo_HpnCaseAndItemInfos(ref _autosaveData[dayCount - 1]);
+        SetSaveInfo_QuestDrawInfos(ref _autosaveData[dayCount - 1]);
+        SetSaveInfo_QuestInfos(ref _autosaveData[dayCount - 1]);
         SetSaveInfo_MgInfos(dayCount);
 
         // The timestamp is written last, so it is set only on saves that got through every step
@@ -838,7 +838,7 @@ public class RecordDataManager
         return _autosaveData[dayIndex].mgInfos;
     }
 
-    private SaveInfo_QuestIdsPerTurn InitSaveInfo_QuestIds()
+    public static SaveInfo_QuestIdsPerTurn InitSaveInfo_QuestIds()
     {
         int worldEventCnt = 20;
         SaveInfo_QuestIdsPerTurn data = new()
@@ -848,7 +848,7 @@ public class RecordDataManager
 
         return data;
     }
-    private SaveInfo_HpnIdsPerTurn InitSaveInfo_HpnIds()
+    public static SaveInfo_HpnIdsPerTurn InitSaveInfo_HpnIds()
     {
         int totalIDCnt = 20; // 일단 최대로 20개라고 가정.
         SaveInfo_HpnIdsPerTurn data = new()
@@ -1000,26 +1000,26 @@ public class RecordDataManager
             };
         }
     }
-    private void SetSaveInfo_QuestInfos(int dayCount)
+    public static void SetSaveInfo_QuestInfos(ref StageDailyRecordData slot)
     {
         List<Quest> allUsingQuests = QuestManager.Instance.AllQuestItems;
-        _autosaveData[dayCount - 1].questInfos = new SaveInfo_Quest[allUsingQuests.Count];
+        slot.questInfos = new SaveInfo_Quest[allUsingQuests.Count];
 
         for (int i = 0; i < allUsingQuests.Count; ++i)
         {
-            _autosaveData[dayCount - 1].questInfos[i].uName = allUsingQuests[i].UName;
-            _autosaveData[dayCount - 1].questInfos[i].questState = (int)allUsingQuests[i].State;
-            _autosaveData[dayCount - 1].questInfos[i].questDoneType = (int)allUsingQuests[i].QDoneType;
-            _autosaveData[dayCount - 1].questInfos[i].deadline = allUsingQuests[i].Deadline;
-            _autosaveData[dayCount - 1].questInfos[i].curRemainedTurn = allUsingQuests[i].RemainedTurn;
-            _autosaveData[dayCount - 1].questInfos[i].qCondition = SetSaveInfo_QuestCondition(allUsingQuests[i].CheckAction);
-            _autosaveData[dayCount - 1].questInfos[i].noticeEventName = allUsingQuests[i].NoticeEventName;
-            _autosaveData[dayCount - 1].questInfos[i].successEventName = allUsingQuests[i].SuccessEventName;
-            _autosaveData[dayCount - 1].questInfos[i].failedEventName = allUsingQuests[i].FailedEventName;
+            slot.questInfos[i].uName = allUsingQuests[i].UName;
+            slot.questInfos[i].questState = (int)allUsingQuests[i].State;
+            slot.questInfos[i].questDoneType = (int)allUsingQuests[i].QDoneType;
+            slot.questInfos[i].deadline = allUsingQuests[i].Deadline;
+            slot.questInfos[i].curRemainedTurn = allUsingQuests[i].RemainedTurn;
+            slot.questInfos[i].qCondition = SetSaveInfo_QuestCondition(allUsingQuests[i].CheckAction);
+            slot.questInfos[i].noticeEventName = allUsingQuests[i].NoticeEventName;
+            slot.questInfos[i].successEventName = allUsingQuests[i].SuccessEventName;
+            slot.questInfos[i].failedEventName = allUsingQuests[i].FailedEventName;
 
         }
     }
-    private SaveInfo_QuestCondition SetSaveInfo_QuestCondition(QuestCondition refQCondition)
+    private static SaveInfo_QuestCondition SetSaveInfo_QuestCondition(QuestCondition refQCondition)
     {
         SaveInfo_QuestCondition qCondition;
 
@@ -1050,11 +1050,11 @@ public class RecordDataManager
     /// TotalHpnItemCountForAutoSave must equal the number of such items across all cases, or
     /// hpnItemIndex runs past the end of the array.
     /// </summary>
-    private void SetSaveInfo_HpnCaseAndItemInfos(int dayCount)
+    public static void SetSaveInfo_HpnCaseAndItemInfos(ref StageDailyRecordData slot)
     {
         List<HappeningCase> refAllHpnCases = HappeningCaseManager.Instance.AllHpnCasesOnTimeTable;
-        _autosaveData[dayCount - 1].hpnCaseInfos = new SaveInfo_HpnCase[refAllHpnCases.Count];
-        _autosaveData[dayCount - 1].hpnItemInfos = new SaveInfo_HpnItem[HappeningCaseManager.Instance.TotalHpnItemCountForAutoSave];
+        slot.hpnCaseInfos = new SaveInfo_HpnCase[refAllHpnCases.Count];
+        slot.hpnItemInfos = new SaveInfo_HpnItem[HappeningCaseManager.Instance.TotalHpnItemCountForAutoSave];
         int hpnItemIndex = 0;
 
         for (int i = 0; i < refAllHpnCases.Count; ++i)
@@ -1062,7 +1062,7 @@ public class RecordDataManager
             // 1. derived item
             if (refAllHpnCases[i].HpnWhenDrawed != null)
             {
-                _autosaveData[dayCount - 1].hpnItemInfos[hpnItemIndex] = new SaveInfo_HpnItem
+                slot.hpnItemInfos[hpnItemIndex] = new SaveInfo_HpnItem
                 {
                     uName = refAllHpnCases[i].HpnWhenDrawed.UName,
                     hpnItemState = (int)refAllHpnCases[i].HpnWhenDrawed.State,
@@ -1085,7 +1085,7 @@ public class RecordDataManager
                         copeBufferStr += DIConstants.SeparatorChar;
                     }
                     copeBufferStr += refAllHpnCases[i].HpnWhenCoped[j].UName;
-                    _autosaveData[dayCount - 1].hpnItemInfos[hpnItemIndex] = new SaveInfo_HpnItem
+                    slot.hpnItemInfos[hpnItemIndex] = new SaveInfo_HpnItem
                     {
                         uName = refAllHpnCases[i].HpnWhenCoped[j].UName,
                         hpnItemState = (int)refAllHpnCases[i].HpnWhenCoped[j].State,
@@ -1100,7 +1100,7 @@ public class RecordDataManager
             // 3. throwback item
             if (refAllHpnCases[i].HpnAtExpiration != null)
             {
-                _autosaveData[dayCount - 1].hpnItemInfos[hpnItemIndex] = new SaveInfo_HpnItem
+                slot.hpnItemInfos[hpnItemIndex] = new SaveInfo_HpnItem
                 {
                     uName = refAllHpnCases[i].HpnAtExpiration.UName,
                     hpnItemState = (int)refAllHpnCases[i].HpnAtExpiration.State,
@@ -1112,7 +1112,7 @@ public class RecordDataManager
                 ++hpnItemIndex;
             }
             // 4. hpn case
-            _autosaveData[dayCount - 1].hpnCaseInfos[i] = new SaveInfo_HpnCase
+            slot.hpnCaseInfos[i] = new SaveInfo_HpnCase
             {
                 uName = refAllHpnCases[i].UName,
                 hpnCaseState = (int)refAllHpnCases[i].State,
@@ -1148,19 +1148,19 @@ public class RecordDataManager
             }
         }
     }
-    private void SetSaveInfo_DrawnReactHpnIds(int dayCount)
+    public static void SetSaveInfo_DrawnReactHpnIds(ref StageDailyRecordData slot)
     {
         // 이미 그려진 REACTION HPN들
         short[] drawnReactHpnIDs = HappeningCaseManager.Instance.DrawnReactHpnIDs;
         // Copied element by element into a new array, so the snapshot does not share storage with
         // the manager's array.
-        _autosaveData[dayCount - 1].drawnReactHpnIds = new short[drawnReactHpnIDs.Length];
+        slot.drawnReactHpnIds = new short[drawnReactHpnIDs.Length];
         for (int i = 0; i < drawnReactHpnIDs.Length; ++i)
         {
-            _autosaveData[dayCount - 1].drawnReactHpnIds[i] = drawnReactHpnIDs[i];
+            slot.drawnReactHpnIds[i] = drawnReactHpnIDs[i];
         }
     }
-    private void SetSaveInfo_HpnDrawInfos(int dayCount)
+    public static void SetSaveInfo_HpnDrawInfos(ref StageDailyRecordData slot)
     {
         // 이번 턴에 그린 Hpn Case class들 중, 초기화하는 Class는 삭제되고
         // 새로 만든 HpnCaseClass들이 추가됨. 그러니 이 함수를 두번 호출하며,
@@ -1170,7 +1170,7 @@ public class RecordDataManager
         // tail slots are not cleared.
         for (int i = 0; i < hpnDrawnIDs.Length; ++i)
         {
-            _autosaveData[dayCount - 1].hpnDrawIds.hpnCaseUNames[i] = hpnDrawnIDs[i];
+            slot.hpnDrawIds.hpnCaseUNames[i] = hpnDrawnIDs[i];
         }
     }
     private void SetSaveInfo_SpecEventDrawInfos(int dayCount)
@@ -1186,14 +1186,14 @@ public class RecordDataManager
             _autosaveData[dayCount - 1].specEventDrawIds.specEventsUName[i] = worldEventCaseIDs[i];
         }
     }
-    private void SetSaveInfo_QuestDrawInfos(int dayCount)
+    public static void SetSaveInfo_QuestDrawInfos(ref StageDailyRecordData slot)
     {
         string[] allUseQuestUNames = QuestManager.Instance.GetQuestDrawIDsPerTurn();
         // Same fixed 20-slot rule: questUNames is allocated once in InitSaveInfo_QuestIds and
         // never resized here.
         for (int i = 0; i < allUseQuestUNames.Length; ++i)
         {
-            _autosaveData[dayCount - 1].questDrawIds.questUNames[i] = allUseQuestUNames[i];
+            slot.questDrawIds.questUNames[i] = allUseQuestUNames[i];
         }
     }
     private void SetSaveInfo_Wisps(int dayCount)

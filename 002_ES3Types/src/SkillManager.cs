@@ -1337,6 +1337,10 @@ public class SkillManager : MonoBehaviour
 
         // The name leaves the locked list even when the skill is not equipped.
         StageManager.Instance.RemoveFromLockedSkillUNames(skillUName);
+
+        // A leader's first open skill brings the staff member who pays for it onto the stage.
+        WorkerManager.Instance.CreateStaffsOnStage();
+        StageView.Instance.skillCardListForMoveAndBattle.UpdateSkillCardUI();
     }
 
     private bool TryToReplaceMoveSkillsForFM(int refUID)

@@ -64,6 +64,8 @@ public class StageSaveManager
                 curUnitStatsOnField = new SaveInfo_UnitStat[0],
                 spawnIds_forest = new SaveInfo_SpawnIdsPerTurn { spawnIds = new string[0] },
                 spawnIds_seaside = new SaveInfo_SpawnIdsPerTurn { spawnIds = new string[0] },
+                hpnDrawIds = RecordDataManager.InitSaveInfo_HpnIds(),
+                questDrawIds = RecordDataManager.InitSaveInfo_QuestIds(),
             };
         }
     }
@@ -122,6 +124,12 @@ public class StageSaveManager
         slots[slot].curUnitStatsOnField = MakeSaveInfo_UnitStats();
         slots[slot].spawnIds_forest = new SaveInfo_SpawnIdsPerTurn { spawnIds = CopyOf(SpawnManager.Instance.GetSpawnIDsPerTurn(CampType.MOUNTAIN)) };
         slots[slot].spawnIds_seaside = new SaveInfo_SpawnIdsPerTurn { spawnIds = CopyOf(SpawnManager.Instance.GetSpawnIDsPerTurn(CampType.SEASIDE)) };
+        // The week's happenings and quests, by the story's own day save.
+        RecordDataManager.SetSaveInfo_DrawnReactHpnIds(ref slots[slot]);
+        RecordDataManager.SetSaveInfo_HpnDrawInfos(ref slots[slot]);
+        RecordDataManager.SetSaveInfo_HpnCaseAndItemInfos(ref slots[slot]);
+        RecordDataManager.SetSaveInfo_QuestDrawInfos(ref slots[slot]);
+        RecordDataManager.SetSaveInfo_QuestInfos(ref slots[slot]);
         slots[slot].savedTime = DateTime.Now;
     }
 

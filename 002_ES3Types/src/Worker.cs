@@ -94,6 +94,11 @@ public class Worker
         _reservedAP = 0;
         _workerState = WorkerState.USING;
         _remainedTurnToReturn = System.Math.Max(1, turns);
+        // A heatwave on the inn keeps a wispie out for longer.
+        if (_workerType == WorkerType.WISPIE && InnManagerOnStage.Instance.HasSupFx_IncWispieCooldown)
+        {
+            _remainedTurnToReturn += InnManagerOnStage.Instance.GetWispieCoondownIncValue;
+        }
     }
 
     /// <summary>

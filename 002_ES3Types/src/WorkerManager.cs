@@ -46,14 +46,15 @@ public class WorkerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A staff member joins when one of their skills is open, and in a free run each of the four
-    /// is there; their points are the cost of their dearest skill and the facilities' bonus points.
+    /// A staff member joins when one of their skills is open (at the stage's setup, or when a
+    /// story event unlocks it), and in a free run each of the four is there; their points are the
+    /// cost of their dearest skill and the facilities' bonus points. Those already here stay.
     /// </summary>
     public void CreateStaffsOnStage()
     {
-        _workers.RemoveAll(x => x.IsStaff);
         foreach (WorkerType staffType in StaffTypes)
         {
+            if (FindStaff(staffType) != null) continue;
             int maxAP = FindMaxSkillCost(staffType);
             if (maxAP > 0 || StageView.Instance.IsFreeMode)
             {
@@ -61,6 +62,7 @@ public class WorkerManager : MonoBehaviour
             }
         }
         UpdateUIAllWorkerInfo();
+        StageView.Instance.UIStaffInfo.InitUIStaffInfo();
     }
 
     /// <summary>

@@ -7,8 +7,13 @@ static class GamePlayer
 {
     static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));
 
+    public static int Seed = int.TryParse(System.Environment.GetEnvironmentVariable("GAME_TEST_SEED"), out int seed) ? seed : 1;
+
     public static void Boot()
     {
+        // Each play draws the same numbers, so that it reaches the same branches on every run.
+        typeof(Random).GetField("s_Rng", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+            .SetValue(null, new System.Random(Seed));
         BootScene.Make();
         var logo = UnityHost.AddSceneObject<LogoScene>("LogoScene");
         Seconds(2);

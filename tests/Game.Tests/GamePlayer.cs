@@ -106,9 +106,12 @@ static class GamePlayer
             var battle = BattleWindow.Instance;
             bool inBattle = PhaseManager.Instance.CurrentType == PhaseType.Battle && battle != null && battle.gameObject.activeInHierarchy;
             if (!inBattle) battleReady = false;
-            // The second week's tutorial has the player guard in its battle: the skill's card, then a camp.
-            var guard = inBattle && !StageView.Instance.IsFreeMode && RecordDataManager.Instance.CurWeekCode == "theme01_stage02" && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g")
-                ? SkillManager.Instance.BattleSkills.Find(skill => skill.UName == "bSkill_Inn_Guard") : null;
+            // The second week's tutorial has the player guard in its battle, the ninth week's has Butter engage: the
+            // skill's card, then a camp.
+            var week = inBattle && !StageView.Instance.IsFreeMode ? RecordDataManager.Instance.CurWeekCode : null;
+            var guard = SkillManager.Instance.BattleSkills.Find(skill => skill.UName ==
+                (week == "theme01_stage02" && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g") ? "bSkill_Inn_Guard"
+                : week == "theme03_stage01" && !StageManager.Instance.IsOccuredEvent("w09_stage_03") ? "bSkill_Butter_Engagement" : null));
             var decision = Object.FindObjectOfType<HappeningDecisionPopup>();
             var notice = Object.FindObjectOfType<HappeningNoticePopup>();
             var checkout = Object.FindObjectOfType<InnCheckoutPopup>();

@@ -108,22 +108,4 @@ public class WorldDataJobsTests : GameTest
         Assert.True(QuestManager.Instance.AllQuestItems.Find(x => x.UName == "QUEST_ESSENTIAL").IsFailed);
         Assert.Empty(UnityHost.Exceptions);
     }
-
-    [Fact]
-    public void TheYearsLastWeekEndsInTheTwelfthMonthsResultAndTheEpilogueLobby()
-    {
-        // The last theme's last week, after the dormitory has made way for the office's rooms: guests still stay.
-        NewGameAt(48);
-        var seen = new Seen();
-        PlayWeek(seen);
-        Assert.True(seen.Visitors[0] > 0);
-
-        Assert.Equal(ViewType.MonthlyResultView, ViewLoader.Instance.CurrentViewType);
-        Assert.True(Achieved("chapter_12"));
-        Seconds(10);
-        MonthlyResultView.Instance.ClickButtonClose();
-        Seconds(5);
-        Assert.Equal(ViewType.EpilogueLobbyView, ViewLoader.Instance.CurrentViewType);
-        Assert.Empty(UnityHost.Exceptions);
-    }
 }

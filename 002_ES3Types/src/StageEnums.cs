@@ -41,8 +41,8 @@ public enum SkillGroup
     M_N_SPECIALSTAFF = 15,
     M_L_INVESTIGATE = 16,
     M_L_MONSTER_REPELLENT = 17,
-    A_TURNING_POINT_CHAOS = 18,
-    S_DOUBLE_PACE_SULK = 19,
+    A_TURNING_POINT_CHAOS = 10,     // Bami's busker, as the tutorials that name it ask for group 10
+    S_DOUBLE_PACE_SULK = 5,         // Sara's promotion, as the tutorials that name it ask for group 5
     S_LEADER_Caffeine = 20,
 }
 

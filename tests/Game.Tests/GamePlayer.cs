@@ -68,12 +68,14 @@ static class GamePlayer
 
     // Where the tutorial holds the move back, the player does what it shows: answers a happening that waits, or puts a
     // move skill on the one skill tile that the tutorial opens for it (a card that has none is put back), the newest
-    // skills first, as the tutorial teaches those. False when nothing is left to try this turn.
-    static bool FollowTutorial(System.Collections.Generic.List<object> tried)
+    // skills first, as the tutorial teaches those (the weather's cards are not the player's); once a card is placed or
+    // put back, the player tries the move again. False when nothing is left to try this turn.
+    static bool FollowTutorial(System.Collections.Generic.List<object> tried, out MoveSkill placed)
     {
         var skills = SkillManager.Instance;
         var card = System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), c => c.RefHpnCase?.State == HpnCaseState.NORMAL && c.RefHpnCase.CurReservedHpnItem == null && !tried.Contains(c.RefHpnCase));
         var selected = skills.CurSelectedPlayerMoveSkill;
+        placed = card == null ? selected : null;
         if (card != null) { tried.Add(card.RefHpnCase); card.ClickHappeningCard(); }
         else if (selected != null)
         {
@@ -81,7 +83,7 @@ static class GamePlayer
             if (tile != null) tile.TryToReserveInnMoveSkillOnRow(); else skills.TryToExcuteMoveSkill(selected);
         }
         else if (skills.MoveSkills.OrderByDescending(s => TableDataManager.Instance.FindMoveSkillData(s.UID).unlockWeek)
-                     .FirstOrDefault(s => s.State == SkillState.NORMAL && s.IsSelectable(true) && !tried.Contains(s)) is MoveSkill next)
+                     .FirstOrDefault(s => s.GeneratorType != SkillGeneratorType.Weather && s.State == SkillState.NORMAL && s.IsSelectable(true) && !tried.Contains(s)) is MoveSkill next)
         {
             tried.Add(next);
             skills.TryToExcuteMoveSkill(next);
@@ -98,8 +100,10 @@ static class GamePlayer
     public static void PlayStage(System.Func<bool> playing = null, bool lastChoice = false)
     {
         playing ??= () => ViewLoader.Instance.CurrentViewType == ViewType.StageView;
-        bool battleReady = false;
+        bool battleReady = false, judge = false, retry = false;
         int heldTurn = -1;
+        string heldLine = null, shown = null; // the tutorial's line when it held the move, and after the last try
+        MoveSkill placed = null;
         var tried = new System.Collections.Generic.List<object>();
         for (int second = 0; second < 600 && playing(); second++)
         {
@@ -119,7 +123,8 @@ static class GamePlayer
             var weekResult = Object.FindObjectOfType<GameResultPopup_FM>();
             bool held = !StageView.Instance.IsFreeMode && StageManager.Instance.NeedsTutorial && PhaseManager.Instance.CurrentType == PhaseType.Move
                 && !PhaseManager.Instance.CurrentPhase.HasExecuted && heldTurn == StageManager.Instance.TurnCount;
-            if (!held) tried.Clear();
+            if (!held) { tried.Clear(); placed = null; heldLine = null; judge = retry = false; }
+            if (judge && shown == null && DialogueManager.isActive) shown = DialogueManager.nodeData?.comments?.FirstOrDefault();
             if (AnswerDialogue()) { Seconds(0.3f); continue; }
             if (decision != null) { decision.ClickHpnItem(lastChoice ? decision.RefHpnCase.HpnWhenCoped.Length - 1 : 0); decision.Close(); }
             else if (PhaseManager.Instance.CurrentType == PhaseType.Move && HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire)
@@ -139,10 +144,24 @@ static class GamePlayer
                 else if (battle.btnSelectingAdv.isEnabled) battle.ClickToSelectCampMouForReservingSkill();
                 else battle.ClickToSelectCampSeaForReservingSkill();
             }
-            else if (held && FollowTutorial(tried)) { }
+            // A card after which the tutorial holds the move with the same line is taken back, so that its staff keep their
+            // points; one that changed the line stays, and the cards taken back may be wanted now.
+            else if (held && judge)
+            {
+                if (placed?.State == SkillState.RESERVED && shown == heldLine)
+                    System.Array.Find(Object.FindObjectsOfType<SkillTile>(), t => t.RefSkillOnTile == placed)?.TryToCancelReservedInnMoveSkillOnRow();
+                else if (placed?.State == SkillState.RESERVED) tried.Clear();
+                heldLine = shown;
+                placed = null;
+                judge = false;
+            }
+            else if (held && !retry && FollowTutorial(tried, out var card)) { placed = card ?? placed; retry = card != null; }
             else if (PhaseManager.Instance.IsRequireUserReady)
             {
                 heldTurn = PhaseManager.Instance.CurrentType == PhaseType.Move ? StageManager.Instance.TurnCount : -1;
+                judge = true;
+                retry = false;
+                shown = null;
                 Object.FindObjectOfType<StageView>().ExecutePhaseAction();
             }
             Seconds(1);

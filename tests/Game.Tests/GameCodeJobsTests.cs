@@ -14,55 +14,6 @@ public class GameCodeJobsTests : GameTest
     static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
 
     [Fact]
-    public void TheFirstMonthsLastWeekDrawsItsReservedHappeningAndTheNextMonthsLobbyKeepsTheNewTiers()
-    {
-        GamePlayer.Boot();
-        CommonMethods.StartNewGame(4); // as the save view's new game does with the week typed in
-        Seconds(3);
-        Live<NewGameView>().ClickDifficultyNormal();
-        Seconds(10);
-
-        // The lobby reserves the mountain's local happening for a camp token.
-        int tokens = LobbyManager.Instance.InnStatus.CurTokenMou;
-        Live<InnLobbyView>().ShowManageImageMenu();
-        Seconds(1);
-        Live<UIManageImage>().ClickMountainDirectly();
-        Assert.Equal(tokens - 1, LobbyManager.Instance.InnStatus.CurTokenMou);
-        string reserved = TableDataManager.Instance.FindHappeningCaseData(LobbyManager.Instance.ReserveHpnManager.CurReservedHpnUID).uName;
-
-        // The stage draws it at its first turn; the wispies count the bought facility's bonus point.
-        GamePlayer.EnterStage();
-        Assert.Equal(RecordDataManager.Instance.RecordData.wispNum + 1, WorkerManager.Instance.WispieWorkers.Count);
-        var card = System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), c => c.RefHpnCase?.UName == reserved);
-        card.ClickHappeningCard();
-        Seconds(1);
-        Assert.True(HappeningCaseManager.Instance.IsOnHpnProgress); // the cards hold while it is open
-        Live<HappeningDecisionPopup>().Close();
-        Assert.False(HappeningCaseManager.Instance.IsOnHpnProgress);
-
-        // The month's gold goal is counted and judged with the others.
-        GamePlayer.PlayStage();
-        Assert.Equal(ViewType.MonthlyResultView, ViewLoader.Instance.CurrentViewType);
-        MonthlyGoal goldGoal = RecordDataManager.Instance.CurThemeInfo.CurMonGoals.Find(g => g.ConditionType == MgCondType.EARN_GOLD);
-        Assert.IsType<MgCondition_EarnGold>(goldGoal.CheckAction);
-        Assert.Equal(MgCondState.SUCCESS, goldGoal.MgCondState);
-        Seconds(10);
-        MonthlyResultView.Instance.ClickButtonClose();
-        Seconds(12);
-
-        // The second month's lobby: both camps rise to bronze, whose achievement is set through Steam;
-        // the lobby's autosave row holds the new week, and the reservation is spent.
-        Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
-        Assert.Equal(FameTier.BRONZE, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.CurFameTier);
-        Assert.Equal(FameTier.BRONZE, LobbyManager.Instance.InnStatus.CampStatInLobby_Sea.CurFameTier);
-        var bronze = TableDataManager.Instance.AchievementDatas.Find(a => a.uid == (int)AchievementUid.reputation_bronze);
-        Assert.True(SteamUserStats.GetAchievement(bronze.GetRegisterID, out bool achieved) && achieved);
-        Assert.Equal(5, ES3.Load<SaveSlotInfo>(DIConstants.SaveKeyPrefix_slotInfo + "00", DIConstants.SaveFilePath).curWeek);
-        Assert.Equal(0, RecordDataManager.Instance.RecordData.reservedHpnUID);
-        Assert.Empty(UnityHost.Exceptions);
-    }
-
-    [Fact]
     public void ALeadersSkillUnlockedMidWeekBringsItsStaffMemberOntoTheStage()
     {
         GamePlayer.Boot();

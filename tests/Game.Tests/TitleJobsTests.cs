@@ -1,8 +1,11 @@
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using Xunit;
+using Zenvelin.SettingsGenerator;
+using Zenvelin.UGUIComponentsForSettings;
 
 /// <summary>
-/// The title menu's jobs other than new game and continue/load: settings, extras (collection), credits
+/// The title menu's jobs other than new game and continue/load: settings, extras, credits
 /// and quit, each called as the menu's buttons call them.
 /// </summary>
 public class TitleJobsTests : GameTest
@@ -26,28 +29,51 @@ public class TitleJobsTests : GameTest
         return title;
     }
 
+    static ToggleUGUI Toggle(string name) => SettingsPopup.Instance.transform.Find(name).GetComponent<ToggleUGUI>();
+
+    static bool EffectIsOn => SettingsVolume.Instance.GetOrAddComponent<PostProcessEffectSettings>().active;
+
     [Fact]
-    public void SettingsChangeTheLanguageWhichTheNextRunKeeps()
+    public void TheLanguageFullScreenAndEffectSettingsTakeEffectAndAreKeptAfterARestart()
     {
         var title = OpenTitleMenu();
         title.PopupSettings();
         Seconds(1);
         var popup = SettingsPopup.Instance;
         Assert.True(popup.IsOpened);
+        Assert.True(Toggle("FullScreenToggle").IsOn);
+        Assert.True(Screen.fullScreen);
+        Assert.True(EffectIsOn);
 
         string chosen = Localization.knownLanguages[1];
         popup.GetComponent<UILanguageControlDropdown>().DropDownUGUI.SelectedIndex = 1;
         Assert.Equal(chosen, Localization.language);
+        Toggle("FullScreenToggle").OnClick();
+        Toggle("EffectToggle").OnClick();
+        Seconds(1);
+        Assert.False(Screen.fullScreen);
+        Assert.False(EffectIsOn);
         popup.ClickClose();
         Seconds(1);
         Assert.False(popup.IsOpened);
         Assert.True(title.titleMenuSet.activeSelf);
         Assert.Empty(UnityHost.Exceptions);
 
-        // Quitting writes the preferences; the next run starts in the chosen language.
+        // Quitting writes the preferences; the next run starts in the chosen language, with the window and the settings
+        // as they were left.
         Application.Quit();
         UnityHost.Reset();
         Assert.Equal(chosen, Localization.language);
+        GamePlayer.Boot();
+        Assert.False(Screen.fullScreen);
+        Assert.False(EffectIsOn);
+        Live<TitleView>().PopupSettings();
+        Seconds(1);
+        Assert.False(Toggle("FullScreenToggle").IsOn);
+        Assert.True(Toggle("EffectToggle").IsOn);
+        SettingsPopup.Instance.ClickClose();
+        Seconds(1);
+        Assert.Empty(UnityHost.Exceptions);
     }
 
     [Fact]

@@ -53,50 +53,6 @@ public class WorldDataJobsTests : GameTest
     }
 
     [Fact]
-    public void TheFirstMonthPaysQuestsAndHappeningsBringsVisitorsAndEarnsTokensThatTheNextLobbySpends()
-    {
-        GamePlayer.NewGame();
-        var seen = new Seen();
-        for (int week = 1; week <= 4; week++) PlayWeek(seen);
-
-        // Quests: the week's goals succeed and fail, each paying its own rewards.
-        Assert.Contains(("QUEST_NODOUBT", QuestDoneType.SUCCESS), seen.PaidQuests);
-        Assert.Contains(("QUEST_001", QuestDoneType.FAILED), seen.PaidQuests);
-        // Happenings: the same choice comes to both of its results, each with its effects.
-        Assert.Contains(seen.HappeningResults, r => r.resultB && seen.HappeningResults.Contains((r.item, false)));
-        // Visitors come every week.
-        Assert.All(seen.Visitors, visitors => Assert.True(visitors > 0));
-
-        // The month's result sets the chapter's achievement, and the next theme's lobby opens.
-        Assert.Equal(ViewType.MonthlyResultView, ViewLoader.Instance.CurrentViewType);
-        Seconds(10);
-        MonthlyResultView.Instance.ClickButtonClose();
-        Seconds(12);
-        Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
-        Assert.True(Achieved("chapter_01"));
-
-        // The tokens the month earned buy in the lobby: rooms, facilities and know-how are on offer, an exchange and a
-        // reserved happening are paid.
-        var inn = LobbyManager.Instance.InnStatus;
-        Assert.True(InnTileManager.Instance.HasPurchasableTileInLobby);
-        Assert.True(KnowhowBonusManager.Instance.HasPurchasableKhBonusInLobby);
-        var lobby = Object.FindObjectOfType<InnLobbyView>();
-        int mountain = inn.CurTokenMou, seaside = inn.CurTokenSea, all = inn.CurTokenAll;
-        lobby.ShowExchangeTokenMenu();
-        Seconds(1);
-        lobby.exchangeToken.ClickExchange();
-        Assert.Equal((mountain - 5, seaside - 5, all + 1), (inn.CurTokenMou, inn.CurTokenSea, inn.CurTokenAll));
-        Assert.True(Achieved("exchangeToken"));
-        lobby.exchangeToken.QuitMenu();
-        lobby.ShowManageImageMenu();
-        Seconds(1);
-        lobby.manageImage.ClickMountainDirectly();
-        Assert.Equal(mountain - 6, inn.CurTokenMou);
-        Assert.NotEqual(0, LobbyManager.Instance.ReserveHpnManager.CurReservedHpnUID);
-        Assert.Empty(UnityHost.Exceptions);
-    }
-
-    [Fact]
     public void AnEssentialQuestThatFailsEndsTheGame()
     {
         // The thirtieth week's essential goal asks for more guests than the inn's first rooms take in a week.

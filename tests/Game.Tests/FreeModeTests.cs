@@ -1,33 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The free mode, reached from the title's extras: a new free run plays its first week to the week's result.</summary>
-public class FreeModeTests : GameTest
+/// <summary>
+/// A free run, played once from the title's extras: its staff, its first day, back to the title (which saves it) and
+/// on again from its save; the week cleared (the stage's test button) and a room bought in its shop, the next week on
+/// the room; the fourth week's heatwave, whose wispie stays out longer; then the run settled into its result. What the
+/// game computed is recorded for the tests below.
+/// </summary>
+public class FreeRunPlay : IDisposable
 {
-    [Fact]
-    public void ANewFreeRunPlaysItsFirstWeekThroughItsResultIntoTheNextWeek()
+    readonly string _saveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    public readonly List<string> Exceptions = new();
+    public readonly Dictionary<string, object> Values = new();
+
+    static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
+    static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));
+    static ViewType View => ViewLoader.Instance.CurrentViewType;
+    void Set(string name, object value) => Values[name] = value;
+
+    public FreeRunPlay()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _saveFolder);
+        UnityHost.Reset();
+        try { Play(); }
+        finally { Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString())); }
+    }
+
+    static void OpenFreeMode(bool toContinue)
+    {
+        Live<TitleView>().PopupExtras();
+        Seconds(2);
+        Live<ExtrasView>().GoFreemode();
+        Seconds(2);
+        if (toContinue) Live<FreeModeView>().HoverContinue();
+        Live<FreeModeView>().ClickToStart();
+        Seconds(1);
+        if (toContinue) Live<OkCancelPopup>().Ok();
+        Seconds(15);
+        Live<CameraControl>().OnFinishStartAnimation();
+        Seconds(20);
+    }
+
+    // The stage's test button clears the week; its result goes on to its shop, then into the next week.
+    static void ClearWeek(Action shop = null)
+    {
+        StageView.Instance.OnClickDevStageClearBtn();
+        Seconds(10);
+        GameResultPopup_FM.Instance.ClickToNext();
+        Seconds(3);
+        shop?.Invoke();
+        GameResultPopup_FM.Instance.ClickToNext();
+        Seconds(10);
+    }
+
+    void Play()
     {
         GamePlayer.Boot();
-        Object.FindObjectOfType<TitleView>().PopupExtras();
+        OpenFreeMode(false);
+        Set("Stage", (View, StageView.Instance.IsFreeMode, FM_StageManager.Instance.CurWeek));
+        Set("Staff", new[] { WorkerType.SARA, WorkerType.BUTTER, WorkerType.BAMI, WorkerType.MAY }.All(staff => WorkerManager.Instance.FindStaff(staff) != null));
+
+        // Into the second day, then back to the title (which saves the run) and on again from its save.
+        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 6, lastChoice: true);
+        var guests = SpawnManager.Instance.AllCharSpawnData.ConvertAll(data => data.SpawnID);
+        string[] happenings = HappeningCaseManager.Instance.GetHpnDrawIDsPerTurn();
+        var quests = QuestManager.Instance.AllQuestItems.ConvertAll(quest => quest.UName);
+        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
+        Seconds(1);
+        Live<StageMenuSystemTab>().ClickReturnToTitle();
+        Seconds(1);
+        Live<OkCancelPopup>().Ok();
+        Seconds(5);
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("AnyKey").Perform();
         Seconds(2);
-        Object.FindObjectOfType<ExtrasView>().GoFreemode();
-        Seconds(2);
-        Assert.Equal(ViewType.FreeModeView, ViewLoader.Instance.CurrentViewType);
-        Object.FindObjectOfType<FreeModeView>().ClickToStart();
+        OpenFreeMode(true);
+        Set("Continued", (StageView.Instance.IsFreeMode, FM_StageManager.Instance.TurnCountOnWeek, FM_StageManager.Instance.TurnCountTotal, PhaseManager.Instance.CurrentType));
+        Set("SameGuests", guests.SequenceEqual(SpawnManager.Instance.AllCharSpawnData.ConvertAll(data => data.SpawnID)));
+        Set("SameHappenings", HappeningCaseManager.Instance.AllHpnCasesOnTimeTable.Count > 0 && happenings.SequenceEqual(HappeningCaseManager.Instance.GetHpnDrawIDsPerTurn()));
+        Set("SameQuests", quests.Count > 0 && quests.SequenceEqual(QuestManager.Instance.AllQuestItems.ConvertAll(quest => quest.UName)));
+
+        // The week cleared, its shop sells a room; the next week's stage has it at its own space, and its guests check out.
+        FmWeeeklyRewardInfos[] rewards = FM_StageManager.Instance.GetThisWeeklyRewardInfos;
+        int room = -1;
+        ClearWeek(() =>
+        {
+            rewards = FM_StageManager.Instance.GetThisWeeklyRewardInfos;
+            room = Array.FindIndex(rewards, r => r.wrType == WrCompoType.ROOM);
+            GameResultPopup_FM.Instance.GetComponentsInChildren<UIGameResultShopItem_FM>(true)[room].ClickToBuy();
+            Set("RoomBought", FM_StageManager.Instance.GetThisWeeklyRewardInfos[room].isBought);
+        });
+        Set("SecondWeek", FM_StageManager.Instance.CurWeek);
+        Set("RoomOnStage", (rewards[room].refValue1, InnTileManager.Instance.FindRoomTileAtStage((sbyte)rewards[room].refValue1, (int)rewards[room].camp)?.PosIndex));
+        // The second day's morning, after the first day's checkout (the test button clears a week from a day's start).
+        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 5 || PhaseManager.Instance.CurrentType != PhaseType.Move, lastChoice: true);
+        Set("CheckedOut", (FM_StageManager.Instance.TurnCountOnWeek, InnManagerOnStage.Instance.CampStat_Mou.TotalVisit + InnManagerOnStage.Instance.CampStat_Sea.TotalVisit));
+
+        // Two weeks on, the fourth week's heatwave day: a wispie that a skill sends out that day stays out the heatwave's
+        // turns longer.
+        ClearWeek();
+        ClearWeek();
+        Set("FourthWeek", FM_StageManager.Instance.CurWeek);
+        GamePlayer.PlayStage(() => !(InnManagerOnStage.Instance.GetWispieCoondownIncValue > 0 && PhaseManager.Instance.CurrentType == PhaseType.Move && PhaseManager.Instance.IsRequireUserReady), lastChoice: true);
+        int heatwave = InnManagerOnStage.Instance.GetWispieCoondownIncValue;
+        int turn = FM_StageManager.Instance.TurnCountOnWeek;
+        MoveSkill skill = SkillManager.Instance.MoveSkills.Find(s => s.CostType == CostType.WISPIE && s.State == SkillState.NORMAL && s.IsSelectable(true));
+        SkillManager.Instance.TryToExcuteMoveSkill(skill);
+        Seconds(1);
+        Array.Find(Object.FindObjectsOfType<SkillTile>(), tile => tile.IsSelectable).TryToReserveInnMoveSkillOnRow();
+        Seconds(1);
+        Set("SkillReserved", skill.State);
+        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek == turn, lastChoice: true);
+        Worker wispie = WorkerManager.Instance.WispieWorkers.Find(worker => worker.IsWorkingFor(skill.UName, nameof(MoveSkill)));
+        Set("Heatwave", (heatwave, skill.AreaDuration + heatwave, wispie?.RemainedTurnToReturn));
+
+        // Settling the run shows its result.
+        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
+        Seconds(1);
+        Live<StageMenuSystemTab>().ClickSettlementFreeMode();
+        Seconds(1);
+        Live<OkCancelPopup>().Ok();
         Seconds(15);
-        Object.FindObjectOfType<CameraControl>().OnFinishStartAnimation();
-        Seconds(20);
-        Assert.Equal(ViewType.StageView, ViewLoader.Instance.CurrentViewType);
-        Assert.True(StageView.Instance.IsFreeMode);
-        Assert.Equal(1, FM_StageManager.Instance.CurWeek);
+        Set("ResultView", View);
+    }
 
-        // The player plays as in the story, but takes a happening's last choice (the gold, which the week's
-        // goal counts). The week's result popup goes on to its shop and then closes into the next week.
-        GamePlayer.PlayStage(() => ViewLoader.Instance.CurrentViewType == ViewType.StageView && FM_StageManager.Instance.CurWeek == 1, lastChoice: true);
+    public void Dispose()
+    {
+        UnityHost.Reset();
+        if (Directory.Exists(_saveFolder)) Directory.Delete(_saveFolder, true);
+    }
+}
 
-        // A cleared week goes on to the next; a failed one ends the run in the result view.
-        Assert.Empty(UnityHost.Exceptions);
-        Assert.True(ViewLoader.Instance.CurrentViewType == ViewType.FM_ResultView || FM_StageManager.Instance.CurWeek == 2);
+/// <summary>Free mode's jobs, from the one run above.</summary>
+public class FreeModeTests : GameTest, IClassFixture<FreeRunPlay>
+{
+    readonly FreeRunPlay _play;
+
+    public FreeModeTests(FreeRunPlay play) { _play = play; }
+
+    T Value<T>(string name) => (T)_play.Values[name];
+
+    [Fact]
+    public void AFreeRunHasItsStaffContinuesFromItsSaveWithItsGuestsHappeningsAndQuests()
+    {
+        Assert.Empty(_play.Exceptions);
+        Assert.Equal((ViewType.StageView, true, 1), Value<(ViewType, bool, int)>("Stage"));
+        Assert.True(Value<bool>("Staff"));
+        // The run stands at the saved day's first turn and waits for the player.
+        Assert.Equal((true, 5, 5, PhaseType.Move), Value<(bool, int, int, PhaseType)>("Continued"));
+        Assert.True(Value<bool>("SameGuests"));
+        Assert.True(Value<bool>("SameHappenings"));
+        Assert.True(Value<bool>("SameQuests"));
+    }
+
+    [Fact]
+    public void AClearedWeeksShopSellsARoomThatTheNextWeekHas()
+    {
+        Assert.True(Value<bool>("RoomBought"));
+        Assert.Equal(2, Value<int>("SecondWeek"));
+        var (space, onStage) = Value<(int, int?)>("RoomOnStage");
+        Assert.Equal(space, onStage);
+        Assert.Equal(5, Value<(int, int)>("CheckedOut").Item1);
+    }
+
+    [Fact]
+    public void TheHeatwaveKeepsAWispieOutItsExtraTurns()
+    {
+        Assert.Equal(4, Value<int>("FourthWeek"));
+        Assert.Equal(SkillState.RESERVED, Value<SkillState>("SkillReserved"));
+        var (heatwave, expected, remained) = Value<(int, int, int?)>("Heatwave");
+        Assert.True(heatwave > 0);
+        Assert.Equal(expected, remained);
+    }
+
+    [Fact]
+    public void SettlingTheRunShowsItsResult()
+    {
+        Assert.Equal(ViewType.FM_ResultView, Value<ViewType>("ResultView"));
     }
 }

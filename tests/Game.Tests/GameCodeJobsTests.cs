@@ -3,8 +3,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Parts of the game's own code that its jobs join, played from the start: a leader's skill unlocked mid-week, whose
-/// staff member joins the stage.
+/// Parts of the game's own code that its jobs join, played from the start at a later week: a leader's skill unlocked
+/// mid-week, whose staff member joins the stage; the thirteenth week's lobby, the first to exchange tokens.
 /// </summary>
 public class GameCodeJobsTests : GameTest
 {
@@ -28,6 +28,37 @@ public class GameCodeJobsTests : GameTest
         Assert.Equal(SkillState.NORMAL, promote.State);
         Assert.Equal(promote.CostValue, WorkerManager.Instance.FindStaff(WorkerType.SARA).CurAP);
         Assert.True(CommonMethods.HasEnoughCost(promote.CostType, promote.CostValue));
+        Assert.Empty(UnityHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheLobbyExchangesTokensOnceAWeekFromTheThirteenthWeek()
+    {
+        GamePlayer.Boot();
+        CommonMethods.StartNewGame(13);
+        Seconds(3);
+        Live<NewGameView>().ClickDifficultyNormal();
+        Seconds(10);
+        for (int i = 0; i < 60 && GamePlayer.AnswerDialogue(); i++) Seconds(0.5f);
+        var lobby = Live<InnLobbyView>();
+        lobby.ClickToPreparations();
+        Seconds(2);
+        for (int i = 0; i < 60 && GamePlayer.AnswerDialogue(); i++) Seconds(0.5f);
+
+        // Five tokens of each camp for one of the inn's, and the first exchange's achievement; a second one this week is
+        // refused, its button off.
+        var inn = LobbyManager.Instance.InnStatus;
+        int mountain = inn.CurTokenMou, seaside = inn.CurTokenSea, all = inn.CurTokenAll;
+        lobby.ShowExchangeTokenMenu();
+        Seconds(1);
+        Assert.True(lobby.exchangeToken.gameObject.activeInHierarchy);
+        lobby.exchangeToken.ClickExchange();
+        Assert.Equal((mountain - 5, seaside - 5, all + 1), (inn.CurTokenMou, inn.CurTokenSea, inn.CurTokenAll));
+        Assert.True(Steamworks.SteamUserStats.GetAchievement("exchangeToken", out bool achieved) && achieved);
+        lobby.exchangeToken.ClickExchange();
+        Assert.Equal((mountain - 5, seaside - 5, all + 1), (inn.CurTokenMou, inn.CurTokenSea, inn.CurTokenAll));
+        var button = (UIButton)typeof(UIExchangeToken).GetField("_btnExchange", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lobby.exchangeToken);
+        Assert.False(button.isEnabled);
         Assert.Empty(UnityHost.Exceptions);
     }
 }

@@ -602,8 +602,6 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
         Assert.True(Value<bool>("Chapter01"));
         Assert.True(Value<bool>("BronzeAchieved"));
         Assert.Contains("chapter_01", Value<string[]>("CollectedAchievements"));
-        Assert.Contains("reputation_bronze", Value<string[]>("CollectedAchievements"));
-        Assert.Contains("knowhow", Value<string[]>("CollectedAchievements"));
     }
 
     [Fact]

@@ -5,8 +5,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The world's data as a player meets it from the start: the first month's quests, happenings and visitors, the camp
-/// tokens it earns and what they buy in the next lobby; an essential quest that fails; the year's last week to its end.
+/// The world's data as a player meets it from the start: an essential quest that fails; the year's last week to its end.
 /// </summary>
 public class WorldDataJobsTests : GameTest
 {

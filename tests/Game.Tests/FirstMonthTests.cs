@@ -89,7 +89,6 @@ public class FirstMonthPlay : IDisposable
         Set("SecondLobbyEntry", Occured("w02_lobby_01") && !Occured("w02_lobby_01T"));
         Attic();
         ToTheLobby();
-        LogTokens("week2");
         SaveInSlot();
         GamePlayer.EnterStage();
         Set("SecondLobbyToStage", Occured("w02_lobby_01T"));
@@ -100,10 +99,8 @@ public class FirstMonthPlay : IDisposable
 
         // The third week's lobby: rooms and facilities; then its stage.
         ToTheLobby();
-        LogTokens("week3");
         Rooms(refuse: true);
         Rooms(refuse: false);
-        Set("Tokens_afterRooms", (Inn.CurTokenMou, Inn.CurTokenSea, Inn.CurTokenAll));
         GamePlayer.EnterStage();
         // The stage has the tile the lobby built at its space.
         var (camp, pos, uid) = ((CampType, int, int))Values["Built"];
@@ -115,7 +112,6 @@ public class FirstMonthPlay : IDisposable
 
         // The fourth week to the monthly result.
         ToTheLobby();
-        LogTokens("week4");
         GamePlayer.EnterStage();
         PlayWeek();
         Set("ResultView", View);
@@ -130,7 +126,6 @@ public class FirstMonthPlay : IDisposable
         Set("SecondThemeView", View);
         Set("SecondTheme", (Record.CurThemeNum, Record.CurStageNum));
         ToTheLobby();
-        LogTokens("week5");
 
         // The second month's lobby: both camps' fame tiers, whose achievement is set through Steam; the lobby's autosave row
         // holds the new week.
@@ -266,8 +261,6 @@ public class FirstMonthPlay : IDisposable
         Seconds(1);
         AnswerLobbyDialogues();
     }
-
-    void LogTokens(string when) => Set("Tokens_" + when, (Inn.CurTokenMou, Inn.CurTokenSea, Inn.CurTokenAll));
 
     // A week from the lobby's preparations to the next lobby (or the month's result), seen each second.
     void PlayWeek(Action observe = null) => PlayWeek(() => { observe?.Invoke(); return true; });

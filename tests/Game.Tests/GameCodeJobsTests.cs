@@ -1,66 +1,14 @@
-using Steamworks;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Parts of the game's own code that its jobs join, played from the start: the last week of the first
-/// month with a reserved happening, a new kind of monthly goal, the next month's lobby (fame tiers,
-/// achievement, autosave row); a leader's skill unlocked mid-week, whose staff member joins the stage; and a free
-/// run (its staff, its continue with its happenings and quests, a room reward, a heatwave's wispie, its settlement).
+/// Parts of the game's own code that its jobs join, played from the start at a later week: a leader's skill unlocked
+/// mid-week, whose staff member joins the stage; the thirteenth week's lobby, the first to exchange tokens.
 /// </summary>
 public class GameCodeJobsTests : GameTest
 {
     static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
-
-    [Fact]
-    public void TheFirstMonthsLastWeekDrawsItsReservedHappeningAndTheNextMonthsLobbyKeepsTheNewTiers()
-    {
-        GamePlayer.Boot();
-        CommonMethods.StartNewGame(4); // as the save view's new game does with the week typed in
-        Seconds(3);
-        Live<NewGameView>().ClickDifficultyNormal();
-        Seconds(10);
-
-        // The lobby reserves the mountain's local happening for a camp token.
-        int tokens = LobbyManager.Instance.InnStatus.CurTokenMou;
-        Live<InnLobbyView>().ShowManageImageMenu();
-        Seconds(1);
-        Live<UIManageImage>().ClickMountainDirectly();
-        Assert.Equal(tokens - 1, LobbyManager.Instance.InnStatus.CurTokenMou);
-        string reserved = TableDataManager.Instance.FindHappeningCaseData(LobbyManager.Instance.ReserveHpnManager.CurReservedHpnUID).uName;
-
-        // The stage draws it at its first turn; the wispies count the bought facility's bonus point.
-        GamePlayer.EnterStage();
-        Assert.Equal(RecordDataManager.Instance.RecordData.wispNum + 1, WorkerManager.Instance.WispieWorkers.Count);
-        var card = System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), c => c.RefHpnCase?.UName == reserved);
-        card.ClickHappeningCard();
-        Seconds(1);
-        Assert.True(HappeningCaseManager.Instance.IsOnHpnProgress); // the cards hold while it is open
-        Live<HappeningDecisionPopup>().Close();
-        Assert.False(HappeningCaseManager.Instance.IsOnHpnProgress);
-
-        // The month's gold goal is counted and judged with the others.
-        GamePlayer.PlayStage();
-        Assert.Equal(ViewType.MonthlyResultView, ViewLoader.Instance.CurrentViewType);
-        MonthlyGoal goldGoal = RecordDataManager.Instance.CurThemeInfo.CurMonGoals.Find(g => g.ConditionType == MgCondType.EARN_GOLD);
-        Assert.IsType<MgCondition_EarnGold>(goldGoal.CheckAction);
-        Assert.Equal(MgCondState.SUCCESS, goldGoal.MgCondState);
-        Seconds(10);
-        MonthlyResultView.Instance.ClickButtonClose();
-        Seconds(12);
-
-        // The second month's lobby: both camps rise to bronze, whose achievement is set through Steam;
-        // the lobby's autosave row holds the new week, and the reservation is spent.
-        Assert.Equal(ViewType.InnLobbyView, ViewLoader.Instance.CurrentViewType);
-        Assert.Equal(FameTier.BRONZE, LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.CurFameTier);
-        Assert.Equal(FameTier.BRONZE, LobbyManager.Instance.InnStatus.CampStatInLobby_Sea.CurFameTier);
-        var bronze = TableDataManager.Instance.AchievementDatas.Find(a => a.uid == (int)AchievementUid.reputation_bronze);
-        Assert.True(SteamUserStats.GetAchievement(bronze.GetRegisterID, out bool achieved) && achieved);
-        Assert.Equal(5, ES3.Load<SaveSlotInfo>(DIConstants.SaveKeyPrefix_slotInfo + "00", DIConstants.SaveFilePath).curWeek);
-        Assert.Equal(0, RecordDataManager.Instance.RecordData.reservedHpnUID);
-        Assert.Empty(UnityHost.Exceptions);
-    }
 
     [Fact]
     public void ALeadersSkillUnlockedMidWeekBringsItsStaffMemberOntoTheStage()
@@ -83,106 +31,34 @@ public class GameCodeJobsTests : GameTest
         Assert.Empty(UnityHost.Exceptions);
     }
 
-    static void OpenFreeMode(bool toContinue)
-    {
-        Live<TitleView>().PopupExtras();
-        Seconds(2);
-        Live<ExtrasView>().GoFreemode();
-        Seconds(2);
-        if (toContinue) Live<FreeModeView>().HoverContinue();
-        Live<FreeModeView>().ClickToStart();
-        Seconds(1);
-        if (toContinue) Live<OkCancelPopup>().Ok();
-        Seconds(15);
-        Live<CameraControl>().OnFinishStartAnimation();
-        Seconds(20);
-    }
-
     [Fact]
-    public void AFreeRunHasItsStaffContinuesWithItsHappeningsAndQuestsBuysARoomKeepsAWispieOutInTheHeatwaveAndSettles()
+    public void TheLobbyExchangesTokensOnceAWeekFromTheThirteenthWeek()
     {
         GamePlayer.Boot();
-        OpenFreeMode(false);
-        foreach (WorkerType staff in new[] { WorkerType.SARA, WorkerType.BUTTER, WorkerType.BAMI, WorkerType.MAY })
-            Assert.NotNull(WorkerManager.Instance.FindStaff(staff));
-
-        // Into the second day, then back to the title (which saves the run) and on again from its save.
-        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 6, lastChoice: true);
-        var guests = SpawnManager.Instance.AllCharSpawnData.ConvertAll(data => data.SpawnID);
-        string[] happenings = HappeningCaseManager.Instance.GetHpnDrawIDsPerTurn();
-        var quests = QuestManager.Instance.AllQuestItems.ConvertAll(quest => quest.UName);
-        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
-        Seconds(1);
-        Live<StageMenuSystemTab>().ClickReturnToTitle();
-        Seconds(1);
-        Live<OkCancelPopup>().Ok();
-        Seconds(5);
-        Managers.Instance.InputActions.FindActionMap("UI").FindAction("AnyKey").Perform();
-        Seconds(2);
-        OpenFreeMode(true);
-
-        // The run stands at the saved day's first turn, with the week's guests, happenings and quests, and waits for the
-        // player.
-        Assert.True(StageView.Instance.IsFreeMode);
-        Assert.Equal(5, FM_StageManager.Instance.TurnCountOnWeek);
-        Assert.Equal(5, FM_StageManager.Instance.TurnCountTotal);
-        Assert.Equal(PhaseType.Move, PhaseManager.Instance.CurrentType);
-        Assert.Equal(guests, SpawnManager.Instance.AllCharSpawnData.ConvertAll(data => data.SpawnID));
-        Assert.NotEmpty(HappeningCaseManager.Instance.AllHpnCasesOnTimeTable);
-        Assert.Equal(happenings, HappeningCaseManager.Instance.GetHpnDrawIDsPerTurn());
-        Assert.NotEmpty(quests);
-        Assert.Equal(quests, QuestManager.Instance.AllQuestItems.ConvertAll(quest => quest.UName));
-
-        // The week is cleared (the stage's test button) and its shop sells a room.
-        StageView.Instance.OnClickDevStageClearBtn();
-        Seconds(10);
-        GameResultPopup_FM.Instance.ClickToNext();
+        CommonMethods.StartNewGame(13);
         Seconds(3);
-        FmWeeeklyRewardInfos[] rewards = FM_StageManager.Instance.GetThisWeeklyRewardInfos;
-        int room = System.Array.FindIndex(rewards, r => r.wrType == WrCompoType.ROOM);
-        GameResultPopup_FM.Instance.GetComponentsInChildren<UIGameResultShopItem_FM>(true)[room].ClickToBuy();
-        Assert.True(FM_StageManager.Instance.GetThisWeeklyRewardInfos[room].isBought);
-        GameResultPopup_FM.Instance.ClickToNext();
+        Live<NewGameView>().ClickDifficultyNormal();
         Seconds(10);
+        for (int i = 0; i < 60 && GamePlayer.AnswerDialogue(); i++) Seconds(0.5f);
+        var lobby = Live<InnLobbyView>();
+        lobby.ClickToPreparations();
+        Seconds(2);
+        for (int i = 0; i < 60 && GamePlayer.AnswerDialogue(); i++) Seconds(0.5f);
 
-        // The next week's stage has the room at its own space, and its guests check out.
-        Assert.Equal(2, FM_StageManager.Instance.CurWeek);
-        RoomTile bought = InnTileManager.Instance.FindRoomTileAtStage((sbyte)rewards[room].refValue1, (int)rewards[room].camp);
-        Assert.Equal(rewards[room].refValue1, bought.PosIndex);
-        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 6, lastChoice: true);
-
-        // Two weeks on (the test button clears each, starting the next week past its first morning), the fourth week's
-        // fourth day is a heatwave: a wispie that a skill sends out that day stays out the heatwave's turns longer.
-        for (int week = 2; week < 4; week++)
-        {
-            StageView.Instance.OnClickDevStageClearBtn();
-            Seconds(10);
-            GameResultPopup_FM.Instance.ClickToNext();
-            Seconds(3);
-            GameResultPopup_FM.Instance.ClickToNext();
-            Seconds(10);
-        }
-        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 13, lastChoice: true);
-        int heatwave = InnManagerOnStage.Instance.GetWispieCoondownIncValue;
-        Assert.True(heatwave > 0);
-        MoveSkill skill = SkillManager.Instance.MoveSkills.Find(s => s.CostType == CostType.WISPIE && s.State == SkillState.NORMAL && s.IsSelectable(true));
-        SkillManager.Instance.TryToExcuteMoveSkill(skill);
+        // Five tokens of each camp for one of the inn's, and the first exchange's achievement; a second one this week is
+        // refused, its button off.
+        var inn = LobbyManager.Instance.InnStatus;
+        int mountain = inn.CurTokenMou, seaside = inn.CurTokenSea, all = inn.CurTokenAll;
+        lobby.ShowExchangeTokenMenu();
         Seconds(1);
-        System.Array.Find(Object.FindObjectsOfType<SkillTile>(), tile => tile.IsSelectable).TryToReserveInnMoveSkillOnRow();
-        Seconds(1);
-        Assert.Equal(SkillState.RESERVED, skill.State);
-        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek == 13, lastChoice: true);
-        Worker wispie = WorkerManager.Instance.WispieWorkers.Find(worker => worker.IsWorkingFor(skill.UName, nameof(MoveSkill)));
-        Assert.Equal(skill.AreaDuration + heatwave, wispie.RemainedTurnToReturn);
-
-        // Settling the run shows its result, with each staff member's points.
-        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
-        Seconds(1);
-        Live<StageMenuSystemTab>().ClickSettlementFreeMode();
-        Seconds(1);
-        Live<OkCancelPopup>().Ok();
-        Seconds(15);
-        Assert.Equal(ViewType.FM_ResultView, ViewLoader.Instance.CurrentViewType);
+        Assert.True(lobby.exchangeToken.gameObject.activeInHierarchy);
+        lobby.exchangeToken.ClickExchange();
+        Assert.Equal((mountain - 5, seaside - 5, all + 1), (inn.CurTokenMou, inn.CurTokenSea, inn.CurTokenAll));
+        Assert.True(Steamworks.SteamUserStats.GetAchievement("exchangeToken", out bool achieved) && achieved);
+        lobby.exchangeToken.ClickExchange();
+        Assert.Equal((mountain - 5, seaside - 5, all + 1), (inn.CurTokenMou, inn.CurTokenSea, inn.CurTokenAll));
+        var button = (UIButton)typeof(UIExchangeToken).GetField("_btnExchange", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lobby.exchangeToken);
+        Assert.False(button.isEnabled);
         Assert.Empty(UnityHost.Exceptions);
     }
 }

@@ -217,7 +217,8 @@ public class SkillBattleWeatherPlay : IDisposable
             && warped.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_USEPORTAL))
             Seen.Add("PortalMarked");
 
-        // One skill a turn whose effect shows in the camp's figures at the move's end.
+        // One skill a turn whose effect shows in the camp's figures at the move's end (the ambush on a road with no
+        // wheel, whose guests lower the doubt).
         var bami = Staff(WorkerType.BAMI);
         var busker = Move("mSkill_Bami_Busker");
         var ambush = Move("mSkill_Butter_Ambush");
@@ -228,7 +229,8 @@ public class SkillBattleWeatherPlay : IDisposable
             Measure(foodStall, FreeTile(guest.Camp, guest.TilePosition.row + 1));
         else if (!Values.ContainsKey("WheelDoubt") && wheel.State == SkillState.NORMAL && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row + 1) != null)) != null)
             Measure(wheel, FreeTile(guest.Camp, guest.TilePosition.row + 1));
-        else if (!Values.ContainsKey("AmbushDoubt") && StaffFreeForAmbushAndPortal && ambush.State == SkillState.NORMAL && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null)) != null)
+        else if (!Values.ContainsKey("AmbushDoubt") && StaffFreeForAmbushAndPortal && ambush.State == SkillState.NORMAL
+                 && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null && !Tiles(x.Camp).Exists(y => y.RefSkillOnTile == wheel))) != null)
         {
             Measure(ambush, FreeTile(guest.Camp, guest.TilePosition.row));
             if (guest.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_ROBBERIED)) Seen.Add("AmbushMarked");

@@ -30,3 +30,31 @@ public class CountEventTests : GameTest
         Assert.True(local.CanOccurLocalEvent);
     }
 }
+
+/// <summary>The count events that the skill, battle and weather play reaches (SkillBattleWeatherTests.cs).</summary>
+[Collection(nameof(SkillBattleWeatherPlay))]
+public class CountEventPlayTests : GameTest
+{
+    readonly SkillBattleWeatherPlay _play;
+
+    public CountEventPlayTests(SkillBattleWeatherPlay play) { _play = play; }
+
+    [Fact]
+    public void BlackMarketRumorAndSimpleEventsReachTheirCountsAndDrawTheirHappenings()
+    {
+        Assert.Empty(_play.Exceptions);
+        // The black market's draw card is refused while fewer deaths than its least are counted; then it draws its
+        // happening at once, and buying pays 10 to 15 gold for each death counted.
+        Assert.Contains("BlackMarketRefused", _play.Seen);
+        Assert.Contains("BlackMarketDrawn", _play.Seen);
+        int deaths = _play.Values["BlackMarketDeaths"];
+        Assert.True(deaths >= 3);
+        Assert.InRange(_play.Values["BlackMarketGold"], 10 * deaths, 15 * deaths);
+        // The third battle draws each camp's rumor by the camp's count of battles.
+        Assert.Equal(3, _play.Values["RumorBattles"]);
+        Assert.Contains($"Rumor:hpn_rumorM_0{_play.Values["RumorMou"]}S", _play.Seen);
+        Assert.Contains($"Rumor:hpn_rumorS_0{_play.Values["RumorSea"]}S", _play.Seen);
+        // The tenth visitor draws a simple event of the stage's pool.
+        Assert.Contains(_play.Seen, x => x.StartsWith("SimpleEvent:SE_"));
+    }
+}

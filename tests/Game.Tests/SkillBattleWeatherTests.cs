@@ -124,6 +124,7 @@ public class SkillBattleWeatherPlay : IDisposable
         if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
         if (StageView.Instance.IsOnSkillMode) EndTransitions();
         ObserveWeather();
+        ObserveCountEvents();
         var phase = PhaseManager.Instance;
         if (phase.CurrentType != PhaseType.Battle) _battleSecond = 0;
         if (phase.CurrentType == PhaseType.Battle && BattleWindow.Instance.gameObject.activeInHierarchy)
@@ -158,9 +159,46 @@ public class SkillBattleWeatherPlay : IDisposable
         if (inn.Exists(x => x.UName == "sup_Inn_Busker")) Seen.Add("BuskerOnInn");
     }
 
+    // The count events that play reaches: the simple event's visitors, the rumor's battles, the black market's deaths.
+    void ObserveCountEvents()
+    {
+        var inn = InnManagerOnStage.Instance;
+        var hpns = HappeningCaseManager.Instance;
+        foreach (var item in inn.SimpleEventCon.DrawedSimpleEvents) Seen.Add("SimpleEvent:" + item.UName);
+        var rumor = inn.RumorEventCon;
+        foreach (var hpn in hpns.DrawnHpnCases.Where(x => x.UName.StartsWith("hpn_rumor")))
+            if (Seen.Add("Rumor:" + hpn.UName)) Values["RumorBattles"] = rumor.PrevBtCount_MOU + rumor.PrevBtCount_SEA;
+        if (rumor.PrevBtCount_MOU + rumor.PrevBtCount_SEA > 0) (Values["RumorMou"], Values["RumorSea"]) = (rumor.PrevBtCount_MOU, rumor.PrevBtCount_SEA);
+        // The black market bought: its gold, computed from the deaths counted.
+        var bought = hpns.AllHpnCasesOnTimeTable.Find(x => x.UName == "hpn_reg_blackMarket")?.HpnWhenCoped[0];
+        if (bought != null && bought.State >= HpnItemState.IN_PROGRESS && bought.State <= HpnItemState.DONE)
+            Values["BlackMarketGold"] = int.Parse(bought.HpnEffects.First(x => x.Type == HpnEffectType.GOLD_DC).HpnEffectResultParam(true));
+    }
+
+    // The black market's draw card: refused while its count is short of the least, then it draws the happening at
+    // once, and the player clicks its card to buy.
+    void UseBlackMarket()
+    {
+        var market = InnManagerOnStage.Instance.BlackMarketEventCon;
+        var card = Array.Find(Object.FindObjectsOfType<UIDrawSkillCard>(), x => x.name.EndsWith("0"));
+        if (Seen.Contains("BlackMarketDrawn") || card == null || Seen.Contains("BlackMarketRefused") && market.CurTickCount < market.MIN_NUMBER) return;
+        int count = market.CurTickCount;
+        card.ClickDrawCard();
+        var drawn = HappeningCaseManager.Instance.DrawnHpnCases.Find(x => x.UName == "hpn_reg_blackMarket");
+        if (count < market.MIN_NUMBER && drawn == null && market.CurTickCount == count) Seen.Add("BlackMarketRefused");
+        if (count >= market.MIN_NUMBER && drawn != null && market.CurTickCount == 0)
+        {
+            Seen.Add("BlackMarketDrawn");
+            Values["BlackMarketDeaths"] = market.PrevDeadAdvsCount_MOU + market.PrevDeadAdvsCount_SEA;
+            UnityHost.RunFrames(30);
+            Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), x => x.RefHpnCase == drawn)?.ClickHappeningCard();
+        }
+    }
+
     void PlayMove()
     {
         if (_retry) { ReturnToLobby(); return; }
+        UseBlackMarket();
         var sara = Move("mSkill_Sara_Promote");
         var handout = Move("mSkill_Inn_Handout");
         var foodStall = Move("mSkill_Inn_FoodStall");
@@ -371,8 +409,13 @@ public class SkillBattleWeatherPlay : IDisposable
     }
 }
 
+/// <summary>The play above, played once for the tests that read it (here and in CountEventTests.cs).</summary>
+[CollectionDefinition(nameof(SkillBattleWeatherPlay))]
+public class SkillBattleWeatherPlayCollection : ICollectionFixture<SkillBattleWeatherPlay> { }
+
 /// <summary>Move skills, staff, battles and weather, from the one play above.</summary>
-public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeatherPlay>
+[Collection(nameof(SkillBattleWeatherPlay))]
+public class SkillBattleWeatherTests : GameTest
 {
     readonly SkillBattleWeatherPlay _play;
 

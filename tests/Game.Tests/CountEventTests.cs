@@ -50,10 +50,11 @@ public class CountEventPlayTests : GameTest
         int deaths = _play.Values["BlackMarketDeaths"];
         Assert.True(deaths >= 3);
         Assert.InRange(_play.Values["BlackMarketGold"], 10 * deaths, 15 * deaths);
-        // The third battle draws each camp's rumor by the camp's count of battles.
-        Assert.Equal(3, _play.Values["RumorBattles"]);
-        Assert.Contains($"Rumor:hpn_rumorM_0{_play.Values["RumorMou"]}S", _play.Seen);
-        Assert.Contains($"Rumor:hpn_rumorS_0{_play.Values["RumorSea"]}S", _play.Seen);
+        // The third battle won draws the rumor of each camp that won, by its count of wins.
+        var (mou, sea) = (_play.Values["RumorMou"], _play.Values["RumorSea"]);
+        Assert.Equal(3, mou + sea);
+        Assert.Equal(mou > 0, _play.Seen.Contains($"Rumor:hpn_rumorM_0{mou}S"));
+        Assert.Equal(sea > 0, _play.Seen.Contains($"Rumor:hpn_rumorS_0{sea}S"));
         // The tenth visitor draws a simple event of the stage's pool.
         Assert.Contains(_play.Seen, x => x.StartsWith("SimpleEvent:SE_"));
     }

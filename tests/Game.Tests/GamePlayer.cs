@@ -99,7 +99,7 @@ static class GamePlayer
     {
         playing ??= () => ViewLoader.Instance.CurrentViewType == ViewType.StageView;
         bool battleReady = false;
-        int heldTurn = -1;
+        int heldTurn = -1, overSeconds = 0;
         var tried = new System.Collections.Generic.List<object>();
         for (int second = 0; second < 600 && playing(); second++)
         {
@@ -114,6 +114,8 @@ static class GamePlayer
             var checkout = Object.FindObjectOfType<InnCheckoutPopup>();
             var result = Object.FindObjectOfType<GameResultPopup>();
             var weekResult = Object.FindObjectOfType<GameResultPopup_FM>();
+            var gameOver = Object.FindObjectOfType<GameOverPopup>();
+            overSeconds = gameOver != null && gameOver.IsOpened && !StageView.Instance.IsFreeMode ? overSeconds + 1 : 0;
             bool held = !StageView.Instance.IsFreeMode && StageManager.Instance.NeedsTutorial && PhaseManager.Instance.CurrentType == PhaseType.Move
                 && !PhaseManager.Instance.CurrentPhase.HasExecuted && heldTurn == StageManager.Instance.TurnCount;
             if (!held) tried.Clear();
@@ -125,6 +127,10 @@ static class GamePlayer
             else if (checkout != null) checkout.OK();
             else if (result != null) result.ClickToNext();
             else if (weekResult != null) weekResult.ClickToNext();
+            // A story's game over: its text typed, the player leaves the quick-load list and goes back to the week's lobby.
+            else if (overSeconds > 0 && PopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is PopupBase confirm) confirm.Ok();
+            else if (overSeconds >= 4) { Managers.Instance.InputActions.FindActionMap("UI").FindAction("Cancel").Perform(); gameOver.GoToLobby(); }
+            else if (overSeconds > 0) { }
             else if (FunctionPopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is FunctionPopupBase popup) popup.Close();
             else if (PopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is PopupBase message) message.Ok();
             else if (inBattle && !battleReady) { battle.SetReady(); battleReady = true; }

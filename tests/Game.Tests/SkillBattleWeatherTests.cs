@@ -30,6 +30,7 @@ public class SkillBattleWeatherPlay : IDisposable
     int _fame, _doubt, _income;
     int _battleSecond;
     int _stage;
+    string _gameOver;
     bool _leftEarly, _retry;
     readonly HashSet<string> _playedTurns = new();
 
@@ -121,6 +122,12 @@ public class SkillBattleWeatherPlay : IDisposable
 
     bool Observe()
     {
+        // The game over's popup, which the player (GamePlayer) leaves for the week's lobby, to play the week again.
+        if (_gameOver != null && ViewLoader.Instance.CurrentViewType != ViewType.StageView)
+        {
+            if (ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView && RecordDataManager.Instance.CurStageNum == Week) Seen.Add(_gameOver);
+            (_gameOver, _leftEarly) = (null, true);
+        }
         if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
         if (StageView.Instance.IsOnSkillMode) EndTransitions();
         ObserveWeather();
@@ -132,8 +139,8 @@ public class SkillBattleWeatherPlay : IDisposable
         else if (phase.CurrentType == PhaseType.Move && phase.IsRequireUserReady && !HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire
                  && Object.FindObjectOfType<HappeningDecisionPopup>() == null && _playedTurns.Add($"{_stage}_{StageManager.Instance.TurnCount}"))
             PlayMove();
-        var gameOver = Object.FindObjectOfType<GameOverPopup>();
-        if (gameOver != null && gameOver.IsOpened) LeaveByGameOver(gameOver);
+        if (Object.FindObjectOfType<GameOverPopup>()?.IsOpened == true)
+            _gameOver ??= BattleManager.Instance.IsGameOver_BreakAway ? "Breakaway" : BattleManager.Instance.IsGameOver_MaxDoubt ? "MaxDoubt" : "OtherGameOver";
         return !_leftEarly;
     }
 
@@ -167,7 +174,7 @@ public class SkillBattleWeatherPlay : IDisposable
         foreach (var item in inn.SimpleEventCon.DrawedSimpleEvents) Seen.Add("SimpleEvent:" + item.UName);
         var rumor = inn.RumorEventCon;
         foreach (var hpn in hpns.DrawnHpnCases.Where(x => x.UName.StartsWith("hpn_rumor")))
-            if (Seen.Add("Rumor:" + hpn.UName)) Values["RumorBattles"] = rumor.PrevBtCount_MOU + rumor.PrevBtCount_SEA;
+            Seen.Add("Rumor:" + hpn.UName);
         if (rumor.PrevBtCount_MOU + rumor.PrevBtCount_SEA > 0) (Values["RumorMou"], Values["RumorSea"]) = (rumor.PrevBtCount_MOU, rumor.PrevBtCount_SEA);
         // The black market bought: its gold, computed from the deaths counted.
         var bought = hpns.AllHpnCasesOnTimeTable.Find(x => x.UName == "hpn_reg_blackMarket")?.HpnWhenCoped[0];
@@ -219,12 +226,12 @@ public class SkillBattleWeatherPlay : IDisposable
             }
         }
 
-        // Guests brought for the next turn, who walk the road together and reach the inn on the same turn: two
-        // mountain guests (the promoted one and the food stall's), one seaside guest (the wheel's).
-        if (sara.State == SkillState.NORMAL && foodStall.State == SkillState.NORMAL && wheel.State == SkillState.NORMAL && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue
-            && FreeTile(CampType.MOUNTAIN, 3) != null && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
+        // Guests brought for the next turn, who walk the road together and reach the inn on the same turn: a mountain
+        // guest (the food stall's, and the promoted one while Sara can), a seaside guest (the wheel's).
+        if (foodStall.State == SkillState.NORMAL && wheel.State == SkillState.NORMAL && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
         {
-            PlaceOn(sara, FreeTile(CampType.MOUNTAIN, 3));
+            if (sara.State == SkillState.NORMAL && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue && FreeTile(CampType.MOUNTAIN, 3) != null)
+                PlaceOn(sara, FreeTile(CampType.MOUNTAIN, 3));
             PlaceOn(foodStall, FreeTile(CampType.MOUNTAIN, 4));
             PlaceOn(wheel, FreeTile(CampType.SEASIDE, 3));
         }
@@ -379,15 +386,6 @@ public class SkillBattleWeatherPlay : IDisposable
         return skill.State == SkillState.RESERVED;
     }
 
-    // The game over's popup: the player goes back to the week's lobby, to play the week again.
-    void LeaveByGameOver(GameOverPopup popup)
-    {
-        string name = BattleManager.Instance.IsGameOver_BreakAway ? "Breakaway" : BattleManager.Instance.IsGameOver_MaxDoubt ? "MaxDoubt" : "OtherGameOver";
-        UnityHost.RunFrames(60 * 4);
-        popup.GoToLobby();
-        if (Confirm()) Seen.Add(name);
-    }
-
     // The stage menu's return to the lobby: the week is played again from its start.
     void ReturnToLobby()
     {
@@ -395,17 +393,11 @@ public class SkillBattleWeatherPlay : IDisposable
         StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
         UnityHost.RunFrames(60);
         Object.FindObjectOfType<StageMenuSystemTab>().ClickReturnToLobby();
-        Confirm();
-    }
-
-    // The player confirms the return; true when the week's lobby is back.
-    bool Confirm()
-    {
+        // The player confirms the return.
         UnityHost.RunFrames(30);
         PopupBase.Popups.Find(x => x != null && x.gameObject.activeInHierarchy)?.Ok();
         UnityHost.RunFrames(60 * 5);
         _leftEarly = true;
-        return ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView && RecordDataManager.Instance.CurStageNum == Week;
     }
 }
 

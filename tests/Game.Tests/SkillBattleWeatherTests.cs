@@ -500,3 +500,57 @@ public class SkillBattleWeatherTests : GameTest
         Assert.True(_play.Seen.Contains("ColdGuest") || _play.Seen.Contains("Spawn:mse_blizzard_coldness"));
     }
 }
+
+/// <summary>The tutorials' holds on skills: the first week's locked cards, the second week's guard.</summary>
+public class SkillBattleWeatherTutorialTests : GameTest
+{
+    [Fact]
+    public void ASkillCardTheFirstWeekKeepsLockedIsRefused()
+    {
+        // A skill is locked in the week it opens, until the story opens it.
+        GamePlayer.NewGame();
+        GamePlayer.EnterStage();
+        GamePlayer.PlayStage(() => PhaseManager.Instance.CurrentType != PhaseType.Move);
+        var locked = SkillManager.Instance.MoveSkills.Find(x => x.State == SkillState.LOCKED && x.SkillCard != null);
+        locked.SkillCard.ClickSkillCard();
+        Seconds(1);
+        Assert.Equal(SkillState.LOCKED, locked.State);
+        Assert.Null(SkillManager.Instance.CurSelectedPlayerMoveSkill);
+        Assert.False(StageView.Instance.IsOnSkillMode);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheSecondWeeksBattleWaitsForTheGuardAndThenIsFought()
+    {
+        GamePlayer.Boot();
+        CommonMethods.StartNewGame(2);
+        Seconds(3);
+        Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
+        Seconds(10);
+        GamePlayer.EnterStage();
+        // Once the battle window is ready, the player first starts the fight with no skill set: the tutorial holds it with
+        // its dialogue; then the player sets the guard (GamePlayer does as the tutorial shows) and the fight goes on.
+        bool tried = false, refused = false;
+        int battleSeconds = 0;
+        GamePlayer.PlayStage(() =>
+        {
+            var window = BattleWindow.Instance;
+            battleSeconds = PhaseManager.Instance.CurrentType == PhaseType.Battle && window != null && window.gameObject.activeInHierarchy ? battleSeconds + 1 : 0;
+            if (!tried && battleSeconds >= 2 && PhaseManager.Instance.IsRequireUserReady && SkillManager.Instance.CurReservedPlayerBattleSkill == null
+                && Object.FindObjectOfType<DialoguePortraitPopup>() is not { isEnd: false })
+            {
+                tried = true;
+                StageView.Instance.ExecutePhaseAction();
+                Seconds(1);
+                refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };
+            }
+            return ViewLoader.Instance.CurrentViewType == ViewType.StageView && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g");
+        });
+        Assert.True(refused);
+        Assert.True(StageManager.Instance.IsOccuredEvent("w02_stage_t1g"));
+        Assert.Equal("bSkill_Inn_Guard", BattleManager.Instance.ReservedSkill?.UName);
+        Assert.True(BattleManager.Instance.isBattleStart);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+}

@@ -444,6 +444,15 @@ public static class BootScene
                     tile.relatedSkillTileIndex = tile.type == TileType.Normal ? row - FirstRoadRow : -1;
                     tile.transform.localPosition = new Vector3((camp == CampType.MOUNTAIN ? -1 : 1) * (2 + lane), row, 0);
                 }
+        // Each road row's skill tile stands on its own lane, where a guest steps aside onto the skill (its portal).
+        foreach (var camp in new[] { CampType.MOUNTAIN, CampType.SEASIDE })
+            for (int row = FirstRoadRow; row < CrossroadRow; row++)
+            {
+                var tile = UnityHost.AddBlankChild(map.gameObject, $"Tile_{camp}_{row}_{DIConstants.LaneNumOfSkillTile}").AddComponent<Tile>();
+                (tile.camp, tile.tilePos, tile.type, tile.nextRow1, tile.nextRow2) = (camp, new TileIndex(row, DIConstants.LaneNumOfSkillTile), TileType.Normal, row + 1, EnterRow);
+                tile.relatedSkillTileIndex = row - FirstRoadRow;
+                tile.transform.localPosition = new Vector3((camp == CampType.MOUNTAIN ? -1 : 1), row, 0);
+            }
     }
 
     static void LaySkillTiles(SkillTileMap map)

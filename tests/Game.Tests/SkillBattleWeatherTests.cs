@@ -31,6 +31,7 @@ public class SkillBattleWeatherPlay : IDisposable
     int _battleSecond;
     int _stage;
     string _gameOver;
+    CharacterInStage _portalGuest;
     bool _leftEarly, _retry;
     readonly HashSet<string> _playedTurns = new();
 
@@ -132,6 +133,9 @@ public class SkillBattleWeatherPlay : IDisposable
         if (StageView.Instance.IsOnSkillMode) EndTransitions();
         ObserveWeather();
         ObserveCountEvents();
+        // The portal's guest steps onto the skill tile's lane and is taken into the inn.
+        if (_portalGuest != null && _portalGuest.TilePosition.lane == DIConstants.LaneNumOfSkillTile) Seen.Add("PortalLane");
+        if (_portalGuest != null && Seen.Contains("PortalLane") && _portalGuest.State == CharStateInStage.Staying) Seen.Add("PortalWarped");
         var phase = PhaseManager.Instance;
         if (phase.CurrentType != PhaseType.Battle) _battleSecond = 0;
         if (phase.CurrentType == PhaseType.Battle && BattleWindow.Instance.gameObject.activeInHierarchy)
@@ -260,7 +264,10 @@ public class SkillBattleWeatherPlay : IDisposable
         if (!Seen.Contains("PortalMarked") && StaffFreeForAmbushAndPortal && warped != null && portal.State == SkillState.NORMAL
             && PlaceOn(portal, FreeTile(warped.Camp, LastRoadRow)) == SkillState.RESERVED
             && warped.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_USEPORTAL))
+        {
             Seen.Add("PortalMarked");
+            _portalGuest = warped;
+        }
 
         // One skill a turn whose effect shows in the camp's figures at the move's end (the ambush on a road with no
         // wheel, whose guests lower the doubt).
@@ -346,10 +353,10 @@ public class SkillBattleWeatherPlay : IDisposable
 
         // The breakaway: the player sides against the camp with more guests (the butter takes its strongest one's
         // place), and it wins all the same. Then the camps' doubt at its limit, as weeks of play bring it: the camp that
-        // wins with no one on its side passes it.
+        // wins the next battle, with no one on its side, passes it.
         if (!Seen.Contains("Breakaway") && mou != sea)
             Reserve(engage, larger);
-        else if (Seen.Contains("Breakaway") && !Seen.Contains("MaxDoubt") && mou != sea)
+        else if (Seen.Contains("Breakaway") && !Seen.Contains("MaxDoubt"))
         {
             if (SkillManager.Instance.CurReservedPlayerBattleSkill is BattleSkill reserved) { reserved.SkillCard.ClickSkillCard(); EndTransitions(); }
             foreach (var camp in new[] { CampType.MOUNTAIN, CampType.SEASIDE })
@@ -420,10 +427,12 @@ public class SkillBattleWeatherTests : GameTest
         // A placed skill holds its wispie until it is deleted from its slot.
         Assert.Equal(_play.Values["FreeWispies"] - 1, _play.Values["FreeWispiesWhilePlaced"]);
         Assert.Contains("Deleted", _play.Seen);
-        // Support on guests: drawn to the inn, sped up, marked for the portal and for the ambush.
+        // Support on guests: drawn to the inn, sped up, marked for the portal (which takes them from the skill tile's
+        // lane into the inn) and for the ambush.
         Assert.Contains("HandoutDrew", _play.Seen);
         Assert.Equal(_play.Values["MoveBeforeCaffeine"] + 1, _play.Values["CaffeineMove"]);
         Assert.Contains("PortalMarked", _play.Seen);
+        Assert.Contains("PortalWarped", _play.Seen);
         Assert.Contains("AmbushMarked", _play.Seen);
         // Guests brought for the next turn, wanting to stay, by the promotion and the leaflets; the inn's marks of the
         // promotion and the busker.

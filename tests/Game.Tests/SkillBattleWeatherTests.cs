@@ -187,7 +187,7 @@ public class SkillBattleWeatherPlay : IDisposable
     }
 
     // The black market's draw card: refused while its count is short of the least, then it draws the happening at
-    // once, and the player clicks its card to buy.
+    // once, and the player clicks its card and buys.
     void UseBlackMarket()
     {
         var market = InnManagerOnStage.Instance.BlackMarketEventCon;
@@ -203,6 +203,13 @@ public class SkillBattleWeatherPlay : IDisposable
             Values["BlackMarketDeaths"] = market.PrevDeadAdvsCount_MOU + market.PrevDeadAdvsCount_SEA;
             UnityHost.RunFrames(30);
             Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), x => x.RefHpnCase == drawn)?.ClickHappeningCard();
+            UnityHost.RunFrames(30);
+            // The purchase takes a wispie, from the choice on.
+            int free = FreeWispies;
+            var decision = Object.FindObjectOfType<HappeningDecisionPopup>();
+            decision.ClickHpnItem(0);
+            Values["BlackMarketWispies"] = free - FreeWispies;
+            decision.Close();
         }
     }
 
@@ -462,6 +469,8 @@ public class SkillBattleWeatherTests : GameTest
         Assert.Contains("WaitRefused", _play.Seen);
         Assert.Contains("BamiOut", _play.Seen);
         Assert.Contains("BamiBack", _play.Seen);
+        // A happening's choice is paid with a wispie (the black market's purchase).
+        Assert.Equal(1, _play.Values["BlackMarketWispies"]);
     }
 
     [Fact]

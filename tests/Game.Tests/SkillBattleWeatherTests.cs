@@ -308,12 +308,17 @@ public class SkillBattleWeatherPlay : IDisposable
         if (_measured == null) return;
         // The player ends the move; the figures are read when it is over.
         StageView.Instance.ExecutePhaseAction();
-        for (int frame = 0; frame < 60 * 15 && PhaseManager.Instance.CurrentType == PhaseType.Move; frame++) UnityHost.RunFrames(1);
+        for (int frame = 0; frame < 60 * 15 && PhaseManager.Instance.CurrentType == PhaseType.Move; frame++)
+        {
+            UnityHost.RunFrames(1);
+            if (Guests.Exists(x => x.TilePosition.lane == DIConstants.LaneNumOfSkillTile && Tiles(x.Camp).Find(y => y.CloseTileRow == x.TilePosition.row)?.RefSkillOnTile == _measured))
+                Seen.Add("OnLane:" + _measured.UName);
+        }
         var stat = Camp(_measuredCamp);
         switch (_measured.UName)
         {
             case "mSkill_Bami_Busker": Values["BuskerIncome"] = stat.SumDirectIncome - _income; break;
-            case "mSkill_Inn_FoodStall": Values["FoodStallFame"] = stat.CurFameValue - _fame; break;
+            case "mSkill_Inn_FoodStall": (Values["FoodStallFame"], Values["FoodStallGold"]) = (stat.CurFameValue - _fame, stat.SumDirectIncome - _income); break;
             case "mSkill_Inn_Wheel": Values["WheelDoubt"] = stat.CurDoubt - _doubt; break;
             default: (Values["AmbushDoubt"], Values["AmbushIncome"]) = (stat.CurDoubt - _doubt, stat.SumDirectIncome - _income); break;
         }
@@ -447,9 +452,13 @@ public class SkillBattleWeatherTests : GameTest
         Assert.Contains("Spawn:mse_leaflet_wantEnter", _play.Seen);
         Assert.Contains("PromoteOnInn", _play.Seen);
         Assert.Contains("BuskerOnInn", _play.Seen);
-        // The camps' figures: the busker's gold, the food stall's fame, the wheel's lower doubt, the ambush's doubt and gold.
+        // The camps' figures: the busker's gold, the food stall's fame and gold, the wheel's lower doubt, the ambush's
+        // doubt and gold.
         Assert.InRange(_play.Values["BuskerIncome"], 20, 25);
         Assert.True(_play.Values["FoodStallFame"] >= 2);
+        // The food stall's guests step onto its lane and pay there.
+        Assert.Contains("OnLane:mSkill_Inn_FoodStall", _play.Seen);
+        Assert.True(_play.Values["FoodStallGold"] >= 5 && _play.Values["FoodStallGold"] % 5 == 0);
         Assert.True(_play.Values["WheelDoubt"] <= -1);
         Assert.True(_play.Values["AmbushDoubt"] >= 2);
         Assert.True(_play.Values["AmbushIncome"] >= 7);

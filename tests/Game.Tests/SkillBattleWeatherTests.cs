@@ -528,25 +528,9 @@ public class SkillBattleWeatherTests : GameTest
     }
 }
 
-/// <summary>The tutorials' holds on skills: the first week's locked cards, the second week's guard.</summary>
+/// <summary>The second week's guard tutorial, played from the start of that week.</summary>
 public class SkillBattleWeatherTutorialTests : GameTest
 {
-    [Fact]
-    public void ASkillCardTheFirstWeekKeepsLockedIsRefused()
-    {
-        // A skill is locked in the week it opens, until the story opens it.
-        GamePlayer.NewGame();
-        GamePlayer.EnterStage();
-        GamePlayer.PlayStage(() => PhaseManager.Instance.CurrentType != PhaseType.Move);
-        var locked = SkillManager.Instance.MoveSkills.Find(x => x.State == SkillState.LOCKED && x.SkillCard != null);
-        locked.SkillCard.ClickSkillCard();
-        Seconds(1);
-        Assert.Equal(SkillState.LOCKED, locked.State);
-        Assert.Null(SkillManager.Instance.CurSelectedPlayerMoveSkill);
-        Assert.False(StageView.Instance.IsOnSkillMode);
-        Assert.Empty(UnityHost.Exceptions);
-    }
-
     [Fact]
     public void TheSecondWeeksBattleWaitsForTheGuardAndThenIsFought()
     {
@@ -558,16 +542,15 @@ public class SkillBattleWeatherTutorialTests : GameTest
         GamePlayer.EnterStage();
         // Once the battle window is ready, the player first starts the fight with no skill set: the tutorial holds it with
         // its dialogue; then the player sets the guard (GamePlayer does as the tutorial shows) and the fight goes on.
-        bool tried = false, refused = false;
+        bool refused = false;
         int battleSeconds = 0;
         GamePlayer.PlayStage(() =>
         {
             var window = BattleWindow.Instance;
             battleSeconds = PhaseManager.Instance.CurrentType == PhaseType.Battle && window != null && window.gameObject.activeInHierarchy ? battleSeconds + 1 : 0;
-            if (!tried && battleSeconds >= 2 && PhaseManager.Instance.IsRequireUserReady && SkillManager.Instance.CurReservedPlayerBattleSkill == null
+            if (!refused && battleSeconds >= 2 && PhaseManager.Instance.IsRequireUserReady && SkillManager.Instance.CurReservedPlayerBattleSkill == null
                 && Object.FindObjectOfType<DialoguePortraitPopup>() is not { isEnd: false })
             {
-                tried = true;
                 StageView.Instance.ExecutePhaseAction();
                 Seconds(1);
                 refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };

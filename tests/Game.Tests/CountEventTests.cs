@@ -30,3 +30,32 @@ public class CountEventTests : GameTest
         Assert.True(local.CanOccurLocalEvent);
     }
 }
+
+/// <summary>The count events that the skill, battle and weather play reaches (SkillBattleWeatherTests.cs).</summary>
+[Collection(nameof(SkillBattleWeatherPlay))]
+public class CountEventPlayTests : GameTest
+{
+    readonly SkillBattleWeatherPlay _play;
+
+    public CountEventPlayTests(SkillBattleWeatherPlay play) { _play = play; }
+
+    [Fact]
+    public void BlackMarketRumorAndSimpleEventsReachTheirCountsAndDrawTheirHappenings()
+    {
+        Assert.Empty(_play.Exceptions);
+        // The black market's draw card is refused while fewer deaths than its least are counted; then it draws its
+        // happening at once, and buying pays 10 to 15 gold for each death counted.
+        Assert.Contains("BlackMarketRefused", _play.Seen);
+        Assert.Contains("BlackMarketDrawn", _play.Seen);
+        int deaths = _play.Values["BlackMarketDeaths"];
+        Assert.True(deaths >= 3);
+        Assert.InRange(_play.Values["BlackMarketGold"], 10 * deaths, 15 * deaths);
+        // The third battle won draws the rumor of each camp that won, by its count of wins.
+        var (mou, sea) = (_play.Values["RumorMou"], _play.Values["RumorSea"]);
+        Assert.Equal(3, mou + sea);
+        Assert.Equal(mou > 0, _play.Seen.Contains($"Rumor:hpn_rumorM_0{mou}S"));
+        Assert.Equal(sea > 0, _play.Seen.Contains($"Rumor:hpn_rumorS_0{sea}S"));
+        // The tenth visitor draws a simple event of the stage's pool.
+        Assert.Contains(_play.Seen, x => x.StartsWith("SimpleEvent:SE_"));
+    }
+}

@@ -30,6 +30,8 @@ public class SkillBattleWeatherPlay : IDisposable
     int _fame, _doubt, _income;
     int _battleSecond;
     int _stage;
+    string _gameOver;
+    CharacterInStage _portalGuest;
     bool _leftEarly, _retry;
     readonly HashSet<string> _playedTurns = new();
 
@@ -121,9 +123,19 @@ public class SkillBattleWeatherPlay : IDisposable
 
     bool Observe()
     {
+        // The game over's popup, which the player (GamePlayer) leaves for the week's lobby, to play the week again.
+        if (_gameOver != null && ViewLoader.Instance.CurrentViewType != ViewType.StageView)
+        {
+            if (ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView && RecordDataManager.Instance.CurStageNum == Week) Seen.Add(_gameOver);
+            (_gameOver, _leftEarly) = (null, true);
+        }
         if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
         if (StageView.Instance.IsOnSkillMode) EndTransitions();
         ObserveWeather();
+        ObserveCountEvents();
+        // The portal's guest steps onto the skill tile's lane and is taken into the inn.
+        if (_portalGuest != null && _portalGuest.TilePosition.lane == DIConstants.LaneNumOfSkillTile) Seen.Add("PortalLane");
+        if (_portalGuest != null && Seen.Contains("PortalLane") && _portalGuest.State == CharStateInStage.Staying) Seen.Add("PortalWarped");
         var phase = PhaseManager.Instance;
         if (phase.CurrentType != PhaseType.Battle) _battleSecond = 0;
         if (phase.CurrentType == PhaseType.Battle && BattleWindow.Instance.gameObject.activeInHierarchy)
@@ -131,8 +143,8 @@ public class SkillBattleWeatherPlay : IDisposable
         else if (phase.CurrentType == PhaseType.Move && phase.IsRequireUserReady && !HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire
                  && Object.FindObjectOfType<HappeningDecisionPopup>() == null && _playedTurns.Add($"{_stage}_{StageManager.Instance.TurnCount}"))
             PlayMove();
-        var gameOver = Object.FindObjectOfType<GameOverPopup>();
-        if (gameOver != null && gameOver.IsOpened) LeaveByGameOver(gameOver);
+        if (Object.FindObjectOfType<GameOverPopup>()?.IsOpened == true)
+            _gameOver ??= BattleManager.Instance.IsGameOver_BreakAway ? "Breakaway" : BattleManager.Instance.IsGameOver_MaxDoubt ? "MaxDoubt" : "OtherGameOver";
         return !_leftEarly;
     }
 
@@ -158,9 +170,53 @@ public class SkillBattleWeatherPlay : IDisposable
         if (inn.Exists(x => x.UName == "sup_Inn_Busker")) Seen.Add("BuskerOnInn");
     }
 
+    // The count events that play reaches: the simple event's visitors, the rumor's battles, the black market's deaths.
+    void ObserveCountEvents()
+    {
+        var inn = InnManagerOnStage.Instance;
+        var hpns = HappeningCaseManager.Instance;
+        foreach (var item in inn.SimpleEventCon.DrawedSimpleEvents) Seen.Add("SimpleEvent:" + item.UName);
+        var rumor = inn.RumorEventCon;
+        foreach (var hpn in hpns.DrawnHpnCases.Where(x => x.UName.StartsWith("hpn_rumor")))
+            Seen.Add("Rumor:" + hpn.UName);
+        if (rumor.PrevBtCount_MOU + rumor.PrevBtCount_SEA > 0) (Values["RumorMou"], Values["RumorSea"]) = (rumor.PrevBtCount_MOU, rumor.PrevBtCount_SEA);
+        // The black market bought: its gold, computed from the deaths counted.
+        var bought = hpns.AllHpnCasesOnTimeTable.Find(x => x.UName == "hpn_reg_blackMarket")?.HpnWhenCoped[0];
+        if (bought != null && bought.State >= HpnItemState.IN_PROGRESS && bought.State <= HpnItemState.DONE)
+            Values["BlackMarketGold"] = int.Parse(bought.HpnEffects.First(x => x.Type == HpnEffectType.GOLD_DC).HpnEffectResultParam(true));
+    }
+
+    // The black market's draw card: refused while its count is short of the least, then it draws the happening at
+    // once, and the player clicks its card and buys.
+    void UseBlackMarket()
+    {
+        var market = InnManagerOnStage.Instance.BlackMarketEventCon;
+        var card = Array.Find(Object.FindObjectsOfType<UIDrawSkillCard>(), x => x.name.EndsWith("0"));
+        if (Seen.Contains("BlackMarketDrawn") || card == null || Seen.Contains("BlackMarketRefused") && market.CurTickCount < market.MIN_NUMBER) return;
+        int count = market.CurTickCount;
+        card.ClickDrawCard();
+        var drawn = HappeningCaseManager.Instance.DrawnHpnCases.Find(x => x.UName == "hpn_reg_blackMarket");
+        if (count < market.MIN_NUMBER && drawn == null && market.CurTickCount == count) Seen.Add("BlackMarketRefused");
+        if (count >= market.MIN_NUMBER && drawn != null && market.CurTickCount == 0)
+        {
+            Seen.Add("BlackMarketDrawn");
+            Values["BlackMarketDeaths"] = market.PrevDeadAdvsCount_MOU + market.PrevDeadAdvsCount_SEA;
+            UnityHost.RunFrames(30);
+            Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), x => x.RefHpnCase == drawn)?.ClickHappeningCard();
+            UnityHost.RunFrames(30);
+            // The purchase takes a wispie, from the choice on.
+            int free = FreeWispies;
+            var decision = Object.FindObjectOfType<HappeningDecisionPopup>();
+            decision.ClickHpnItem(0);
+            Values["BlackMarketWispies"] = free - FreeWispies;
+            decision.Close();
+        }
+    }
+
     void PlayMove()
     {
         if (_retry) { ReturnToLobby(); return; }
+        UseBlackMarket();
         var sara = Move("mSkill_Sara_Promote");
         var handout = Move("mSkill_Inn_Handout");
         var foodStall = Move("mSkill_Inn_FoodStall");
@@ -181,12 +237,12 @@ public class SkillBattleWeatherPlay : IDisposable
             }
         }
 
-        // Guests brought for the next turn, who walk the road together and reach the inn on the same turn: two
-        // mountain guests (the promoted one and the food stall's), one seaside guest (the wheel's).
-        if (sara.State == SkillState.NORMAL && foodStall.State == SkillState.NORMAL && wheel.State == SkillState.NORMAL && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue
-            && FreeTile(CampType.MOUNTAIN, 3) != null && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
+        // Guests brought for the next turn, who walk the road together and reach the inn on the same turn: a mountain
+        // guest (the food stall's, and the promoted one while Sara can), a seaside guest (the wheel's).
+        if (foodStall.State == SkillState.NORMAL && wheel.State == SkillState.NORMAL && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
         {
-            PlaceOn(sara, FreeTile(CampType.MOUNTAIN, 3));
+            if (sara.State == SkillState.NORMAL && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue && FreeTile(CampType.MOUNTAIN, 3) != null)
+                PlaceOn(sara, FreeTile(CampType.MOUNTAIN, 3));
             PlaceOn(foodStall, FreeTile(CampType.MOUNTAIN, 4));
             PlaceOn(wheel, FreeTile(CampType.SEASIDE, 3));
         }
@@ -215,9 +271,13 @@ public class SkillBattleWeatherPlay : IDisposable
         if (!Seen.Contains("PortalMarked") && StaffFreeForAmbushAndPortal && warped != null && portal.State == SkillState.NORMAL
             && PlaceOn(portal, FreeTile(warped.Camp, LastRoadRow)) == SkillState.RESERVED
             && warped.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_USEPORTAL))
+        {
             Seen.Add("PortalMarked");
+            _portalGuest = warped;
+        }
 
-        // One skill a turn whose effect shows in the camp's figures at the move's end.
+        // One skill a turn whose effect shows in the camp's figures at the move's end (the ambush on a road with no
+        // wheel, whose guests lower the doubt).
         var bami = Staff(WorkerType.BAMI);
         var busker = Move("mSkill_Bami_Busker");
         var ambush = Move("mSkill_Butter_Ambush");
@@ -228,7 +288,8 @@ public class SkillBattleWeatherPlay : IDisposable
             Measure(foodStall, FreeTile(guest.Camp, guest.TilePosition.row + 1));
         else if (!Values.ContainsKey("WheelDoubt") && wheel.State == SkillState.NORMAL && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row + 1) != null)) != null)
             Measure(wheel, FreeTile(guest.Camp, guest.TilePosition.row + 1));
-        else if (!Values.ContainsKey("AmbushDoubt") && StaffFreeForAmbushAndPortal && ambush.State == SkillState.NORMAL && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null)) != null)
+        else if (!Values.ContainsKey("AmbushDoubt") && StaffFreeForAmbushAndPortal && ambush.State == SkillState.NORMAL
+                 && (guest = GuestOnRoad(x => FreeTile(x.Camp, x.TilePosition.row) != null && !Tiles(x.Camp).Exists(y => y.RefSkillOnTile == wheel))) != null)
         {
             Measure(ambush, FreeTile(guest.Camp, guest.TilePosition.row));
             if (guest.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_ROBBERIED)) Seen.Add("AmbushMarked");
@@ -247,12 +308,17 @@ public class SkillBattleWeatherPlay : IDisposable
         if (_measured == null) return;
         // The player ends the move; the figures are read when it is over.
         StageView.Instance.ExecutePhaseAction();
-        for (int frame = 0; frame < 60 * 15 && PhaseManager.Instance.CurrentType == PhaseType.Move; frame++) UnityHost.RunFrames(1);
+        for (int frame = 0; frame < 60 * 15 && PhaseManager.Instance.CurrentType == PhaseType.Move; frame++)
+        {
+            UnityHost.RunFrames(1);
+            if (Guests.Exists(x => x.TilePosition.lane == DIConstants.LaneNumOfSkillTile && Tiles(x.Camp).Find(y => y.CloseTileRow == x.TilePosition.row)?.RefSkillOnTile == _measured))
+                Seen.Add("OnLane:" + _measured.UName);
+        }
         var stat = Camp(_measuredCamp);
         switch (_measured.UName)
         {
             case "mSkill_Bami_Busker": Values["BuskerIncome"] = stat.SumDirectIncome - _income; break;
-            case "mSkill_Inn_FoodStall": Values["FoodStallFame"] = stat.CurFameValue - _fame; break;
+            case "mSkill_Inn_FoodStall": (Values["FoodStallFame"], Values["FoodStallGold"]) = (stat.CurFameValue - _fame, stat.SumDirectIncome - _income); break;
             case "mSkill_Inn_Wheel": Values["WheelDoubt"] = stat.CurDoubt - _doubt; break;
             default: (Values["AmbushDoubt"], Values["AmbushIncome"]) = (stat.CurDoubt - _doubt, stat.SumDirectIncome - _income); break;
         }
@@ -299,10 +365,10 @@ public class SkillBattleWeatherPlay : IDisposable
 
         // The breakaway: the player sides against the camp with more guests (the butter takes its strongest one's
         // place), and it wins all the same. Then the camps' doubt at its limit, as weeks of play bring it: the camp that
-        // wins with no one on its side passes it.
+        // wins the next battle, with no one on its side, passes it.
         if (!Seen.Contains("Breakaway") && mou != sea)
             Reserve(engage, larger);
-        else if (Seen.Contains("Breakaway") && !Seen.Contains("MaxDoubt") && mou != sea)
+        else if (Seen.Contains("Breakaway") && !Seen.Contains("MaxDoubt"))
         {
             if (SkillManager.Instance.CurReservedPlayerBattleSkill is BattleSkill reserved) { reserved.SkillCard.ClickSkillCard(); EndTransitions(); }
             foreach (var camp in new[] { CampType.MOUNTAIN, CampType.SEASIDE })
@@ -339,15 +405,6 @@ public class SkillBattleWeatherPlay : IDisposable
         return skill.State == SkillState.RESERVED;
     }
 
-    // The game over's popup: the player goes back to the week's lobby, to play the week again.
-    void LeaveByGameOver(GameOverPopup popup)
-    {
-        string name = BattleManager.Instance.IsGameOver_BreakAway ? "Breakaway" : BattleManager.Instance.IsGameOver_MaxDoubt ? "MaxDoubt" : "OtherGameOver";
-        UnityHost.RunFrames(60 * 4);
-        popup.GoToLobby();
-        if (Confirm()) Seen.Add(name);
-    }
-
     // The stage menu's return to the lobby: the week is played again from its start.
     void ReturnToLobby()
     {
@@ -355,22 +412,21 @@ public class SkillBattleWeatherPlay : IDisposable
         StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
         UnityHost.RunFrames(60);
         Object.FindObjectOfType<StageMenuSystemTab>().ClickReturnToLobby();
-        Confirm();
-    }
-
-    // The player confirms the return; true when the week's lobby is back.
-    bool Confirm()
-    {
+        // The player confirms the return.
         UnityHost.RunFrames(30);
         PopupBase.Popups.Find(x => x != null && x.gameObject.activeInHierarchy)?.Ok();
         UnityHost.RunFrames(60 * 5);
         _leftEarly = true;
-        return ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView && RecordDataManager.Instance.CurStageNum == Week;
     }
 }
 
+/// <summary>The play above, played once for the tests that read it (here and in CountEventTests.cs).</summary>
+[CollectionDefinition(nameof(SkillBattleWeatherPlay))]
+public class SkillBattleWeatherPlayCollection : ICollectionFixture<SkillBattleWeatherPlay> { }
+
 /// <summary>Move skills, staff, battles and weather, from the one play above.</summary>
-public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeatherPlay>
+[Collection(nameof(SkillBattleWeatherPlay))]
+public class SkillBattleWeatherTests : GameTest
 {
     readonly SkillBattleWeatherPlay _play;
 
@@ -383,10 +439,12 @@ public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeathe
         // A placed skill holds its wispie until it is deleted from its slot.
         Assert.Equal(_play.Values["FreeWispies"] - 1, _play.Values["FreeWispiesWhilePlaced"]);
         Assert.Contains("Deleted", _play.Seen);
-        // Support on guests: drawn to the inn, sped up, marked for the portal and for the ambush.
+        // Support on guests: drawn to the inn, sped up, marked for the portal (which takes them from the skill tile's
+        // lane into the inn) and for the ambush.
         Assert.Contains("HandoutDrew", _play.Seen);
         Assert.Equal(_play.Values["MoveBeforeCaffeine"] + 1, _play.Values["CaffeineMove"]);
         Assert.Contains("PortalMarked", _play.Seen);
+        Assert.Contains("PortalWarped", _play.Seen);
         Assert.Contains("AmbushMarked", _play.Seen);
         // Guests brought for the next turn, wanting to stay, by the promotion and the leaflets; the inn's marks of the
         // promotion and the busker.
@@ -394,9 +452,13 @@ public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeathe
         Assert.Contains("Spawn:mse_leaflet_wantEnter", _play.Seen);
         Assert.Contains("PromoteOnInn", _play.Seen);
         Assert.Contains("BuskerOnInn", _play.Seen);
-        // The camps' figures: the busker's gold, the food stall's fame, the wheel's lower doubt, the ambush's doubt and gold.
+        // The camps' figures: the busker's gold, the food stall's fame and gold, the wheel's lower doubt, the ambush's
+        // doubt and gold.
         Assert.InRange(_play.Values["BuskerIncome"], 20, 25);
         Assert.True(_play.Values["FoodStallFame"] >= 2);
+        // The food stall's guests step onto its lane and pay there.
+        Assert.Contains("OnLane:mSkill_Inn_FoodStall", _play.Seen);
+        Assert.True(_play.Values["FoodStallGold"] >= 5 && _play.Values["FoodStallGold"] % 5 == 0);
         Assert.True(_play.Values["WheelDoubt"] <= -1);
         Assert.True(_play.Values["AmbushDoubt"] >= 2);
         Assert.True(_play.Values["AmbushIncome"] >= 7);
@@ -416,6 +478,8 @@ public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeathe
         Assert.Contains("WaitRefused", _play.Seen);
         Assert.Contains("BamiOut", _play.Seen);
         Assert.Contains("BamiBack", _play.Seen);
+        // A happening's choice is paid with a wispie (the black market's purchase).
+        Assert.Equal(1, _play.Values["BlackMarketWispies"]);
     }
 
     [Fact]
@@ -461,5 +525,42 @@ public class SkillBattleWeatherTests : GameTest, IClassFixture<SkillBattleWeathe
         // The blizzard chills the inn and the guests on the road or coming to it.
         Assert.Contains("BitterColdOnInn", _play.Seen);
         Assert.True(_play.Seen.Contains("ColdGuest") || _play.Seen.Contains("Spawn:mse_blizzard_coldness"));
+    }
+}
+
+/// <summary>The second week's guard tutorial, played from the start of that week.</summary>
+public class SkillBattleWeatherTutorialTests : GameTest
+{
+    [Fact]
+    public void TheSecondWeeksBattleWaitsForTheGuardAndThenIsFought()
+    {
+        GamePlayer.Boot();
+        CommonMethods.StartNewGame(2);
+        Seconds(3);
+        Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
+        Seconds(10);
+        GamePlayer.EnterStage();
+        // Once the battle window is ready, the player first starts the fight with no skill set: the tutorial holds it with
+        // its dialogue; then the player sets the guard (GamePlayer does as the tutorial shows) and the fight goes on.
+        bool refused = false;
+        int battleSeconds = 0;
+        GamePlayer.PlayStage(() =>
+        {
+            var window = BattleWindow.Instance;
+            battleSeconds = PhaseManager.Instance.CurrentType == PhaseType.Battle && window != null && window.gameObject.activeInHierarchy ? battleSeconds + 1 : 0;
+            if (!refused && battleSeconds >= 2 && PhaseManager.Instance.IsRequireUserReady && SkillManager.Instance.CurReservedPlayerBattleSkill == null
+                && Object.FindObjectOfType<DialoguePortraitPopup>() is not { isEnd: false })
+            {
+                StageView.Instance.ExecutePhaseAction();
+                Seconds(1);
+                refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };
+            }
+            return ViewLoader.Instance.CurrentViewType == ViewType.StageView && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g");
+        });
+        Assert.True(refused);
+        Assert.True(StageManager.Instance.IsOccuredEvent("w02_stage_t1g"));
+        Assert.Equal("bSkill_Inn_Guard", BattleManager.Instance.ReservedSkill?.UName);
+        Assert.True(BattleManager.Instance.isBattleStart);
+        Assert.Empty(UnityHost.Exceptions);
     }
 }

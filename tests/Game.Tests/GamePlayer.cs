@@ -7,13 +7,26 @@ static class GamePlayer
 {
     static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));
 
-    public static int Seed = int.TryParse(System.Environment.GetEnvironmentVariable("GAME_TEST_SEED"), out int seed) ? seed : 1;
+    public static int Seed = 1;
+
+    // The game's state that lives outside the engine's objects, as a new process starts it: the dialogue and the open
+    // popups, and the singletons that no scene holds.
+    public static void NewRun()
+    {
+        const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+        PopupBase.Popups.Clear();
+        FunctionPopupBase.Popups.Clear();
+        DialogueManager.EndDialogue();
+        foreach (var handlers in new[] { "OnNodeChange", "OnEnd" }) typeof(DialogueManager).GetField(handlers, statics).SetValue(null, null);
+        foreach (var type in new[] { typeof(RecordDataManager), typeof(InnEventManager), typeof(StageSaveManager), typeof(StageTileConfig) })
+            type.GetField("_instance", statics).SetValue(null, null);
+        // Each play draws the same numbers, so that it reaches the same branches on every run.
+        typeof(Random).GetField("s_Rng", statics).SetValue(null, new System.Random(Seed));
+    }
 
     public static void Boot()
     {
-        // Each play draws the same numbers, so that it reaches the same branches on every run.
-        typeof(Random).GetField("s_Rng", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-            .SetValue(null, new System.Random(Seed));
+        NewRun();
         BootScene.Make();
         var logo = UnityHost.AddSceneObject<LogoScene>("LogoScene");
         Seconds(2);

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,13 +15,7 @@ public abstract class GameTest : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveFolder);
         UnityHost.Reset();
-        // As in a new run, no popup of the game is open: its static lists outlive the engine's objects here.
-        PopupBase.Popups.Clear();
-        FunctionPopupBase.Popups.Clear();
-        // A new run starts with no dialogue going, as the dialogue system's static state is in a new process.
-        DialogueManager.EndDialogue();
-        foreach (var handlers in new[] { "OnNodeChange", "OnEnd" })
-            typeof(DialogueManager).GetField(handlers, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        GamePlayer.NewRun();
     }
 
     protected static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));

@@ -7,7 +7,7 @@ static class GamePlayer
 {
     static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));
 
-    public static int Seed = 1;
+    public static int Seed = 2;
 
     // The game's state that lives outside the engine's objects, as a new process starts it: the dialogue and the open
     // popups, and the singletons that no scene holds.

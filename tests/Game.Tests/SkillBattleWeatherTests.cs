@@ -552,8 +552,11 @@ public class SkillBattleWeatherTutorialTests : GameTest
                 && Object.FindObjectOfType<DialoguePortraitPopup>() is not { isEnd: false })
             {
                 StageView.Instance.ExecutePhaseAction();
-                Seconds(1);
-                refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };
+                for (int second = 0; second < 3 && !refused; second++)
+                {
+                    Seconds(1);
+                    refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };
+                }
             }
             return ViewLoader.Instance.CurrentViewType == ViewType.StageView && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g");
         });

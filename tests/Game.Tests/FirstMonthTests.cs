@@ -15,10 +15,8 @@ using Object = UnityEngine.Object;
 /// to the title for the collection and the load of the saved slot, and a restart. What the game computed is recorded
 /// for the tests below, one a job.
 /// </summary>
-public class FirstMonthPlay : IDisposable
+public class FirstMonthPlay : GameTest
 {
-    readonly string _saveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
     public readonly List<string> Exceptions = new();
     public readonly Dictionary<string, object> Values = new();          // what the game computed, by name
     public readonly HashSet<(string quest, QuestDoneType done)> PaidQuests = new();
@@ -26,7 +24,6 @@ public class FirstMonthPlay : IDisposable
     public readonly List<int> Visitors = new();                          // the most guests that came to the inn, a week
 
     static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
-    static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));
     static ViewType View => ViewLoader.Instance.CurrentViewType;
     static RecordDataManager Record => RecordDataManager.Instance;
     static InnStatusInLobby Inn => LobbyManager.Instance.InnStatus;
@@ -38,8 +35,6 @@ public class FirstMonthPlay : IDisposable
 
     public FirstMonthPlay()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _saveFolder);
-        UnityHost.Reset();
         try { Play(); }
         finally { Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString())); }
     }
@@ -429,11 +424,6 @@ public class FirstMonthPlay : IDisposable
         Set("SavedWeekGold", (Record.CurStageNum, Record.RecordData.gold));
     }
 
-    public void Dispose()
-    {
-        UnityHost.Reset();
-        if (Directory.Exists(_saveFolder)) Directory.Delete(_saveFolder, true);
-    }
 }
 
 /// <summary>The jobs of a new game's first month, from the one play above.</summary>

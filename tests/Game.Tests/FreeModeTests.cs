@@ -12,22 +12,17 @@ using Object = UnityEngine.Object;
 /// the room; the fourth week's heatwave, whose wispie stays out longer; then the run settled into its result. What the
 /// game computed is recorded for the tests below.
 /// </summary>
-public class FreeRunPlay : IDisposable
+public class FreeRunPlay : GameTest
 {
-    readonly string _saveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
     public readonly List<string> Exceptions = new();
     public readonly Dictionary<string, object> Values = new();
 
     static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
-    static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));
     static ViewType View => ViewLoader.Instance.CurrentViewType;
     void Set(string name, object value) => Values[name] = value;
 
     public FreeRunPlay()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _saveFolder);
-        UnityHost.Reset();
         try { Play(); }
         finally { Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString())); }
     }
@@ -50,7 +45,10 @@ public class FreeRunPlay : IDisposable
     // The stage's test button clears the week; its result goes on to its shop, then into the next week.
     static void ClearWeek(Action shop = null)
     {
+        // From a day's start, where the move waits for the player; the result opens when the week is cleared.
+        GamePlayer.PlayStage(() => !(PhaseManager.Instance.CurrentType == PhaseType.Move && PhaseManager.Instance.IsRequireUserReady), lastChoice: true);
         StageView.Instance.OnClickDevStageClearBtn();
+        for (int second = 0; second < 30 && Live<GameResultPopup_FM>() == null; second++) Seconds(1);
         Seconds(10);
         GameResultPopup_FM.Instance.ClickToNext();
         Seconds(3);
@@ -129,11 +127,6 @@ public class FreeRunPlay : IDisposable
         Set("ResultView", View);
     }
 
-    public void Dispose()
-    {
-        UnityHost.Reset();
-        if (Directory.Exists(_saveFolder)) Directory.Delete(_saveFolder, true);
-    }
 }
 
 /// <summary>Free mode's jobs, from the one run above.</summary>

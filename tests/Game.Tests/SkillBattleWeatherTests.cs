@@ -13,11 +13,9 @@ using Object = UnityEngine.Object;
 /// inn together so that they fight, uses the battle skills and brings on the battle's game overs; the week has each
 /// weather. What the game computed is recorded for the tests below.
 /// </summary>
-public class SkillBattleWeatherPlay : IDisposable
+public class SkillBattleWeatherPlay : GameTest
 {
     const int Week = 16;
-
-    readonly string _saveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
     public readonly List<string> Exceptions = new();
     public readonly HashSet<string> Seen = new();                     // what happened, by name
@@ -37,8 +35,6 @@ public class SkillBattleWeatherPlay : IDisposable
 
     public SkillBattleWeatherPlay()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _saveFolder);
-        UnityHost.Reset();
         GamePlayer.Boot();
         CommonMethods.StartNewGame(Week);
         UnityHost.RunFrames(60 * 3);
@@ -57,12 +53,6 @@ public class SkillBattleWeatherPlay : IDisposable
             if (!_leftEarly) Seen.Add("WeekPlayed");
         }
         Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString()));
-    }
-
-    public void Dispose()
-    {
-        UnityHost.Reset();
-        if (Directory.Exists(_saveFolder)) Directory.Delete(_saveFolder, true);
     }
 
     // The skill tiles' slots, as the stage scene holds them (where the host's scene contents have none).

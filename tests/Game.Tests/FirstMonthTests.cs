@@ -423,7 +423,6 @@ public class FirstMonthPlay : GameTest
         Set("SavedBackInLobby", View);
         Set("SavedWeekGold", (Record.CurStageNum, Record.RecordData.gold));
     }
-
 }
 
 /// <summary>The jobs of a new game's first month, from the one play above.</summary>

@@ -126,7 +126,6 @@ public class FreeRunPlay : GameTest
         Seconds(15);
         Set("ResultView", View);
     }
-
 }
 
 /// <summary>Free mode's jobs, from the one run above.</summary>

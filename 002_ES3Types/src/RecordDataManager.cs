@@ -720,7 +720,7 @@ public class RecordDataManager
         // below leaves a slot flagged as saved but only partly written.
         _autosaveData[dayCount - 1].isSaved = true;
 
-        SetSaveInfo_Wisps(dayCount);
+        SetSaveInfo_Wisps(ref _autosaveData[dayCount - 1]);
         SetSaveInfo_MSkills(dayCount);
         SetSaveInfo_SkillTiles(dayCount);
         SetSaveInfo_BSkills(dayCount);
@@ -878,7 +878,7 @@ public class RecordDataManager
 
         return data;
     }
-    private SaveInfo_Worker[] InitSaveInfo_Wisps()
+    public static SaveInfo_Worker[] InitSaveInfo_Wisps()
     {
         int totalIDCnt = DIConstants.MaxWispNum + 4; // the most wispies and the four staff
         SaveInfo_Worker[] data = new SaveInfo_Worker[totalIDCnt];
@@ -1196,19 +1196,19 @@ public class RecordDataManager
             slot.questDrawIds.questUNames[i] = allUseQuestUNames[i];
         }
     }
-    private void SetSaveInfo_Wisps(int dayCount)
+    public static void SetSaveInfo_Wisps(ref StageDailyRecordData slot)
     {
         List<Worker> refWorkers = WorkerManager.Instance.Workers;
         // Workers.Count must not exceed the length of workerInfos: the most wispies and the four
         // staff when the slots come from InitStageRecordData. The array is never resized here.
         for (int i = 0; i < refWorkers.Count; ++i)
         {
-            _autosaveData[dayCount - 1].workerInfos[i].workerType = (int)refWorkers[i].WorkerType;
-            _autosaveData[dayCount - 1].workerInfos[i].workerState = (int)refWorkers[i].WorkerState;
-            _autosaveData[dayCount - 1].workerInfos[i].remainedTurnToReturn = refWorkers[i].RemainedTurnToReturn;
-            _autosaveData[dayCount - 1].workerInfos[i].refObjUName = refWorkers[i].RefObjUName;
-            _autosaveData[dayCount - 1].workerInfos[i].refObjType = refWorkers[i].RefObjType;
-            _autosaveData[dayCount - 1].workerInfos[i].workerCurAP = refWorkers[i].CurAP;
+            slot.workerInfos[i].workerType = (int)refWorkers[i].WorkerType;
+            slot.workerInfos[i].workerState = (int)refWorkers[i].WorkerState;
+            slot.workerInfos[i].remainedTurnToReturn = refWorkers[i].RemainedTurnToReturn;
+            slot.workerInfos[i].refObjUName = refWorkers[i].RefObjUName;
+            slot.workerInfos[i].refObjType = refWorkers[i].RefObjType;
+            slot.workerInfos[i].workerCurAP = refWorkers[i].CurAP;
         }
     }
     private void SetSaveInfo_MSkills(int dayCount)

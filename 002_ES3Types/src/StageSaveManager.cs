@@ -64,6 +64,7 @@ public class StageSaveManager
                 curUnitStatsOnField = new SaveInfo_UnitStat[0],
                 spawnIds_forest = new SaveInfo_SpawnIdsPerTurn { spawnIds = new string[0] },
                 spawnIds_seaside = new SaveInfo_SpawnIdsPerTurn { spawnIds = new string[0] },
+                workerInfos = RecordDataManager.InitSaveInfo_Wisps(),
                 hpnDrawIds = RecordDataManager.InitSaveInfo_HpnIds(),
                 questDrawIds = RecordDataManager.InitSaveInfo_QuestIds(),
             };
@@ -114,7 +115,7 @@ public class StageSaveManager
         StageDailyRecordData[] slots = AutosaveData;
 
         slots[slot].isSaved = true;
-        slots[slot].workerInfos = MakeSaveInfo_Workers();
+        RecordDataManager.SetSaveInfo_Wisps(ref slots[slot]);
         slots[slot].mSkillInfos = MakeSaveInfo_MSkills();
         slots[slot].bSkillInfos = MakeSaveInfo_BSkills();
         slots[slot].skillTileInfos = MakeSaveInfo_SkillTiles();
@@ -139,22 +140,6 @@ public class StageSaveManager
         string[] copy = new string[source.Length];
         Array.Copy(source, copy, source.Length);
         return copy;
-    }
-
-    private SaveInfo_Worker[] MakeSaveInfo_Workers()
-    {
-        List<Worker> refWorkers = WorkerManager.Instance.Workers;
-        SaveInfo_Worker[] infos = new SaveInfo_Worker[refWorkers.Count];
-        for (int i = 0; i < refWorkers.Count; ++i)
-        {
-            infos[i].workerType = (int)refWorkers[i].WorkerType;
-            infos[i].workerState = (int)refWorkers[i].WorkerState;
-            infos[i].remainedTurnToReturn = refWorkers[i].RemainedTurnToReturn;
-            infos[i].refObjUName = refWorkers[i].RefObjUName;
-            infos[i].refObjType = refWorkers[i].RefObjType;
-            infos[i].workerCurAP = refWorkers[i].CurAP;
-        }
-        return infos;
     }
 
     private SaveInfo_mSkill[] MakeSaveInfo_MSkills()

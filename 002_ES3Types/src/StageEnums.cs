@@ -43,7 +43,7 @@ public enum SkillGroup
     M_L_MONSTER_REPELLENT = 17,
     A_TURNING_POINT_CHAOS = 10,     // Bami's busker, as the tutorials that name it ask for group 10
     S_DOUBLE_PACE_SULK = 5,         // Sara's promotion, as the tutorials that name it ask for group 5
-    S_LEADER_Caffeine = 20,
+    S_LEADER_Caffeine = 9,          // Sara's copy-cat, the leader card that a placed copy (group 0) firms up with it
 }
 
 public enum SkillState

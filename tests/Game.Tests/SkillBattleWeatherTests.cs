@@ -57,7 +57,7 @@ public class SkillBattleWeatherPlay : GameTest
 
     // The skill tiles' slots, as the stage scene holds them (where the host's scene contents have none).
     static bool _slotsHooked;
-    static void SkillSlotsInTheHost()
+    internal static void SkillSlotsInTheHost()
     {
         if (_slotsHooked) return;
         _slotsHooked = true;
@@ -71,29 +71,29 @@ public class SkillBattleWeatherPlay : GameTest
     }
 
     // The skill mode's transitions end as their animation does, switching their object off (the host's part).
-    static void EndTransitions()
+    internal static void EndTransitions()
     {
         UnityHost.RunFrames(2);
         foreach (var target in Object.FindObjectOfType<UITweenController>().targetObjects) target.SetActive(false);
         UnityHost.RunFrames(4);
     }
 
-    static MoveSkill Move(string uName) => SkillManager.Instance.MoveSkills.Find(x => x.UName == uName);
+    internal static MoveSkill Move(string uName) => SkillManager.Instance.MoveSkills.Find(x => x.UName == uName);
     static BattleSkill Battle(string uName) => SkillManager.Instance.BattleSkills.Find(x => x.UName == uName);
-    static Worker Staff(WorkerType type) => WorkerManager.Instance.FindStaff(type);
+    internal static Worker Staff(WorkerType type) => WorkerManager.Instance.FindStaff(type);
     static int FreeWispies => WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL);
     static List<CharacterInStage> Guests => CharacterManager.Instance.CurCharactersOnField;
     static CampStatOnStage Camp(CampType camp) => camp == CampType.MOUNTAIN ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea;
-    static List<SkillTile> Tiles(CampType camp) => camp == CampType.MOUNTAIN ? StageManager.Instance.skillTileMap.AdvSkillTiles : StageManager.Instance.skillTileMap.PilSkillTiles;
-    static SkillTile FreeTile(CampType camp, int row) => Tiles(camp).Find(x => x.CloseTileRow == row && x.RefSkillOnTile == null);
+    internal static List<SkillTile> Tiles(CampType camp) => camp == CampType.MOUNTAIN ? StageManager.Instance.skillTileMap.AdvSkillTiles : StageManager.Instance.skillTileMap.PilSkillTiles;
+    internal static SkillTile FreeTile(CampType camp, int row) => Tiles(camp).Find(x => x.CloseTileRow == row && x.RefSkillOnTile == null);
     static int LastRoadRow => Tiles(CampType.MOUNTAIN).Max(x => x.CloseTileRow);
 
     // The first guest on the road's skill tile rows that the condition takes.
-    static CharacterInStage GuestOnRoad(Func<CharacterInStage, bool> condition) =>
+    internal static CharacterInStage GuestOnRoad(Func<CharacterInStage, bool> condition) =>
         Guests.Find(x => Tiles(x.Camp).Exists(y => y.CloseTileRow == x.TilePosition.row) && condition(x));
 
     // The player clicks the skill's card and then the tile's slot; the state the skill is left in.
-    static SkillState PlaceOn(MoveSkill skill, SkillTile tile)
+    internal static SkillState PlaceOn(MoveSkill skill, SkillTile tile)
     {
         skill.SkillCard.ClickSkillCard();
         if (StageView.Instance.IsOnSkillMode) EndTransitions();
@@ -554,6 +554,65 @@ public class SkillBattleWeatherTutorialTests : GameTest
         Assert.True(StageManager.Instance.IsOccuredEvent("w02_stage_t1g"));
         Assert.Equal("bSkill_Inn_Guard", BattleManager.Instance.ReservedSkill?.UName);
         Assert.True(BattleManager.Instance.isBattleStart);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+}
+
+/// <summary>Sara's copy-cat, which the seventeenth week's tutorial opens, played from the start of that week.</summary>
+public class CopyCatTests : GameTest
+{
+    [Fact]
+    public void TheCopyCatPlacesACopyOfTheInnsCaffeineThatSpeedsUpItsGuestAndIsUsedWithIt()
+    {
+        GamePlayer.Boot();
+        CommonMethods.StartNewGame(17);
+        Seconds(3);
+        Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
+        Seconds(10);
+        SkillBattleWeatherPlay.SkillSlotsInTheHost();
+        GamePlayer.EnterStage();
+        var copyCat = SkillBattleWeatherPlay.Move("mSkill_Sara_CopyCat");
+        var copy = SkillBattleWeatherPlay.Move("mSkill_Sara_CC_Caffeine");
+        var lockedBefore = copyCat.State;
+        bool opened = false;
+        int points = 0, pointsAfter = 0, move = 0, moveAfter = 0;
+        var sara = WorkerState.NORMAL;
+        SkillState placed = SkillState.NOT_USE, copyCatWhenUsed = SkillState.NOT_USE;
+        // Once the tutorial's dialogue has opened the copy-cat, the player clicks its card, which opens Sara's copies, and
+        // places the caffeine's copy on the row of a guest on the road; the move is then played on (GamePlayer).
+        GamePlayer.PlayStage(() =>
+        {
+            if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
+            if (copy.State == SkillState.ON_USING && copyCatWhenUsed == SkillState.NOT_USE) copyCatWhenUsed = copyCat.State;
+            // Sara goes out at the turn's end, with the copy's point spent.
+            if (copyCatWhenUsed != SkillState.NOT_USE && SkillBattleWeatherPlay.Staff(WorkerType.SARA).WorkerState == WorkerState.USING)
+            {
+                pointsAfter = SkillBattleWeatherPlay.Staff(WorkerType.SARA).CurAP;
+                return false;
+            }
+            var guest = SkillBattleWeatherPlay.GuestOnRoad(x => SkillBattleWeatherPlay.FreeTile(x.Camp, x.TilePosition.row) != null
+                && !x.ActionController.SupFXsOnUnit.Exists(y => y.SupType == SupportType.U_SPEED_UP));
+            if (placed == SkillState.NOT_USE && copyCat.State == SkillState.NORMAL && guest != null && !DialogueManager.isActive
+                && PhaseManager.Instance.CurrentType == PhaseType.Move && PhaseManager.Instance.IsRequireUserReady)
+            {
+                (points, move) = (SkillBattleWeatherPlay.Staff(WorkerType.SARA).CurAP, guest.CurMovPower);
+                copyCat.SkillCard.ClickSkillCard();
+                opened = StageView.Instance.skillCardListForMoveAndBattle.IsOpenSaraSkillOption;
+                placed = SkillBattleWeatherPlay.PlaceOn(copy, SkillBattleWeatherPlay.FreeTile(guest.Camp, guest.TilePosition.row));
+                (sara, moveAfter) = (SkillBattleWeatherPlay.Staff(WorkerType.SARA).WorkerState, guest.CurMovPower);
+            }
+            return true;
+        });
+        // The tutorial unlocked it; the copy, placed with Sara, sped its guest up as the inn's caffeine does; when the
+        // move used the copy, the copy-cat's own card was used with it, and Sara went out with the copy's point spent.
+        Assert.Equal(SkillState.LOCKED, lockedBefore);
+        Assert.True(StageManager.Instance.IsOccuredEvent("w17_stage_t1"));
+        Assert.True(opened);
+        Assert.Equal(SkillState.RESERVED, placed);
+        Assert.Equal(WorkerState.RESERVED, sara);
+        Assert.Equal(move + 1, moveAfter);
+        Assert.Equal(points - copy.CostValue, pointsAfter);
+        Assert.Equal(SkillState.ON_USING, copyCatWhenUsed);
         Assert.Empty(UnityHost.Exceptions);
     }
 }

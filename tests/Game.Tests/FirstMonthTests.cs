@@ -480,6 +480,9 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
     {
         Assert.Contains(("QUEST_NODOUBT", QuestDoneType.SUCCESS), _play.PaidQuests);
         Assert.Contains(("QUEST_001", QuestDoneType.FAILED), _play.PaidQuests);
+        // The story's own: the second week's guard tutorial swaps its quest for m5, the third week's event adds s2.
+        Assert.Contains(_play.PaidQuests, q => q.quest == "goal_t01S02_m5");
+        Assert.Contains(_play.PaidQuests, q => q.quest == "goal_t01S03_s2");
     }
 
     [Fact]

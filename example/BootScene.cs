@@ -71,6 +71,7 @@ public static class BootScene
         (typeof(BoardTileDetail), "_imgAbilConditions", 3),  // operation, service, food
         (typeof(BoardTileDetail), "_labelAbilConditions", 3),
         (typeof(UIPurchaseKnowhow), "_listKnowhowItem", KnowhowCategories * KnowhowSteps),
+        (typeof(UIBoardTileOnStage), "_charThumbs", 8),    // the most guests a tile takes, a dormitory's third level
     };
 
     // The know-how board: a column for each of the five categories, a row for each step (one a fame tier).

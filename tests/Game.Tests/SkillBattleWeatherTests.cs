@@ -524,32 +524,39 @@ public class SkillBattleWeatherTutorialTests : GameTest
     [Fact]
     public void TheSecondWeeksBattleWaitsForTheGuardAndThenIsFought()
     {
-        GamePlayer.Boot();
-        CommonMethods.StartNewGame(2);
-        Seconds(3);
-        Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
-        Seconds(10);
-        GamePlayer.EnterStage();
-        // Once the battle window is ready, the player first starts the fight with no skill set: the tutorial holds it with
-        // its dialogue; then the player sets the guard (GamePlayer does as the tutorial shows) and the fight goes on.
+        // The week's guests come in an order that the game draws from the clock, so a week may pass without a battle; the
+        // player then plays the week again from its start.
         bool refused = false;
-        int battleSeconds = 0;
-        GamePlayer.PlayStage(() =>
+        for (int attempt = 0; attempt < 3 && !(refused && StageManager.Instance.IsOccuredEvent("w02_stage_t1g")); attempt++)
         {
-            var window = BattleWindow.Instance;
-            battleSeconds = PhaseManager.Instance.CurrentType == PhaseType.Battle && window != null && window.gameObject.activeInHierarchy ? battleSeconds + 1 : 0;
-            if (!refused && battleSeconds >= 2 && PhaseManager.Instance.IsRequireUserReady && SkillManager.Instance.CurReservedPlayerBattleSkill == null
-                && Object.FindObjectOfType<DialoguePortraitPopup>() is not { isEnd: false })
+            if (attempt > 0) UnityHost.Reset();
+            refused = false;
+            GamePlayer.Boot();
+            CommonMethods.StartNewGame(2);
+            Seconds(3);
+            Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
+            Seconds(10);
+            GamePlayer.EnterStage();
+            // Once the battle window is ready, the player first starts the fight with no skill set: the tutorial holds it
+            // with its dialogue; then the player sets the guard (GamePlayer does as the tutorial shows) and the fight goes on.
+            int battleSeconds = 0;
+            GamePlayer.PlayStage(() =>
             {
-                StageView.Instance.ExecutePhaseAction();
-                for (int second = 0; second < 3 && !refused; second++)
+                var window = BattleWindow.Instance;
+                battleSeconds = PhaseManager.Instance.CurrentType == PhaseType.Battle && window != null && window.gameObject.activeInHierarchy ? battleSeconds + 1 : 0;
+                if (!refused && battleSeconds >= 2 && PhaseManager.Instance.IsRequireUserReady && SkillManager.Instance.CurReservedPlayerBattleSkill == null
+                    && Object.FindObjectOfType<DialoguePortraitPopup>() is not { isEnd: false })
                 {
-                    Seconds(1);
-                    refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };
+                    StageView.Instance.ExecutePhaseAction();
+                    for (int second = 0; second < 3 && !refused; second++)
+                    {
+                        Seconds(1);
+                        refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };
+                    }
                 }
-            }
-            return ViewLoader.Instance.CurrentViewType == ViewType.StageView && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g");
-        });
+                return ViewLoader.Instance.CurrentViewType == ViewType.StageView && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g");
+            });
+        }
         Assert.True(refused);
         Assert.True(StageManager.Instance.IsOccuredEvent("w02_stage_t1g"));
         Assert.Equal("bSkill_Inn_Guard", BattleManager.Instance.ReservedSkill?.UName);

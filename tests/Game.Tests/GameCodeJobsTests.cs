@@ -13,11 +13,7 @@ public class GameCodeJobsTests : GameTest
     [Fact]
     public void ALeadersSkillUnlockedMidWeekBringsItsStaffMemberOntoTheStage()
     {
-        GamePlayer.Boot();
-        CommonMethods.StartNewGame(6);
-        Seconds(3);
-        Live<NewGameView>().ClickDifficultyNormal();
-        Seconds(10);
+        GamePlayer.NewGame(6);
 
         // Sara's first skill is locked when the week's stage is set up, and the first turn's event unlocks it: she
         // joins the stage with the points that pay for it.
@@ -34,11 +30,7 @@ public class GameCodeJobsTests : GameTest
     [Fact]
     public void TheLobbyExchangesTokensOnceAWeekFromTheThirteenthWeek()
     {
-        GamePlayer.Boot();
-        CommonMethods.StartNewGame(13);
-        Seconds(3);
-        Live<NewGameView>().ClickDifficultyNormal();
-        Seconds(10);
+        GamePlayer.NewGame(13);
         for (int i = 0; i < 60 && GamePlayer.AnswerDialogue(); i++) Seconds(0.5f);
         var lobby = Live<InnLobbyView>();
         lobby.ClickToPreparations();

@@ -36,10 +36,12 @@ static class GamePlayer
         Seconds(2);
     }
 
-    // From the boot, a new game of normal difficulty through its prologue into the lobby.
-    public static void NewGame()
+    // From the boot, a new game of normal difficulty through its prologue into the lobby; a later week starts as the
+    // title's test week does.
+    public static void NewGame(int week = 1)
     {
         Boot();
+        Object.FindObjectOfType<TitleView>().startingWeekNoForTest = week;
         Object.FindObjectOfType<TitleView>().StartNewGame();
         Seconds(3);
         Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();

@@ -35,11 +35,7 @@ public class SkillBattleWeatherPlay : GameTest
 
     public SkillBattleWeatherPlay()
     {
-        GamePlayer.Boot();
-        CommonMethods.StartNewGame(Week);
-        UnityHost.RunFrames(60 * 3);
-        Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
-        UnityHost.RunFrames(60 * 10);
+        GamePlayer.NewGame(Week);
         SkillSlotsInTheHost();
         // The week is played again from its lobby (after a battle game over, or by the stage menu when a battle did
         // not bring one) until both battle game overs came; then it is played to its end.
@@ -531,11 +527,7 @@ public class SkillBattleWeatherTutorialTests : GameTest
         {
             if (attempt > 0) UnityHost.Reset();
             refused = false;
-            GamePlayer.Boot();
-            CommonMethods.StartNewGame(2);
-            Seconds(3);
-            Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
-            Seconds(10);
+            GamePlayer.NewGame(2);
             GamePlayer.EnterStage();
             // Once the battle window is ready, the player first starts the fight with no skill set: the tutorial holds it
             // with its dialogue; then the player sets the guard (GamePlayer does as the tutorial shows) and the fight goes on.
@@ -571,11 +563,7 @@ public class CopyCatTests : GameTest
     [Fact]
     public void TheCopyCatPlacesACopyOfTheInnsCaffeineThatSpeedsUpItsGuestAndIsUsedWithIt()
     {
-        GamePlayer.Boot();
-        CommonMethods.StartNewGame(17);
-        Seconds(3);
-        Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
-        Seconds(10);
+        GamePlayer.NewGame(17);
         SkillBattleWeatherPlay.SkillSlotsInTheHost();
         GamePlayer.EnterStage();
         var copyCat = SkillBattleWeatherPlay.Move("mSkill_Sara_CopyCat");

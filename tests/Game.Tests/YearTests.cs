@@ -21,11 +21,7 @@ public class YearPlay : GameTest
 
     public YearPlay()
     {
-        GamePlayer.Boot();
-        CommonMethods.StartNewGame(48);
-        Seconds(3);
-        Object.FindObjectOfType<NewGameView>().ClickDifficultyNormal();
-        Seconds(10);
+        GamePlayer.NewGame(48);
 
         // The week's stage: the tutorial holds the first move until both skills it names are placed; a later event
         // keeps Sara's promotion off for the rest of the week.

@@ -100,7 +100,8 @@ public class HappeningCaseManager : MonoBehaviour
 
     /// <summary>
     /// New stage: the week's early, middle and late cases are spread over the thirds of the stage,
-    /// and the happening reserved in the lobby comes first.
+    /// the week's story happenings (its HAPPENING spec events) come at their turns, and the
+    /// happening reserved in the lobby comes first.
     /// </summary>
     public void InitNewHpnCaseDrawnTable()
     {
@@ -114,6 +115,20 @@ public class HappeningCaseManager : MonoBehaviour
         RegisterWeekCases(weekInitData.hpnCasesEarly, 1, third);
         RegisterWeekCases(weekInitData.hpnCasesMid, third + 1, third * 2);
         RegisterWeekCases(weekInitData.hpnCasesLate, third * 2 + 1, length);
+
+        // The week's story happenings come at their spec events' turns.
+        if (weekInitData.useSpecEvent)
+        {
+            foreach (StageSpecEventData specEvent in TableDataManager.Instance.FindStageSpecEventDatas(weekInitData.uName))
+            {
+                if (specEvent.eventType != StageEventType.HAPPENING) continue;
+                int targetTurn = specEvent.TargetTurn;
+                foreach (string uName in specEvent.TargetObjNames)
+                {
+                    MakeHpnCaseAndAddToDrawnTable(uName, targetTurn);
+                }
+            }
+        }
 
         // The local happening reserved in the lobby comes at the stage's first turn.
         int reservedUID = _isFreeMode ? 0 : RecordDataManager.Instance.RecordData.reservedHpnUID;

@@ -489,6 +489,8 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
     public void HappeningsChoicesComeToBothResultsWithTheirEffects()
     {
         Assert.Contains(_play.HappeningResults, r => r.resultB && _play.HappeningResults.Contains((r.item, false)));
+        // The second week's flea market, drawn on the turn its tutorial points at, is answered and its choice's effects apply.
+        Assert.Contains(("hpnS_fleaMarketS_W02_choice1", false), _play.HappeningResults);
     }
 
     [Fact]

@@ -69,6 +69,19 @@ public class FirstMonthPlay : GameTest
         int guests = 0, staying = 0;
         PlayWeek(() =>
         {
+            // At the first turn's move, the food stall (which the third turn's event unlocks) is clicked and then a skill
+            // tile: refused.
+            var stall = SkillManager.Instance.MoveSkills.Find(s => s.UName == "mSkill_Inn_FoodStall");
+            if (!Values.ContainsKey("LockedRefused") && stall.State == SkillState.LOCKED && PhaseManager.Instance.CurrentType == PhaseType.Move
+                && PhaseManager.Instance.IsRequireUserReady && !DialogueManager.isActive && SkillManager.Instance.CurSelectedPlayerMoveSkill == null)
+            {
+                int wispies = WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL);
+                stall.SkillCard.ClickSkillCard();
+                Seconds(1);
+                Array.Find(Object.FindObjectsOfType<SkillTile>(), t => t.RefSkillOnTile == null).TryToReserveInnMoveSkillOnRow();
+                Set("LockedRefused", (stall.State, SkillManager.Instance.CurSelectedPlayerMoveSkill, Array.Exists(Object.FindObjectsOfType<SkillTile>(), t => t.RefSkillOnTile != null),
+                    wispies - WorkerManager.Instance.WispieWorkers.Count(x => x.WorkerState == WorkerState.NORMAL)));
+            }
             unlocked = InnSkills.All(name => SkillManager.Instance.MoveSkills.Find(s => s.UName == name).State != SkillState.LOCKED);
             guests = Math.Max(guests, CharacterManager.Instance.Characters.Count);
             staying = Math.Max(staying, CharacterManager.Instance.FindVisitorsInStayingCurPeriod()?.Count ?? 0);
@@ -468,6 +481,8 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
         Assert.True(Value<bool>("LobbyDialogue"));
         Assert.Equal(3, Value<int>("ChoiceNode"));
         Assert.True(Value<bool>("InnSkillsLockedAtStart"));
+        // A locked card is refused: it stays locked, nothing is selected or placed, no wispie is spent.
+        Assert.Equal((SkillState.LOCKED, (MoveSkill)null, false, 0), Value<(SkillState, MoveSkill, bool, int)>("LockedRefused"));
         Assert.True(Value<bool>("InnSkillsUnlocked"));
         Assert.Empty(Value<string[]>("TutorialEvents"));
         // The second week's lobby: its entry dialogue, then the one on the way to the stage.

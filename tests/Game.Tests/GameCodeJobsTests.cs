@@ -37,20 +37,35 @@ public class GameCodeJobsTests : GameTest
         Seconds(2);
         for (int i = 0; i < 60 && GamePlayer.AnswerDialogue(); i++) Seconds(0.5f);
 
-        // Five tokens of each camp for one of the inn's, and the first exchange's achievement; a second one this week is
-        // refused, its button off.
+        // With four of the mountain's tokens left, the exchange is refused: nothing is taken or counted, the button is off
+        // and the mountain's cost red. (The week's builds, knowhow and reservation cost one token each and leave more than
+        // twenty of the week's 42, so the tokens are taken as a reservation takes them, and given back as its cancel does.)
         var inn = LobbyManager.Instance.InnStatus;
         int mountain = inn.CurTokenMou, seaside = inn.CurTokenSea, all = inn.CurTokenAll;
+        T Field<T>(string name) => (T)typeof(UIExchangeToken).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lobby.exchangeToken);
+        inn.SpendDirectlyToken(CampType.MOUNTAIN, mountain - 4, true);
         lobby.ShowExchangeTokenMenu();
         Seconds(1);
         Assert.True(lobby.exchangeToken.gameObject.activeInHierarchy);
+        lobby.exchangeToken.ClickExchange();
+        Assert.Equal((4, seaside, all, 0), (inn.CurTokenMou, inn.CurTokenSea, inn.CurTokenAll, (int)LobbyManager.Instance.ExchangeTokenManager.CurExchangeCount));
+        Assert.False(Field<UIButton>("_btnExchange").isEnabled);
+        Assert.Equal((UIColor.LightRed, UIColor.White), (Field<UILabel>("_labelCostMou").color, Field<UILabel>("_labelCostSea").color));
+        inn.SpendDirectlyToken(CampType.MOUNTAIN, 4 - mountain, true);
+        lobby.GoBack();
+        Seconds(1);
+
+        // Five tokens of each camp for one of the inn's, and the first exchange's achievement; a second one this week is
+        // refused, its button off.
+        lobby.ShowExchangeTokenMenu();
+        Seconds(1);
+        Assert.True(Field<UIButton>("_btnExchange").isEnabled);
         lobby.exchangeToken.ClickExchange();
         Assert.Equal((mountain - 5, seaside - 5, all + 1), (inn.CurTokenMou, inn.CurTokenSea, inn.CurTokenAll));
         Assert.True(Steamworks.SteamUserStats.GetAchievement("exchangeToken", out bool achieved) && achieved);
         lobby.exchangeToken.ClickExchange();
         Assert.Equal((mountain - 5, seaside - 5, all + 1), (inn.CurTokenMou, inn.CurTokenSea, inn.CurTokenAll));
-        var button = (UIButton)typeof(UIExchangeToken).GetField("_btnExchange", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(lobby.exchangeToken);
-        Assert.False(button.isEnabled);
+        Assert.False(Field<UIButton>("_btnExchange").isEnabled);
         Assert.Empty(UnityHost.Exceptions);
     }
 }

@@ -1,10 +1,11 @@
 /// <summary>
-/// Saved as a number with the quest; NOT_YET is 0, so a fresh quest reads as not yet done.
+/// Saved as a number with the quest; FAILED is 0 (the default), as the stage's save summary and the
+/// courier's delayed failure read it, and SUCCESS is 2.
 /// </summary>
 public enum QuestDoneType
 {
-    NOT_YET = 0,
-    SUCCESS = 1,
-    GREAT_SUCCESS = 2,
-    FAILED = 3,
+    FAILED = 0,
+    NOT_YET = 1,
+    SUCCESS = 2,
+    GREAT_SUCCESS = 3,
 }

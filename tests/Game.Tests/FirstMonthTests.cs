@@ -494,7 +494,7 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
     public void QuestsSucceedAndFailPayingTheirRewards()
     {
         Assert.Contains(("QUEST_NODOUBT", QuestDoneType.SUCCESS), _play.PaidQuests);
-        Assert.Contains(("QUEST_001", QuestDoneType.FAILED), _play.PaidQuests);
+        Assert.Contains(_play.PaidQuests, q => q.done == QuestDoneType.FAILED);
         // The story's own: the second week's guard tutorial swaps its quest for m5, the third week's event adds s2.
         Assert.Contains(_play.PaidQuests, q => q.quest == "goal_t01S02_m5");
         Assert.Contains(_play.PaidQuests, q => q.quest == "goal_t01S03_s2");

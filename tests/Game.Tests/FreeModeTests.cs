@@ -27,12 +27,13 @@ public class FreeRunPlay : GameTest
         finally { Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString())); }
     }
 
-    static void OpenFreeMode(bool toContinue)
+    internal static void OpenFreeMode(bool toContinue, DifficultyType difficulty = DifficultyType.EASY)
     {
         Live<TitleView>().PopupExtras();
         Seconds(2);
         Live<ExtrasView>().GoFreemode();
         Seconds(2);
+        for (int step = 0; step < (int)difficulty; step++) Live<FreeModeView>().DifficultyUp();
         if (toContinue) Live<FreeModeView>().HoverContinue();
         Live<FreeModeView>().ClickToStart();
         Seconds(1);
@@ -174,5 +175,25 @@ public class FreeModeTests : GameTest, IClassFixture<FreeRunPlay>
     public void SettlingTheRunShowsItsResult()
     {
         Assert.Equal(ViewType.FM_ResultView, Value<ViewType>("ResultView"));
+    }
+
+    // A hard week whose happenings the player pays for earns less than its gold goal: the game is over, says why, and
+    // its button settles the run into its result.
+    [Fact]
+    public void AFreeWeekShortOfItsGoldIsOverAndSettlesTheRun()
+    {
+        GamePlayer.Boot();
+        FreeRunPlay.OpenFreeMode(false, DifficultyType.HARD);
+        GamePlayer.PlayStage(() => !GameOverPopup.Instance.IsOpened);
+        Assert.True(GameOverPopup.Instance.IsOpened);
+        Assert.True(InnManagerOnStage.Instance.FM_curGold < FM_StageManager.Instance.GoldGoalOnWeek);
+        Assert.Equal(20, FM_StageManager.Instance.TurnCountOnWeek);
+        Seconds(5);
+        Assert.Equal(Localization.Get("STRSYS_UI_GAMEOVER_DESC_FAILED_FM_GOLD"), GameOverPopup.Instance.descText.text);
+
+        GameOverPopup.Instance.Close();
+        Seconds(15);
+        Assert.Equal(ViewType.FM_ResultView, ViewLoader.Instance.CurrentViewType);
+        Assert.Empty(UnityHost.Exceptions);
     }
 }

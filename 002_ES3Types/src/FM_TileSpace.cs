@@ -129,13 +129,17 @@ public class FM_TileSpace : TileSpace
         {
             RoomTileData data = TableDataManager.Instance.FindRoomTileData(tileUid);
             if (data == null) return false;
-            _curSetRoom = new RoomTile().InitOnStage(data, _campType, _posIndex);
+            // A step up changes the space's tile as the lobby's does, keeping its build id, by which the stage's boards
+            // (made once a run) know it, so that they hold one tile a space.
+            if (_curSetRoom == null) _curSetRoom = new RoomTile().InitOnFreeMode(data, _campType, _posIndex);
+            else _curSetRoom.InitOnIntermission(data, _campType);
         }
         else
         {
             FacilTileData data = TableDataManager.Instance.FindFacilTileData(tileUid);
             if (data == null) return false;
-            _curSetFacil = new FacilTile().InitOnStage(data, _campType, _posIndex);
+            if (_curSetFacil == null) _curSetFacil = new FacilTile().InitOnFreeMode(data, _campType, _posIndex);
+            else _curSetFacil.InitOnIntermission(data, _campType);
         }
 
         _curStep = step;

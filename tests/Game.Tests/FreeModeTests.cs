@@ -9,8 +9,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// A free run, played once from the title's extras: its staff, its first day, back to the title (which saves it) and
 /// on again from its save; the week cleared (the stage's test button) and a room bought in its shop, the next week on
-/// the room; the fourth week's heatwave, whose wispie stays out longer; then the run settled into its result. What the
-/// game computed is recorded for the tests below.
+/// the room, and stepped up in the next week's shop; the fourth week's heatwave, whose wispie stays out longer; then
+/// the run settled into its result. What the game computed is recorded for the tests below.
 /// </summary>
 public class FreeRunPlay : GameTest
 {
@@ -100,9 +100,23 @@ public class FreeRunPlay : GameTest
         GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 5 || PhaseManager.Instance.CurrentType != PhaseType.Move, lastChoice: true);
         Set("CheckedOut", (FM_StageManager.Instance.TurnCountOnWeek, InnManagerOnStage.Instance.CampStat_Mou.TotalVisit + InnManagerOnStage.Instance.CampStat_Sea.TotalVisit));
 
-        // Two weeks on, the fourth week's heatwave day: a wispie that a skill sends out that day stays out the heatwave's
-        // turns longer.
-        ClearWeek();
+        // The next week's shop steps that room up (bought again where the shop offers it, else as its reward does): the
+        // third week's enter-inn board holds one tile a room, the stepped one among them.
+        var (space, camp) = (rewards[room].refValue1, rewards[room].camp);
+        FM_TileSpace spaceOfRoom = InnTileManager.Instance.FindFmTileSpace(space, camp);
+        string firstStep = spaceOfRoom.CurSetRoomTile.UName;
+        ClearWeek(() =>
+        {
+            int again = Array.FindIndex(FM_StageManager.Instance.GetThisWeeklyRewardInfos, r => r.wrType == WrCompoType.ROOM && r.refValue1 == space && r.camp == camp && !r.isBought);
+            if (again >= 0) GameResultPopup_FM.Instance.GetComponentsInChildren<UIGameResultShopItem_FM>(true)[again].ClickToBuy();
+            if (spaceOfRoom.CurSetRoomTile.UName == firstStep) spaceOfRoom.TryToGetInnTile(space);
+        });
+        var board = EnterInnInfoPopup.Instance.GetComponentsInChildren<UIBoardTileOnStage>(true).Select(tile => tile.name).OrderBy(name => name);
+        var rooms = new[] { CampType.MOUNTAIN, CampType.SEASIDE }.SelectMany(InnTileManager.Instance.RoomTilesOnBoardOrderByUID);
+        Set("SteppedBoard", (spaceOfRoom.CurSetRoomTile.UName != firstStep, board.SequenceEqual(rooms.Select(tile => "tile_" + tile.BuildID).OrderBy(name => name))));
+
+        // On, the fourth week's heatwave day: a wispie that a skill sends out that day stays out the heatwave's turns
+        // longer.
         ClearWeek();
         Set("FourthWeek", FM_StageManager.Instance.CurWeek);
         GamePlayer.PlayStage(() => !(InnManagerOnStage.Instance.GetWispieCoondownIncValue > 0 && PhaseManager.Instance.CurrentType == PhaseType.Move && PhaseManager.Instance.IsRequireUserReady), lastChoice: true);
@@ -159,6 +173,12 @@ public class FreeModeTests : GameTest, IClassFixture<FreeRunPlay>
         var (space, onStage) = Value<(int, int?)>("RoomOnStage");
         Assert.Equal(space, onStage);
         Assert.Equal(5, Value<(int, int)>("CheckedOut").Item1);
+    }
+
+    [Fact]
+    public void ARoomSteppedUpALaterWeekIsOneTileOnTheStagesBoard()
+    {
+        Assert.Equal((true, true), Value<(bool, bool)>("SteppedBoard"));
     }
 
     [Fact]

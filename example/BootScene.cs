@@ -230,6 +230,14 @@ public static class BootScene
         (typeof(UIStatusExp), "lab_expVariable"),
         (typeof(UICollectionGallery), "_eventCG"),
         (typeof(UIStatusGold), "_varGoldText"),
+        (typeof(DialoguePortraitPopup), "dialogueContainer"),   // shown when a dialogue begins
+        (typeof(InnLobbyView), "purchaseKnowhow"),               // the knowhow menu, shown when it is opened
+    };
+
+    // What a script's long-press button runs when its press is held to the end, as the scene gives it: a method of the script.
+    static readonly (Type script, string field, string method)[] longPressFinishes =
+    {
+        (typeof(EpilogueView), "_buttonSkip", nameof(EpilogueView.ClickToEnd)),
     };
 
     // Entries of a script's array that the prefabs save inactive (labels shown only for a moment).
@@ -354,7 +362,10 @@ public static class BootScene
                     if (script.IsInstanceOfType(component))
                         foreach (var tween in ((Component)Get(component, field)).GetComponentsInChildren<UITweener>(true)) tween.enabled = false;
                 foreach (var (script, field) in inactiveFields)
-                    if (script.IsInstanceOfType(component)) ((Component)Get(component, field)).gameObject.SetActive(false);
+                    if (script.IsInstanceOfType(component)) (Get(component, field) is GameObject target ? target : ((Component)Get(component, field)).gameObject).SetActive(false);
+                foreach (var (script, field, method) in longPressFinishes)
+                    if (script.IsInstanceOfType(component))
+                        ((UILongPressButton)Get(component, field)).onFinish.Add(new EventDelegate((MonoBehaviour)component, method));
                 foreach (var (script, field, child, count) in fieldChildren)
                     if (script.IsInstanceOfType(component))
                         for (int i = 0; i < count; i++) UnityHost.AddBlankChild(((Component)Get(component, field)).gameObject, child.Name + i).AddComponent(child);

@@ -2,22 +2,33 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A callback held in a list (onFinished, onClick, ...); Execute runs each one in list order.
+/// A callback held in a list (onFinished, onClick, ...); Execute runs each one in list order. One that a scene or
+/// prefab saves names a script and its method, and a copy of the object calls the copy's script.
 /// </summary>
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
     private readonly Callback mCallback;
+    [UnityEngine.SerializeField] private UnityEngine.MonoBehaviour mTarget;
+    [UnityEngine.SerializeField] private string mMethodName;
 
     public EventDelegate(Callback call)
     {
         mCallback = call;
     }
 
+    public EventDelegate(UnityEngine.MonoBehaviour target, string methodName)
+    {
+        mTarget = target;
+        mMethodName = methodName;
+    }
+
     internal bool Run()
     {
-        if (mCallback == null) return false;
+        if (mCallback == null && mTarget != null) mTarget.GetType().GetMethod(mMethodName, System.Type.EmptyTypes).Invoke(mTarget, null);
+        if (mCallback == null) return mTarget != null;
         mCallback();
         return true;
     }

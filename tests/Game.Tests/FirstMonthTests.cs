@@ -221,6 +221,11 @@ public class FirstMonthPlay : GameTest
         var field = typeof(UICollectionDiagItem).GetField("_refEventData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         Set("CollectionOpen", items.Where(x => field.GetValue(x) != null).Select(x => ((InnEventData)field.GetValue(x)).uName).ToArray());
         Set("CollectionItems", (items.Length, events.Count, events.Count(e => Occured(e.uName))));
+        // An open row plays its dialogue again.
+        items.First(x => (field.GetValue(x) as InnEventData)?.uName == "w01_lobby_01").ClickToStartDialogue();
+        Seconds(1);
+        Set("CollectionReplay", DialogueManager.isActive ? DialogueManager.nodeData?.comments?.FirstOrDefault() : null);
+        for (int second = 0; second < 60 && GamePlayer.AnswerDialogue(); second++) Seconds(1);
         Live<CollectionView>().GoBack();
         Seconds(2);
         Live<ExtrasView>().GoBack();
@@ -232,6 +237,7 @@ public class FirstMonthPlay : GameTest
     void Knowhow()
     {
         var lobby = Live<InnLobbyView>();
+        Set("KnowhowHiddenBeforeItsMenu", Live<UIPurchaseKnowhow>() == null);
         lobby.ShowPurchaseKnowhowMenu();
         Seconds(1);
         AnswerLobbyDialogues();
@@ -525,6 +531,8 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
     [Fact]
     public void KnowhowIsBoughtAndRefundedWithTokensAndItsBonusAppliesInTheStage()
     {
+        // The panel is hidden until its menu opens, so nothing is bought before a knowhow is picked.
+        Assert.True(Value<bool>("KnowhowHiddenBeforeItsMenu"));
         var (bought, paid, cost, achieved) = Value<(bool, int, int, bool)>("KnowhowBought");
         Assert.True(bought);
         Assert.Equal(cost, paid);
@@ -616,5 +624,6 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
         Assert.True(played > 0 && played < events);
         Assert.Equal(played, Value<string[]>("CollectionOpen").Length);
         Assert.Contains("w01_lobby_01", Value<string[]>("CollectionOpen"));
+        Assert.StartsWith("DIAG_w01_lobby_01", Value<string>("CollectionReplay"));
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -46,10 +47,14 @@ public class SceneJobsTests : GameTest
         var hpns = TableDataManager.Instance.HpnCaseData.FindAll(x => x.strTitle != "");
         var happenings = OpenTestScene<HappeningTester>("HappeningTester");
         Assert.Equal(hpns[0].uName + " " + hpns[0].L10N_Title, Label(happenings, "_labelCurrent"));
-        happenings.ClickRight();
-        Assert.Equal(hpns[1].uName + " " + hpns[1].L10N_Title, Label(happenings, "_labelCurrent"));
+        // Every row it lists shows, one after another.
+        foreach (var hpn in hpns.Skip(1))
+        {
+            happenings.ClickRight();
+            Assert.Equal(hpn.uName + " " + hpn.L10N_Title, Label(happenings, "_labelCurrent"));
+        }
         Managers.Instance.InputActions.FindActionMap("UI").FindAction("TabLeft").Perform();
-        Assert.Equal(hpns[0].uName + " " + hpns[0].L10N_Title, Label(happenings, "_labelCurrent"));
+        Assert.Equal(hpns[^2].uName + " " + hpns[^2].L10N_Title, Label(happenings, "_labelCurrent"));
         Assert.Empty(UnityHost.Exceptions);
 
         var quest = TableDataManager.Instance.AllQuestDatas.Find(x => x.strTitle != "");

@@ -58,7 +58,11 @@ public class YearPlay : GameTest
         See("w48_last_02", Occured("w48_last_02"));
         Values["AfterLobby"] = ViewLoader.Instance.CurrentViewType;
         Seconds(5);
-        EpilogueView.Instance.ClickToEnd();
+        // The player holds Submit until the skip button's press runs out, which ends the epilogue.
+        var submit = Managers.Instance.InputActions.FindActionMap("UI").FindAction("Submit");
+        submit.Press();
+        Seconds(4);
+        submit.Release();
         Seconds(3);
 
         // The yearly result, from the months' ranks; its close opens the save view for the finished story.

@@ -520,35 +520,30 @@ public class SkillBattleWeatherTutorialTests : GameTest
     [Fact]
     public void TheSecondWeeksBattleWaitsForTheGuardAndThenIsFought()
     {
-        // The week's guests come in an order that the game draws from the clock, so a week may pass without a battle; the
-        // player then plays the week again from its start.
+        // The week starts with a guest of each camp near the inn, both wanting in: they meet at its door on the first turn.
         bool refused = false;
-        for (int attempt = 0; attempt < 3 && !(refused && StageManager.Instance.IsOccuredEvent("w02_stage_t1g")); attempt++)
+        GamePlayer.NewGame(2);
+        GamePlayer.EnterStage();
+        // Once the battle window is ready, the player first starts the fight with no skill set: the tutorial holds it with
+        // its dialogue; then the player sets the guard (GamePlayer does as the tutorial shows) and the fight goes on.
+        int battleSeconds = 0;
+        GamePlayer.PlayStage(() =>
         {
-            if (attempt > 0) UnityHost.Reset();
-            refused = false;
-            GamePlayer.NewGame(2);
-            GamePlayer.EnterStage();
-            // Once the battle window is ready, the player first starts the fight with no skill set: the tutorial holds it
-            // with its dialogue; then the player sets the guard (GamePlayer does as the tutorial shows) and the fight goes on.
-            int battleSeconds = 0;
-            GamePlayer.PlayStage(() =>
+            var window = BattleWindow.Instance;
+            battleSeconds = PhaseManager.Instance.CurrentType == PhaseType.Battle && window != null && window.gameObject.activeInHierarchy ? battleSeconds + 1 : 0;
+            if (!refused && battleSeconds >= 2 && PhaseManager.Instance.IsRequireUserReady && SkillManager.Instance.CurReservedPlayerBattleSkill == null
+                && Object.FindObjectOfType<DialoguePortraitPopup>() is not { isEnd: false })
             {
-                var window = BattleWindow.Instance;
-                battleSeconds = PhaseManager.Instance.CurrentType == PhaseType.Battle && window != null && window.gameObject.activeInHierarchy ? battleSeconds + 1 : 0;
-                if (!refused && battleSeconds >= 2 && PhaseManager.Instance.IsRequireUserReady && SkillManager.Instance.CurReservedPlayerBattleSkill == null
-                    && Object.FindObjectOfType<DialoguePortraitPopup>() is not { isEnd: false })
+                StageView.Instance.ExecutePhaseAction();
+                for (int second = 0; second < 3 && !refused; second++)
                 {
-                    StageView.Instance.ExecutePhaseAction();
-                    for (int second = 0; second < 3 && !refused; second++)
-                    {
-                        Seconds(1);
-                        refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };
-                    }
+                    Seconds(1);
+                    refused = !BattleManager.Instance.isBattleStart && Object.FindObjectOfType<DialoguePortraitPopup>() is { isEnd: false };
                 }
-                return ViewLoader.Instance.CurrentViewType == ViewType.StageView && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g");
-            });
-        }
+            }
+            return ViewLoader.Instance.CurrentViewType == ViewType.StageView && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g");
+        });
+        Assert.Equal(1, StageManager.Instance.TurnCount);
         Assert.True(refused);
         Assert.True(StageManager.Instance.IsOccuredEvent("w02_stage_t1g"));
         Assert.Equal("bSkill_Inn_Guard", BattleManager.Instance.ReservedSkill?.UName);

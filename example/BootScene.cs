@@ -62,6 +62,9 @@ public static class BootScene
         (typeof(UICollectionPopup), "_tabButtons", 6),
         (typeof(DialoguePortraitPopup), "simpleComments", 1),
         (typeof(UIMGoalStickerList), "_objLineRanks", 3),
+        (typeof(UIMGoalStickerList), "_rankTooltips", 3),     // ranks B, A and S
+        (typeof(UIMGoalStickerList), "_mGoalStickers", 20),   // a month's rewards, two rows of ten
+        (typeof(UIMGoalItemList), "_mGoalLists", 20),         // a row for each of a month's goals
         (typeof(InnCheckoutPopup), "weatherIcons", 5),     // a stage's five days
         (typeof(GameResultPopup), "_objTokens", 3),        // the all, seaside and mountain tokens
         (typeof(GameResultPopup), "_labelTokens", 3),

@@ -104,6 +104,7 @@ public class AniseEventController : CountEventController
 
         _aeCount_CbStock--;
         _tickCount = _aeCount_CbStock;
+        CommonMethods.CurThemeInfo.CheckGoal_SellAnise();
 
         SimpleEventItem drawed = DrawAniseSimpleEvent(visitor != null ? visitor.Camp : CampType.INN);
         if (drawed != null)

@@ -274,14 +274,28 @@ public class ThemeInfo
         CheckGoals(null, "", typeof(MgCondition_InnTileLevel));
     }
 
+    /// <summary>
+    /// A skill put to use counts for skill goals, and its worker cost for staff goals (the spent
+    /// amount goes as the text parameter).
+    /// </summary>
     public void CheckGoal_FirmUpSkill(MoveSkill skill)
     {
         CheckGoals(skill, "", typeof(MgCondition_SkillCount));
+        CheckGoals(CommonMethods.ConvertCostTypeToWorkerType(skill.CostType), skill.CostValue.ToString(), typeof(MgCondition_StaffCount));
     }
 
     public void CheckGoal_FirmUpSkill(BattleSkill skill)
     {
         CheckGoals(skill, "", typeof(MgCondition_SkillCount));
+        CheckGoals(CommonMethods.ConvertCostTypeToWorkerType(skill.CostType), skill.CostValue.ToString(), typeof(MgCondition_StaffCount));
+    }
+
+    /// <summary>
+    /// One piece of contraband sold at its facility.
+    /// </summary>
+    public void CheckGoal_SellAnise()
+    {
+        CheckGoals(null, "", typeof(MgCondition_AniseCB));
     }
 
     /// <summary>
@@ -329,7 +343,7 @@ public class ThemeInfo
 
     public void CheckGoal_WrapupOnEnter()
     {
-        CheckGoals(null, "", typeof(MgCondition_BtCount), typeof(MgCondition_AniseCB), typeof(MgCondition_ClearChap));
+        CheckGoals(null, "", typeof(MgCondition_BtCount), typeof(MgCondition_ClearChap));
     }
 
     public void CheckGoal_BeforeBattle()

@@ -120,6 +120,7 @@ public class FirstMonthPlay : GameTest
 
         // The fourth week to the monthly result.
         ToTheLobby();
+        GoalsMenu("FirstMonthGoalRows");
         GamePlayer.EnterStage();
         PlayWeek();
         Set("ResultView", View);
@@ -138,6 +139,7 @@ public class FirstMonthPlay : GameTest
         // The second month's lobby: both camps' fame tiers, whose achievement is set through Steam; the lobby's autosave row
         // holds the new week.
         Set("FameTiers", (Inn.CampStatInLobby_Mou.CurFameTier, Inn.CampStatInLobby_Sea.CurFameTier));
+        GoalsMenu("SecondMonthGoalRows");
         Set("BronzeAchieved", Achieved(TableDataManager.Instance.AchievementDatas.Find(a => a.uid == (int)AchievementUid.reputation_bronze).GetRegisterID));
         Set("AutosaveWeek", ES3.Load<SaveSlotInfo>(DIConstants.SaveKeyPrefix_slotInfo + "00", DIConstants.SaveFilePath).curWeek);
         Knowhow();
@@ -306,6 +308,17 @@ public class FirstMonthPlay : GameTest
         Live<InnLobbyView>().ClickToPreparations();
         Seconds(2);
         AnswerLobbyDialogues();
+    }
+
+    // The lobby's goals menu: the month's goals, and the rows it shows.
+    void GoalsMenu(string name)
+    {
+        var lobby = Live<InnLobbyView>();
+        lobby.ShowMGoalPopup();
+        Seconds(1);
+        Set(name, (Record.CurThemeInfo.CurMonGoals.Count, lobby.monthlyGoal.GetComponentsInChildren<UIMGoalItem>().Length));
+        lobby.GoBack();
+        Seconds(1);
     }
 
     static void AnswerLobbyDialogues()
@@ -596,6 +609,13 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
         Assert.Equal(ViewType.InnLobbyView, Value<ViewType>("SecondThemeView"));
         Assert.Equal((2, 5), Value<(int, int)>("SecondTheme"));
         Assert.Equal((FameTier.BRONZE, FameTier.BRONZE), Value<(FameTier, FameTier)>("FameTiers"));
+    }
+
+    [Fact]
+    public void TheLobbysGoalsMenuShowsARowForEachOfTheMonthsGoals()
+    {
+        Assert.Equal((4, 4), Value<(int, int)>("FirstMonthGoalRows"));
+        Assert.Equal((5, 5), Value<(int, int)>("SecondMonthGoalRows"));
     }
 
     [Fact]

@@ -7,8 +7,9 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The year's last week played once from the start, as the save view's new game starts it, and on to the story's end:
-/// the week's tutorial and story events, the twelfth month's result, the epilogue lobby's two dialogues, the epilogue,
-/// the yearly result and the finished story's save. What the game computed is recorded for the tests below.
+/// the lobby's goals menu and a room stepped up, the week's tutorial and story events, the month's goals (one of every
+/// kind), the twelfth month's result, the epilogue lobby's two dialogues, the epilogue, the yearly result and the
+/// finished story's save. What the game computed is recorded for the tests below.
 /// </summary>
 public class YearPlay : GameTest
 {
@@ -23,12 +24,36 @@ public class YearPlay : GameTest
     {
         GamePlayer.NewGame(48);
 
+        // The lobby's goals menu shows a row for each of the month's goals; the player steps a room up, which the
+        // month's room goal counts. Each goal's state is seen from here to the month's result.
+        var goals = RecordDataManager.Instance.CurThemeInfo.CurMonGoals;
+        var seen = goals.ToDictionary(g => g, g => new HashSet<string>());
+        void SeeGoals() { foreach (var g in goals) seen[g].Add($"{g.MgCondState} {g.CurValueForCheck_Sum} {g.CheckAction?.RefStrForProgressInfo}"); }
+        SeeGoals();
+        var lobby = Object.FindObjectOfType<InnLobbyView>();
+        lobby.ShowMGoalPopup();
+        Seconds(1);
+        Values["GoalRows"] = (goals.Count, lobby.monthlyGoal.GetComponentsInChildren<UIMGoalItem>().Length);
+        lobby.GoBack();
+        Seconds(1);
+        lobby.ShowManageInnMenu();
+        Seconds(1);
+        var room = Enumerable.Range(0, 13).Select(pos => InnTileManager.Instance.FindTileSpaceForUIInnBoard(pos, CampType.MOUNTAIN))
+            .First(space => space != null && space.IsRoomSpace && space.HasPurchasableThisWeek && InnTileManager.Instance.CheckEnoughToBuyExceptTokens(space.PurchasableRoomTile));
+        lobby.manageInn.SelectTileAndShowDetail(room);
+        lobby.manageInn.BoardTileDetail.ClickExpandButton();
+        Seconds(1);
+        lobby.GoBack();
+        Seconds(1);
+        SeeGoals();
+
         // The week's stage: the tutorial holds the first move until both skills it names are placed; a later event
         // keeps Sara's promotion off for the rest of the week.
         GamePlayer.EnterStage();
         GamePlayer.PlayStage(() =>
         {
             if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
+            SeeGoals();
             var promote = SkillManager.Instance.MoveSkills.Find(x => x.GroupID == (int)SkillGroup.M_S_PROMOTE);
             See("PromoteBanned", StageManager.Instance.IsOccuredEvent("w48_stage_03") && promote?.State == SkillState.CANT_USE_NOW);
             See("BothPlacedOnTheFirstTurn", StageManager.Instance.TurnCount == 1 && SkillManager.Instance.IsReservedMoveSkill((int)SkillGroup.M_S_PROMOTE)
@@ -41,6 +66,7 @@ public class YearPlay : GameTest
         // The twelfth month's result, then the epilogue lobby.
         Values["AfterWeek"] = ViewLoader.Instance.CurrentViewType;
         Values["ThemeRank"] = RecordDataManager.Instance.RecordData.themeProgressInfos[11].themeRank;
+        Values["Goals"] = goals.Select(g => (g.CheckAction?.GetType().Name, g.State, g.MgCondState, seen[g].Count > 1)).ToArray();
         See("chapter_12", SteamUserStats.GetAchievement("chapter_12", out bool achieved) && achieved);
         Seconds(10);
         MonthlyResultView.Instance.ClickButtonClose();
@@ -84,7 +110,7 @@ public class YearPlay : GameTest
     }
 }
 
-/// <summary>The year's end (job 20) and a last week's story events (job 4), from the one play above.</summary>
+/// <summary>The year's end (job 20), a last week's story events (job 4) and its month's goals (job 10), from the one play above.</summary>
 public class YearTests : GameTest, IClassFixture<YearPlay>
 {
     readonly YearPlay _play;
@@ -111,6 +137,19 @@ public class YearTests : GameTest, IClassFixture<YearPlay>
         Assert.NotEqual(ThemeRank.NONE, _play.Values["ThemeRank"]);
         Assert.Contains("chapter_12", _play.Seen);
         Assert.Equal(ViewType.EpilogueLobbyView, _play.Values["AfterMonth"]);
+    }
+
+    [Fact]
+    public void TheLastMonthsGoalsOfEveryKindShowInTheLobbyAreCountedInPlayAndJudgedAtItsEnd()
+    {
+        var (goalCount, rows) = ((int, int))_play.Values["GoalRows"];
+        Assert.Equal(goalCount, rows);
+        var goals = ((string check, MgState state, MgCondState verdict, bool counted)[])_play.Values["Goals"];
+        var kinds = typeof(MgCondition).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(MgCondition))).Select(t => t.Name);
+        Assert.Equal(kinds.OrderBy(x => x), goals.Select(g => g.check).Distinct().OrderBy(x => x));
+        Assert.All(goals, g => Assert.True(g.state == MgState.DONE && g.verdict != MgCondState.NOT_YET, g.check));
+        // Each condition's check ran in play, but a chapter's clear's, which has nothing to count before the result.
+        Assert.All(goals.Where(g => g.check != nameof(MgCondition_ClearChap)), g => Assert.True(g.counted, g.check));
     }
 
     [Fact]

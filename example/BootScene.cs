@@ -365,7 +365,7 @@ public static class BootScene
                     if (script.IsInstanceOfType(component))
                         foreach (var tween in ((Component)Get(component, field)).GetComponentsInChildren<UITweener>(true)) tween.enabled = false;
                 foreach (var (script, field) in inactiveFields)
-                    if (script.IsInstanceOfType(component)) (Get(component, field) is GameObject target ? target : ((Component)Get(component, field)).gameObject).SetActive(false);
+                    if (script.IsInstanceOfType(component)) FieldObject(component, field).SetActive(false);
                 foreach (var (script, field, method) in longPressFinishes)
                     if (script.IsInstanceOfType(component))
                         ((UILongPressButton)Get(component, field)).onFinish.Add(new EventDelegate((MonoBehaviour)component, method));
@@ -392,7 +392,7 @@ public static class BootScene
                 foreach (var (script, field, companion) in fieldCompanions)
                 {
                     if (!script.IsInstanceOfType(component)) continue;
-                    var target = Get(component, field) switch { Component c => c.gameObject, GameObject g => g, _ => null };
+                    var target = FieldObject(component, field);
                     if (target != null && target.GetComponent(companion) == null) target.AddComponent(companion);
                 }
             };
@@ -568,6 +568,9 @@ public static class BootScene
     }
 
     static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);
+
+    // The object that a script's field points to, whether the field holds it or a script on it.
+    static GameObject FieldObject(Component script, string field) => Get(script, field) switch { Component c => c.gameObject, GameObject g => g, _ => null };
 
     static void Set(object target, string field, object value)
     {

@@ -281,13 +281,18 @@ public class ThemeInfo
     public void CheckGoal_FirmUpSkill(MoveSkill skill)
     {
         CheckGoals(skill, "", typeof(MgCondition_SkillCount));
-        CheckGoals(CommonMethods.ConvertCostTypeToWorkerType(skill.CostType), skill.CostValue.ToString(), typeof(MgCondition_StaffCount));
+        CheckGoal_SpendStaff(skill.CostType, skill.CostValue);
     }
 
     public void CheckGoal_FirmUpSkill(BattleSkill skill)
     {
         CheckGoals(skill, "", typeof(MgCondition_SkillCount));
-        CheckGoals(CommonMethods.ConvertCostTypeToWorkerType(skill.CostType), skill.CostValue.ToString(), typeof(MgCondition_StaffCount));
+        CheckGoal_SpendStaff(skill.CostType, skill.CostValue);
+    }
+
+    private void CheckGoal_SpendStaff(CostType costType, int costValue)
+    {
+        CheckGoals(CommonMethods.ConvertCostTypeToWorkerType(costType), costValue.ToString(), typeof(MgCondition_StaffCount));
     }
 
     /// <summary>

@@ -27,9 +27,9 @@ public class EventDelegate
 
     internal bool Run()
     {
-        if (mCallback == null && mTarget != null) mTarget.GetType().GetMethod(mMethodName, System.Type.EmptyTypes).Invoke(mTarget, null);
-        if (mCallback == null) return mTarget != null;
-        mCallback();
+        if (mCallback != null) mCallback();
+        else if (mTarget != null) mTarget.GetType().GetMethod(mMethodName, System.Type.EmptyTypes).Invoke(mTarget, null);
+        else return false;
         return true;
     }
 

@@ -60,6 +60,7 @@ public static class BootScene
     {
         (typeof(TitleView), "_snsButtons", 7),
         (typeof(UICollectionPopup), "_tabButtons", 6),
+        (typeof(UICollectionVideo), "_listVideoItems", 13),  // the twelve themes' prologues and the epilogue
         (typeof(DialoguePortraitPopup), "simpleComments", 1),
         (typeof(UIMGoalStickerList), "_objLineRanks", 3),
         (typeof(UIMGoalStickerList), "_rankTooltips", 3),     // ranks B, A and S

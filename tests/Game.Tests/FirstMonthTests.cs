@@ -228,11 +228,56 @@ public class FirstMonthPlay : GameTest
         Seconds(1);
         Set("CollectionReplay", DialogueManager.isActive ? DialogueManager.nodeData?.comments?.FirstOrDefault() : null);
         for (int second = 0; second < 60 && GamePlayer.AnswerDialogue(); second++) Seconds(1);
+        Gallery(popup);
+        Videos(popup);
         Live<CollectionView>().GoBack();
         Seconds(2);
         Live<ExtrasView>().GoBack();
         Seconds(2);
         Set("BackFromCollection", View);
+    }
+
+    static List<UICollectionGalleryItem> Slots(object tab, string field) =>
+        (List<UICollectionGalleryItem>)tab.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tab);
+
+    // The collection's gallery tab, page by page: a slot for each row, open for the pictures that the story's callbacks
+    // unlocked (recorded in the game's record), locked otherwise; a press on an open one shows its picture.
+    void Gallery(UICollectionPopup popup)
+    {
+        Set("GalleryRecorded", Record.RecordData.colGalleryFlags.Keys.OrderBy(x => x).ToArray());
+        popup.SetMenuTab(3);
+        Seconds(1);
+        var slots = Slots(popup.tabGallery, "_listGalleryItems");
+        var label = (UILabel)typeof(UICollectionGallery).GetField("_labelPageNum", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(popup.tabGallery);
+        int pages = int.Parse(label.text.Split('/')[1]);
+        var open = new List<int>();
+        for (int page = 1; page <= pages; page++, popup.tabGallery.ClickToNavigateNext())
+            open.AddRange(slots.Select(x => x.RefItemUID).Where(uid => uid != 0));
+        Set("GalleryPages", (pages, slots.Count));
+        Set("GalleryOpen", open.OrderBy(x => x).ToArray());
+        popup.SetMenuTab(3);
+        slots[0].gameObject.SendMessage("OnPress", true);
+        Seconds(1);
+        Set("GalleryPicture", popup.tabGallery.IsImageViewing);
+        popup.tabGallery.HideImageDetail();
+        Seconds(1);
+    }
+
+    // The collection's videos tab: a slot for each row, open for the prologues played (the first and second themes'); a
+    // press on the second plays its prologue, which ends back in the collection.
+    void Videos(UICollectionPopup popup)
+    {
+        popup.SetMenuTab(4);
+        Seconds(1);
+        var slots = Slots(popup.tabVideo, "_listVideoItems");
+        Set("VideoSlots", slots.Count);
+        Set("VideoOpen", slots.Select(x => x.RefItemUID).Where(uid => uid != 0).ToArray());
+        slots.Find(x => x.RefItemUID == 799902)?.gameObject.SendMessage("OnPress", true);
+        Seconds(2);
+        var playing = View;
+        for (int second = 0; second < 20 && View != ViewType.CollectionView; second++) Seconds(1);
+        Seconds(2);
+        Set("VideoPlayed", (playing, View));
     }
 
     // The knowhow menu: the seaside board's first step is bought with its token, refunded and bought again.
@@ -645,5 +690,21 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
         Assert.Equal(played, Value<string[]>("CollectionOpen").Length);
         Assert.Contains("w01_lobby_01", Value<string[]>("CollectionOpen"));
         Assert.StartsWith("DIAG_w01_lobby_01", Value<string>("CollectionReplay"));
+    }
+
+    [Fact]
+    public void TheCollectionsGalleryListsEveryPictureOpenAsTheStoryUnlockedItAndItsVideosTheProloguesPlayed()
+    {
+        // The first week's tutorial and the second week's guard tutorial unlock a picture each through their callbacks.
+        int[] unlocked = { 799001, 799002, 799003, 799004, 799005 };
+        Assert.Equal(unlocked, Value<int[]>("GalleryRecorded"));
+        var (pages, slots) = Value<(int, int)>("GalleryPages");
+        Assert.Equal((24 - 1) / slots + 1, pages); // the story's callbacks unlock 24 pictures
+        Assert.Equal(unlocked, Value<int[]>("GalleryOpen"));
+        Assert.True(Value<bool>("GalleryPicture"));
+        // The first and second themes' prologues; the later ones and the epilogue stay locked.
+        Assert.Equal(new[] { 799901, 799902 }, Value<int[]>("VideoOpen"));
+        Assert.Equal(TableDataManager.Instance.ColVideoDatas.Count, Value<int>("VideoSlots"));
+        Assert.Equal((ViewType.Theme02PrologueView, ViewType.CollectionView), Value<(ViewType, ViewType)>("VideoPlayed"));
     }
 }

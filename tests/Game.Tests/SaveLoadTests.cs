@@ -53,6 +53,27 @@ public class SaveLoadTests : GameTest
     }
 
     [Fact]
+    public void ASaveFromBeforeTheGalleryUpdateGetsThePicturesOfTheEventsItPlayedWhenLoaded()
+    {
+        BootScene.Make();
+        TotalCollection collection = Managers.Instance.CurTotalCollection;
+        collection.InitDicts();
+        Record.InitNewGame(37);
+        Record.TurnOnInnEventFlag("w09_stage_05", true);
+        Record.TurnOnInnEventFlag("w36_stage_03", true);
+        Record.RecordData.curVerInfo = VerInfoMigration.AUG26DEV;
+        CommonMethods.SaveGame(1);
+
+        Record.InitNewGame();
+        CommonMethods.LoadGame(1);
+        foreach (int uid in new[] { 799022, 799025 })
+        {
+            Assert.True(Record.HasUnlockedGallery(uid));
+            Assert.True(collection.ColGalleryFlags[uid].isWatched);
+        }
+    }
+
+    [Fact]
     public void LoadingWithoutASaveOrFromAnEmptySlotKeepsTheCurrentRecord()
     {
         BootScene.Make();

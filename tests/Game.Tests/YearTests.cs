@@ -93,6 +93,7 @@ public class YearPlay : GameTest
 
         // The yearly result, from the months' ranks; its close opens the save view for the finished story.
         Values["AfterEpilogue"] = ViewLoader.Instance.CurrentViewType;
+        Values["EpilogueVideo"] = Managers.Instance.CurTotalCollection.ColVideoFlags.TryGetValue(799913, out var video) && video.Item1;
         Values["YearRank"] = RecordDataManager.Instance.GetYearylResultInfos().YearRank;
         Seconds(10);
         YearlyResultView.Instance.ClickButtonClose();
@@ -160,6 +161,8 @@ public class YearTests : GameTest, IClassFixture<YearPlay>
         Assert.Contains("w48_last_02", _play.Seen);
         Assert.Equal(ViewType.EpilogueView, _play.Values["AfterLobby"]);
         Assert.Equal(ViewType.YearlyResultView, _play.Values["AfterEpilogue"]);
+        // The epilogue's video is in the collection.
+        Assert.Equal(true, _play.Values["EpilogueVideo"]);
         Assert.NotEqual(ThemeRank.NONE, _play.Values["YearRank"]);
     }
 

@@ -152,7 +152,7 @@ public class CharacterHUDIndicator : MonoBehaviour
 		int i = 0;
 		while (_enterInnIconList != null && _enterInnIconList.Count > 1)
 		{
-			enterInnIcon.spriteName = _enterInnIconList[i];
+			enterInnIcon.spriteName = _enterInnIconList[i % _enterInnIconList.Count];
 			i = (i + 1) % _enterInnIconList.Count;
 			yield return new WaitForSeconds(0.8f);
 		}

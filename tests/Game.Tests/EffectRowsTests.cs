@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The flower festival's week played once from the start, as the save view's new game starts it: the festival's story
+/// events send guests who want the inn, and the player answers the inn's late happening as soon as it is drawn, taking
+/// the choice whose result closes the mountain cafe. What the game did is recorded for the tests below.
+/// </summary>
+public class FlowerFestivalPlay : GameTest
+{
+    public readonly List<string> Exceptions = new();
+    public readonly Dictionary<string, HashSet<string>> GuestEffects = new(); // by the effect the guest was sent with
+    public readonly SortedDictionary<int, (bool closed, bool cafeTakesGuests)> Turns = new();
+
+    public FlowerFestivalPlay()
+    {
+        GamePlayer.NewGame(8);
+        GamePlayer.EnterStage();
+        bool answered = false;
+        GamePlayer.PlayStage(() =>
+        {
+            if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
+            foreach (var guest in CharacterManager.Instance.Characters)
+                foreach (var effect in guest.ActionController.SupFXsOnUnit.Where(x => x.GenID.Contains("mse_flowerFest_wantsToEnter_")))
+                {
+                    string sentWith = effect.GenID.Substring(effect.GenID.IndexOf("mse_"));
+                    if (!GuestEffects.ContainsKey(sentWith)) GuestEffects[sentWith] = new HashSet<string>();
+                    GuestEffects[sentWith].Add($"{effect.UName} {guest.WantToEnter} {guest.State}");
+                }
+            var phase = PhaseManager.Instance;
+            if (phase.CurrentType != PhaseType.Move || !phase.IsRequireUserReady) return true;
+            var cafe = InnTileManager.Instance.AllFacilTilesOnBoard.Find(x => x.FacilityType == FacilityType.CAFE && x.BelongingCamp == CampType.MOUNTAIN);
+            Turns[StageManager.Instance.TurnCount] = (InnManagerOnStage.Instance.SupFXsOnInn.Exists(x => x.UName == "sup_Inn_NoFacil_Mou" && x.Param == "CAFE"
+                && x.State == SupFxState.ACTIVED), cafe.CanUseFacil(CampType.MOUNTAIN));
+            // The inn's happening, answered (with its first choice, GamePlayer's part) the turn it comes.
+            var card = System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), x => x.RefHpnCase?.UName == "HPN_INN_B" && x.RefHpnCase.State == HpnCaseState.NORMAL);
+            if (!answered && card != null && Object.FindObjectOfType<HappeningDecisionPopup>() == null) { card.ClickHappeningCard(); answered = true; }
+            return true;
+        });
+        Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString()));
+    }
+}
+
+public class EffectRowsTests : GameTest, IClassFixture<FlowerFestivalPlay>
+{
+    readonly FlowerFestivalPlay _play;
+
+    public EffectRowsTests(FlowerFestivalPlay play) { _play = play; }
+
+    [Fact]
+    public void TheFestivalsGuestsComeInWantingTheInn()
+    {
+        Assert.Empty(_play.Exceptions);
+        // The festival's days send guests with the callback's effect, and its inn effect sends more with its own: each
+        // wants the inn while it carries the effect, and some come in.
+        foreach (var sentWith in new[] { "mse_flowerFest_wantsToEnter_00", "mse_flowerFest_wantsToEnter_01" })
+        {
+            Assert.All(_play.GuestEffects[sentWith], x => Assert.StartsWith("SUP_001 True ", x));
+            Assert.Contains("SUP_001 True Staying", _play.GuestEffects[sentWith]);
+        }
+    }
+
+    [Fact]
+    public void AHappeningClosesTheCafeForItsTurnsAndItOpensAfter()
+    {
+        var closed = _play.Turns.Where(x => x.Value.closed).Select(x => x.Key).ToArray();
+        Assert.Equal(2, closed.Length);
+        Assert.Equal(closed[0] + 1, closed[1]);
+        Assert.All(closed, turn => Assert.False(_play.Turns[turn].cafeTakesGuests));
+        Assert.True(_play.Turns[closed[1] + 1].cafeTakesGuests);
+    }
+}

@@ -357,9 +357,10 @@ public class QuestManager : MonoBehaviour
         CheckQuests(x => x == QConditionType.CHKIN_PERIOD, visitor, "BeforeEnterInn", visitor);
     }
 
+    // The check-in report carries no event name: the conditions read "EnterInn" as a marked unit's own event.
     public void Check_ByAfterEnterInn(CharacterInStage visitor)
     {
-        CheckQuests(x => IsVisitCondition(x) && x != QConditionType.CHKIN_PERIOD, visitor, "EnterInn", visitor);
+        CheckQuests(x => IsVisitCondition(x) && x != QConditionType.CHKIN_PERIOD, visitor, null, visitor);
     }
 
     public void Check_NotEnterInnForUnspecifiedUnit(CharacterInStage character, string reason)

@@ -133,3 +133,143 @@ public class QuestTests : GameTest
         Assert.Empty(UnityHost.Exceptions);
     }
 }
+
+/// <summary>
+/// The weeks that hold the quest kinds that count guests by what they are or carry, each played once from the title's
+/// test week until its quests of those kinds are decided: the forty-first (a rare guest, and a suite, which the player
+/// builds in the lobby before the stage), the thirty-ninth and fortieth (a full lodge, both lodges full at once), the
+/// twenty-third (a group) and the forty-fifth (guests carrying a move skill's effect); and a free run's second week (a
+/// rare guest, whom the player draws in with the food stall where the guest stops). What each quest came to is recorded.
+/// </summary>
+public class QuestKindsPlay : GameTest
+{
+    public readonly List<string> Exceptions = new();
+    public readonly Dictionary<string, (QuestState state, QuestDoneType done, string progress, int turn)> Quests = new();
+
+    static int Turn => StageView.Instance.IsFreeMode ? FM_StageManager.Instance.TurnCountOnWeek : StageManager.Instance.TurnCount;
+
+    // Plays the stage until the named quests are decided (or the stage is left), recording each as it last stood.
+    void PlayUntilDecided(string[] names, Action player = null, Func<bool> inStage = null)
+    {
+        inStage ??= () => ViewLoader.Instance.CurrentViewType == ViewType.StageView;
+        GamePlayer.PlayStage(() =>
+        {
+            if (!inStage()) return false;
+            player?.Invoke();
+            var quests = names.Select(name => QuestManager.Instance.AllQuestItems.Find(q => q.UName == name)).ToList();
+            foreach (var q in quests.Where(q => q != null))
+                Quests[q.UName] = (q.State, q.QDoneType, q.CheckAction?.ParamForCheck, Turn);
+            return !quests.TrueForAll(q => q != null && q.State != QuestState.NOT_DRAW && q.State != QuestState.IN_PROGRESS);
+        }, lastChoice: StageView.Instance.IsFreeMode);
+    }
+
+    // Each play is a new run, as a new process starts it.
+    void NewRun()
+    {
+        Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString()));
+        UnityHost.Reset();
+    }
+
+    void PlayWeek(int week, params string[] quests)
+    {
+        NewRun();
+        GamePlayer.NewGame(week);
+        if (week == 41)
+        {
+            // The seaside's suite, built in the lobby.
+            var lobby = Object.FindObjectOfType<InnLobbyView>();
+            lobby.ShowManageInnMenu();
+            Seconds(1);
+            lobby.manageInn.SelectTileAndShowDetail(InnTileManager.Instance.FindTileSpaceForUIInnBoard(11, CampType.SEASIDE));
+            lobby.manageInn.BoardTileDetail.ClickExpandButton();
+            Seconds(1);
+            lobby.GoBack();
+            Seconds(1);
+        }
+        GamePlayer.EnterStage();
+        PlayUntilDecided(quests);
+    }
+
+    // Where a rare guest who passes the inn by stops this turn near its crossroad, the player sets the food stall, whose
+    // guests drop in and turn in to the inn.
+    static void DrawInARareGuest()
+    {
+        if (PhaseManager.Instance.CurrentType != PhaseType.Move || !PhaseManager.Instance.IsRequireUserReady || Object.FindObjectOfType<HappeningDecisionPopup>() != null) return;
+        var stop = CharacterManager.Instance.CurCharactersOnField.Find(c => c.Grade >= CharacterGrade.RARE && !c.WantToEnter
+            && c.ActionController.ArrivalTile?.RelatedSkillTile != null && c.ActionController.ArrivalTile.tilePos.row >= 9)?.ActionController.ArrivalTile.RelatedSkillTile;
+        var stall = SkillManager.Instance.MoveSkills.Find(s => s.UName == "mSkill_Inn_FoodStall" && s.State == SkillState.NORMAL && s.IsSelectable(true));
+        if (stop == null || stall == null) return;
+        SkillManager.Instance.TryToExcuteMoveSkill(stall);
+        Seconds(0.5f);
+        if (stop.IsSelectable) stop.TryToReserveInnMoveSkillOnRow(); else SkillManager.Instance.TryToExcuteMoveSkill(stall);
+        Seconds(0.5f);
+    }
+
+    public QuestKindsPlay()
+    {
+        try
+        {
+            PlayWeek(41, "QUEST_RAREPLUS", "QUEST_CHKINSUITE");
+            PlayWeek(39, "QUEST_FULLBOOK");
+            PlayWeek(40, "QUEST_FULLBOOK_SAME");
+            PlayWeek(23, "QUEST_VISITGROUP");
+            PlayWeek(45, "QUEST_VISITMSE");
+
+            // A free run: its first week played through, then the second, with its rare guests' quest.
+            NewRun();
+            GamePlayer.Boot();
+            FreeRunPlay.OpenFreeMode(false);
+            GamePlayer.PlayStage(() => FM_StageManager.Instance.CurWeek < 2 && ViewLoader.Instance.CurrentViewType == ViewType.StageView, lastChoice: true);
+            PlayUntilDecided(new[] { "QUEST_RAREPLUS_FM" }, DrawInARareGuest, () => FM_StageManager.Instance.CurWeek == 2);
+        }
+        finally { NewRun(); }
+    }
+}
+
+/// <summary>Quest kinds counted and decided in play (job 9), from the plays above.</summary>
+public class QuestKindsTests : GameTest, IClassFixture<QuestKindsPlay>
+{
+    readonly QuestKindsPlay _play;
+
+    public QuestKindsTests(QuestKindsPlay play) { _play = play; }
+
+    // Decided a success during the week, before the last turn's judgement, with the count it saves.
+    void SucceededInPlay(string quest, string count)
+    {
+        Assert.True(_play.Quests.TryGetValue(quest, out var q), quest);
+        Assert.Equal(QuestDoneType.SUCCESS, q.done);
+        Assert.StartsWith(count, q.progress);
+        Assert.InRange(q.turn, 1, 19);
+    }
+
+    // The check-in report reaches a camp's rare-guest and suite quests as a check-in: a rare seaside guest who checks in
+    // counts, and the suite seeker among them gets the suite.
+    [Fact]
+    public void ARareGuestsCheckInAndASuiteSeekersCountForTheirQuests()
+    {
+        Assert.Empty(_play.Exceptions);
+        SucceededInPlay("QUEST_RAREPLUS", "1/1/");
+        SucceededInPlay("QUEST_CHKINSUITE", "1,0");
+    }
+
+    [Fact]
+    public void AFreeWeeksRareGuestsMakeItsTargetAndOneDrawnInCounts()
+    {
+        SucceededInPlay("QUEST_RAREPLUS_FM", "1,1");
+    }
+
+    [Fact]
+    public void AFullLodgeAndBothLodgesFullAtOnceCount()
+    {
+        SucceededInPlay("QUEST_FULLBOOK", "1");
+        SucceededInPlay("QUEST_FULLBOOK_SAME", "1");
+    }
+
+    // The group's two guests carry the group's effects and check in; guests carrying a move skill's effect count.
+    [Fact]
+    public void AGroupAndGuestsCarryingAnEffectCountWhenTheyCheckIn()
+    {
+        SucceededInPlay("QUEST_VISITGROUP", "2~");
+        SucceededInPlay("QUEST_VISITMSE", "2,0");
+    }
+}

@@ -278,6 +278,24 @@ public class FirstMonthPlay : GameTest
         AnswerLobbyDialogues();
     }
 
+    // The first turn's notice that comes with both quests and happening cards drawn: its first page shows the quests; the
+    // player's first press turns to the happenings' page, the second closes the notice.
+    void NoticePages()
+    {
+        var notice = Live<HappeningNoticePopup>();
+        var cards = HappeningCaseManager.Instance.JustDrawedHpnCases.Where(x => x.UseHpnCard).Select(x => x.UName).OrderBy(x => x).ToArray();
+        if (Values.ContainsKey("NoticePages") || notice == null || cards.Length == 0 || QuestManager.Instance.JustDrawedQuests.Count == 0) return;
+        static string[] Shown<T>() where T : Component => Object.FindObjectsOfType<T>().Select(x => x.name).OrderBy(x => x).ToArray();
+        Seconds(2);
+        var first = (Shown<UIQuestNoticeItem>().Length, Shown<UIHappeningNoticeItem>().Length);
+        notice.CloseHpnNotice();
+        Seconds(2);
+        var turned = (notice.IsOpened, Shown<UIQuestNoticeItem>().Length, Shown<UIHappeningNoticeItem>().Select(x => x[6..]).OrderBy(x => x).ToArray());
+        notice.CloseHpnNotice();
+        Seconds(1);
+        Set("NoticePages", (cards, first, turned, notice.IsOpened));
+    }
+
     // A week from the lobby's preparations to the next lobby (or the month's result), seen each second.
     void PlayWeek(Action observe = null) => PlayWeek(() => { observe?.Invoke(); return true; });
 
@@ -287,6 +305,7 @@ public class FirstMonthPlay : GameTest
         GamePlayer.PlayStage(() =>
         {
             if (View != ViewType.StageView || !playing()) return false;
+            NoticePages();
             var inn = InnManagerOnStage.Instance;
             if (inn?.CampStat_Mou == null) return true;
             visitors = Mathf.Max(visitors, inn.CampStat_Mou.TotalVisit + inn.CampStat_Sea.TotalVisit);
@@ -525,6 +544,18 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
         Assert.Contains(_play.HappeningResults, r => r.resultB && _play.HappeningResults.Contains((r.item, false)));
         // The second week's flea market, drawn on the turn its tutorial points at, is answered and its choice's effects apply.
         Assert.Contains(("hpnS_fleaMarketS_W02_choice1", false), _play.HappeningResults);
+    }
+
+    [Fact]
+    public void ATurnsNoticeShowsItsQuestsThenItsHappeningsAtTheFirstPressAndClosesAtTheSecond()
+    {
+        var (cards, first, turned, openAtTheEnd) = Value<(string[], (int, int), (bool, int, string[]), bool)>("NoticePages");
+        var (quests, happenings) = first;
+        Assert.True(quests > 0);
+        Assert.Equal(0, happenings);
+        Assert.Equal((true, 0), (turned.Item1, turned.Item2));
+        Assert.Equal(cards, turned.Item3);
+        Assert.False(openAtTheEnd);
     }
 
     [Fact]

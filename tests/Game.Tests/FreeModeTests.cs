@@ -202,7 +202,8 @@ public class FreeModeTests : GameTest, IClassFixture<FreeRunPlay>
     [Fact]
     public void AFreeWeekShortOfItsGoldIsOverAndSettlesTheRun()
     {
-        GamePlayer.Boot();
+        GamePlayer.Seed = 3; // a seed whose hard week, its happenings paid, stays short of the goal whatever its battles draw
+        try { GamePlayer.Boot(); } finally { GamePlayer.Seed = 2; }
         FreeRunPlay.OpenFreeMode(false, DifficultyType.HARD);
         GamePlayer.PlayStage(() => !GameOverPopup.Instance.IsOpened);
         Assert.True(GameOverPopup.Instance.IsOpened);

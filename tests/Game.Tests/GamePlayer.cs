@@ -48,21 +48,65 @@ static class GamePlayer
         Seconds(10);
     }
 
-    // From the lobby (in whichever mode it starts), through the week's lobby dialogues and the preparations into the
-    // stage; the first week's lobby dialogue goes on into the stage by itself.
+    // From the lobby (in whichever mode it starts), through the week's lobby dialogues, what its tutorial gate asks built
+    // and the preparations into the stage; the first week's lobby dialogue goes on into the stage by itself.
     public static void EnterStage()
     {
-        bool prepared = false;
+        bool prepared = false, built = false;
         for (int second = 0; second < 60 && ViewLoader.Instance.CurrentViewType == ViewType.InnLobbyView; second++)
         {
             if (AnswerDialogue()) { }
             else if (!prepared) { Object.FindObjectOfType<InnLobbyView>().ClickToPreparations(); prepared = true; }
+            else if (!built) { BuildWhatTheGatesAsk(); built = true; }
             else Object.FindObjectOfType<IntermissionStagePreparing>()?.EnterGame();
             Seconds(1);
         }
         Seconds(15);
         Object.FindObjectOfType<CameraControl>().OnFinishStartAnimation();
         Seconds(20);
+    }
+
+    // What the lobby's tutorial gates ask built, from the week they start (the tiles their dialogues highlight): the
+    // second week's mountain tavern and seaside twin room, the fifth's seaside cafe at its second step, a space of 3 and 4
+    // a camp from the seventeenth, both suites from the thirty-fourth (and from the twentieth, mountain rooms for six).
+    static readonly (int week, CampType camp, int pos, int step)[] GateAsks =
+    {
+        (2, CampType.MOUNTAIN, 1, 1), (2, CampType.SEASIDE, 8, 1), (5, CampType.SEASIDE, 0, 2), (17, CampType.MOUNTAIN, 3, 1),
+        (17, CampType.SEASIDE, 3, 1), (34, CampType.MOUNTAIN, 11, 1), (34, CampType.SEASIDE, 11, 1),
+    };
+
+    // At a gated week (2, 5, 17 to 24, 34), whose gate holds the stage, replaying its dialogue, until what it asks is built,
+    // the player builds it in the rooms menu, with what the earlier gates asked (a game started there stands for a player
+    // who came through them). Weeks 18 to 20 refuse a facility while its camp can take a room, so the rooms come first,
+    // as that refusal's dialogue shows; weeks 21 to 24 hold while any space is within the tokens' reach.
+    static void BuildWhatTheGatesAsk()
+    {
+        int week = RecordDataManager.Instance.CurStageNum;
+        if (week is not (2 or 5 or (>= 17 and <= 24) or 34)) return;
+        var lobby = Object.FindObjectOfType<InnLobbyView>();
+        var tiles = InnTileManager.Instance;
+        void Answer() { for (int i = 0; i < 120 && AnswerDialogue(); i++) Seconds(0.5f); }
+        void Expand(CampType camp, int pos)
+        {
+            for (int room = 6; room <= 11 && pos < 6 && week is >= 18 and <= 20; room++)
+                if (tiles.IsExpandable(room, camp, true)) Expand(camp, room);
+            lobby.manageInn.SelectTileAndShowDetail(tiles.FindTileSpaceForUIInnBoard(pos, camp));
+            lobby.manageInn.BoardTileDetail.ClickExpandButton();
+            Seconds(1);
+            Answer();
+        }
+        lobby.ShowManageInnMenu();
+        Seconds(1);
+        Answer();
+        foreach (var (from, camp, pos, step) in GateAsks)
+            if (week >= from && tiles.FindTileSpaceForUIInnBoard(pos, camp).BoughtStep < step) Expand(camp, pos);
+        for (int room = 6; room <= 11 && week >= 20 && LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.RoomTiles.Sum(x => x.Capacity) < 6; room++)
+            if (tiles.IsExpandable(room, CampType.MOUNTAIN, true)) Expand(CampType.MOUNTAIN, room);
+        for (int pos = 0; pos <= 11 && week is >= 21 and <= 24; pos++)
+            foreach (var camp in new[] { CampType.MOUNTAIN, CampType.SEASIDE })
+                if (tiles.IsExpandable(pos, camp, true)) Expand(camp, pos);
+        lobby.GoBack();
+        Seconds(1);
     }
 
     // The dialogue's player: a line goes on with the submit key, and of a choice the player clicks the option given (the

@@ -9,8 +9,9 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// A free run, played once from the title's extras: its staff, its first day, back to the title (which saves it) and
 /// on again from its save; the week cleared (the stage's test button) and a room bought in its shop, the next week on
-/// the room, and stepped up in the next week's shop; the fourth week's heatwave, whose wispie stays out longer; then
-/// the run settled into its result. What the game computed is recorded for the tests below.
+/// the room, and stepped up in the next week's shop; the fourth week's heatwave, whose wispie stays out longer; the
+/// fifth week's special event, its officer and its investigation; then the run settled into its result. What the game
+/// computed is recorded for the tests below.
 /// </summary>
 public class FreeRunPlay : GameTest
 {
@@ -132,6 +133,34 @@ public class FreeRunPlay : GameTest
         Worker wispie = WorkerManager.Instance.WispieWorkers.Find(worker => worker.IsWorkingFor(skill.UName, nameof(MoveSkill)));
         Set("Heatwave", (heatwave, skill.AreaDuration + heatwave, wispie?.RemainedTurnToReturn));
 
+        // On from the last day's morning (the test button clears a week from a day's start), the fifth week's special
+        // event: the spec event's dialogue at its third turn sends an officer of each camp, the more famous first (the
+        // seaside's on a tie), each with a quest that it come into the inn; coming in, an officer draws its camp's
+        // investigation, whose first choice records that camp for the run's later special events.
+        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 17, lastChoice: true);
+        ClearWeek();
+        static HappeningCase Investigation() => HappeningCaseManager.Instance.AllHpnCasesOnTimeTable.Find(c => c.UName.StartsWith("hpn_fm_sprEX_") && c.IsDrawed);
+        GamePlayer.PlayStage(() => Investigation() == null && FM_StageManager.Instance.TurnCountOnWeek < 20, lastChoice: true);
+        string side = Investigation()?.UName[^1..];
+        CharacterInStage officer = CharacterManager.Instance.Characters.Find(c => c.UName == $"officer{side}_FM_sprEX1");
+        Set("SpecialEvent", (FM_StageManager.Instance.CurWeek, FM_StageManager.Instance.IsOccuredEvent("fm_speEX_01"), side, officer?.UName));
+        Set("Officer", (officer == null ? null : string.Join(",", officer.ActionController.SupFXsOnUnit.Select(fx => fx.UName + fx.Param).OrderBy(name => name)),
+            QuestManager.Instance.AllQuestItems.Find(quest => quest.UName == "goal_fm_sprEX_01_" + side)?.IsSuccess));
+        Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), card => card.RefHpnCase == Investigation())?.ClickHappeningCard();
+        Seconds(1);
+        Live<HappeningDecisionPopup>()?.ClickHpnItem(0);
+        Live<HappeningDecisionPopup>()?.Close();
+        // Its result comes at a later turn's end, where each result's button shows once its animation, and the dialogue of
+        // its result's event, have played.
+        for (int page = 0; page < 8 && FM_StageManager.Instance.CurFmThemeInfo.RefParam == "" && FM_StageManager.Instance.TurnCountOnWeek < 20; page++)
+        {
+            GamePlayer.PlayStage(() => Live<HappeningResultPopup>() == null && FM_StageManager.Instance.TurnCountOnWeek < 20, lastChoice: true);
+            for (int line = 0; line < 20 && GamePlayer.AnswerDialogue(); line++) Seconds(0.3f);
+            Live<HappeningResultPopup>()?.Close();
+            Seconds(3);
+        }
+        Set("Choice", (FM_StageManager.Instance.CurFmThemeInfo.RefParam, FM_StageManager.Instance.IsOccuredEvent($"fm_speEX_01{side}o")));
+
         // Settling the run shows its result.
         StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
         Seconds(1);
@@ -189,6 +218,20 @@ public class FreeModeTests : GameTest, IClassFixture<FreeRunPlay>
         var (heatwave, expected, remained) = Value<(int, int, int?)>("Heatwave");
         Assert.True(heatwave > 0);
         Assert.Equal(expected, remained);
+    }
+
+    // The fifth week's spec event plays its special event: an officer that its callback sends comes with the
+    // investigation and entrance effects and its quest, which it carries out by coming in; the investigation that it
+    // draws is its camp's, and its first choice records that camp.
+    [Fact]
+    public void AFreeWeeksSpecialEventSendsItsOfficerWithItsQuestAndItsChoiceCounts()
+    {
+        var (week, played, camp, officer) = Value<(int, bool, string, string)>("SpecialEvent");
+        Assert.Equal((5, true), (week, played));
+        Assert.Equal($"officer{camp}_FM_sprEX1", officer);
+        int investigation = TableDataManager.Instance.FindHappeningCaseData("hpn_fm_sprEX_" + camp).uid;
+        Assert.Equal(($"sup_UnitEnterHpn{investigation},sup_UnitImmune,sup_UnitInvestigate", (bool?)true), Value<(string, bool?)>("Officer"));
+        Assert.Equal((camp, true), Value<(string, bool)>("Choice"));
     }
 
     [Fact]

@@ -7,7 +7,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The flower festival's week played once from the start, as the save view's new game starts it: the festival's story
 /// events send guests who want the inn, and the player answers the inn's late happening as soon as it is drawn, taking
-/// the choice whose result closes the mountain cafe. What the game did is recorded for the tests below.
+/// the choice whose result A closes the mountain cafe (its result B, an even roll, opens it instead). What the game did
+/// is recorded for the tests below.
 /// </summary>
 public class FlowerFestivalPlay : GameTest
 {
@@ -17,7 +18,8 @@ public class FlowerFestivalPlay : GameTest
 
     public FlowerFestivalPlay()
     {
-        GamePlayer.NewGame(8);
+        GamePlayer.Seed = 3; // a seed that draws it in time for the cafe to reopen within the week, and rolls its result A
+        try { GamePlayer.NewGame(8); } finally { GamePlayer.Seed = 2; }
         GamePlayer.EnterStage();
         bool answered = false;
         GamePlayer.PlayStage(() =>

@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The lobby's tutorial gates, played once: games started at the second, fifth and seventeenth weeks, whose player first
 /// tries the stage twice with nothing built, then builds what the gate asks (as GamePlayer does) and goes on; the
-/// seventeenth week's game is played on to the twentieth week's end, where the chestnuts' scripted stays are watched.
+/// seventeenth week's game is played on into the twentieth week, where the chestnuts' scripted stays are watched.
 /// </summary>
 public class LobbyGatesPlay : GameTest
 {
@@ -17,6 +17,7 @@ public class LobbyGatesPlay : GameTest
     // The facility each chestnut stays at, by week and turn (the turn's last reading, once the stay is chosen).
     public readonly Dictionary<(int week, int turn, string guest), FacilityType?> Stays = new();
     public string RouteAtTurnSix;                                       // what the nineteenth week's route names at turn 6
+    public readonly Dictionary<string, string> RoutesAtNight = new();   // what the twentieth week's route names at its first night
 
     static ViewType View => ViewLoader.Instance.CurrentViewType;
 
@@ -66,14 +67,26 @@ public class LobbyGatesPlay : GameTest
                 {
                     sbyte pos = guest.FindFacilPos(period);
                     Stays[(week, turn, guest.UName)] = tiles.AllFacilTilesOnBoard.Find(x => x.PosIndex == pos && x.BelongingCamp == guest.Camp)?.FacilityType;
-                    // They check in at turn 6 in this play, so the route's stay for that turn is asked of it then.
+                    // They check in at turn 6 in this play, so the route's stay for that turn is asked of it then. The
+                    // twentieth week's essential quest ends the game at any battle in the turns after they check in, which
+                    // this player, who holds no camp back, often meets before their first night in the inn, so that week's
+                    // night stay is asked at its first night.
                     if (week == 19 && turn == 6 && RouteAtTurnSix == null && guest.UName == "chestnutU01_Chap")
-                        try { RouteAtTurnSix = tiles.AllFacilTilesOnBoard.Find(x => x.BuildID == tiles.FindRoomOrFacilToBeUsedForStaying(guest, PeriodOfDay.MIDDAY).Item2)?.FacilityType.ToString(); }
-                        catch (Exception e) { RouteAtTurnSix = e.GetType().Name; }
+                        RouteAtTurnSix = Route(guest, PeriodOfDay.MIDDAY);
+                    if (week == 20 && period == (int)PeriodOfDay.NIGHT && !RoutesAtNight.ContainsKey(guest.UName))
+                        RoutesAtNight[guest.UName] = Route(guest, PeriodOfDay.NIGHT);
                 }
                 return true;
             });
         }
+    }
+
+    // The facility that a chestnut's scripted route names for the period, or the exception that it throws.
+    static string Route(CharacterInStage guest, PeriodOfDay period)
+    {
+        var tiles = InnTileManager.Instance;
+        try { return tiles.AllFacilTilesOnBoard.Find(x => x.BuildID == tiles.FindRoomOrFacilToBeUsedForStaying(guest, period).Item2)?.FacilityType.ToString(); }
+        catch (Exception e) { return e.GetType().Name; }
     }
 }
 
@@ -109,6 +122,6 @@ public class LobbyGateTests : GameTest, IClassFixture<LobbyGatesPlay>
         Assert.Equal(new FacilityType?[] { FacilityType.TAVERN, FacilityType.CAFE }, new[] { 8, 12 }.Select(t => Stay(19, t, "chestnutR02_Chap")));
         // The eighteenth and twentieth: a cafe at night.
         Assert.Equal(FacilityType.CAFE, Stay(18, 8, "chestnutU01_Chap"));
-        Assert.Equal(FacilityType.CAFE, Stay(20, 8, "chestnutR02_Chap"));
+        Assert.Equal(new[] { nameof(FacilityType.CAFE), nameof(FacilityType.CAFE) }, new[] { "chestnutR02_Chap", "chestnutU01_Chap" }.Select(g => _play.RoutesAtNight.GetValueOrDefault(g)));
     }
 }

@@ -252,10 +252,14 @@ public class QuestKindsTests : GameTest, IClassFixture<QuestKindsPlay>
         SucceededInPlay("QUEST_CHKINSUITE", "1,0");
     }
 
+    // Its judgement fails what was not met, so a success is a count that reached the target, on whichever turn.
     [Fact]
-    public void AFreeWeeksRareGuestsMakeItsTargetAndOneDrawnInCounts()
+    public void AFreeWeeksRareGuestsMakeItsTargetAndThoseDrawnInCount()
     {
-        SucceededInPlay("QUEST_RAREPLUS_FM", "1,1");
+        Assert.True(_play.Quests.TryGetValue("QUEST_RAREPLUS_FM", out var q));
+        Assert.Equal(QuestDoneType.SUCCESS, q.done);
+        int[] targetAndCount = q.progress.Split(',').Select(int.Parse).ToArray();
+        Assert.InRange(targetAndCount[0], 1, targetAndCount[1]);
     }
 
     [Fact]

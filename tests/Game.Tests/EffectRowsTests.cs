@@ -74,4 +74,40 @@ public class EffectRowsTests : GameTest, IClassFixture<FlowerFestivalPlay>
         Assert.All(closed, turn => Assert.False(_play.Turns[turn].cafeTakesGuests));
         Assert.True(_play.Turns[closed[1] + 1].cafeTakesGuests);
     }
+
+    [Fact]
+    public void ALaterChoiceOpensTheCafeThatAHappeningClosed()
+    {
+        // The tenth week draws the inn's happening early and its story's portal happening at turn 3, both with the same
+        // choice (result A closes the mountain cafe for two turns, B opens it). The player answers them on consecutive
+        // turns; with this seed the first closes the cafe and the second's result opens it after one turn.
+        GamePlayer.Seed = 4;
+        try { GamePlayer.NewGame(10); } finally { GamePlayer.Seed = 2; }
+        GamePlayer.EnterStage();
+        var answered = new List<(int turn, HappeningCase hpnCase)>();
+        var closed = new SortedDictionary<int, bool>();
+        GamePlayer.PlayStage(() =>
+        {
+            var phase = PhaseManager.Instance;
+            if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
+            if (phase.CurrentType != PhaseType.Move || !phase.IsRequireUserReady || Object.FindObjectOfType<HappeningDecisionPopup>() != null) return true;
+            int turn = StageManager.Instance.TurnCount;
+            closed[turn] = InnManagerOnStage.Instance.SupFXsOnInn.Exists(x => x.UName == "sup_Inn_NoFacil_Mou" && x.State == SupFxState.ACTIVED);
+            var cards = Object.FindObjectsOfType<UIHappeningCard>().Where(x => x.RefHpnCase?.State == HpnCaseState.NORMAL
+                && x.RefHpnCase.HpnWhenCoped.Any(item => item.UName == "HPNI_INN_B")).ToArray();
+            bool first = answered.Count == 0 && cards.Length == 2, second = answered.Count == 1 && answered[0].turn < turn && cards.Length == 1;
+            if (first || second)
+            {
+                answered.Add((turn, cards[0].RefHpnCase));
+                cards[0].ClickHappeningCard();
+            }
+            return true;
+        });
+        Assert.Empty(UnityHost.Exceptions);
+        Assert.Equal(new[] { false, true }, answered.Select(x => x.hpnCase.HpnWhenCoped[0].IsResultB));
+        // Closed from the turn after the first answer's result, and open again on the next, a turn before its end.
+        int closedTurn = Assert.Single(closed.Where(x => x.Value)).Key;
+        Assert.Equal(answered[0].turn + 2, closedTurn);
+        Assert.False(closed[closedTurn + 1]);
+    }
 }

@@ -35,8 +35,7 @@ public class FlowerFestivalPlay : GameTest
             var phase = PhaseManager.Instance;
             if (phase.CurrentType != PhaseType.Move || !phase.IsRequireUserReady) return true;
             var cafe = InnTileManager.Instance.AllFacilTilesOnBoard.Find(x => x.FacilityType == FacilityType.CAFE && x.BelongingCamp == CampType.MOUNTAIN);
-            Turns[StageManager.Instance.TurnCount] = (InnManagerOnStage.Instance.SupFXsOnInn.Exists(x => x.UName == "sup_Inn_NoFacil_Mou" && x.Param == "CAFE"
-                && x.State == SupFxState.ACTIVED), cafe.CanUseFacil(CampType.MOUNTAIN));
+            Turns[StageManager.Instance.TurnCount] = (CafeClosed(), cafe.CanUseFacil(CampType.MOUNTAIN));
             // The inn's happening, answered (with its first choice, GamePlayer's part) the turn it comes.
             var card = System.Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), x => x.RefHpnCase?.UName == "HPN_INN_B" && x.RefHpnCase.State == HpnCaseState.NORMAL);
             if (!answered && card != null && Object.FindObjectOfType<HappeningDecisionPopup>() == null) { card.ClickHappeningCard(); answered = true; }
@@ -44,6 +43,10 @@ public class FlowerFestivalPlay : GameTest
         });
         Exceptions.AddRange(UnityHost.Exceptions.Select(x => x.ToString()));
     }
+
+    // The happening's effect that closes the mountain cafe stands on the inn.
+    public static bool CafeClosed() => InnManagerOnStage.Instance.SupFXsOnInn.Exists(x => x.UName == "sup_Inn_NoFacil_Mou" && x.Param == "CAFE"
+        && x.State == SupFxState.ACTIVED);
 }
 
 public class EffectRowsTests : GameTest, IClassFixture<FlowerFestivalPlay>
@@ -92,7 +95,7 @@ public class EffectRowsTests : GameTest, IClassFixture<FlowerFestivalPlay>
             if (ViewLoader.Instance.CurrentViewType != ViewType.StageView) return false;
             if (phase.CurrentType != PhaseType.Move || !phase.IsRequireUserReady || Object.FindObjectOfType<HappeningDecisionPopup>() != null) return true;
             int turn = StageManager.Instance.TurnCount;
-            closed[turn] = InnManagerOnStage.Instance.SupFXsOnInn.Exists(x => x.UName == "sup_Inn_NoFacil_Mou" && x.State == SupFxState.ACTIVED);
+            closed[turn] = FlowerFestivalPlay.CafeClosed();
             var cards = Object.FindObjectsOfType<UIHappeningCard>().Where(x => x.RefHpnCase?.State == HpnCaseState.NORMAL
                 && x.RefHpnCase.HpnWhenCoped.Any(item => item.UName == "HPNI_INN_B")).ToArray();
             bool first = answered.Count == 0 && cards.Length == 2, second = answered.Count == 1 && answered[0].turn < turn && cards.Length == 1;

@@ -274,6 +274,8 @@ public class SupportEffect
                 case SupportType.I_SPAWN_VISIT_S:
                 case SupportType.U_connect_NCharVisitToM:
                 case SupportType.U_connect_NCharVisitToS:
+                case SupportType.I_FLOCK_M:
+                case SupportType.I_FLOCK_S:
                     return true;
             }
             return false;

@@ -190,13 +190,14 @@ public class QuestKindsPlay : GameTest
         PlayUntilDecided(quests);
     }
 
-    // Where a rare guest who passes the inn by stops this turn near its crossroad, the player sets the food stall, whose
-    // guests drop in and turn in to the inn.
+    // Where a rare guest who passes the inn by stops this turn near its crossroad (from the tenth row, a turn from the inn,
+    // so that the guest reaches it before the stall's effect ends), the player sets the food stall, whose guests drop in
+    // and turn in to the inn.
     static void DrawInARareGuest()
     {
         if (PhaseManager.Instance.CurrentType != PhaseType.Move || !PhaseManager.Instance.IsRequireUserReady || Object.FindObjectOfType<HappeningDecisionPopup>() != null) return;
         var stop = CharacterManager.Instance.CurCharactersOnField.Find(c => c.Grade >= CharacterGrade.RARE && !c.WantToEnter
-            && c.ActionController.ArrivalTile?.RelatedSkillTile != null && c.ActionController.ArrivalTile.tilePos.row >= 9)?.ActionController.ArrivalTile.RelatedSkillTile;
+            && c.ActionController.ArrivalTile?.RelatedSkillTile != null && c.ActionController.ArrivalTile.tilePos.row >= 10)?.ActionController.ArrivalTile.RelatedSkillTile;
         var stall = SkillManager.Instance.MoveSkills.Find(s => s.UName == "mSkill_Inn_FoodStall" && s.State == SkillState.NORMAL && s.IsSelectable(true));
         if (stop == null || stall == null) return;
         SkillManager.Instance.TryToExcuteMoveSkill(stall);

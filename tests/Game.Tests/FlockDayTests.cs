@@ -29,7 +29,7 @@ public class FlockDayTests : GameTest
             int turn = StageManager.Instance.TurnCount;
             lanes = StageTileConfig.Instance.numOfTilesPerRow[0];
             flocks[turn] = string.Join(",", InnManagerOnStage.Instance.SupFXsOnInn.Where(x => x.State == SupFxState.ACTIVED
-                && (x.SupType == SupportType.I_FLOCK_M || x.SupType == SupportType.I_FLOCK_S)).Select(x => x.UName));
+                && CommonMethods.IsFlock_SupFX((int)x.SupType)).Select(x => x.UName));
             spawned[turn] = (SpawnManager.Instance.SpawnTimeTable_Forest[turn - 1].Count, SpawnManager.Instance.SpawnTimeTable_Seaside[turn - 1].Count);
             return true;
         });

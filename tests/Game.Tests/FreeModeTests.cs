@@ -44,6 +44,20 @@ public class FreeRunPlay : GameTest
         Seconds(20);
     }
 
+    // Back to the title, which saves the run, and on again from its save: the day's start.
+    static void BackToTitleAndContinue()
+    {
+        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
+        Seconds(1);
+        Live<StageMenuSystemTab>().ClickReturnToTitle();
+        Seconds(1);
+        Live<OkCancelPopup>().Ok();
+        Seconds(5);
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("AnyKey").Perform();
+        Seconds(2);
+        OpenFreeMode(true);
+    }
+
     // The stage's test button clears the week; its result goes on to its shop, then into the next week.
     static void ClearWeek(Action shop = null)
     {
@@ -71,15 +85,7 @@ public class FreeRunPlay : GameTest
         var guests = SpawnManager.Instance.AllCharSpawnData.ConvertAll(data => data.SpawnID);
         string[] happenings = HappeningCaseManager.Instance.GetHpnDrawIDsPerTurn();
         var quests = QuestManager.Instance.AllQuestItems.ConvertAll(quest => quest.UName);
-        StageView.Instance.OpenMenuPopup(StageMenuTab.SYSTEM);
-        Seconds(1);
-        Live<StageMenuSystemTab>().ClickReturnToTitle();
-        Seconds(1);
-        Live<OkCancelPopup>().Ok();
-        Seconds(5);
-        Managers.Instance.InputActions.FindActionMap("UI").FindAction("AnyKey").Perform();
-        Seconds(2);
-        OpenFreeMode(true);
+        BackToTitleAndContinue();
         Set("Continued", (StageView.Instance.IsFreeMode, FM_StageManager.Instance.TurnCountOnWeek, FM_StageManager.Instance.TurnCountTotal, PhaseManager.Instance.CurrentType));
         Set("SameGuests", guests.SequenceEqual(SpawnManager.Instance.AllCharSpawnData.ConvertAll(data => data.SpawnID)));
         Set("SameHappenings", HappeningCaseManager.Instance.AllHpnCasesOnTimeTable.Count > 0 && happenings.SequenceEqual(HappeningCaseManager.Instance.GetHpnDrawIDsPerTurn()));
@@ -140,12 +146,40 @@ public class FreeRunPlay : GameTest
         GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 17, lastChoice: true);
         ClearWeek();
         static HappeningCase Investigation() => HappeningCaseManager.Instance.AllHpnCasesOnTimeTable.Find(c => c.UName.StartsWith("hpn_fm_sprEX_") && c.IsDrawed);
-        GamePlayer.PlayStage(() => Investigation() == null && FM_StageManager.Instance.TurnCountOnWeek < 20, lastChoice: true);
+        // The spec event has played by the fourth turn (a continue below starts the run's record of played events anew).
+        GamePlayer.PlayStage(() => FM_StageManager.Instance.TurnCountOnWeek < 4, lastChoice: true);
+        bool played = FM_StageManager.Instance.IsOccuredEvent("fm_speEX_01");
+        // In an officer's battle at the door, once the battle is ready, the player sets the inn's guard on the officer's
+        // camp. Where both officers still fall, the player goes back to the title and continues the run from its save, the
+        // day's start before the last officer's battle, at most three times.
+        static bool Failed(string side) => QuestManager.Instance.AllQuestItems.Find(quest => quest.UName == "goal_fm_sprEX_01_" + side)?.IsFailed == true;
+        static BattleSkill Guard() => SkillManager.Instance.BattleSkills.Find(skill => skill.IsFriendly && skill.TargetType == BSkillTargetType.CAMP && skill.IsSelectable(true));
+        static CharacterForBattle OfficerAtDoor() => PhaseManager.Instance.CurrentType == PhaseType.Battle && BattleWindow.Instance.gameObject.activeInHierarchy
+            && SkillManager.Instance.CurReservedPlayerBattleSkill == null && Guard() != null
+            ? BattleManager.Instance.AllBTCharacters.Find(unit => unit.Body?.UName.StartsWith("officer") == true) : null;
+        for (int back = 0, round = 0; Investigation() == null && FM_StageManager.Instance.TurnCountOnWeek < 20 && round < 20; round++)
+        {
+            GamePlayer.PlayStage(() => Investigation() == null && FM_StageManager.Instance.TurnCountOnWeek < 20 && OfficerAtDoor() == null
+                && !(Failed("M") && Failed("S") && back < 3), lastChoice: true);
+            if (OfficerAtDoor() is CharacterForBattle officerAtDoor)
+            {
+                BattleWindow.Instance.SetReady();
+                Seconds(1);
+                SkillManager.Instance.TryToExcuteBattleSkill(Guard());
+                Seconds(1);
+                if (officerAtDoor.Camp == CampType.MOUNTAIN) BattleWindow.Instance.ClickToSelectCampMouForReservingSkill();
+                else BattleWindow.Instance.ClickToSelectCampSeaForReservingSkill();
+                Seconds(1);
+            }
+            else if (Failed("M") && Failed("S") && back++ < 3) BackToTitleAndContinue();
+        }
         string side = Investigation()?.UName[^1..];
         CharacterInStage officer = CharacterManager.Instance.Characters.Find(c => c.UName == $"officer{side}_FM_sprEX1");
-        Set("SpecialEvent", (FM_StageManager.Instance.CurWeek, FM_StageManager.Instance.IsOccuredEvent("fm_speEX_01"), side, officer?.UName));
+        Set("SpecialEvent", (FM_StageManager.Instance.CurWeek, played, side, officer?.UName));
         Set("Officer", (officer == null ? null : string.Join(",", officer.ActionController.SupFXsOnUnit.Select(fx => fx.UName + fx.Param).OrderBy(name => name)),
             QuestManager.Instance.AllQuestItems.Find(quest => quest.UName == "goal_fm_sprEX_01_" + side)?.IsSuccess));
+        // The player decides it where the game waits for the move, its card enabled.
+        GamePlayer.PlayStage(() => Investigation() != null && !(PhaseManager.Instance.CurrentType == PhaseType.Move && PhaseManager.Instance.IsRequireUserReady), lastChoice: true);
         Array.Find(Object.FindObjectsOfType<UIHappeningCard>(), card => card.RefHpnCase == Investigation())?.ClickHappeningCard();
         Seconds(1);
         Live<HappeningDecisionPopup>()?.ClickHpnItem(0);

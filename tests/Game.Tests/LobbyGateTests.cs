@@ -52,12 +52,15 @@ public class LobbyGatesPlay : GameTest
         for (int i = 0; i < 60 && GamePlayer.AnswerDialogue(); i++) Seconds(0.5f);
     }
 
-    // The seventeenth to the twentieth week, each entered through its lobby's gate.
+    // The seventeenth to the twentieth week, each entered through its lobby's gate. A game over (an essential quest's,
+    // at a battle) sends the player back to the week's lobby, and the player enters that week again, until the twentieth
+    // week has been played, within a bound on the entries.
     void PlayTheFifthMonth()
     {
-        for (int played = 0; played < 4; played++)
+        for (int entries = 0; entries < 8; entries++)
         {
-            if (played > 0) GamePlayer.EnterStage();
+            if (entries > 0) GamePlayer.EnterStage();
+            bool twentieth = RecordDataManager.Instance.CurStageNum == 20;
             GamePlayer.PlayStage(() =>
             {
                 if (View != ViewType.StageView) return false;
@@ -78,6 +81,7 @@ public class LobbyGatesPlay : GameTest
                 }
                 return true;
             });
+            if (twentieth) return;
         }
     }
 

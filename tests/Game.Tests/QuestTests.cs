@@ -139,7 +139,7 @@ public class QuestTests : GameTest
 /// test week until its quests of those kinds are decided: the forty-first (a rare guest, and a suite, which the player
 /// builds in the lobby before the stage), the thirty-ninth and fortieth (a full lodge, both lodges full at once), the
 /// twenty-third (a group) and the forty-fifth (guests carrying a move skill's effect); and a free run's second week (a
-/// rare guest, whom the player draws in with the food stall where the guest stops). What each quest came to is recorded.
+/// rare guest, whom the player draws in with the food stall on the guest's way). What each quest came to is recorded.
 /// </summary>
 public class QuestKindsPlay : GameTest
 {
@@ -190,14 +190,16 @@ public class QuestKindsPlay : GameTest
         PlayUntilDecided(quests);
     }
 
-    // Where a rare guest who passes the inn by stops this turn near its crossroad (from the tenth row, a turn from the inn,
-    // so that the guest reaches it before the stall's effect ends), the player sets the food stall, whose guests drop in
-    // and turn in to the inn.
+    // Where a rare guest who passes the inn by reaches the tenth or eleventh row this move (a turn from the inn, so that
+    // the guest comes in before the stall's effect ends), the player sets the food stall on the first of those rows whose
+    // skill tile is free: a guest who stops there or walks past it drops in and turns in to the inn.
     static void DrawInARareGuest()
     {
         if (PhaseManager.Instance.CurrentType != PhaseType.Move || !PhaseManager.Instance.IsRequireUserReady || Object.FindObjectOfType<HappeningDecisionPopup>() != null) return;
-        var stop = CharacterManager.Instance.CurCharactersOnField.Find(c => c.Grade >= CharacterGrade.RARE && !c.WantToEnter
-            && c.ActionController.ArrivalTile?.RelatedSkillTile != null && c.ActionController.ArrivalTile.tilePos.row >= 10)?.ActionController.ArrivalTile.RelatedSkillTile;
+        var stop = CharacterManager.Instance.CurCharactersOnField.Where(c => c.Grade >= CharacterGrade.RARE && !c.WantToEnter && c.ActionController.ArrivalTile != null)
+            .SelectMany(c => Enumerable.Range(c.TilePosition.row + 1, Math.Max(0, c.ActionController.ArrivalTile.tilePos.row - c.TilePosition.row))
+                .Where(row => row >= 10).Select(row => StageView.Instance.SkillTileMap.FindSkillTile(row, c.Camp)))
+            .FirstOrDefault(tile => tile != null && tile.RefSkillOnTile == null);
         var stall = SkillManager.Instance.MoveSkills.Find(s => s.UName == "mSkill_Inn_FoodStall" && s.State == SkillState.NORMAL && s.IsSelectable(true));
         if (stop == null || stall == null) return;
         SkillManager.Instance.TryToExcuteMoveSkill(stall);

@@ -70,9 +70,10 @@ namespace Zenvelin.SettingsGenerator
             var setting = SettingsVolume.Instance.GetOrAddComponent<TEffect>();
             if (setting != null)
             {
-                // Only the active flag is flipped here; the enabled override set in the
-                // constructor stays false.
+                // The active flag and the enabled override set in the constructor are
+                // flipped together.
                 setting.active = !enable;
+                setting.enabled.value = !enable;
                 // Keeps the volume on the main camera's layer so the change is picked up.
                 SettingsVolume.Instance.MatchMainCameraLayer();
             }

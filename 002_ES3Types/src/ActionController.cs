@@ -437,13 +437,12 @@ public class ActionController
 
             if (refMSE != null && refMSE.effectType == MSkillEffectType.SUP_UNIT)
             {
-                // This returns instead of skipping, so an effect already present stops all later
-                // names in the list, and the change event does not fire.
-                if (_supFXsOnMe.Exists(x => x.UName == refMSE.supFxName)) return; // 부착하려는 서포트 이펙트가 이미 있으면 넘어감 
+                // An effect already present is skipped, and the remaining names are still processed.
+                if (_supFXsOnMe.Exists(x => x.UName == refMSE.supFxName)) continue; // 부착하려는 서포트 이펙트가 이미 있으면 넘어감 
 
                 SupportEffectData refSupData = TableDataManager.Instance.FindSupportEffectData(refMSE.supFxName);
-                // A missing support-effect row also aborts the remaining names.
-                if (refSupData == null) return;
+                // A missing support-effect row also skips to the next name.
+                if (refSupData == null) continue;
 
                 string onTileUName = StageView.Instance.SkillTileMap.FindSkillTile(_character.TilePosition.row, _character.Camp)?.TileID ?? ""; // MSE 이펙트 발동 중인 스킬 타일 ID
                 string genID = $"{DIConstants.NoSkillTag}{DIConstants.SeparatorForSpawnID}{0:D2}T{DIConstants.SeparatorForSpawnID}{onTileUName}";

@@ -73,9 +73,10 @@ public class AllIn1OutlineProperty : MonoBehaviour
             {
                 var image = GetComponent<UnityEngine.UI.Image>();
 
-                if(image != null)
+                if(image != null && image.material != null)
                 {
-                    mat = image.material;
+                    mat = new Material(image.material);
+                    image.material = mat;
                 }
             }
         }

@@ -249,15 +249,15 @@ public class AtticDialogueManager : MonoBehaviour
             }
         }
 
-        // Lines of a node are stepped one at a time. The jump to the next node always follows the
-        // first line's link, whatever option was chosen.
+        // Lines of a node are stepped one at a time. After the last line a non-player node
+        // follows its first line's link, and a player node the shown line's link.
         if (nodeData.comments.Length != 0 && nodeData.commentIndex != nodeData.comments.Length - 1)
         {
             nodeData.commentIndex++;
         }
         else
         {
-            currentPlayerStep = currentPlayerStep.comment[0].outNode;
+            currentPlayerStep = currentPlayerStep.comment[currentPlayerStep.isPlayer ? index : 0].outNode;
             nodeData = GetNodeDataForPlayer(currentPlayerStep);
         }
         OnNodeChange?.Invoke(nodeData);
@@ -371,9 +371,8 @@ public class AtticDialogueManager : MonoBehaviour
         var num = _diagNodes.Count;
         while (num > 0)
         {
-            var item = _diagNodes[--num];
-            _diagNodes[num] = null;
-            _diagNodes.Remove(item);
+            _diagNodes[--num] = null;
+            _diagNodes.RemoveAt(num);
         }
     }
 

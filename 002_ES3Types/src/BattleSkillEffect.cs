@@ -145,6 +145,8 @@ public abstract class BattleSkillEffect
         }
 
         var totalTurn = StageView.Instance.IsFreeMode ? FM_StageManager.Instance.TurnCountTotal : StageManager.Instance.TurnCount;
+        if (_parentBattleSkill != null)
+            totalTurn -= _parentBattleSkill.CostDuration - _parentBattleSkill.RemainedTurnForCost;
         var relatedCamp = _parentBattleSkill?.RelatedCamp ?? CampType.NONE;
         // The ID is built from the skill name, effect name, total turn (at least two digits) and
         // camp.

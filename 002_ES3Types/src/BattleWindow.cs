@@ -201,7 +201,7 @@ public class BattleWindow : MonoBehaviour
         List<BattleCharacterThumb> list = camp == CampType.MOUNTAIN ? _uiTokensInMountain : _uiTokensInSeaside;
         Transform refTransform = camp == CampType.MOUNTAIN ? gridAdvUnits.transform : gridPilUnits.transform;
 
-        for (int i = 0; i < 14; i++)
+        for (int i = list.Count; i < 14; i++)
         {
             BattleCharacterThumb newUIToken = Instantiate(refCharThumb);
             newUIToken.transform.SetParent(refTransform);
@@ -240,7 +240,10 @@ public class BattleWindow : MonoBehaviour
             for (int i = 0; i < thumblist.Count; i++)
             {
                 if (i < refAliveTokens_allField.Count)
+                {
                     thumblist[i].SetCharacterThumbnail(refAliveTokens_allField[i], true, refAliveTokens_allField[i].MaxHP);
+                    thumblist[i].gameObject.SetActive(true);
+                }
                 else
                     thumblist[i].HideCharacterThumbnail();
             }
@@ -885,7 +888,7 @@ public class BattleWindow : MonoBehaviour
                 break;
             case "theme07_stage04":
                 if (QuestManager.Instance.IsInProgressQuest("goal_t07s04_5"))
-                    InnEventManager.Instance.ApplyInnEventsOnStage("w28_stage_03B1", null);
+                    return InnEventManager.Instance.ApplyInnEventsOnStage("w28_stage_03B1", null);
                 break;
             case "theme08_stage03":
                 if (QuestManager.Instance.GetFailedEssentialQuestAboutOnBattleReady?.Exists(x => x.UName == "goal_t08s03_2") ?? false)

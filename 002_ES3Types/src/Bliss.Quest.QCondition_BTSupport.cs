@@ -85,9 +85,9 @@ public class QCondition_BTSupport : QuestCondition
 		{
 			return _refQuest.QDoneType;
 		}
-		// With a uname set, every won battle counts, for example a count of 2 succeeds on the
+		// With no uname set, every won battle counts, for example a count of 2 succeeds on the
 		// second win.
-		if (!string.IsNullOrEmpty(_checkUName))
+		if (string.IsNullOrEmpty(_checkUName))
 		{
 			_curBtCount++;
 			if (_criterion > _curBtCount)

@@ -193,6 +193,7 @@ public class CameraControl : MonoBehaviour {
     public void AnimateOnEnter(Action callback) {
 	    // The trigger is set and the state is restarted from time zero, so a repeat call replays
 	    // from the start.
+	    _animStartCamera.enabled = true;
 	    _animStartCamera.SetTrigger("StartCamera");
 	    _animStartCamera.Play("StartCamera", -1, 0f);
 	    _finishAnimCallback = callback;

@@ -76,7 +76,7 @@ public class CharacterForBattle : MonoBehaviour
                     var ret = CommonMethods.ConvertSupParamToInt(supFx.Param);
                     int supValue = supFx.SupType == SupportType.BT_U_TOKEN_UP ? ret.value : -1 * ret.value;
                     if (ret.isPercentage)
-                        maxHP += maxHP * supValue;
+                        maxHP += maxHP * supValue / 100;
                     else
                         maxHP += supValue;
 
@@ -432,7 +432,7 @@ public class CharacterForBattle : MonoBehaviour
             if (_relatedBtUnit != null)
             {
                 CancelApplyPolymorph(true);
-                _relatedBtUnit.BattleWin(0);
+                _relatedBtUnit.StartCoroutine(_relatedBtUnit.BattleWin(0));
 
                 _relatedBtUnit = null;
             }
@@ -480,7 +480,7 @@ public class CharacterForBattle : MonoBehaviour
             if (_relatedBtUnit != null)
             {
                 CancelApplyPolymorph(true);
-                _relatedBtUnit.Die(0);
+                _relatedBtUnit.StartCoroutine(_relatedBtUnit.Die(0));
 
                 _relatedBtUnit = null;
             }

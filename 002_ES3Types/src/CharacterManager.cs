@@ -439,7 +439,7 @@ public class CharacterManager : MonoBehaviour {
         for(int i = 0; i < candidates.Count; ++i) {
             if (Array.Exists(allowedIDs, x => x == candidates[i].UID)) {
                 globalPos++;
-            } else if (i > globalPos && candidates[i].IsInGroup) {
+            } else if (i >= globalPos && candidates[i].IsInGroup) {
                 needsChkGroupTypeVisitors = true;
                 break;
             }

@@ -61,6 +61,9 @@ public class CharacterThumbnail : MonoBehaviour
 		string text = "";
 		text = ((char_UName.Contains("U") || char_UName.Contains("officer")) ? "unique" : ((!char_UName.Contains("S")) ? ((!char_UName.Contains("R")) ? "normal" : "rare") : "story"));
 		characterThumbBg.spriteName = _str_bgsprite_prefix + text;
+		characterThumbBg.color = Color.white;
+		characterThumb.gameObject.SetActive(value: true);
+		refCharacter = null;
 	}
 
 	private void OnPress(bool isPressed)

@@ -51,6 +51,10 @@ public class DialogueGetMemento : MonoBehaviour
         }
 
         _colIllustSprite.sprite = _atlasCollection.GetSprite(memento.imgFileName);
+        Color illustColor = _colIllustSprite.color;
+        illustColor.a = 1f;
+        _colIllustSprite.color = illustColor;
+        _popupPanel.alpha = 1f;
 
         gameObject.SetActive(true);
         StartCoroutine(PlayInitialize());

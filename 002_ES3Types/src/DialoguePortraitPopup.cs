@@ -218,8 +218,8 @@ public class DialoguePortraitPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike Begin, this does not return early when a dialogue is already showing. The replay
-    /// setup below also runs for the queued entry, and the Cancel handler is subscribed again.
+    /// Like Begin, this only queues the dialogue when one is already showing. The replay setup
+    /// below runs only when no dialogue is showing.
     /// </summary>
     public void BeginForReplay(string diagName, EventLoc bgType, MethodInfo callbackEnd = null, object target = null)
     {
@@ -233,6 +233,7 @@ public class DialoguePortraitPopup : MonoBehaviour
         {
             dialogueQueue.Enqueue(diagName);
             _diagEndCallbackInfosQueue.Enqueue((callbackEnd, target));
+            return;
         }
 
         isLoading = true;
@@ -783,7 +784,12 @@ public class DialoguePortraitPopup : MonoBehaviour
                 if (isReplay)
                 {
                     _locationBgForReplay.gameObject.SetActive(false);
-                    _locationBgForReplay.color = Color.white;
+                }
+                _locationBgForReplay.color = Color.white;
+                if (dialogueQueue.Count != 0)
+                {
+                    var queuedCallback = _diagEndCallbackInfosQueue.Dequeue();
+                    Begin(dialogueQueue.Dequeue(), queuedCallback.callback, queuedCallback.target);
                 }
             });
 

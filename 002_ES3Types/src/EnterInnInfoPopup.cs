@@ -59,11 +59,14 @@ public class EnterInnInfoPopup : FunctionPopupBase
                 break;
         }
 
-        // The opening sounds and alpha reset run only on the first show. Later calls while it is
+        // The opening sounds and alpha reset run only when it is hidden or fading out. Later calls while it is
         // open only refresh the list and the timer.
-        if (!gameObject.activeSelf)
+        if (!gameObject.activeSelf || _isClosing)
         {
             gameObject.SetActive(true);
+            TweenAlpha fadeTween = _popupPanel.GetComponent<TweenAlpha>();
+            if (fadeTween != null)
+                fadeTween.enabled = false;
             _popupPanel.alpha = 1f;
             // Clears the closing flag so a show during the fade-out is not blocked.
             _isClosing = false;

@@ -47,7 +47,10 @@ public class FameInfo
         // than one step per entry.
         if(IsUpgradableFameTierOnInit == true)
         {
-            TryToUpgradeFameTier();
+            if (TryToUpgradeFameTier() == true)
+            {
+                InitFameTierInfoData(_curFameTier, _camp);
+            }
         }
     }
 

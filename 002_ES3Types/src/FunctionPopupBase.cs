@@ -79,6 +79,11 @@ public class FunctionPopupBase : MonoBehaviour
         // Walks backwards because Close removes the popup from _popups.
         for (int i = _popups.Count - 1; i >= 0; --i)
         {
+            if (_popups[i] == null)
+            {
+                _popups.RemoveAt(i);
+                continue;
+            }
             _popups[i].Close();
         }
     }
@@ -91,7 +96,7 @@ public class FunctionPopupBase : MonoBehaviour
         // one entry.
         foreach (var popup in _popups)
         {
-            if (this.name == popup.name)
+            if (popup != null && this.name == popup.name)
             {
                 exist = true;
             }
@@ -120,7 +125,7 @@ public class FunctionPopupBase : MonoBehaviour
 
         foreach (var popup in _popups)
         {
-            if (this.name == popup.name)
+            if (popup != null && this.name == popup.name)
             {
                 exist = true;
             }

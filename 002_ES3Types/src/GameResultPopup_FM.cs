@@ -200,6 +200,7 @@ public class GameResultPopup_FM : FunctionPopupBase
 
         _btnViewReport.gameObject.SetActive(true);
         _btnNext.gameObject.SetActive(true);
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Execute").performed += OnNext;
         _isAnimating = false;
     }
 

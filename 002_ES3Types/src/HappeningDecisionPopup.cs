@@ -102,8 +102,12 @@ public class HappeningDecisionPopup : FunctionPopupBase
             ShowHighlightOption(0);
         }
 
-        // These handlers are removed in Close; showing again without closing would add a second
-        // set and each number key would toggle twice.
+        // These handlers are removed in Close; any set left from an earlier show is removed first
+        // so only one set stays attached.
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num1").performed -= OnNum1;
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num2").performed -= OnNum2;
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num3").performed -= OnNum3;
+        Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num4").performed -= OnNum4;
         Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num1").performed += OnNum1;
         Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num2").performed += OnNum2;
         Managers.Instance.InputActions.FindActionMap("UI").FindAction("Num3").performed += OnNum3;

@@ -534,12 +534,12 @@ public class HappeningItem
     }
     protected void ExecuteHpnEffects()
     {
-        // Null entries from unknown effect names would throw here.
+        // Null entries from unknown effect names or cleared effects are skipped here.
         if ((HpnEffects?.Length ?? 0) > 0)
         {
             for (int i = 0; i < HpnEffects.Length; i++)
             {
-                HpnEffects[i].ExecuteHpnEffect();
+                HpnEffects[i]?.ExecuteHpnEffect();
             }
         }
 
@@ -622,8 +622,8 @@ public class HappeningItem
         get
         {
             // Looks at both outcome lists, whichever outcome is rolled.
-            bool isTypeA = (_hpnEffects == null) ? false : Array.Exists(_hpnEffects, x => x.Type == HpnEffectType.GOLD);
-            bool isTypeB = (_hpnEffectsB == null) ? false : Array.Exists(_hpnEffectsB, x => x.Type == HpnEffectType.GOLD);
+            bool isTypeA = (_hpnEffects == null) ? false : Array.Exists(_hpnEffects, x => x?.Type == HpnEffectType.GOLD);
+            bool isTypeB = (_hpnEffectsB == null) ? false : Array.Exists(_hpnEffectsB, x => x?.Type == HpnEffectType.GOLD);
             return (isTypeA | isTypeB);
         }
     }
@@ -631,8 +631,8 @@ public class HappeningItem
     {
         get
         {
-            bool isTypeA = (_hpnEffects == null) ? false : Array.Exists(_hpnEffects, x => x.Type == HpnEffectType.FAME);
-            bool isTypeB = (_hpnEffectsB == null) ? false : Array.Exists(_hpnEffectsB, x => x.Type == HpnEffectType.FAME);
+            bool isTypeA = (_hpnEffects == null) ? false : Array.Exists(_hpnEffects, x => x?.Type == HpnEffectType.FAME);
+            bool isTypeB = (_hpnEffectsB == null) ? false : Array.Exists(_hpnEffectsB, x => x?.Type == HpnEffectType.FAME);
             return (isTypeA | isTypeB);
         }
     }

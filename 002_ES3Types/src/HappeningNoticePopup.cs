@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows the cards drawn this turn in up to two pages: quests first, then happenings.
-/// _listItemCount holds how many cards each page uses, indexed by HappeningEventType.
+/// _listItemCount holds how many cards each page uses, indexed by StageEventType.
 /// </summary>
 public class HappeningNoticePopup : FunctionPopupBase
 {
@@ -235,7 +235,7 @@ public class HappeningNoticePopup : FunctionPopupBase
         }
 
         // Start
-        StartCoroutine(PlayCardDraw(refQuests != null));
+        StartCoroutine(PlayCardDraw(_listItemCount[(int)StageEventType.QUEST] != 0));
     }
 
     private void ShowNextInfo()

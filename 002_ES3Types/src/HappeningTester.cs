@@ -120,7 +120,7 @@ public class HappeningTester : MonoBehaviour
 
         // Each cope item becomes one decision option. Options beyond _decisionOptions.Length are
         // not shown.
-        string[] parsedString = caseData.copeItems.Split(DIConstants.SeparatorChar);
+        string[] parsedString = string.IsNullOrEmpty(caseData.copeItems) ? new string[0] : caseData.copeItems.Split(DIConstants.SeparatorChar);
         List<HappeningItemData> itemData = new List<HappeningItemData>();
         for (int i = 0; i < parsedString.Length; i++)
         {
@@ -160,10 +160,10 @@ public class HappeningTester : MonoBehaviour
 
         // The camp type switches only when every item shares it, e.g. 2 of 2 mountain items gives
         // MOUNTAIN, 1 of 2 keeps INN.
-        if (cntMountain == itemData.Count)
+        if (itemData.Count > 0 && cntMountain == itemData.Count)
             campType = CampType.MOUNTAIN;
 
-        if (cntSeaside == itemData.Count)
+        if (itemData.Count > 0 && cntSeaside == itemData.Count)
             campType = CampType.SEASIDE;
 
         _hpncard.SetHpnCaseInfo(caseData, campType);

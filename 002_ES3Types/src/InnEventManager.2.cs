@@ -120,7 +120,7 @@ public partial class InnEventManager
             mseArr[3] = "mse_fm_EnterHpn_sprEX1_ib1s";
 
         // 스폰할 캐릭터 지정
-        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(turn, charId, CampType.MOUNTAIN);
+        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(turn, charId, CampType.SEASIDE);
 
         // 지정한 캐릭터에 이벤트 스폰정보 추가
         CharacterSpawnData findData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);
@@ -170,7 +170,7 @@ public partial class InnEventManager
             mseArr[3] = "mse_fm_EnterHpn_sprEX1_ib2s";
 
         // 스폰할 캐릭터 지정
-        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(turn, charId, CampType.MOUNTAIN);
+        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(turn, charId, CampType.SEASIDE);
 
         // 지정한 캐릭터에 이벤트 스폰정보 추가
         CharacterSpawnData findData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);

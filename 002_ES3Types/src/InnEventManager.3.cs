@@ -450,11 +450,11 @@ public partial class InnEventManager {
         {
             foreach (HappeningItem item in hpnItems)
             {
-                // Only the first item in the list is examined: a non-hint item returns at once,
-                // and a hint item sets the flag and stops the loop.
+                // Non-hint items are skipped; the first hint item found sets the flag and stops
+                // the loop.
                 if (Array.IndexOf(repairHintNames, item.UName) == -1)
                 {
-                    return;
+                    continue;
                 }
                 else
                 {

@@ -370,14 +370,14 @@ public class InnTileManager : MonoBehaviour
 		CampType tempCamp = targetFacil.BelongingCamp;
 		targetFacil.ReturnTileToHand();
 		_tileSpaces.Find(x => x.CurSetFacilTile?.UName == targetFacil.UName).RefundInnTile();
-		// The facility refund refreshes the room list, not the facility list.
+		// The facility refund refreshes the facility list.
 		if (tempCamp == CampType.MOUNTAIN)
 		{
-			LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.RefreshRoomTilesList();
+			LobbyManager.Instance.InnStatus.CampStatInLobby_Mou.RefreshFacilTilesList();
 		}
 		else
 		{
-			LobbyManager.Instance.InnStatus.CampStatInLobby_Sea.RefreshRoomTilesList();
+			LobbyManager.Instance.InnStatus.CampStatInLobby_Sea.RefreshFacilTilesList();
 		}
 
 		// goal check
@@ -1002,7 +1002,7 @@ public class InnTileManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each list is emptied from the end, and each slot is set to null before Remove. Null entries
+	/// Each list is emptied from the end, and each slot is set to null before it is removed by index. Null entries
 	/// are skipped, so they stay in the list.
 	/// </summary>
 	public void ClearAllFacilityTiles()
@@ -1015,7 +1015,7 @@ public class InnTileManager : MonoBehaviour
 			if (tileSpace != null)
             {
 				_tileSpaces[spaces] = null;
-				_tileSpaces.Remove(tileSpace);
+				_tileSpaces.RemoveAt(spaces);
             }
         }
 
@@ -1026,7 +1026,7 @@ public class InnTileManager : MonoBehaviour
 			if (fmSpace != null)
 			{
 				_fmTileSpaces[fmSpaces] = null;
-				_fmTileSpaces.Remove(fmSpace);
+				_fmTileSpaces.RemoveAt(fmSpaces);
 			}
 		}
 
@@ -1037,7 +1037,7 @@ public class InnTileManager : MonoBehaviour
 			if (ownedRoom != null)
             {
 				_ownedRooms[ownedRooms] = null;
-				_ownedRooms.Remove(ownedRoom);
+				_ownedRooms.RemoveAt(ownedRooms);
             }
         }
 
@@ -1048,7 +1048,7 @@ public class InnTileManager : MonoBehaviour
 			if (ownedFacil != null)
 			{
 				_ownedFacils[ownedFacils] = null;
-				_ownedFacils.Remove(ownedFacil);
+				_ownedFacils.RemoveAt(ownedFacils);
 			}
 		}
         #endregion

@@ -46,7 +46,7 @@ public class LogoScene : MonoBehaviour
     public void OnFinish()
     {
         // Resets the overlay to transparent so the fade to 0.8 always starts from zero alpha.
-        _whiteTransition.color = Color.clear;
+        _whiteTransition.color = new Color(1f, 1f, 1f, 0f);
 
         LeanTween.alpha(_whiteTransition.gameObject, 0.8f, 0.4f).setOnComplete(delegate ()
         {

@@ -1191,10 +1191,10 @@ public class MoveSkill
             return false;
         }
 
-        // Swapping from one selected card to another refunds the first card's cost, so the cost
+        // Swapping from one selected card to another of the same cost type refunds the first card's cost, so the cost
         // check only needs the difference. For example, with 3 held, a 2-cost card and a 4-cost
         // target, 4-2=2 is checked.
-        int prevSkillCost   = SkillManager.Instance.CurSelectedPlayerMoveSkill?._costValue ?? 0;
+        int prevSkillCost   = (SkillManager.Instance.CurSelectedPlayerMoveSkill?._costType == _costType) ? SkillManager.Instance.CurSelectedPlayerMoveSkill._costValue : 0;
 
         // it does not consider Worker AP
         bool test = CommonMethods.HasEnoughCost(_costType, (_costValue - prevSkillCost));

@@ -495,7 +495,10 @@ public class NarrativeController
 
         if (_curDrawbleHpnName == _mainHpnInfoByStep[_curHpnStep - 1, 1])
         {
-            SetUnlockStoryConditionsByHpn(_curHpnStep);
+            for (int i = 0; i < _curHpnStep; i++)
+            {
+                _canUnlockStory[i, 1] = true;
+            }
 
             // Reads the last character of the name, so an empty hpnItemName throws here.
             switch (hpnItemName[hpnItemName.Length - 1])

@@ -66,6 +66,9 @@ public class NewFacilNoticePopup : FunctionPopupBase
       Debug.Log(facilTile.L10N_Name);
       UIBoardTileGroup addedGroup = LoadBoardTileGroup(facilTile.PrefabName, campType);
 
+      if (addedGroup == null)
+        continue;
+
       if (campType == CampType.MOUNTAIN)
         _tileListInMou.Add(addedGroup);
       else
@@ -75,7 +78,7 @@ public class NewFacilNoticePopup : FunctionPopupBase
 
   UIBoardTileGroup LoadBoardTileGroup(string tilePrefabName, CampType campType)
   {
-    // A missing prefab returns null, and that null is still added to the camp's list.
+    // A missing prefab returns null, which the caller leaves out of the camp's list.
     Object tilePrefab = Resources.Load("Prefabs/InnBoardTiles/" + tilePrefabName);
 
     if (tilePrefab == null)

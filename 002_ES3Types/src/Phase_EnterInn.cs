@@ -111,7 +111,7 @@ public class Phase_EnterInn : Phase
         //거절된 해당 캐릭터들의 캠프 정보 받아오기
         _occurRejectCamp = 
         (visitorsWantToDwell.Count > 0) ?
-            (visitorsWantToDwell.Exists(x => x.IsRejected) ? visitorsWantToDwell[0].Camp : CampType.NONE)
+            (visitorsWantToDwell.Exists(x => x.IsRejected) ? visitorsWantToDwell.Find(x => x.IsRejected).Camp : CampType.NONE)
             : CampType.NONE;
 
         //거절된 방문자 리스트 제거 후 진행

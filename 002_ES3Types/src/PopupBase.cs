@@ -73,6 +73,11 @@ public class PopupBase : MonoBehaviour
         // Iterates backwards because each Close removes its entry from the list.
         for (int i = _popups.Count - 1; i >= 0; i--)
         {
+            if (_popups[i] == null)
+            {
+                _popups.RemoveAt(i);
+                continue;
+            }
             _popups[i].Close();
         }
     }
@@ -130,7 +135,10 @@ public class PopupBase : MonoBehaviour
         _popups.Remove(this);
         PopupBase lastPopup = LastPopup;
         if (lastPopup != null)
+        {
             lastPopup.gameObject.SetActive(true);
+            lastPopup.StartCoroutine(lastPopup.SetActiveAfterDelay(0.2f));
+        }
         else
         {
             if (PostProcessingController.Instance != null)

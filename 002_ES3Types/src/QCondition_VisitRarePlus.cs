@@ -112,7 +112,7 @@ public class QCondition_VisitRarePlus : QuestCondition
                     }
                     break;
                 case "GoPast":
-                    if (isOkCamp && !CheckDuplicatedAndRemoveGoPastTag(curChar.UID))
+                    if (isOkCamp && !Array.Exists(_goPastTags, x => x == curChar.UID))
                     {
                         // Tagging here is what lets a later go-away or death for the same guest be
                         // ignored.
@@ -133,9 +133,8 @@ public class QCondition_VisitRarePlus : QuestCondition
         }
 		else
 		{//퀘스트 달성 수치가 0 초과 일 때 : "방문달성-재진입-저격"
-            // Camp quests count only calls with no event name; INN quests count every call,
-            // including go-away events.
-            if (_refQuest.Camp == CampType.INN) _curCount++;
+            // Only calls with no event name are counted; INN quests count them for any camp.
+            if (_refQuest.Camp == CampType.INN && extraStrParam == null) _curCount++;
             else if (_refQuest.Camp == curChar.Camp && extraStrParam == null) _curCount++;
             else return QuestDoneType.NOT_YET;
 

@@ -69,6 +69,10 @@ public class QuestReward_CourierCB : QuestReward
         else
         {
             //B에는 문구/ 조건에 대한 변화가 없다.
+            if (temp_Condition.IsFailedByBattleAlive)
+            {
+                FixResultParamAndAddStock(_rewardNumber);
+            }
         }
     }
 

@@ -1312,7 +1312,7 @@ public class RecordData
             if (character is not null)
             {
                 this.characters[i] = null;
-                this.characters.Remove(character);
+                this.characters.RemoveAt(i);
             }
         }
     }

@@ -15,6 +15,7 @@ public static class ScreenShotter
         Camera cam = Camera.main;
         if (cam == null)
         {
+            Object.Destroy(rt);
             return null;
         }
 
@@ -27,10 +28,12 @@ public static class ScreenShotter
         result.Apply();
 
         Texture2D smallResult = ScaleTexture(result, 0.3f);
+        Object.Destroy(result);
 
         // Resetting the target and active texture lets the camera render to the screen again.
         cam.targetTexture = null;
         RenderTexture.active = null;
+        Object.Destroy(rt);
 
         return smallResult;
     }

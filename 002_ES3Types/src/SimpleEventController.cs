@@ -73,8 +73,9 @@ public class SimpleEventController : CountEventController
     }
     private void InitSimpleEventPoolsForThisStage(sbyte curWeekCount)
     {
-        // Items are appended without clearing, so calling this again adds duplicates to the pool.
+        // The pool is emptied first, so calling this again rebuilds it for the given week.
         if (_sePools == null) _sePools = new List<SimpleEventItemData>();
+        else _sePools.Clear();
 
         List<SimpleEventItemData> wholeSEDatas = TableDataManager.Instance.GetAllSimpleEventCaseDatas();
 

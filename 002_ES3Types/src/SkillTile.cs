@@ -393,10 +393,10 @@ public class SkillTile : MonoBehaviour
 			return false;
 		}
 
-        // Only the first R_PULL effect is considered. _refSkillOnTile is dereferenced next, so a
-        // pull effect must never outlive the skill on the tile.
+        // Only the first R_PULL effect is considered. A pull effect left without a skill on the
+        // tile pulls no one.
         SupportEffect supFX = _supFXsOnTile.Find(x => x.SupType == SupportType.R_PULL);
-		if (supFX == null)
+		if (supFX == null || _refSkillOnTile == null)
 		{
 			return false;
 		}
@@ -437,7 +437,7 @@ public class SkillTile : MonoBehaviour
 
         // Same rules as HasPull_Able, without the name-based special case.
         SupportEffect supFX = _supFXsOnTile.Find(x => x.SupType == SupportType.R_DROPIN_ST);
-        if (supFX == null)
+        if (supFX == null || _refSkillOnTile == null)
         {
             return false;
         }
@@ -468,7 +468,7 @@ public class SkillTile : MonoBehaviour
 		}
 
         SupportEffect supFX = _supFXsOnTile.Find(x => x.SupType == SupportType.R_WARP_ST);
-        if (supFX == null)
+        if (supFX == null || _refSkillOnTile == null)
         {
             return false;
         }

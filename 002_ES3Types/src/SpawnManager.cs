@@ -1588,7 +1588,7 @@ public class SpawnManager : MonoBehaviour
                     {
                         string spawnIDToSearch = tempID;
                         // If the insert failed, tempID is "" and Find returns null.
-                        _allCharSpawnData.Find(x => x.SpawnID == spawnIDToSearch).ReserveMSEDataWhenSpawn(mseData);
+                        _allCharSpawnData.Find(x => x.SpawnID == spawnIDToSearch)?.ReserveMSEDataWhenSpawn(mseData);
                     }
                 }
             }

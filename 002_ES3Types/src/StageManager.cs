@@ -456,8 +456,15 @@ public class StageManager : MonoBehaviour
         {
             _obstaclesToEntry.Remove(name);
         }
-        signCapacityInfo[0].SetStateAvailable(false);
-        signCapacityInfo[1].SetStateAvailable(false);
+        if (HasObstacleToEntry)
+        {
+            signCapacityInfo[0].SetStateAvailable(false);
+            signCapacityInfo[1].SetStateAvailable(false);
+        }
+        else
+        {
+            UpdateSignObjStateAtEntrance();
+        }
     }
 
     public  void OnEndTurn()

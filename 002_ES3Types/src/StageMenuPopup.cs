@@ -95,10 +95,15 @@ public class StageMenuPopup : FunctionPopupBase
 		else
 			_tooltipMonGoal.key = "STRSYS_UI_MONTHLYGOAL_TITLE";
 
-		// Once hidden here, the button is never reactivated within the shown code.
+		// Hidden here for the prologue, and shown again on any later init.
 		if(!isFreeMode && RecordDataManager.Instance.CurStageNum == 1) // 프롤로그 1턴만 이달의 목표 비활성화
 		{
 			_tabButtons[0].gameObject.SetActive(false);
+			_gridTabs.Reposition();
+		}
+		else if(!_tabButtons[0].gameObject.activeSelf)
+		{
+			_tabButtons[0].gameObject.SetActive(true);
 			_gridTabs.Reposition();
 		}
 	}

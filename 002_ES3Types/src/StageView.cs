@@ -49,9 +49,8 @@ public class StageView : StageViewBase
         KeyForViewLoader key = (KeyForViewLoader)(Enum.IsDefined(typeof(KeyForViewLoader), paramKeyInt) ? paramKeyInt : -1);
         switch (key)
         {
-            // STAGE_CONTINUE_SHORTCUT has no case of its own, so it reaches the quick load further
-            // down only if it is the same value as STAGE_CONTINUE or otherwise leaves
-            // starStageIdxToLoadJson set.
+            // STAGE_CONTINUE_SHORTCUT has the same value as STAGE_CONTINUE, so it takes this case and
+            // sets starStageIdxToLoadJson for the quick load further down.
             case KeyForViewLoader.STAGE_CONTINUE: // STAGE_CONTINUE_SHORTCUT needs this case also.
                 _isFreeMode = false;
                 starStageIdxToLoadJson = StageManager.Instance.InitForContinueingStage();
@@ -59,11 +58,12 @@ public class StageView : StageViewBase
             case KeyForViewLoader.STAGE_CONTINUE_FM:
                 _isFreeMode = true;
                 starStageIdxToLoadJson = FM_StageManager.Instance.InitForContinueStageFM();
-                // -1 means there is no free mode data to continue, so the title view is loaded,
-                // but the rest of OnLoad still runs after this break.
+                // -1 means there is no free mode data to continue, so the title view is loaded
+                // and the rest of OnLoad is skipped.
                 if (starStageIdxToLoadJson == -1) // Null Data 인 경우 - 타이틀로 보냄.
                 {
                     ViewLoader.Instance.LoadView(ViewType.TitleView);
+                    return;
                 }
             break;
             case KeyForViewLoader.STAGE_NEW_FM_EASY:

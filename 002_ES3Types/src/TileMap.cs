@@ -330,10 +330,11 @@ public class TileMap : MonoBehaviour
             {
                 if (curCheckingTile.RelatedSkillTile.HasWarp_Able(character))
                 {
-                    // Without a U_USEPORTAL effect the tile is not removed, so the same last tile
-                    // is checked again on the next pass.
+                    // Without a U_USEPORTAL effect the warp lane cannot be used, so the tile is
+                    // dropped.
                     if (!character.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_USEPORTAL))
                     {
+                        newPath.Remove(curCheckingTile);
                         continue;
                     }
                     else if (isGroup)

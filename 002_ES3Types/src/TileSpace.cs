@@ -571,9 +571,8 @@ public class TileSpace
     {
         get
         {
-            // Indexes the lobby list by step, which lines up with steps only when the owned step
-            // is 0.
-            return !_isRoomSpace || _justUnlockStep == 0 ? null : _settableRooms[_justUnlockStep];
+            // Indexes the lobby list by step minus the owned step, since index 0 is the owned step.
+            return !_isRoomSpace || _justUnlockStep == 0 ? null : _settableRooms[_justUnlockStep - _ownedStep];
         }
     }
     
@@ -581,7 +580,7 @@ public class TileSpace
     {
         get
         {
-            return _isRoomSpace || _justUnlockStep == 0 ? null : _settableFacils[_justUnlockStep];
+            return _isRoomSpace || _justUnlockStep == 0 ? null : _settableFacils[_justUnlockStep - _ownedStep];
         }
     }
     

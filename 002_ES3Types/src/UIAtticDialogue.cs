@@ -140,7 +140,7 @@ public class UIAtticDialogue : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Unsubscribing first prevents a re-entrant OnEnd; the callback is cleared after invoking so
+	/// Unsubscribing first prevents a re-entrant OnEnd; the callback is cleared before invoking so
 	/// it runs only once.
 	/// </summary>
 	public void EndDialogue(AtticDialogueManager.NodeData data)
@@ -154,8 +154,9 @@ public class UIAtticDialogue : MonoBehaviour
 		MouseControl.SetToDefault();
 		
 		_interactingObject = null;
-		_callbackFinish?.Invoke();
+		System.Action callbackFinish = _callbackFinish;
 		_callbackFinish	   = null;
+		callbackFinish?.Invoke();
 	}
 	
 	/// <summary>

@@ -231,6 +231,7 @@ public class UIBoardTileBase : MonoBehaviour
 
     void CreateVisitorCharacter(System.Collections.Generic.List<CharacterInStage> visitors)
     {
+        ResetAllVisitorCharacters();
         for (int i = 0; i < visitors.Count; i++)
         {
             var visitor = CharacterCreator.CreateUITodayLogCharacter(visitors[i], _spineRange[0].transform.parent);

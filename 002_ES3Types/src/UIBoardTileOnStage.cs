@@ -69,10 +69,11 @@ public class UIBoardTileOnStage : MonoBehaviour
    {
       this.gameObject.SetActive(true);
       RoomTile foundRoomTile = InnTileManager.Instance.FindRoomTileAtStage(_refBuildID);
-      if (foundRoomTile != null)
-         _boardTile.Init(foundRoomTile, false);
+      if (foundRoomTile == null)
+         return;
+      _boardTile.Init(foundRoomTile, false);
 
-      // Capacity is read even when no room tile was found, so a missing tile throws here.
+      // Capacity is read only once a room tile was found.
       _maxCapacity = foundRoomTile.Capacity;
       
       // Only on entering the inn are existing guests placed, without animation, before new
@@ -234,14 +235,15 @@ public class UIBoardTileOnStage : MonoBehaviour
 
 
    /// <summary>
-   /// Same missing-tile hazard as the room path: Capacity is read even when the lookup returns
+   /// Like the room path, nothing further is set up when the lookup returns
    /// null.
    /// </summary>
    public void InitAsFacilTile()
    {
       FacilTile foundFacilTile = InnTileManager.Instance.FindFacilTileAtStage(_refBuildID);
-      if (foundFacilTile != null)
-         _boardTile.Init(foundFacilTile, false);
+      if (foundFacilTile == null)
+         return;
+      _boardTile.Init(foundFacilTile, false);
       
       _maxCapacity = foundFacilTile.Capacity; 
       RotateBalloonByCampType(foundFacilTile.BelongingCamp, false);

@@ -42,6 +42,10 @@ public class UIButtonStageSubMenu : UIButtonCallbackController
     public void Select(bool isSelected)
     {
         _imgToggle.SetActive(isSelected);
+        if (isSelected && _btnHover != null)
+        {
+            _btnHover.SetActive(value: false);
+        }
         IsSelected = isSelected;
     }
 }

@@ -158,13 +158,12 @@ public class UICharacterFavorScore : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A rank counts as unlocked only when the step equals rank + 1 exactly, not when it is
-	/// greater.
+	/// A rank counts as unlocked when the step is at least rank + 1.
 	/// </summary>
 	private bool FindUnlockStoryProgressInfo(CharacterRecordData refCharacter, FavorRank targetRank)
 	{
 		int num = (int)(targetRank + 1);
-		return refCharacter.UnlockPsStep == num;
+		return refCharacter.UnlockPsStep >= num;
 	}
 
 	private void SetFavorScoreGraph(CharacterGrade targetGrade)

@@ -30,6 +30,7 @@ public class UICharacterThumb : MonoBehaviour
 		// Background sprite follows the grade in lower case, e.g. NORMAL gives
 		// "ui_unitThumb_bg_normal".
 		_characterThumbBg.spriteName = "ui_unitThumb_bg_" + character.Grade.ToString().ToLower();
+		_refCharacter = character;
 		_characterThumb.gameObject.SetActive(value: true);
 	}
 
@@ -125,6 +126,7 @@ public class UICharacterThumb : MonoBehaviour
 		_characterThumb.gameObject.SetActive(value: false);
 		_characterThumbBg.spriteName = "ui_unitThumb_bg_empty_white";
 		_characterThumbBg.alpha = 0.15f;
+		_refCharacter = null;
 	}
 
 	private void OnPress(bool isPressed)

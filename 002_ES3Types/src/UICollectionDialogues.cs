@@ -101,6 +101,7 @@ public class UICollectionDialogues : TabMenuBase
                     isOccured = RecordDataManager.Instance.IsOccuredEvent(listEventData[i].uName);
                 }
 
+                diagItem.gameObject.SetActive(true);
                 if (isOccured)
                     diagItem.SetDiagItem(Localization.Get(listEventData[i].strTitle), listEventData[i]);
                     

@@ -136,32 +136,37 @@ public class UICollectionPopup : FunctionPopupBase
                 tabDialogues.HideTab();
                 tabGallery.HideTab();
                 tabVideo.HideTab();
+                tabMementos.HideTab();
                 break;
             case 1:
                 tabAdventurers.ShowTab(CampType.MOUNTAIN);
                 tabDialogues.HideTab();
                 tabGallery.HideTab();
                 tabVideo.HideTab();
+                tabMementos.HideTab();
                 break;
             case 2: //대화 상자
                 tabDialogues.ShowTab();
                 tabAdventurers.HideTab();
                 tabGallery.HideTab();
                 tabVideo.HideTab();
+                tabMementos.HideTab();
                 break;
             case 3: //이미지 보기
                 tabDialogues.HideTab();
                 tabAdventurers.HideTab();
                 tabGallery.ShowTab();
                 tabVideo.HideTab();
+                tabMementos.HideTab();
                 break;
             case 4://영상 보기
                 tabDialogues.HideTab();
                 tabAdventurers.HideTab();
                 tabGallery.HideTab();
                 tabVideo.ShowTab();
+                tabMementos.HideTab();
                 break;
-            // The mementos tab is shown here but is never hidden in the other cases.
+            // The mementos tab is shown here and hidden in the other cases.
             case 5://회상
                 tabDialogues.HideTab();
                 tabAdventurers.HideTab();

@@ -53,10 +53,14 @@ public class UIDotNavigation : MonoBehaviour
     {
         if (listDot == null)
             return;
-        // Destroy is deferred until the end of the frame, so old dots stay under the grid until
-        // then.
+        // Destroy is deferred until the end of the frame, so old dots are hidden and detached from
+        // the grid first.
         foreach (var widget in listDot)
+        {
+            widget.SetActive(false);
+            widget.transform.SetParent(null);
             GameObject.Destroy(widget);
+        }
         listDot.Clear();
     }
 }

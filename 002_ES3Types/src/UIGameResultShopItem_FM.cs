@@ -265,6 +265,10 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 			if (fM_TileSpace.NextFacilTile != null)
 			{
 				_statGraphNext.SetGraph(fM_TileSpace.NextFacilTile);
+				if (!string.IsNullOrEmpty(fM_TileSpace.NextFacilTile.StrBonusDiffDesc))
+				{
+					num2 = 1;
+				}
 			}
 			else
 			{

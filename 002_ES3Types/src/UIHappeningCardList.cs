@@ -62,9 +62,10 @@ public class UIHappeningCardList : MonoBehaviour
 
     private IEnumerator PlayCardDraw()
     {
-        foreach (var card in _items)
+        foreach (var card in new List<UIHappeningCard>(_items))
         {
-            if (!card.WasPlayed)
+            // A card cleared (and despawned) while this draw waits is no longer in _items.
+            if (!card.WasPlayed && _items.Contains(card))
             {
                 card.PlayCardDraw(true);
                 yield return new WaitForSeconds(0.07f);
@@ -110,8 +111,8 @@ public class UIHappeningCardList : MonoBehaviour
     {
         foreach (var card in _items)
         {
-            // Assumes every card has a case; a card with none throws here.
-            if (card.RefHpnCase.UName == hpnCase.UName)
+            // Cards without a case are skipped.
+            if (card.RefHpnCase != null && card.RefHpnCase.UName == hpnCase.UName)
             {
                 UICamera.hoveredObject = card.gameObject;
                 break;
@@ -215,7 +216,7 @@ public class UIHappeningCardList : MonoBehaviour
             {
                 continue;
             }
-            if (card.RefHpnCase.UName == hpnName)
+            if (card.RefHpnCase != null && card.RefHpnCase.UName == hpnName)
             {
                 resultPos = card.transform.position; break;
             }

@@ -451,9 +451,8 @@ public class UIHappeningEffectGroup : MonoBehaviour
                 }
             }
         }
-        // This adds an entry only when the bonus effect is null; the null element is then skipped
-        // by the loop below.
-        if (bonusHappeningEffect == null)
+        // The bonus effect is added only when there is one.
+        if (bonusHappeningEffect != null)
         {
             effectList.Add(bonusHappeningEffect);
         }
@@ -539,10 +538,9 @@ public class UIHappeningEffectGroup : MonoBehaviour
         if (isHaveCost)
         {
             _workDuration.text = refHpnItemData.duration;
-            // Contains("0") also matches durations such as "10", which would show the right-away
-            // image.
-            _imgRightaway.gameObject.SetActive(refHpnItemData.duration.Contains("0"));
-            _workDuration.gameObject.SetActive(!refHpnItemData.duration.Contains("0"));
+            // A duration of 0 shows the "right away" image instead of the turn number.
+            _imgRightaway.gameObject.SetActive(CommonMethods.ConvertStrTurnInfoToInt(refHpnItemData.duration) == 0);
+            _workDuration.gameObject.SetActive(CommonMethods.ConvertStrTurnInfoToInt(refHpnItemData.duration) != 0);
             // The switch only reaches cases 1 to 3, because i + 1 is at most 3; cases 4 and
             // default are never taken.
             for (int i = 0; i < 3; i++)

@@ -115,11 +115,11 @@ public class UILanguageControl : UIButtonCallbackController
 
     void ChangeLanguage(int diff)
     {
-        // C# % keeps the sign, so only -1 needs wrapping, and diff must be 1 or -1. The list must
+        // C# % keeps the sign, so negative results need wrapping, and diff must be 1 or -1. The list must
         // not be empty, since int % 0 throws. With 3 languages, index 0 going left gives -1, which
         // becomes 2. Index 2 going right gives 3 % 3 = 0.
         _currentLangIndex = (_currentLangIndex + diff) % _strLangList.Count;
-        if (_currentLangIndex == -1)
+        if (_currentLangIndex < 0)
         {
             _currentLangIndex = _strLangList.Count - 1;
         }

@@ -51,8 +51,8 @@ public class UIMGoalSticker : MonoBehaviour
                 break;
 
             default:
-                // The stored state is left unchanged here, though a return value of HIDE still
-                // keeps Set from showing it.
+                // The stored state becomes HIDE here, so a later Set does not show it.
+                _refMgState = UIMgState.HIDE;
                 this.gameObject.SetActive(false);
                 return;
         }

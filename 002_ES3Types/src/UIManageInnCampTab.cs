@@ -6,7 +6,7 @@ public class UIManageInnCampTab : UIButtonCallbackController
 
     public void SetSelected(bool isSelect)
     {
-        // This toggles the tab itself rather than _imgSelected. A selected tab is hidden.
-        gameObject.SetActive(!isSelect);
+        // This toggles _imgSelected. A selected tab shows its selected image.
+        _imgSelected.SetActive(isSelect);
     }
 }

@@ -172,33 +172,33 @@ public class UIMoveSkillCard : MonoBehaviour
         switch (_refMoveSkill.State)
         {
             case SkillState.NORMAL:
-                _skillImg.alpha = 1f;
+                if (_skillImg != null) _skillImg.alpha = 1f;
                 curState = "Normal";
                 SetActiveKeyInfo(true);
                 break;
             case SkillState.RESERVED:
-                _skillImg.alpha = 1f;
+                if (_skillImg != null) _skillImg.alpha = 1f;
                 curState = "Reserved";
                 SetActiveKeyInfo(true);
                 break;
             case SkillState.ON_USING:
-                _skillImg.alpha = 0.2f;
+                if (_skillImg != null) _skillImg.alpha = 0.2f;
                 curState = "Using";        //스킬 키 표시가 떠있으니 쿨타임 때 다시 끄게함
                 SetActiveKeyInfo(false);
                 break;
             case SkillState.ON_COOLDOWN:
-                _skillImg.alpha = 1f;
+                if (_skillImg != null) _skillImg.alpha = 1f;
                 curState = "CoolDown";
                 SetActiveKeyInfo(false);
                 break;
             case SkillState.LOCKED:
             case SkillState.CANT_USE_NOW:
-                _skillImg.alpha = 1f;
+                if (_skillImg != null) _skillImg.alpha = 1f;
                 curState = "Locked";
                 SetActiveKeyInfo(false);
                 break;
             default:
-                _skillImg.alpha = 1f;
+                if (_skillImg != null) _skillImg.alpha = 1f;
                 curState = "Disabled";
                 SetActiveKeyInfo(false);
                 break;

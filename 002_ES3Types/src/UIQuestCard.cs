@@ -112,7 +112,7 @@ public class UIQuestCard : MonoBehaviour
         if (state == true && _isResult == true)
         {
             Vector3 tootipPos = new Vector3(transform.position.x, transform.position.y + 0.09f, transform.position.z);
-            CommonToolTip.Instance.Show(_refQuestItem.L10N_Title, tootipPos);
+            CommonToolTip.Instance.Show(_refQuestItem != null ? _refQuestItem.L10N_Title : _txtTitle.text, tootipPos);
         }
         else
         {

@@ -70,14 +70,15 @@ public class UIQuestCardBase : MonoBehaviour
             else
                 _imgCheckMark.gameObject.SetActive(false);
 
-            // This runs even when _textDescSuccess is null, although the block above checks it for
-            // null.
-            _textDescSuccess.alpha = 0.3f;
+            // This is skipped when _textDescSuccess is null, as in the block above.
+            if (_textDescSuccess != null)
+                _textDescSuccess.alpha = 0.3f;
         }
         else
         {
             _imgCheckMark.gameObject.SetActive(false);
-            _textDescSuccess.alpha = 1;
+            if (_textDescSuccess != null)
+                _textDescSuccess.alpha = 1;
         }
 
         // The rewards group is shown whenever the SUCCESS reward array exists, because FindAll

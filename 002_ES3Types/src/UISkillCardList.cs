@@ -135,8 +135,8 @@ public class UISkillCardList : MonoBehaviour {
 
 		}
 
-		// Indexes the first Sara card, so with a controller this throws when no Sara card exists.
-		if (UICamera.currentScheme == UICamera.ControlScheme.Controller) {
+		// With a controller, hovers the first Sara card when one exists.
+		if (UICamera.currentScheme == UICamera.ControlScheme.Controller && _saraSkillCards.Count != 0) {
 			UICamera.hoveredObject = _saraSkillCards[0].gameObject;
 		}
 	}

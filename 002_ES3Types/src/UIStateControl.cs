@@ -39,8 +39,8 @@ public class UIStateControl : MonoBehaviour
     /// <param name="stateName"></param>
     public void SetState(string stateName)
     {
-        // SetInactiveAll leaves _currentState as it is, so asking for that same state afterwards
-        // is skipped.
+        // Asking for the state that is already current is skipped. SetInactiveAll clears
+        // _currentState.
         if (_currentState == stateName)
             return;
 
@@ -77,5 +77,7 @@ public class UIStateControl : MonoBehaviour
         {
             stateObj.SetActive(false);
         }
+
+        _currentState = null;
     }
 }

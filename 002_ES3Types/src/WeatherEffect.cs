@@ -73,6 +73,7 @@ public class WeatherEffect : MonoBehaviour
                 SetLighteningEffect(false);
                 break;
             case WeatherType.HEATWAVE:
+                ResetWeather();
                 SetHeatwave(true);
                 break;
             case WeatherType.SNOWY:
@@ -248,6 +249,7 @@ public class WeatherEffect : MonoBehaviour
             fogs.Density = 0.4f;
             // Fog starts fully transparent here and is only shown; nothing in this method fades it
             // in.
+            LeanTween.cancel(fog.gameObject);
             fog.color = new Color(fog.color.r, fog.color.g, fog.color.b, 0f);
             fog.gameObject.SetActive(true);
             rainRippleEffect.SetActive(true);
@@ -271,6 +273,7 @@ public class WeatherEffect : MonoBehaviour
         ResetWeather();
 
         snow.gameObject.SetActive(true);
+        LeanTween.cancel(fog.gameObject);
         fog.gameObject.SetActive(true);
 
         if (fogs != null)
@@ -296,8 +299,8 @@ public class WeatherEffect : MonoBehaviour
     }
 
     /// <summary>
-    /// Called at the start of every play method, except the heatwave branch in PlayWeatherEffect,
-    /// which skips it. Clouds and lightning are not touched here.
+    /// Called at the start of every play method and by the heatwave branch in PlayWeatherEffect.
+    /// Clouds are not touched here.
     /// </summary>
     private void ResetWeather()
     {
@@ -307,14 +310,14 @@ public class WeatherEffect : MonoBehaviour
         SetHeatwave(false);
         snow.gameObject.SetActive(false);
         birdFlyingEffect.SetActive(false);
+        SetLighteningEffect(false);
 
         if (fog != null && fog.gameObject.activeSelf == true)
         {
             var currentAlpha = fog.color.a;
 
             // Fog fades from its current alpha to 0.08 over 0.7s, then is hidden. A play method
-            // that sets the fog active during this fade will still have it switched off when the
-            // fade completes.
+            // that sets the fog active cancels this fade first.
             LeanTween.value(fog.gameObject, currentAlpha, 0.08f, 0.7f).setOnUpdate((float val) =>
             {
                 fog.color = new Color(fog.color.r, fog.color.g, fog.color.b,val);

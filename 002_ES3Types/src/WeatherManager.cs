@@ -159,7 +159,7 @@ public class WeatherManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Counts consecutive days from day 1 whose weather equals today's, in dictionary order, and
+	/// Counts consecutive days from today whose weather equals today's, in dictionary order, and
 	/// stops at the first mismatch. For example, rainy, rainy, sunny with today rainy gives 2.
 	/// </summary>
 	public int GetSameWeatherDaysCountOnThisWeek()
@@ -168,6 +168,10 @@ public class WeatherManager : MonoBehaviour
 		WeatherType weatherType = this._weatherDrawnTableByDay[this.DayCount].weatherType;
 		foreach (KeyValuePair<int, WeatherData> keyValuePair in this._weatherDrawnTableByDay)
 		{
+			if (keyValuePair.Key < this.DayCount)
+			{
+				continue;
+			}
 			if (weatherType != keyValuePair.Value.weatherType)
 			{
 				break;

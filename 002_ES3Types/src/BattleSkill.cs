@@ -478,9 +478,9 @@ public class BattleSkill
                 return false;
         }
 
-        // The cost of the currently selected player skill is credited back, so swapping selections
-        // only needs the difference.
-        int beforeChangeFromPlayerCost = SkillManager.Instance.CurSelectedPlayerBattleSkill?._costValue ?? 0;
+        // The cost of the currently selected player skill of the same cost type is credited back,
+        // so swapping selections only needs the difference.
+        int beforeChangeFromPlayerCost = (SkillManager.Instance.CurSelectedPlayerBattleSkill?._costType == _costType) ? SkillManager.Instance.CurSelectedPlayerBattleSkill._costValue : 0;
 
         var isHasEnoughCost = CommonMethods.HasEnoughCost(_costType, _costValue - beforeChangeFromPlayerCost);
         var playerType = CommonMethods.ConvertCostTypeToWorkerType(_costType);

@@ -176,7 +176,7 @@ public class UIBattleSkillCard : MonoBehaviour
         switch (_refBattleSkill.State)
         {
             case SkillState.NORMAL:
-                _skillImg.alpha = 1f;
+                if (_skillImg != null) _skillImg.alpha = 1f;
                 curState = "Normal";
                 SetActiveKeyInfo(true);
                 break;
@@ -190,12 +190,12 @@ public class UIBattleSkillCard : MonoBehaviour
             case SkillState.ON_USING:
                 // Only NORMAL, ON_USING and ON_COOLDOWN set alpha; other states keep whatever
                 // alpha the last refresh left.
-                _skillImg.alpha = 0.2f;
+                if (_skillImg != null) _skillImg.alpha = 0.2f;
                 curState = "Using";
                 SetActiveKeyInfo(false);
                 break;
             case SkillState.ON_COOLDOWN:
-                _skillImg.alpha = 1f;
+                if (_skillImg != null) _skillImg.alpha = 1f;
                 curState = "CoolDown";
                 SetActiveKeyInfo(false);
                 break;

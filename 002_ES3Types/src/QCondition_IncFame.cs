@@ -138,7 +138,7 @@ public class QCondition_IncFame : QuestCondition
                     {
                         if (item.HpnEffects != null)
                         {
-                            HappeningEffect finedEffForFame = Array.Find(item.HpnEffects, x => x.Type == HpnEffectType.FAME);
+                            HappeningEffect finedEffForFame = Array.Find(item.HpnEffects, x => x?.Type == HpnEffectType.FAME);
                             // A missing FAME effect or an unparsable value adds 0.
                             Int32.TryParse(finedEffForFame?.HpnEffectResultParam(true), out int iFame);
                             additionSumBoth += iFame;

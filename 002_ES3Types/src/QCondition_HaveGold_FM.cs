@@ -166,7 +166,7 @@ public class QCondition_HaveGold_FM : QuestCondition
                     {
                         if (item.HpnEffects != null)
                         {
-                            HappeningEffect finedEffForGold = Array.Find(item.HpnEffects, x => x.Type == HpnEffectType.GOLD);
+                            HappeningEffect finedEffForGold = Array.Find(item.HpnEffects, x => x?.Type == HpnEffectType.GOLD);
                             // A missing GOLD effect or an unparsable value adds 0.
                             Int32.TryParse(finedEffForGold?.HpnEffectResultParam(true), out int iGold);
                             additionSum += iGold;

@@ -122,7 +122,7 @@ public class QCondition_EarnGold : QuestCondition
 					if (item.HpnEffects != null)
 					{
 						// An item with no gold effect, or a value that won't parse, adds 0.
-						int.TryParse(Array.Find(item.HpnEffects, (HappeningEffect x) => x.Type == HpnEffectType.GOLD)?.HpnEffectResultParam(true), out var result);
+						int.TryParse(Array.Find(item.HpnEffects, (HappeningEffect x) => x?.Type == HpnEffectType.GOLD)?.HpnEffectResultParam(true), out var result);
 						num += result;
 					}
 				}

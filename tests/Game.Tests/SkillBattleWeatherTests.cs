@@ -148,6 +148,7 @@ public class SkillBattleWeatherPlay : GameTest
         var inn = InnManagerOnStage.Instance.SupFXsOnInn;
         if (inn.Exists(x => x.SupType == SupportType.I_COOLDOWN_UP_INNSKILL) && inn.Exists(x => x.SupType == SupportType.I_CANCELSPAWN)) Seen.Add("HeatwaveOnInn");
         if (inn.Exists(x => x.UName == "sup_Inn_BitterCold")) Seen.Add("BitterColdOnInn");
+        if (inn.Find(x => x.UName == "sup_Inn_BitterCold") is { } cold) Values["BitterColdTurns"] = cold.Duration;
         if (Guests.Exists(x => x.ActionController.SupFXsOnUnit.Exists(y => y.SupType == SupportType.U_COLDNESS))) Seen.Add("ColdGuest");
         var spawns = SpawnManager.Instance.SpawnTimeTable_Forest.Concat(SpawnManager.Instance.SpawnTimeTable_Seaside).Where(x => x != null).SelectMany(x => x);
         foreach (var spawn in spawns)
@@ -508,8 +509,9 @@ public class SkillBattleWeatherTests : GameTest
         Assert.True(_play.Values.ContainsKey("SnowdriftCost") || _play.Values.ContainsKey("IcyRoadCost"));
         if (_play.Values.TryGetValue("SnowdriftCost", out int drift)) Assert.Equal(3, drift);
         if (_play.Values.TryGetValue("IcyRoadCost", out int ice)) Assert.Equal(0, ice);
-        // The blizzard chills the inn and the guests on the road or coming to it.
+        // The blizzard chills the inn and the guests on the road or coming to it; its one day on the third lasts 4 turns.
         Assert.Contains("BitterColdOnInn", _play.Seen);
+        Assert.Equal(4, _play.Values["BitterColdTurns"]);
         Assert.True(_play.Seen.Contains("ColdGuest") || _play.Seen.Contains("Spawn:mse_blizzard_coldness"));
     }
 }

@@ -341,6 +341,20 @@ public class FirstMonthPlay : GameTest
         Set("NoticePages", (cards, first, turned, notice.IsOpened));
     }
 
+    // A turn's notice that comes with happening cards and no quest drawn: its one page shows the happenings, and the
+    // player's first press closes it.
+    void NoticeOfHappeningsOnly()
+    {
+        var notice = Live<HappeningNoticePopup>();
+        var cards = HappeningCaseManager.Instance.JustDrawedHpnCases.Where(x => x.UseHpnCard).Select(x => x.UName).OrderBy(x => x).ToArray();
+        if (Values.ContainsKey("NoticeOfHappenings") || notice == null || cards.Length == 0 || QuestManager.Instance.JustDrawedQuests.Count != 0) return;
+        Seconds(2);
+        var shown = Object.FindObjectsOfType<UIHappeningNoticeItem>().Select(x => x.name[6..]).OrderBy(x => x).ToArray();
+        notice.CloseHpnNotice();
+        Seconds(1);
+        Set("NoticeOfHappenings", (cards, shown, notice.IsOpened));
+    }
+
     // A week from the lobby's preparations to the next lobby (or the month's result), seen each second.
     void PlayWeek(Action observe = null) => PlayWeek(() => { observe?.Invoke(); return true; });
 
@@ -351,6 +365,7 @@ public class FirstMonthPlay : GameTest
         {
             if (View != ViewType.StageView || !playing()) return false;
             NoticePages();
+            NoticeOfHappeningsOnly();
             var inn = InnManagerOnStage.Instance;
             if (inn?.CampStat_Mou == null) return true;
             visitors = Mathf.Max(visitors, inn.CampStat_Mou.TotalVisit + inn.CampStat_Sea.TotalVisit);
@@ -601,6 +616,10 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
         Assert.Equal((true, 0), (turned.Item1, turned.Item2));
         Assert.Equal(cards, turned.Item3);
         Assert.False(openAtTheEnd);
+        // A turn that draws happenings and no quest shows them on its one page.
+        var (drawn, shown, openAfterAPress) = Value<(string[], string[], bool)>("NoticeOfHappenings");
+        Assert.Equal(drawn, shown);
+        Assert.False(openAfterAPress);
     }
 
     [Fact]

@@ -229,7 +229,7 @@ public class QuestKindsPlay : GameTest
     }
 }
 
-/// <summary>Quest kinds counted and decided in play (job 9), from the plays above.</summary>
+/// <summary>Quest kinds counted and decided in play, from the plays above.</summary>
 public class QuestKindsTests : GameTest, IClassFixture<QuestKindsPlay>
 {
     readonly QuestKindsPlay _play;

@@ -111,7 +111,7 @@ public class YearPlay : GameTest
     }
 }
 
-/// <summary>The year's end (job 20), a last week's story events (job 4) and its month's goals (job 10), from the one play above.</summary>
+/// <summary>The year's end, a last week's story events and its month's goals, from the one play above.</summary>
 public class YearTests : GameTest, IClassFixture<YearPlay>
 {
     readonly YearPlay _play;

@@ -17,7 +17,7 @@ static class GamePlayer
         PopupBase.Popups.Clear();
         FunctionPopupBase.Popups.Clear();
         DialogueManager.EndDialogue();
-        foreach (var handlers in new[] { "OnNodeChange", "OnEnd" }) typeof(DialogueManager).GetField(handlers, statics).SetValue(null, null);
+        foreach (var eventField in new[] { "OnNodeChange", "OnEnd" }) typeof(DialogueManager).GetField(eventField, statics).SetValue(null, null);
         foreach (var type in new[] { typeof(RecordDataManager), typeof(InnEventManager), typeof(StageSaveManager), typeof(StageTileConfig) })
             type.GetField("_instance", statics).SetValue(null, null);
         // Each play draws the same numbers, so that it reaches the same branches on every run.
@@ -172,7 +172,7 @@ static class GamePlayer
             // The second week's tutorial has the player guard in its battle, the ninth week's has Butter engage: the
             // skill's card, then a camp.
             var week = inBattle && !StageView.Instance.IsFreeMode ? RecordDataManager.Instance.CurWeekCode : null;
-            var guard = SkillManager.Instance.BattleSkills.Find(skill => skill.UName ==
+            var tutorialSkill = SkillManager.Instance.BattleSkills.Find(skill => skill.UName ==
                 (week == "theme01_stage02" && !StageManager.Instance.IsOccuredEvent("w02_stage_t1g") ? "bSkill_Inn_Guard"
                 : week == "theme03_stage01" && !StageManager.Instance.IsOccuredEvent("w09_stage_03") ? "bSkill_Butter_Engagement" : null));
             var decision = Object.FindObjectOfType<HappeningDecisionPopup>();
@@ -202,8 +202,8 @@ static class GamePlayer
             else if (PopupBase.Popups.Find(p => p != null && p.gameObject.activeInHierarchy) is PopupBase message) message.Ok();
             else if (inBattle && !battleReady) { battle.SetReady(); battleReady = true; }
             else if (inBattle && battle.endBattleButton.gameObject.activeInHierarchy) { battle.Hide(); battleReady = false; }
-            else if (guard?.State == SkillState.NORMAL) SkillManager.Instance.TryToExcuteBattleSkill(guard);
-            else if (guard?.State == SkillState.SELECTED)
+            else if (tutorialSkill?.State == SkillState.NORMAL) SkillManager.Instance.TryToExcuteBattleSkill(tutorialSkill);
+            else if (tutorialSkill?.State == SkillState.SELECTED)
             {
                 if (battle.btnSelectingAll.isEnabled) battle.ClickToSelectCampAllForReservingSkill();
                 else if (battle.btnSelectingAdv.isEnabled) battle.ClickToSelectCampMouForReservingSkill();
@@ -220,7 +220,7 @@ static class GamePlayer
                 placed = null;
                 judge = false;
             }
-            else if (held && !retry && FollowTutorial(tried, out var card)) { placed = card ?? placed; retry = card != null; }
+            else if (held && !retry && FollowTutorial(tried, out var newlyPlaced)) { placed = newlyPlaced ?? placed; retry = newlyPlaced != null; }
             else if (PhaseManager.Instance.IsRequireUserReady)
             {
                 heldTurn = PhaseManager.Instance.CurrentType == PhaseType.Move ? StageManager.Instance.TurnCount : -1;

@@ -42,7 +42,7 @@ public class HpnEffect_CallCourier : HappeningEffect
         // 7, grade S gives goal_t03s07_courierS1.
         string qUName_Courier = $"goal_t{theme:D2}s{week:D2}_courier{System.Enum.GetName(typeof(AniseOrderType), _orderType_CB)}1";
         // The quest lands on the next turn, not the current one.
-        int curTurn = CurTurnCount + 1;
-        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable(qUName_Courier, curTurn);
+        int nextTurn = CurTurnCount + 1;
+        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable(qUName_Courier, nextTurn);
     }
 }

@@ -587,8 +587,8 @@ public partial class InnEventManager
             storyEvent = Random.Range(0, 100) < 50 ? "hpn_blackMarketM_w03" : "hpn_blackMarketS_w03";
 
         // The happening is drawn for the next turn, not the current one.
-        int curTurn = StageManager.Instance.TurnCount + 1;
-        HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable(storyEvent, curTurn);
+        int nextTurn = StageManager.Instance.TurnCount + 1;
+        HappeningCaseManager.Instance.MakeHpnCaseAndAddToDrawnTable(storyEvent, nextTurn);
     }
     void SInnE_diagW03_S_S3B_E()
     {
@@ -755,8 +755,8 @@ public partial class InnEventManager
 
     void SInnE_diagW07_QuestAdd()
     {
-        int curTurn = StageManager.Instance.TurnCount + 1;
-        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t02S03_3", curTurn);
+        int nextTurn = StageManager.Instance.TurnCount + 1;
+        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t02S03_3", nextTurn);
     }
 
     void SInnE_diagW07_S_END_E()

@@ -930,9 +930,9 @@ public partial class InnEventManager
     void SInnE_diagW03_S04B_E() // 이벤트 수행 후 퀘스트 발동
     {
         // The quest is created for the next turn index, for example TurnCount 0 gives 1.
-        int curStageNum = StageManager.Instance.TurnCount + 1;
+        int nextTurn = StageManager.Instance.TurnCount + 1;
 
-        bool isSuccess = QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t01S03_s2", curStageNum).Count > 0;
+        bool isSuccess = QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t01S03_s2", nextTurn).Count > 0;
     }
 
     void SInnE_diagW03_S07_E() // 진입불가 일괄 적용

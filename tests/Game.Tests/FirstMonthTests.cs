@@ -648,7 +648,7 @@ public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
         Assert.Equal((true, 0), Value<(bool, int)>("KnowhowRefunded"));
         // The seaside's visitors come at the bonus's level; the mountain's, without one, at the week's.
         var bonus = TableDataManager.Instance.AllKnowhowBonusDatas.Find(x => x.uName == "KH_SEA_001");
-        Assert.Equal(((sbyte)bonus.paramA, (sbyte)0), Value<(sbyte, sbyte)>("KnowhowVisitors"));
+        Assert.Equal((bonus.paramA, (sbyte)0), Value<(sbyte, sbyte)>("KnowhowVisitors"));
     }
 
     [Fact]

@@ -191,11 +191,11 @@ public class BattleManager : MonoBehaviour
 
         int attempts = DIConstants.RepeatCountForWinRate;  // 반복할 횟수.
         int numForest = 0;      // 제노 1위 횟수
-        int mostDeadForForest = 0;     // 제노 1위를 할때 가장 많은 전사자 수
         int leastDeadForForest = 0;    // 제노 1위를 할때 가장 적은 전사자 수
+        int mostDeadForForest = 0;     // 제노 1위를 할때 가장 많은 전사자 수
         int numSeaside = 0;       // 시민 1위 횟수.
-        int mostDeadForSeaside = 0;    // 시민 1위일때 가장 많은 전사자 수
         int leastDeadForSeaside = 0;   // 시민 1위일때 가장 적은 전사자 수
+        int mostDeadForSeaside = 0;    // 시민 1위일때 가장 많은 전사자 수
 
         var CharsInCamp1List = CharsInStage.FindAll(x => x.Camp == CampType.SEASIDE);
         var CharsInCamp2List = CharsInStage.FindAll(x => x.Camp == CampType.MOUNTAIN);
@@ -291,19 +291,19 @@ public class BattleManager : MonoBehaviour
                 numSeaside++;
             else if (numDrawnCamp2 != camp2_tokenList.Length && numDrawnCamp1 == camp1_tokenList.Length)
                 numForest++;
-            mostDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Min(mostDeadForSeaside, deadCharNumC1);
+            leastDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Min(leastDeadForSeaside, deadCharNumC1);
 
-            leastDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Max(leastDeadForSeaside, deadCharNumC1);
+            mostDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Max(mostDeadForSeaside, deadCharNumC1);
 
-            mostDeadForForest = i == 0 ? deadCharNumC2 : Math.Min(mostDeadForForest, deadCharNumC2);
+            leastDeadForForest = i == 0 ? deadCharNumC2 : Math.Min(leastDeadForForest, deadCharNumC2);
 
-            leastDeadForForest = i == 0 ? deadCharNumC2 : Math.Max(leastDeadForForest, deadCharNumC2);
+            mostDeadForForest = i == 0 ? deadCharNumC2 : Math.Max(mostDeadForForest, deadCharNumC2);
         }
 
         _winRateInfos_Sea[WinRateKey.NORMAL] = new[]
-            { numSeaside, mostDeadForSeaside, leastDeadForSeaside };
+            { numSeaside, leastDeadForSeaside, mostDeadForSeaside };
         _winRateInfos_Mou[WinRateKey.NORMAL] = new[]
-            { numForest, mostDeadForForest, leastDeadForForest };
+            { numForest, leastDeadForForest, mostDeadForForest };
 
         return;
     }
@@ -319,11 +319,11 @@ public class BattleManager : MonoBehaviour
 
         int attempts = DIConstants.RepeatCountForWinRate;  // 반복할 횟수.
         int numForest = 0;      // 제노 1위 횟수
-        int mostDeadForForest = 0;     // 제노 1위를 할때 가장 많은 전사자 수
         int leastDeadForForest = 0;    // 제노 1위를 할때 가장 적은 전사자 수
+        int mostDeadForForest = 0;     // 제노 1위를 할때 가장 많은 전사자 수
         int numSeaside = 0;       // 시민 1위 횟수.
-        int mostDeadForSeaside = 0;    // 시민 1위일때 가장 많은 전사자 수
         int leastDeadForSeaside = 0;   // 시민 1위일때 가장 적은 전사자 수
+        int mostDeadForSeaside = 0;    // 시민 1위일때 가장 많은 전사자 수
 
         var CharsInCamp1List = CharsInStage.FindAll(x => x.Camp == CampType.SEASIDE);
         var CharsInCamp2List = CharsInStage.FindAll(x => x.Camp == CampType.MOUNTAIN);
@@ -453,18 +453,18 @@ public class BattleManager : MonoBehaviour
                         numSeaside++;
                     else if (numDrawnCamp2 != camp2_tokenList.Length && numDrawnCamp1 == camp1_tokenList.Length)
                         numForest++;
-                    mostDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Min(mostDeadForSeaside, deadCharNumC1);
-                    leastDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Max(leastDeadForSeaside, deadCharNumC1);
-                    mostDeadForForest = i == 0 ? deadCharNumC2 : Math.Min(mostDeadForForest, deadCharNumC2);
-                    leastDeadForForest = i == 0 ? deadCharNumC2 : Math.Max(leastDeadForForest, deadCharNumC2);
+                    leastDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Min(leastDeadForSeaside, deadCharNumC1);
+                    mostDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Max(mostDeadForSeaside, deadCharNumC1);
+                    leastDeadForForest = i == 0 ? deadCharNumC2 : Math.Min(leastDeadForForest, deadCharNumC2);
+                    mostDeadForForest = i == 0 ? deadCharNumC2 : Math.Max(mostDeadForForest, deadCharNumC2);
                 }
 
                 // Key groupID*10+1 gives GUARD_S or ENGAGE_S. This is the case where the skill's
                 // NPCs fight on the seaside camp.
                 _winRateInfos_Sea[(WinRateKey)(groupIDs[groupIndex]*10+1)] = new[] 
-                    { numSeaside, mostDeadForSeaside, leastDeadForSeaside };
+                    { numSeaside, leastDeadForSeaside, mostDeadForSeaside };
                 _winRateInfos_Mou[(WinRateKey)(groupIDs[groupIndex]*10+1)] = new[] 
-                    { numForest, mostDeadForForest, leastDeadForForest };
+                    { numForest, leastDeadForForest, mostDeadForForest };
                 
                 // NPC가 상대 캠프에 붙은 경우.
                 numForest = 0;
@@ -565,18 +565,18 @@ public class BattleManager : MonoBehaviour
                         numSeaside++;
                     else if (numDrawnCamp2 != camp2_tokenList.Length && numDrawnCamp1 == camp1_tokenList.Length)
                         numForest++;
-                    mostDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Min(mostDeadForSeaside, deadCharNumC1);
-                    leastDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Max(leastDeadForSeaside, deadCharNumC1);
-                    mostDeadForForest = i == 0 ? deadCharNumC2 : Math.Min(mostDeadForForest, deadCharNumC2);
-                    leastDeadForForest = i == 0 ? deadCharNumC2 : Math.Max(leastDeadForForest, deadCharNumC2);
+                    leastDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Min(leastDeadForSeaside, deadCharNumC1);
+                    mostDeadForSeaside = i == 0 ? deadCharNumC1 : Math.Max(mostDeadForSeaside, deadCharNumC1);
+                    leastDeadForForest = i == 0 ? deadCharNumC2 : Math.Min(leastDeadForForest, deadCharNumC2);
+                    mostDeadForForest = i == 0 ? deadCharNumC2 : Math.Max(mostDeadForForest, deadCharNumC2);
                 }
 
                 // Key groupID*10 gives GUARD_M or ENGAGE_M. This is the case where the NPCs fight
                 // on the mountain camp.
                 _winRateInfos_Sea[(WinRateKey) (groupIDs[groupIndex] * 10)] = new[]
-                    { numSeaside, mostDeadForSeaside, leastDeadForSeaside };
+                    { numSeaside, leastDeadForSeaside, mostDeadForSeaside };
                 _winRateInfos_Mou[(WinRateKey) (groupIDs[groupIndex] * 10)] = new[]
-                    { numForest, mostDeadForForest, leastDeadForForest };
+                    { numForest, leastDeadForForest, mostDeadForForest };
             }
         }
 

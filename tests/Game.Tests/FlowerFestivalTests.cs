@@ -49,11 +49,11 @@ public class FlowerFestivalPlay : GameTest
         && x.State == SupFxState.ACTIVED);
 }
 
-public class EffectRowsTests : GameTest, IClassFixture<FlowerFestivalPlay>
+public class FlowerFestivalTests : GameTest, IClassFixture<FlowerFestivalPlay>
 {
     readonly FlowerFestivalPlay _play;
 
-    public EffectRowsTests(FlowerFestivalPlay play) { _play = play; }
+    public FlowerFestivalTests(FlowerFestivalPlay play) { _play = play; }
 
     [Fact]
     public void TheFestivalsGuestsComeInWantingTheInn()

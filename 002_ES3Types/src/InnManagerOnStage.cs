@@ -1659,9 +1659,9 @@ public class InnManagerOnStage : MonoBehaviour
     public void ShowPortalEffectOnEnterInn(CampType camp, CharacterInStage targetChar)
     {
         // Any camp other than MOUNTAIN uses the blue entry animation.
-        string visitorCharacter = camp == CampType.MOUNTAIN ? "enterInn_green" : "enterInn_blue";
+        string enterAnimName = camp == CampType.MOUNTAIN ? "enterInn_green" : "enterInn_blue";
 
-        _innAnimation.SetEnterAnimation(visitorCharacter);
+        _innAnimation.SetEnterAnimation(enterAnimName);
 
         SoundManager.Instance.PlaySoundByName("sfx_entrance_enterinn", 0.0f);
 

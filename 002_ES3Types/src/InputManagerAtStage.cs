@@ -255,8 +255,8 @@ public class InputManagerAtStage
     /// <summary>
     /// 단축키에 매핑된 함수 기능, 스킬 리스트의 n번째를 선택하거나 해제함
     /// </summary>
-    /// <param name="num">단축키 번호</param>
-    private static void OnSkill(int num)
+    /// <param name="slotNumber">단축키 번호</param>
+    private static void OnSkill(int slotNumber)
     {
         // Shortcut keys do nothing while a popup or dialogue is active, or once the current phase
         // has executed.
@@ -277,19 +277,19 @@ public class InputManagerAtStage
                 if (playerInputAction.FindActionMap("UI").FindAction("Compose").IsPressed())
                 {
                     var happeningTileBtnList = refStageViewBase.UIHpnCardList.Items;
-                    // Only the upper bound is checked. num is always 1 to 10 here, so num - 1 is
+                    // Only the upper bound is checked. slotNumber is always 1 to 10 here, so slotNumber - 1 is
                     // never negative, and a number past the list end is ignored.
-                    if (num - 1 < happeningTileBtnList.Count)
+                    if (slotNumber - 1 < happeningTileBtnList.Count)
                     {
-                        happeningTileBtnList[num - 1].ClickHappeningCard();
+                        happeningTileBtnList[slotNumber - 1].ClickHappeningCard();
                     }
                 }
                 else
                 {
                     var skillCardList = refStageViewBase.skillCardListForMoveAndBattle.MoveSkillCards;
-                    if (num - 1 < skillCardList.Count)
+                    if (slotNumber - 1 < skillCardList.Count)
                     {
-                        skillCardList[num - 1].ClickSkillCard();
+                        skillCardList[slotNumber - 1].ClickSkillCard();
                     }
                 }
             }
@@ -297,9 +297,9 @@ public class InputManagerAtStage
         else if (PhaseManager.Instance.CurrentType == PhaseType.Battle && PhaseManager.Instance.CurrentPhase.HasExecuted == false)
         {
             var skillCardList = refStageViewBase.skillCardListForMoveAndBattle.BattleSkillCards;
-            if (num - 1 < skillCardList.Count)
+            if (slotNumber - 1 < skillCardList.Count)
             {
-                skillCardList[num - 1].ClickSkillCard();
+                skillCardList[slotNumber - 1].ClickSkillCard();
             }
         }
     }

@@ -79,14 +79,14 @@ public class MgCondition_AniseCB : MgCondition
         }
 
         //NOTE : Reward
-        int curW = 4 - RecordDataManager.Instance.CurThemeInfo.WeeklyNum + 1; //NOTE : Reward 보상받을 주차도 미리 포함
-        curW = curW > 4 ? 4 : curW;
+        int remainWeeks = DIConstants.WeekCountPerMonth - RecordDataManager.Instance.CurThemeInfo.WeeklyNum + 1; //NOTE : Reward 보상받을 주차도 미리 포함
+        remainWeeks = remainWeeks > DIConstants.WeekCountPerMonth ? DIConstants.WeekCountPerMonth : remainWeeks;
 
-        int c30x = 30 * curW;
+        int cbForRemainWeeks = 30 * remainWeeks;
         int cbStock = RecordDataManager.Instance.RecordData.curAeStock;
         // This never sets SUCCESS. It keeps the stored state unless even the best case (sold +
         // stock + 30 per week) falls short, and then it reports FAILED.
-        var condState = _curNumCbSold + cbStock + c30x >= _criterion ? _refMonGoal.MgCondState : MgCondState.FAILED;
+        var condState = _curNumCbSold + cbStock + cbForRemainWeeks >= _criterion ? _refMonGoal.MgCondState : MgCondState.FAILED;
         
         Debug.Log($"@@ [Mg-Check] ({_refMonGoal.UID}) {_refMonGoal.L10N_Desc}: " +
                   $"{_curNumCbSold} / {_criterion} [{condState}] (Lobby)");
@@ -100,13 +100,13 @@ public class MgCondition_AniseCB : MgCondition
             if (StageView.Instance.IsFreeMode) { return 0; }
             
             // Unlike the lobby check, this excludes the current week and clamps to 0..4.
-            int curW = 4 - RecordDataManager.Instance.CurThemeInfo.WeeklyNum;
-            curW = curW < 0 ? 0 : curW;
-            curW = curW > 4 ? 4 : curW;
+            int remainWeeks = DIConstants.WeekCountPerMonth - RecordDataManager.Instance.CurThemeInfo.WeeklyNum;
+            remainWeeks = remainWeeks < 0 ? 0 : remainWeeks;
+            remainWeeks = remainWeeks > DIConstants.WeekCountPerMonth ? DIConstants.WeekCountPerMonth : remainWeeks;
 
-            int c30x = 30 * curW;
+            int cbForRemainWeeks = 30 * remainWeeks;
             int cbStock = InnManagerOnStage.Instance.AniseEventCon.AeCount_CbStock;
-            return c30x + cbStock;
+            return cbForRemainWeeks + cbStock;
         }
     }
 

@@ -25,9 +25,9 @@ public class MgCondition_DoubtKeep : MgCondition
             var seaDoubt = GetDoubtState(CampType.SEASIDE);
             var mouDoubt = GetDoubtState(CampType.MOUNTAIN);
 
-            string temp1 = CommonMethods.GetL10N_DoubtState(seaDoubt);
-            string temp2 = CommonMethods.GetL10N_DoubtState(mouDoubt);
-            return temp1 + "/" + temp2;
+            string seaDoubtText = CommonMethods.GetL10N_DoubtState(seaDoubt);
+            string mouDoubtText = CommonMethods.GetL10N_DoubtState(mouDoubt);
+            return seaDoubtText + "/" + mouDoubtText;
         }
     }
 

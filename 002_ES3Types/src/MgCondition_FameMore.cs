@@ -30,15 +30,14 @@ public class MgCondition_FameMore : MgCondition
         // Fewer than two parts throws IndexOutOfRange, and names that are not enum names throw in
         // Enum.Parse.
         var spArr = _orgParam_success.Split(DIConstants.SeparatorChar);
-        var tc = (CampType)Enum.Parse(typeof(CampType), spArr[0]);
-        _targetCamp = tc;
+        _targetCamp = (CampType)Enum.Parse(typeof(CampType), spArr[0]);
 
-        var ts = (FameTier)Enum.Parse(typeof(FameTier), spArr[1]);
+        var goalTier = (FameTier)Enum.Parse(typeof(FameTier), spArr[1]);
         // Stored as an int so it can be compared with the casts of the current tiers below.
-        _criterion = (int)ts;
+        _criterion = (int)goalTier;
 
         string strkey;
-        switch (ts)
+        switch (goalTier)
         {
             case FameTier.BRONZE: strkey = "fTier_name_M2_bronze"; break;
             case FameTier.SILVER: strkey = "fTier_name_M3_silver"; break;

@@ -12,7 +12,6 @@ public class MgCondition_SkillCount : MgCondition
     private int _criterion;
     private int _curUsedCount;
 
-    private int _checkUIDaaa;
     private int[] _checkUIDs;
     private int[] _checkGroupIDs_MV;
     private int[] _checkGroupIDs_BT;
@@ -48,8 +47,8 @@ public class MgCondition_SkillCount : MgCondition
 
         // 워커 타입 파라미터 처리
         int tempIndex = int.Parse(split[0]);
-        // -1 selects matching by skill group instead of by worker.
-        _checkWorker = (WorkerType)((tempIndex == -1) ? -1 : tempIndex);
+        // -1 (WorkerType.NONE) selects matching by skill group instead of by worker.
+        _checkWorker = (WorkerType)tempIndex;
 
         // 스킬UID/그룹ID 파라미터 처리
         string[] onlyUIDs = split[1].Split(DIConstants.SeperatorForOr);

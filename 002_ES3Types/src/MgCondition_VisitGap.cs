@@ -23,20 +23,20 @@ public class MgCondition_VisitGap : MgCondition
             // The text shows the absolute gap next to the leading camp's emblem: with a gap of -3
             // the mountain side leads by 3.
             string absStr = $"{Math.Abs(_curGapCount)}";
-            string tormStr = DICommonResourceNames.SpriteName_CampEmblem[(int)CampType.MOUNTAIN];
+            string mouStr = DICommonResourceNames.SpriteName_CampEmblem[(int)CampType.MOUNTAIN];
             string seaStr = DICommonResourceNames.SpriteName_CampEmblem[(int)CampType.SEASIDE];
 
             if (_curGapCount > 0)
             {
-                return absStr + "," + seaStr + ">" + tormStr;
+                return absStr + "," + seaStr + ">" + mouStr;
             }
 
             if (_curGapCount < 0)
             {
-                return seaStr + "<" + absStr + "," + tormStr;
+                return seaStr + "<" + absStr + "," + mouStr;
             }
 
-            return "0," + seaStr + "=" + tormStr;
+            return "0," + seaStr + "=" + mouStr;
         }
 
     }

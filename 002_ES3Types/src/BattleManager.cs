@@ -685,7 +685,7 @@ public class BattleManager : MonoBehaviour
         else
             hasTokenBonus = false;
 
-        return (int) (tempTokenCount + (hasTokenBonus ? 1 : 0));
+        return tempTokenCount + (hasTokenBonus ? 1 : 0);
     }
 
     /// <summary>
@@ -868,14 +868,14 @@ public class BattleManager : MonoBehaviour
         // during the battle phase do not change the table type.
         _advNumAtBattle = new[] 
         { 
-            (sbyte) PreGetAdvNumberAtBattleByCharManager(CampType.MOUNTAIN), 
-            (sbyte) PreGetAdvNumberAtBattleByCharManager(CampType.SEASIDE)
+            PreGetAdvNumberAtBattleByCharManager(CampType.MOUNTAIN), 
+            PreGetAdvNumberAtBattleByCharManager(CampType.SEASIDE)
         };
         
         _goldTipsNoSkill = new [] 
         { 
-            (int) PreCalculateDefaultTip(CampType.MOUNTAIN), 
-            (int) PreCalculateDefaultTip(CampType.SEASIDE)
+            PreCalculateDefaultTip(CampType.MOUNTAIN), 
+            PreCalculateDefaultTip(CampType.SEASIDE)
         };
     }
     private void ResetValuesBeforeCalculateBattleData()

@@ -936,8 +936,8 @@ public class BattleManager : MonoBehaviour
 
     public List<DrawedTokensInfo> StartBattle()
     {
-        bool isGroupID3BiasInUsing = SkillManager.Instance.BattleSkills.Exists(x =>
-            x.GroupID == 3 && x.State == SkillState.ON_USING
+        bool isEffectedByCleanUp = SkillManager.Instance.BattleSkills.Exists(x =>
+            x.GroupID == (int)BattleSkillCategory.CLEAN && x.State == SkillState.ON_USING
         );
         
         // 드로잉 결과의 "턴" 단위 묶음.
@@ -971,7 +971,7 @@ public class BattleManager : MonoBehaviour
         }
         
         // CLEAN UP의 남은 사람 모두 뽑기
-        if (isGroupID3BiasInUsing)
+        if (isEffectedByCleanUp)
         {
             insidePopupOfForest = DrawAllAlivedTokensByCleanUp(CampType.MOUNTAIN);
             insidePopupOfSeaside = DrawAllAlivedTokensByCleanUp(CampType.SEASIDE);

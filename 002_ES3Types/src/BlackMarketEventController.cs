@@ -89,7 +89,7 @@ public class BlackMarketEventController : CountEventController
         
         // While a group 3 battle skill is in use, a death may go uncounted at the cleanup
         // probability, leaving all counts unchanged.
-        if(SkillManager.Instance.BattleSkills.Exists(x=> x.GroupID == 3 
+        if(SkillManager.Instance.BattleSkills.Exists(x=> x.GroupID == (int)BattleSkillCategory.CLEAN 
             && x.State == SkillState.ON_USING))
         {
             if(Random.Range(0,100) < DIConstants.ProbEquipBreakDownByCleanup) {

@@ -3,10 +3,10 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Parts of the game's own code that its jobs join, played from the start at a later week: a leader's skill unlocked
+/// Played from the start at a later week: a leader's skill unlocked
 /// mid-week, whose staff member joins the stage; the thirteenth week's lobby, the first to exchange tokens.
 /// </summary>
-public class GameCodeJobsTests : GameTest
+public class LaterWeekTests : GameTest
 {
     static T Live<T>() where T : Object => Object.FindObjectOfType<T>();
 

@@ -932,7 +932,7 @@ public partial class InnEventManager
         // The quest is created for the next turn index, for example TurnCount 0 gives 1.
         int nextTurn = StageManager.Instance.TurnCount + 1;
 
-        bool isSuccess = QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t01S03_s2", nextTurn).Count > 0;
+        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t01S03_s2", nextTurn);
     }
 
     void SInnE_diagW03_S07_E() // 진입불가 일괄 적용
@@ -953,8 +953,7 @@ public partial class InnEventManager
         string supEffectID = $"{DIConstants.NoNameTagForGenID}-{supEffectData.uName}{DIConstants.SeparatorForSpawnID}{turnCount:D2}T{DIConstants.SeparatorForSpawnID}{CampType.INN}";
         // The duration is one more than the converted "0D" turn info.
         int time = CommonMethods.ConvertStrTurnInfoToInt("0D") + 1;
-        string nextWeather = "";
-        InnManagerOnStage.Instance.AttachSupEffect(supEffectData, supEffectID, time, nextWeather);
+        InnManagerOnStage.Instance.AttachSupEffect(supEffectData, supEffectID, time, "");
     }
 
     void SInnE_diagW03_S10_E()

@@ -2,9 +2,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world's data as a player meets it from the start: an essential quest that fails.
+/// An essential quest that fails, played from the start.
 /// </summary>
-public class WorldDataJobsTests : GameTest
+public class EssentialQuestTests : GameTest
 {
     [Fact]
     public void AnEssentialQuestThatFailsEndsTheGame()

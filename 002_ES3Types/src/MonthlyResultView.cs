@@ -198,12 +198,12 @@ public class MonthlyResultView : ViewBase
         // MGoal 스티커 전체 순차 적용
         for (int i = 0; i < _objStickers.MGoalStickers.Count; i++)
         {
-            UIMgState enumTmp = _objStickers.SetStickerActiveByIndex(i, true, true);
-            if (enumTmp == UIMgState.SUCCESSED)
+            UIMgState stickerState = _objStickers.SetStickerActiveByIndex(i, true, true);
+            if (stickerState == UIMgState.SUCCESSED)
             {
                 SoundManager.Instance.PlaySoundWithIndexByName("sfx_stickers_scale", i);
             }
-            else if (enumTmp == UIMgState.FAILED)
+            else if (stickerState == UIMgState.FAILED)
             {
                 SoundManager.Instance.PlaySoundByName("sfx_stickers_failed", 0f);
             }
@@ -244,7 +244,7 @@ public class MonthlyResultView : ViewBase
         int addGold = 0;
         // Step is about 1% of earnings, rounded to a multiple of 8 and never below 8, e.g. 80000
         // gives 800 per 10 ms tick and roughly 100 ticks; small totals still move by 8.
-        int con_add = Math.Max(1, _thisMonthGoldEarn / 800) * 8;
+        int goldStep = Math.Max(1, _thisMonthGoldEarn / 800) * 8;
         SoundManager.Instance.PlayLoopSoundByName("sfx_monthlyresult_income_loop", SoundType.SFX);
         // The loop can stop below the total when it is not a step multiple, so the label is set to
         // the exact total after the loop.
@@ -262,7 +262,7 @@ public class MonthlyResultView : ViewBase
                 _earnGoldThumbFxs[1].SetActive(true);
             }
 
-            addGold += con_add;
+            addGold += goldStep;
             yield return new WaitForSeconds(0.01f);
         }
 
@@ -304,12 +304,12 @@ public class MonthlyResultView : ViewBase
             return;
         }
 
-        int myThemeInfo = RecordDataManager.Instance.CurThemeNum;
+        int curThemeNum = RecordDataManager.Instance.CurThemeNum;
         // 한계까지 테마를 달성한 경우
-        if (myThemeInfo == limitNum)
+        if (curThemeNum == limitNum)
         {
             // 마지막 테마일 경우
-            if (myThemeInfo == 12)
+            if (curThemeNum == 12)
             {
                 InitStoryEnd();
                 ViewLoader.Instance.LoadView(ViewType.EpilogueLobbyView);
@@ -341,7 +341,7 @@ public class MonthlyResultView : ViewBase
         InitNextTheme();
         // Theme prologue views are laid out in enum order from Theme01PrologueView, so the current
         // theme number offsets to the next theme's prologue; reordering ViewType breaks this.
-        ViewLoader.Instance.LoadView((ViewType)((int)ViewType.Theme01PrologueView + myThemeInfo));
+        ViewLoader.Instance.LoadView((ViewType)((int)ViewType.Theme01PrologueView + curThemeNum));
     }
     #region 월간목표 상세 보기
     public void ShowMonthlyGoalDetailed()

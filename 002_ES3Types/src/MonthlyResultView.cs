@@ -309,7 +309,7 @@ public class MonthlyResultView : ViewBase
         if (curThemeNum == limitNum)
         {
             // 마지막 테마일 경우
-            if (curThemeNum == 12)
+            if (curThemeNum == DIConstants.MaxMonthCount)
             {
                 InitStoryEnd();
                 ViewLoader.Instance.LoadView(ViewType.EpilogueLobbyView);

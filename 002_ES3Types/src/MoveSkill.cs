@@ -1197,14 +1197,14 @@ public class MoveSkill
         int prevSkillCost   = (SkillManager.Instance.CurSelectedPlayerMoveSkill?._costType == _costType) ? SkillManager.Instance.CurSelectedPlayerMoveSkill._costValue : 0;
 
         // it does not consider Worker AP
-        bool test = CommonMethods.HasEnoughCost(_costType, (_costValue - prevSkillCost));
+        bool hasEnoughCost = CommonMethods.HasEnoughCost(_costType, (_costValue - prevSkillCost));
 
-        if (!test && !isJustCheck)
+        if (!hasEnoughCost && !isJustCheck)
         {
             CommonToastMsg.Show(ToastMsgType.Default, CommonMethods.GetToastMSGForWorkerCostError(CommonMethods.ConvertCostTypeToWorkerType(_costType)));
         }
 
-        return test;
+        return hasEnoughCost;
     }
 
     public bool IsPlayerSkill

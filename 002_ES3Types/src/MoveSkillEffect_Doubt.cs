@@ -61,13 +61,13 @@ public class MoveSkillEffect_Doubt : MoveSkillEffect
     {
         // DEC_DOUBT lowers suspicion by 1; any other type raises it by 2. The chance is _effParam
         // percent, so 0 never runs and 100 always runs.
-        int decDoubt = _effectType == MSkillEffectType.DEC_DOUBT ? -1 : 2;
-        int Prop = _effParam;
+        int doubtDelta = _effectType == MSkillEffectType.DEC_DOUBT ? -1 : 2;
+        int chancePercent = _effParam;
 
-        bool run = UnityEngine.Random.Range(0, 100) < Prop ? true : false;
+        bool run = UnityEngine.Random.Range(0, 100) < chancePercent ? true : false;
         if (run == true)
         {
-            InnManagerOnStage.Instance.AddDirectlyDoubtAndUpdateUI(decDoubt, targetUnit.Camp, true);
+            InnManagerOnStage.Instance.AddDirectlyDoubtAndUpdateUI(doubtDelta, targetUnit.Camp, true);
         }
     }
 }

@@ -82,8 +82,7 @@ public class MoveSkillEffect_Promote : MoveSkillEffect
         {
             for(int i = 0; i < spawnCount; i++)
             {
-                // This relies on CharacterGrade value 1 being rare and 0 being normal.
-                CharacterGrade pickRareOrNor = (CharacterGrade)(UnityEngine.Random.Range(0, 100) < delta ? 1 : 0);
+                CharacterGrade pickRareOrNor = UnityEngine.Random.Range(0, 100) < delta ? CharacterGrade.RARE : CharacterGrade.NORMAL;
                 SpawnManager.Instance.AddCharactersToSpawnTimeTableWithMSE(curTurnCount + 1, pickRareOrNor.ToString(), targetRow.Camp, possibleSpawnKey);
             }
         }

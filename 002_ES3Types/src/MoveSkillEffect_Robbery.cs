@@ -63,14 +63,14 @@ public class MoveSkillEffect_Robbery : MoveSkillEffect
     {
         string genID = CommonMethods.MakeGenID_MSE(_parentMoveSkill, targetRow.TileID);
 
-        List<CharacterInStage> re = CharacterManager.Instance.Characters.FindAll(x => x.ActionController.SupFXsOnUnit.Exists(y => y.GenID == genID));
+        List<CharacterInStage> markedUnits = CharacterManager.Instance.Characters.FindAll(x => x.ActionController.SupFXsOnUnit.Exists(y => y.GenID == genID));
         // FindAll returns an empty list rather than null when nothing matches.
-        if (re == null)
+        if (markedUnits == null)
         {
             return;
         }
 
-        foreach (CharacterInStage each in re)
+        foreach (CharacterInStage each in markedUnits)
         {
             DetachWhileRevertPathAtUnit(targetRow, each);
         }
@@ -80,16 +80,16 @@ public class MoveSkillEffect_Robbery : MoveSkillEffect
     {
         List<CharacterInStage> targetUnit = CharacterManager.Instance.CharactersInRow(targetRow.Camp, targetRow.CloseTileRow);
         int goldGain = _effParam;
-        foreach (CharacterInStage do1 in targetUnit)
+        foreach (CharacterInStage unit in targetUnit)
         {
-            Debug.Log($"습격 시도 - OccurOnStartTile - {do1.CharName}");
-            bool robberyMarking = do1.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_ROBBERIED);
+            Debug.Log($"습격 시도 - OccurOnStartTile - {unit.CharName}");
+            bool robberyMarking = unit.ActionController.SupFXsOnUnit.Exists(x => x.SupType == SupportType.U_ROBBERIED);
 
             if (robberyMarking == true)
             {
                 // Grades not listed below keep the multiplier 1.0.
                 float deltaByGrade = 1.0f;
-                switch (do1.Grade)
+                switch (unit.Grade)
                 {
                     case CharacterGrade.NORMAL:
                         deltaByGrade = 0.7f;
@@ -109,7 +109,7 @@ public class MoveSkillEffect_Robbery : MoveSkillEffect
                 // 5 gold gives 3.
                 int calcGainGold = (int)(goldGain * deltaByGrade);
 
-                do1.AnimationController.ShowGoldAcquireEffect(true);
+                unit.AnimationController.ShowGoldAcquireEffect(true);
                 InnManagerOnStage.Instance.AddDirectlyGoldAndUpdateUI(calcGainGold, targetRow.Camp, true);
             }
         }

@@ -37,8 +37,8 @@ public class MoveSkillEffect_SupportUnitStat : MoveSkillEffect
             return;
         }
 
-        // Units with the WANNA_BUY_AE stay type ignore skills of group 1.
-        if (targetUnit.NoStayType == NoStayType.WANNA_BUY_AE && targetRow.RefSkillOnTile.GroupID == 1)
+        // Units with the WANNA_BUY_AE stay type ignore skills of the M_I_SIGNBOARD group.
+        if (targetUnit.NoStayType == NoStayType.WANNA_BUY_AE && targetRow.RefSkillOnTile.GroupID == (int)SkillGroup.M_I_SIGNBOARD)
         {
             Debug.Log("Ignore by SupFX-WannaBuyAE for Signboard");
             return;
@@ -50,13 +50,13 @@ public class MoveSkillEffect_SupportUnitStat : MoveSkillEffect
         {
             if (targetUnit.WantToEnter == false)
                 return;
-            int num = targetRow.RefSkillOnTile.Level;
+            int skillLevel = targetRow.RefSkillOnTile.Level;
             switch (targetUnit.Grade)
             {
                 case CharacterGrade.NORMAL:
                     break;
                 case CharacterGrade.RARE:
-                    if (num < 2)
+                    if (skillLevel < 2)
                         return;
                     break;
                 case CharacterGrade.UNIQUE:
@@ -71,8 +71,7 @@ public class MoveSkillEffect_SupportUnitStat : MoveSkillEffect
             if ((targetRow.CloseTileRow != targetUnit.TilePosition.row) || (targetRow.Camp != targetUnit.Camp))
                 return;
         }
-        bool flag = this._supFxName == "";
-        if (flag)
+        if (this._supFxName == "")
         {
             return;
         }

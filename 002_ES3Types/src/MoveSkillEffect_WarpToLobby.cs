@@ -73,12 +73,12 @@ public class MoveSkillEffect_WarpToLobby : MoveSkillEffect
         });
 
         // 포탈 쓰면 남은 객실 수
-        var readyDicSpecialGuestCountVacancyCountVacancy = InnEventManager.Instance.GetSpecCountVacancyBySpecaiGuest(readyCharacters, targetUnit.Camp);
-        int suiteVacancy = readyDicSpecialGuestCountVacancyCountVacancy.suiteVacancy;
-        int commonVacancy = readyDicSpecialGuestCountVacancyCountVacancy.commonVacancy;
-        var portalDicSpecialGuestCountVacancyCountVacancy = InnEventManager.Instance.GetSpecCountVacancyBySpecaiGuest(portalCharacters, targetUnit.Camp);
-        int suiteVacancyOnPortal = portalDicSpecialGuestCountVacancyCountVacancy.suiteVacancy;
-        int commonVacancyOnPortal = portalDicSpecialGuestCountVacancyCountVacancy.commonVacancy;
+        var readyVacancy = InnEventManager.Instance.GetSpecCountVacancyBySpecaiGuest(readyCharacters, targetUnit.Camp);
+        int suiteVacancy = readyVacancy.suiteVacancy;
+        int commonVacancy = readyVacancy.commonVacancy;
+        var portalVacancy = InnEventManager.Instance.GetSpecCountVacancyBySpecaiGuest(portalCharacters, targetUnit.Camp);
+        int suiteVacancyOnPortal = portalVacancy.suiteVacancy;
+        int commonVacancyOnPortal = portalVacancy.commonVacancy;
 
         // -1 means no special count, and then the inn's current vacancy is used. Otherwise the
         // counts for the portal users replace the counts for the ready units.

@@ -491,7 +491,7 @@ public class NarrativeController
         }
         
         sbyte recordedClearStep = (sbyte)(_curHpnStep - 1);
-        sbyte isVariationHpn;
+        sbyte variation;
 
         if (_curDrawbleHpnName == _mainHpnInfoByStep[_curHpnStep - 1, 1])
         {
@@ -503,20 +503,20 @@ public class NarrativeController
             // Reads the last character of the name, so an empty hpnItemName throws here.
             switch (hpnItemName[hpnItemName.Length - 1])
             {
-                case '1': isVariationHpn = 1; break;
-                case '2': isVariationHpn = 2; break;
-                case '3': isVariationHpn = 3; break;
+                case '1': variation = 1; break;
+                case '2': variation = 2; break;
+                case '3': variation = 3; break;
                 case 'A':
-                case 'a': isVariationHpn = 0; break;
-                default: isVariationHpn = 0; break;
+                case 'a': variation = 0; break;
+                default: variation = 0; break;
             }
         }
         else
         {
-            isVariationHpn = -1;
+            variation = -1;
         }
 
-        return (recordedClearStep, isVariationHpn);
+        return (recordedClearStep, variation);
     }
 
     /// <summary>

@@ -88,7 +88,7 @@ public class NewFacilNoticePopup : FunctionPopupBase
     }
 
     GameObject tileInstance =
-    (GameObject)(UnityEngine.Object.Instantiate(tilePrefab, Vector3.zero, Quaternion.identity) as GameObject);
+    UnityEngine.Object.Instantiate(tilePrefab, Vector3.zero, Quaternion.identity) as GameObject;
 
     tileInstance.transform.SetParent(_tableTiles[(int)campType].transform);
     tileInstance.transform.localScale = Vector3.one * .8f;

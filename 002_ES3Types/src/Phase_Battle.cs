@@ -90,20 +90,20 @@ public class Phase_Battle : Phase
     /// </summary>
     public override void PlayStartPhaseEffect(Action callback)
     {
-        var v = UILoader.SpawnByPath("Prefabs/Effects/BattleStartEffect");
+        var startEffect = UILoader.SpawnByPath("Prefabs/Effects/BattleStartEffect");
 
         // When the effect prefab cannot be loaded, Enter is called again as well as the callback,
         // so HasExecuted is reset and PlayStartPhaseEffect runs once more.
-        if (v == null)
+        if (startEffect == null)
         {
             Enter();
             if (callback != null) callback();
             return;
         }
 
-        v.transform.position = Vector3.zero;
-        v.transform.localScale = Vector3.one;
-        var battleEffect = v.GetComponent<BattleStartEffect>();
+        startEffect.transform.position = Vector3.zero;
+        startEffect.transform.localScale = Vector3.one;
+        var battleEffect = startEffect.GetComponent<BattleStartEffect>();
         // OnEnter runs only when the effect finishes and calls the callback.
         battleEffect.Play(callback);
     }

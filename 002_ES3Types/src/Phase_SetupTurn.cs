@@ -115,18 +115,18 @@ public class Phase_SetupTurn : Phase
 
     private void PlayTurnInfo(System.Action callback)
     {
-        Transform tr = UILoader.SpawnByPath("Prefabs/Effects/TurnInfoEffect");
+        Transform turnInfoEffect = UILoader.SpawnByPath("Prefabs/Effects/TurnInfoEffect");
 
         // If the effect fails to spawn, the callback is never invoked.
-        if (tr == null)
+        if (turnInfoEffect == null)
         {
             return;
         }
 
-        tr.transform.position = Vector3.zero;
-        tr.transform.localScale = Vector3.one;
+        turnInfoEffect.transform.position = Vector3.zero;
+        turnInfoEffect.transform.localScale = Vector3.one;
 
-        tr.GetComponent<TurnInfoMsg>().Play(CurTurnCount, callback);
+        turnInfoEffect.GetComponent<TurnInfoMsg>().Play(CurTurnCount, callback);
     }
 
     private void CreateGlobalSkill()
@@ -311,17 +311,17 @@ public class Phase_SetupTurn : Phase
             if (StageView.Instance.IsFreeMode)
                 return false;
 
-            int num = 0;
+            int eventWeekNum = 0;
             switch (StageManager.Instance.CurWeekInitData.stageNumber)
             {
-                case 18: if (StageManager.Instance.TurnCount == 6) { num = 18; } break;
-                case 19: if (StageManager.Instance.TurnCount == 6) { num = 19; } else if (StageManager.Instance.TurnCount == 9) { num = 19; } break;
-                case 36: if (StageManager.Instance.TurnCount == 6) { num = 36; } break;
+                case 18: if (StageManager.Instance.TurnCount == 6) { eventWeekNum = 18; } break;
+                case 19: if (StageManager.Instance.TurnCount == 6) { eventWeekNum = 19; } else if (StageManager.Instance.TurnCount == 9) { eventWeekNum = 19; } break;
+                case 36: if (StageManager.Instance.TurnCount == 6) { eventWeekNum = 36; } break;
             }
 
             // Special objects are created only on listed stage and turn pairs. The camera tilts
             // only when creation succeeds.
-            if (num != 0 && StageManager.Instance.CreateObjectsForEvent(num))
+            if (eventWeekNum != 0 && StageManager.Instance.CreateObjectsForEvent(eventWeekNum))
             {
                 CommonMethods.TiltCameraToRow(11);
                 return true;

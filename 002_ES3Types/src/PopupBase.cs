@@ -49,7 +49,7 @@ public class PopupBase : MonoBehaviour
             popup.gameObject.SetActive(false);
         }
 
-        GameObject obj = (GameObject)GameObject.Instantiate(prefab);
+        GameObject obj = GameObject.Instantiate(prefab);
 
         T popupComponent = obj.GetComponent<T>();
         obj.transform.SetParent(PopupLayer.Instance.transform);

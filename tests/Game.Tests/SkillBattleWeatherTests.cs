@@ -27,7 +27,7 @@ public class SkillBattleWeatherPlay : GameTest
     CampType _measuredCamp;
     int _fame, _doubt, _income;
     int _battleSecond;
-    int _stage;
+    int _entry;
     string _gameOver;
     CharacterInStage _portalGuest;
     bool _leftEarly, _retry;
@@ -39,10 +39,10 @@ public class SkillBattleWeatherPlay : GameTest
         SkillSlotsInTheHost();
         // The week is played again from its lobby (after a battle game over, or by the stage menu when a battle did
         // not bring one) until both battle game overs came; then it is played to its end.
-        for (_stage = 0; _stage < 8 && !Seen.Contains("WeekPlayed"); _stage++)
+        for (_entry = 0; _entry < 8 && !Seen.Contains("WeekPlayed"); _entry++)
         {
             GamePlayer.EnterStage();
-            if (_stage == 0)
+            if (_entry == 0)
                 foreach (var worker in WorkerManager.Instance.Workers.Where(x => x.IsStaff)) StaffPoints[worker.WorkerType] = worker.CurAP;
             _leftEarly = false;
             GamePlayer.PlayStage(Observe);
@@ -127,7 +127,7 @@ public class SkillBattleWeatherPlay : GameTest
         if (phase.CurrentType == PhaseType.Battle && BattleWindow.Instance.gameObject.activeInHierarchy)
             PlayBattle();
         else if (phase.CurrentType == PhaseType.Move && phase.IsRequireUserReady && !HappeningCaseManager.Instance.HasNotReservingHpnsDueToExpire
-                 && Object.FindObjectOfType<HappeningDecisionPopup>() == null && _playedTurns.Add($"{_stage}_{StageManager.Instance.TurnCount}"))
+                 && Object.FindObjectOfType<HappeningDecisionPopup>() == null && _playedTurns.Add($"{_entry}_{StageManager.Instance.TurnCount}"))
             PlayMove();
         if (Object.FindObjectOfType<GameOverPopup>()?.IsOpened == true)
             _gameOver ??= BattleManager.Instance.IsGameOver_BreakAway ? "Breakaway" : BattleManager.Instance.IsGameOver_MaxDoubt ? "MaxDoubt" : "OtherGameOver";
@@ -204,7 +204,7 @@ public class SkillBattleWeatherPlay : GameTest
     {
         if (_retry) { ReturnToLobby(); return; }
         UseBlackMarket();
-        var sara = Move("mSkill_Sara_Promote");
+        var promote = Move("mSkill_Sara_Promote");
         var handout = Move("mSkill_Inn_Handout");
         var foodStall = Move("mSkill_Inn_FoodStall");
         var wheel = Move("mSkill_Inn_Wheel");
@@ -228,8 +228,8 @@ public class SkillBattleWeatherPlay : GameTest
         // guest (the food stall's, and the promoted one while Sara can), a seaside guest (the wheel's).
         if (foodStall.State == SkillState.NORMAL && wheel.State == SkillState.NORMAL && FreeTile(CampType.MOUNTAIN, 4) != null && FreeTile(CampType.SEASIDE, 3) != null)
         {
-            if (sara.State == SkillState.NORMAL && Staff(WorkerType.SARA)?.CurAP >= sara.CostValue && FreeTile(CampType.MOUNTAIN, 3) != null)
-                PlaceOn(sara, FreeTile(CampType.MOUNTAIN, 3));
+            if (promote.State == SkillState.NORMAL && Staff(WorkerType.SARA)?.CurAP >= promote.CostValue && FreeTile(CampType.MOUNTAIN, 3) != null)
+                PlaceOn(promote, FreeTile(CampType.MOUNTAIN, 3));
             PlaceOn(foodStall, FreeTile(CampType.MOUNTAIN, 4));
             PlaceOn(wheel, FreeTile(CampType.SEASIDE, 3));
         }

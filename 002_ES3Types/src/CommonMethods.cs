@@ -1344,8 +1344,7 @@ public static class CommonMethods
         get
         {
             string dataPath_ForFreeMode = DIConstants.SaveFilePath;
-            // Despite the variable name, this checks and loads the free-mode weekly-data key.
-            string slotKey_stageData = $"{DIConstants.SaveKeyPrefix_weeklyDataFM}{DIConstants.FreemodeSlotNumber:D2}";
+            string slotKey_weeklyData = $"{DIConstants.SaveKeyPrefix_weeklyDataFM}{DIConstants.FreemodeSlotNumber:D2}";
             bool hasStageData = false;
 
             // 1. 허용여부 체크
@@ -1355,12 +1354,12 @@ public static class CommonMethods
             }
 
             // 2. 슬롯정보 확인
-            bool hasSlotInfo = (ES3.KeyExists(slotKey_stageData, dataPath_ForFreeMode));
+            bool hasSlotInfo = (ES3.KeyExists(slotKey_weeklyData, dataPath_ForFreeMode));
 
             // 3. hasStageData - 프리모드 이어하기 허용 && hasSlotInfo - 슬롯 정보 있음
             if (hasStageData && hasSlotInfo)
             {
-                FmWeeklyRecordData weeklyRecordData = ES3.Load<FmWeeklyRecordData>(slotKey_stageData, dataPath_ForFreeMode);
+                FmWeeklyRecordData weeklyRecordData = ES3.Load<FmWeeklyRecordData>(slotKey_weeklyData, dataPath_ForFreeMode);
 
                 // 버전 체크용 - 버전 불일치시 체크하기
                 if (weeklyRecordData.curVerInfo != DIConstants.CurVerInfoM_FM)

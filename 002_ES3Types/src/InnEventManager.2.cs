@@ -331,7 +331,7 @@ public partial class InnEventManager
 
     /// <summary>
     /// Returns true to stop the move from executing and replays the guiding dialogue instead. Turns
-    /// 1, 3, 4 and 5 each require the given move skill slot to be reserved first.
+    /// 1, 3, 4 and 5 each require the given move skill group to be reserved first.
     /// </summary>
     bool CheckUnavailableExecuteMoveWithEventForWeek01()
     {
@@ -340,29 +340,29 @@ public partial class InnEventManager
         switch (curTurn)
         {
             case 1:
-                if (!SkillManager.Instance.IsReservedMoveSkill(1))
+                if (!SkillManager.Instance.IsReservedMoveSkill((int)SkillGroup.M_I_SIGNBOARD))
                 {
                     ApplyInnEventsOnStage("w01_stage_t01c");
                     return true;
                 }
                 break;
             case 3:
-                if (!SkillManager.Instance.IsReservedMoveSkill(2))
+                if (!SkillManager.Instance.IsReservedMoveSkill((int)SkillGroup.M_I_FOODSTALL))
                 {
                     ApplyInnEventsOnStage("w01_stage_t03b");
                     return true;
                 }
                 break;
             case 4:
-                if (!SkillManager.Instance.IsReservedMoveSkill(1))
+                if (!SkillManager.Instance.IsReservedMoveSkill((int)SkillGroup.M_I_SIGNBOARD))
                 {
                     ApplyInnEventsOnStage("w01_stage_t04b");
                     return true;
                 }
                 break;
             case 5:
-                // Turn 5 checks slot 3 and, on failure, replays the t06a dialogue.
-                if (!SkillManager.Instance.IsReservedMoveSkill(3))
+                // Turn 5 checks the caffeine group and, on failure, replays the t06a dialogue.
+                if (!SkillManager.Instance.IsReservedMoveSkill((int)SkillGroup.M_I_CAFFEINE))
                 {
                     ApplyInnEventsOnStage("w01_stage_t06a");
                     return true;

@@ -75,7 +75,7 @@ public class MonthlyGoalTests : GameTest
         Restore(600003, MgCondState.NOT_YET, "3");
         Assert.Equal(WeekProgress.WEEK1, Theme.CurWeekProgress);
 
-        for (int week = 1; week < 4; week++) Theme.UpdateInfoWhenClearStage();
+        for (int week = 1; week < DIConstants.WeekCountPerMonth; week++) Theme.UpdateInfoWhenClearStage();
         Assert.Equal(4, Theme.WeeklyNum);
         Assert.Equal(MgState.IN_PROGRESS, Goal(600003).State);
 

@@ -854,7 +854,7 @@ public static class CommonMethods
             return (int)(CampType.MOUNTAIN);
         }
         // 99 is returned for anything that is not one of the two camps.
-        return 99;
+        return (int)CampType.NONE;
     }
 
     // 67시 - 캐릭 진행도에 따른 룸 추천 배율
@@ -1112,7 +1112,7 @@ public static class CommonMethods
     {
         // Camp 0 reads the forest table and any other value reads the seaside table. The turn is
         // 1-based.
-        List<CharacterSpawnData>[] spawnTimeTable = (intCamp == 0) ? SpawnManager.Instance.SpawnTimeTable_Forest : SpawnManager.Instance.SpawnTimeTable_Seaside;
+        List<CharacterSpawnData>[] spawnTimeTable = (intCamp == (int)CampType.MOUNTAIN) ? SpawnManager.Instance.SpawnTimeTable_Forest : SpawnManager.Instance.SpawnTimeTable_Seaside;
         if(targetTurnCount > spawnTimeTable.Length)
         {
             Debug.Log("Target Turn Must Less Then Table Length");
@@ -1784,7 +1784,7 @@ public static class CommonMethods
         int q, r;
         // Converts the saved week into a count of months by rounding up at four weeks each.
         // Example: week 9 gives q = 2, r = 1, so month 3. Week 8 gives exactly 2.
-        q = Math.DivRem(saveSlotInfo.curWeek, 4, out r);
+        q = Math.DivRem(saveSlotInfo.curWeek, DIConstants.WeekCountPerMonth, out r);
         q = (r == 0 ? q : q + 1);
         // Loading is allowed only when that month is before the current completed chapter value.
         return (q < (int)DIConstants.CurDoneChap);

@@ -200,14 +200,14 @@ public class HappeningItem
         }
     }
     /// <summary>
-    /// Camp 1 reads the Sea fame tier and camp 0 the Mountain tier; any other camp logs an error
+    /// SEASIDE reads the Sea fame tier and MOUNTAIN the Mountain tier; any other camp logs an error
     /// and keeps the table value.
     /// </summary>
     private int FixGoldCostForVolunteerReg(int intCamp, int refValue)
     {
         FameTier campTier = FameTier.NONE;
-        if (intCamp == 1) campTier = InnManagerOnStage.Instance.CampStat_Sea.CurFameTier;
-        else if (intCamp == 0) campTier = InnManagerOnStage.Instance.CampStat_Mou.CurFameTier;
+        if (intCamp == (int)CampType.SEASIDE) campTier = InnManagerOnStage.Instance.CampStat_Sea.CurFameTier;
+        else if (intCamp == (int)CampType.MOUNTAIN) campTier = InnManagerOnStage.Instance.CampStat_Mou.CurFameTier;
         else
         {
             Debug.Log("Error - Invalid HpnItemValue(Volunteer-Cost-CAMP)");

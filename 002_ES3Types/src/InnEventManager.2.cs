@@ -53,9 +53,9 @@ public partial class InnEventManager
 
             // 지정한 캐릭터에 이벤트 스폰정보 추가
             CharacterSpawnData findData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);
-            foreach (string eventId in mseArr)
+            foreach (string mseUName in mseArr)
             {
-                findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(eventId));
+                findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(mseUName));
             }
 
             // 해당턴에 돌발퀘스트 아이템 생성
@@ -99,9 +99,9 @@ public partial class InnEventManager
 
         // 지정한 캐릭터에 이벤트 스폰정보 추가
         CharacterSpawnData findData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);
-        foreach (string eventId in mseArr)
+        foreach (string mseUName in mseArr)
         {
-            findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(eventId));
+            findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(mseUName));
         }
 
         // 해당턴에 돌발퀘스트 아이템 생성
@@ -124,9 +124,9 @@ public partial class InnEventManager
 
         // 지정한 캐릭터에 이벤트 스폰정보 추가
         CharacterSpawnData findData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);
-        foreach (string eventId in mseArr)
+        foreach (string mseUName in mseArr)
         {
-            findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(eventId));
+            findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(mseUName));
         }
 
         // 해당턴에 돌발퀘스트 아이템 생성
@@ -149,9 +149,9 @@ public partial class InnEventManager
 
         // 지정한 캐릭터에 이벤트 스폰정보 추가
         CharacterSpawnData findData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);
-        foreach (string eventId in mseArr)
+        foreach (string mseUName in mseArr)
         {
-            findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(eventId));
+            findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(mseUName));
         }
 
         // 해당턴에 돌발퀘스트 아이템 생성
@@ -174,9 +174,9 @@ public partial class InnEventManager
 
         // 지정한 캐릭터에 이벤트 스폰정보 추가
         CharacterSpawnData findData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnIDs[0]);
-        foreach (string eventId in mseArr)
+        foreach (string mseUName in mseArr)
         {
-            findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(eventId));
+            findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(mseUName));
         }
 
         // 해당턴에 돌발퀘스트 아이템 생성
@@ -233,9 +233,9 @@ public partial class InnEventManager
             foreach (string spawnID in spawnIDs)
             {
                 CharacterSpawnData findData = SpawnManager.Instance.AllCharSpawnData.Find(x => x.SpawnID == spawnID);
-                foreach (string eventId in mseArr)
+                foreach (string mseUName in mseArr)
                 {
-                    findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(eventId));
+                    findData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(mseUName));
                 }
             }
 

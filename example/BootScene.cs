@@ -261,7 +261,7 @@ public static class BootScene
     {
         (typeof(UICollectionAdventurers), "_gridList", typeof(UICollectionAdvThumbItem), 12),
         // Rows for the stage continue slot, the autosave and the ten numbered slots.
-        (typeof(SaveLoadView), "_gridSavePoints", typeof(UISaveSlot), 12),
+        (typeof(SaveLoadView), "_gridSavePoints", typeof(UISaveSlot), DIConstants.SaveSlotCountMAX + 2),
     };
 
     // Children that the prefabs lay out under a script's own object, each holding a script with a value set by its index.

@@ -33,15 +33,15 @@ public class QCondition_OnlyCode : QuestCondition
 
         if (_refQuest.UName == "goal_t05s01_4")
         {
-            string _checkItemID = HappeningCaseManager.Instance.FindCopedItemName(extraStrParam, true);
-            bool _isNotResultA = HappeningCaseManager.Instance.IsOccurResultB(extraStrParam, true);
-            if (_checkItemID == "hpnS_t05w1_choteh2_choice2")
+            string copedItemName = HappeningCaseManager.Instance.FindCopedItemName(extraStrParam, true);
+            bool isResultB = HappeningCaseManager.Instance.IsOccurResultB(extraStrParam, true);
+            if (copedItemName == "hpnS_t05w1_choteh2_choice2")
             {
                 _checkCount++;
             }
-            else if (_checkItemID == "hpnS_t05w1_choteh3_choice2")
+            else if (copedItemName == "hpnS_t05w1_choteh3_choice2")
             {
-                if (_isNotResultA)
+                if (isResultB)
                 {
                     _checkCount++;
                 }

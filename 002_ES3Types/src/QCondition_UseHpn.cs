@@ -47,19 +47,19 @@ public class QCondition_UseHpn : QuestCondition
 
     public override QuestDoneType CheckQuestProgressState(object refObjParam, string extraStrParam)
     {
-        bool _isTargetH = false;
+        bool isTargetHpn = false;
 
         if (_refQuest.ConditionType == QConditionType.HPN_DO_BLACK)
         {
             // For HPN_DO_BLACK the target id is fixed in code rather than read from the parameter.
-            _isTargetH = extraStrParam == "hpn_reg_blackMarket";
+            isTargetHpn = extraStrParam == "hpn_reg_blackMarket";
         }
         else
         {
-            _isTargetH = extraStrParam == _checkInfo;
+            isTargetHpn = extraStrParam == _checkInfo;
         }
 
-        if (_isTargetH)
+        if (isTargetHpn)
         {
             _curUsingNum++;
         }

@@ -50,10 +50,10 @@ public class QCondition_UseStaff : QuestCondition
 
         // The success parameter is three slash-separated fields: staff type, criterion, clear
         // type. Fewer than three fields throws here.
-        var _stringParams = _orgParam_success.Split(DIConstants.SeperatorForSlash);
-        int.TryParse(_stringParams[0], out _checkInfo);
-        int.TryParse(_stringParams[1], out _criterion);
-        Enum.TryParse(_stringParams[2], out _clearType);
+        var stringParams = _orgParam_success.Split(DIConstants.SeperatorForSlash);
+        int.TryParse(stringParams[0], out _checkInfo);
+        int.TryParse(stringParams[1], out _criterion);
+        Enum.TryParse(stringParams[2], out _clearType);
 
         // A specific staff type clamps the criterion to that staff's MaxAP. For example, with
         // MaxAP 5 a MORE_USE criterion of 8 becomes 5, and a LESS_USE criterion of 5 or more

@@ -39,16 +39,16 @@ public class QCondition_VisitGroup : QuestCondition
 
         int curTurn = CurTurnCount;
 
-        var _orgParamArr = _orgParam_success.Split(DIConstants.SeparatorChar);
-        _checkSpawnIDs = new string[_orgParamArr.Length];
+        var orgParams = _orgParam_success.Split(DIConstants.SeparatorChar);
+        _checkSpawnIDs = new string[orgParams.Length];
         // The criterion is the number of group entries, so each entry needs one arriving unit.
-        _criterion = _orgParamArr.Length;
+        _criterion = orgParams.Length;
         _curVisitorNum = 0;
 
-        for (int i = 0; i < _orgParamArr.Length; i++)
+        for (int i = 0; i < orgParams.Length; i++)
         {
             string spawnDataUName = SpawnManager.Instance
-                .GetSpawnUNameBySpecEventSpawnRule(_orgParamArr[i], _refQuest.Camp);
+                .GetSpawnUNameBySpecEventSpawnRule(orgParams[i], _refQuest.Camp);
             var refData = AddQuestMarkOnCharSpawnData(spawnDataUName, curTurn, true, false);
             for (int j = 0; j < _refMseName.Length; j++)
             {

@@ -59,24 +59,24 @@ public class QCondition_VisitMSE : QuestCondition
 
         // The success parameter holds, in order: FX names joined by the "or" separator, then the
         // criterion, then the clear type.
-        var _orgParamArr = _orgParam_success.Split(DIConstants.SeparatorChar);
-        _checkSupFXNames = _orgParamArr[0].Split(DIConstants.SeperatorForOr);
+        var orgParams = _orgParam_success.Split(DIConstants.SeparatorChar);
+        _checkSupFXNames = orgParams[0].Split(DIConstants.SeperatorForOr);
 
         // A "CAP" criterion is the camp's full capacity plus an offset. For example, "CAP2" with
         // capacity 10 gives 12. Any camp other than MOUNTAIN uses the seaside stats.
-        if (_orgParamArr[1].Contains("CAP"))
+        if (orgParams[1].Contains("CAP"))
         {
             int refCampCurCap = _refQuest.Camp == CampType.MOUNTAIN ?
                 InnManagerOnStage.Instance.CampStat_Mou.MaxCapacity_All :
                 InnManagerOnStage.Instance.CampStat_Sea.MaxCapacity_All;
 
-            int.TryParse(_orgParamArr[1].Replace("CAP", ""), out var plusCriterion);
+            int.TryParse(orgParams[1].Replace("CAP", ""), out var plusCriterion);
             _criterion = refCampCurCap + plusCriterion;
         }
         else
-            int.TryParse(_orgParamArr[1], out _criterion);
+            int.TryParse(orgParams[1], out _criterion);
 
-        Enum.TryParse(_orgParamArr[2], out _clearType);
+        Enum.TryParse(orgParams[2], out _clearType);
 
         _curVisitorNum = 0;
         _curMissedNum = 0;
@@ -86,9 +86,9 @@ public class QCondition_VisitMSE : QuestCondition
     {
         Init(refQuest);
 
-        var _orgParamArr = saveInfo.paramForCheck.Split(DIConstants.SeparatorChar);
-        int.TryParse(_orgParamArr[0], out _curVisitorNum);
-        int.TryParse(_orgParamArr[1], out _curMissedNum);
+        var orgParams = saveInfo.paramForCheck.Split(DIConstants.SeparatorChar);
+        int.TryParse(orgParams[0], out _curVisitorNum);
+        int.TryParse(orgParams[1], out _curMissedNum);
     }
 
     public override QuestDoneType CheckQuestProgressState(object refObjParam, string extraStrParam)

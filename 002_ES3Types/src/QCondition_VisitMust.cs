@@ -32,36 +32,36 @@ public class QCondition_VisitMust : QuestCondition
     {
         base.Init(refQuest);
 
-        var _orgParamArr = _orgParam_success.Split(DIConstants.SeparatorChar);
+        var orgParams = _orgParam_success.Split(DIConstants.SeparatorChar);
 
         // Bad data returns early and leaves _checkSpawnIDs null, which ParamForCheck would then
         // dereference.
-        if (_orgParamArr.Length != 4)
+        if (orgParams.Length != 4)
         {
             UnityEngine.Debug.Log("Not Valid QuestData - " + _refQuest.UName);
             return;
         }
 
-        var _targetUnitUNames = _orgParamArr[0].Split(DIConstants.SeperatorForSlash);
-        var _refMseNames = _orgParamArr[1].Split(DIConstants.SeperatorForSlash);
+        var targetUnitUNames = orgParams[0].Split(DIConstants.SeperatorForSlash);
+        var refMseNames = orgParams[1].Split(DIConstants.SeperatorForSlash);
 
-        _isNoBattle = int.Parse(_orgParamArr[2]) == 1;
-        _needsSearchAllTurn = int.Parse(_orgParamArr[3]) == 1;
+        _isNoBattle = int.Parse(orgParams[2]) == 1;
+        _needsSearchAllTurn = int.Parse(orgParams[3]) == 1;
 
-        _checkSpawnIDs = new string[_targetUnitUNames.Length];
-        _checkRemainCount = _targetUnitUNames.Length;
+        _checkSpawnIDs = new string[targetUnitUNames.Length];
+        _checkRemainCount = targetUnitUNames.Length;
 
         // On quick load the spawn marking is done from turn 1.
-        int _curTurnForSpawn = _checkBeforeQuickLoad ? 1 : CurTurnCount;
+        int curTurnForSpawn = _checkBeforeQuickLoad ? 1 : CurTurnCount;
 
-        for (int unitIndex = 0; unitIndex < _targetUnitUNames?.Length; unitIndex++)
+        for (int unitIndex = 0; unitIndex < targetUnitUNames?.Length; unitIndex++)
         {
             // Units already on the field with a grade above NONE are marked directly. The rest are
             // marked through their spawn data.
             if (CharacterManager.Instance.CurCharactersOnField
-                .Exists(x => x.UName == _targetUnitUNames[unitIndex] && x.Grade > CharacterGrade.NONE))
+                .Exists(x => x.UName == targetUnitUNames[unitIndex] && x.Grade > CharacterGrade.NONE))
             {
-                var curChar = CharacterManager.Instance.CurCharactersOnField.Find(x => x.UName == _targetUnitUNames[unitIndex]);
+                var curChar = CharacterManager.Instance.CurCharactersOnField.Find(x => x.UName == targetUnitUNames[unitIndex]);
 
                 if (curChar != null)
                 {
@@ -69,16 +69,16 @@ public class QCondition_VisitMust : QuestCondition
                     _checkSpawnIDs[unitIndex] = curChar.SpawnID;
                 }
                 else
-                    UnityEngine.Debug.Log("Failed to find character - " + _targetUnitUNames[unitIndex]);
+                    UnityEngine.Debug.Log("Failed to find character - " + targetUnitUNames[unitIndex]);
             }
             else
             {
-                var refData = AddQuestMarkOnCharSpawnData(_targetUnitUNames[unitIndex], _curTurnForSpawn, !_needsSearchAllTurn, true);
+                var refData = AddQuestMarkOnCharSpawnData(targetUnitUNames[unitIndex], curTurnForSpawn, !_needsSearchAllTurn, true);
 
-                for (int refIdx = 0; refIdx < _refMseNames?.Length; refIdx++)
+                for (int refIdx = 0; refIdx < refMseNames?.Length; refIdx++)
                 {
-                    if (!string.IsNullOrEmpty(_refMseNames[refIdx]))
-                        refData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(_refMseNames[refIdx]));
+                    if (!string.IsNullOrEmpty(refMseNames[refIdx]))
+                        refData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(refMseNames[refIdx]));
                 }
                 _checkSpawnIDs[unitIndex] = refData.SpawnID;
             }
@@ -105,10 +105,10 @@ public class QCondition_VisitMust : QuestCondition
             _checkSpawnIDs[i] = splitSpawnIds[i];
         }
 
-        var _orgParamArr = _orgParam_success.Split(DIConstants.SeparatorChar);
+        var orgParams = _orgParam_success.Split(DIConstants.SeparatorChar);
         // Only the battle flag is re-read from data. The remaining count and IDs come from the
         // save.
-        _isNoBattle = _orgParamArr.Length > 2 ? _orgParamArr[2] == "1" : false;
+        _isNoBattle = orgParams.Length > 2 ? orgParams[2] == "1" : false;
     }
 
     public override QuestDoneType CheckQuestProgressState(object refObjParam, string extraStrParam)

@@ -34,10 +34,10 @@ public class QCondition_VisitOrNot : QuestCondition
     {
         base.Init(refQuest);
 
-        var _orgSpawnNames = _orgParam_success.Split(DIConstants.SeparatorChar);
+        var orgSpawnNames = _orgParam_success.Split(DIConstants.SeparatorChar);
 
-        string visitSpawnName = _orgSpawnNames[0];
-        string notVisitSpawnName = _orgSpawnNames[1];
+        string visitSpawnName = orgSpawnNames[0];
+        string notVisitSpawnName = orgSpawnNames[1];
 
         int curTurn = CurTurnCount;
 

@@ -19,13 +19,13 @@ public class InnLobbyTileGroup : MonoBehaviour
 
     }
 
-    public void Init(int _nIndex, CampType _camp)
+    public void Init(int index, CampType camp)
     {
-        campIndex = _nIndex;
-        _refCamp = _camp;
+        campIndex = index;
+        _refCamp = camp;
 
         ReflectTiles(false, true);
-        _fameTierPlate.SetFameTier(LobbyManager.Instance.GetFameInfo(_camp).CurFameTier);
+        _fameTierPlate.SetFameTier(LobbyManager.Instance.GetFameInfo(camp).CurFameTier);
     }
 
     /// <summary>

@@ -524,13 +524,13 @@ public class CampStatOnStage
     /// <summary>
     /// 사용했던 숙소타일 찾을 수 있도록 수정
     /// </summary>
-    public UsingInfoAtFacil FindUsingInfoAtFacilByVisitor(CharacterInStage _visitor, PeriodOfDay period)
+    public UsingInfoAtFacil FindUsingInfoAtFacilByVisitor(CharacterInStage visitor, PeriodOfDay period)
     {
         UsingInfoAtFacil refInfo = new UsingInfoAtFacil();
 
         for (int i = 0; i < FacilTiles.Count; i++)
         {            
-            UsingInfoAtFacil? info = FacilTiles[i].FindUsingInfoAtFacil(_visitor.SpawnID, period);
+            UsingInfoAtFacil? info = FacilTiles[i].FindUsingInfoAtFacil(visitor.SpawnID, period);
             
             if (info.HasValue)
             {                

@@ -38,16 +38,16 @@ public static class ScreenShotter
         return smallResult;
     }
 
-    public static Texture2D ScaleTexture(Texture2D source,float _scaleFactor)
+    public static Texture2D ScaleTexture(Texture2D source,float scaleFactor)
     {
         // Scale 1 returns the source itself, not a copy; scale 0 returns the shared black texture.
-        if (_scaleFactor == 1f)
+        if (scaleFactor == 1f)
             return source;
-        if (_scaleFactor == 0f)
+        if (scaleFactor == 0f)
             return Texture2D.blackTexture;
         
-        int newWidth = Mathf.RoundToInt(source.width * _scaleFactor);
-        int newHeight = Mathf.RoundToInt(source.height * _scaleFactor);
+        int newWidth = Mathf.RoundToInt(source.width * scaleFactor);
+        int newHeight = Mathf.RoundToInt(source.height * scaleFactor);
         Color[] pixels = new Color[newWidth * newHeight];
         
         for ( int y =0; y < newHeight;y++)

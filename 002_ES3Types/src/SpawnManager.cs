@@ -559,11 +559,11 @@ public class SpawnManager : MonoBehaviour
                             int min = 0, max = 99;
                             if (!string.IsNullOrEmpty(val.Item2))
                             {
-                                var len2 = val.Item2.Split(DIConstants.SeparatorChar);
+                                var scoreRange = val.Item2.Split(DIConstants.SeparatorChar);
                                 // The range needs two separator-split parts. A single value leaves
-                                // len2[1] out of range.
-                                int.TryParse(len2[0], out min);
-                                int.TryParse(len2[1], out max);
+                                // scoreRange[1] out of range.
+                                int.TryParse(scoreRange[0], out min);
+                                int.TryParse(scoreRange[1], out max);
                             }
 
                             int passExp = UnityEngine.Random.Range(min, max);
@@ -572,10 +572,10 @@ public class SpawnManager : MonoBehaviour
 
                             if (!string.IsNullOrEmpty(val.Item3))
                             {
-                                var len3 = val.Item3.Split(DIConstants.SeparatorChar);
-                                for (int k = 0; k < len3.Length; ++k)
+                                var mseUNames = val.Item3.Split(DIConstants.SeparatorChar);
+                                for (int k = 0; k < mseUNames.Length; ++k)
                                 {
-                                    var mseData = TableDataManager.Instance.FindMoveSkillEffectData(len3[k]);
+                                    var mseData = TableDataManager.Instance.FindMoveSkillEffectData(mseUNames[k]);
                                     if (mseData != null)
                                     {
                                         insertSpawnData.ReserveMSEDataWhenSpawn(mseData);
@@ -767,10 +767,10 @@ public class SpawnManager : MonoBehaviour
         counts = (int)(totalSpawnNum * bonusRatio * 0.01f);
 
         CharacterGrade retLimit = (CharacterGrade)bonusLimiter;
-        DifficultyType diff1 = _isFreeMode ? FM_StageManager.Instance.Difficulty : RecordDataManager.Instance.GetCurDifficulty;
+        DifficultyType difficulty = _isFreeMode ? FM_StageManager.Instance.Difficulty : RecordDataManager.Instance.GetCurDifficulty;
         
-        if (diff1 == DifficultyType.NORMAL) counts += UnityEngine.Random.Range(0, 3);
-        else if (diff1 == DifficultyType.HARD) counts += UnityEngine.Random.Range(1, 4);
+        if (difficulty == DifficultyType.NORMAL) counts += UnityEngine.Random.Range(0, 3);
+        else if (difficulty == DifficultyType.HARD) counts += UnityEngine.Random.Range(1, 4);
 
         if (counts == 0) return;
 
@@ -785,44 +785,44 @@ public class SpawnManager : MonoBehaviour
         // guarantees one rare. Either way the pick is removed so it cannot be counted twice.
         if (retLimit == CharacterGrade.UNIQUE)
         {
-            var tempR = objAdvs.FindAll(x => x.Grade == CharacterGrade.UNIQUE);
+            var candidates = objAdvs.FindAll(x => x.Grade == CharacterGrade.UNIQUE);
 
-            if(tempR.Count == 0) 
+            if(candidates.Count == 0) 
             {
-                tempR = objAdvs.FindAll(x => x.Grade == CharacterGrade.RARE);
+                candidates = objAdvs.FindAll(x => x.Grade == CharacterGrade.RARE);
             }
 
-            if(tempR.Count > 0)
+            if(candidates.Count > 0)
             {
                 //고유 등급 제한일 때는 고유(없으면 희귀) 1명의 방문을 보장함
-                int rnd = UnityEngine.Random.Range(0, tempR.Count);
-                tempR[rnd].SetAttrScore_VisitOrNot(true);
-                objAdvs.Remove(tempR[rnd]);
+                int rnd = UnityEngine.Random.Range(0, candidates.Count);
+                candidates[rnd].SetAttrScore_VisitOrNot(true);
+                objAdvs.Remove(candidates[rnd]);
                 counts--;
 
                 if(showLog)
                 {
-                    CharacterSpawnData tt = tempR[rnd];
-                    debugLog += string.Format("{0}({1:D2}) / ", tt.SpawnID, tt.AttrScore);
+                    CharacterSpawnData picked = candidates[rnd];
+                    debugLog += string.Format("{0}({1:D2}) / ", picked.SpawnID, picked.AttrScore);
                 }                
             }
         }
         else if (retLimit == CharacterGrade.RARE)
         {
-            var tempR = objAdvs.FindAll(x => x.Grade == retLimit);
+            var candidates = objAdvs.FindAll(x => x.Grade == retLimit);
 
-            if(tempR.Count > 0)
+            if(candidates.Count > 0)
             {
                 //희귀 등급 제한일 때는 희귀 1명의 방문을 보장함
-                int rnd = UnityEngine.Random.Range(0, tempR.Count);
-                tempR[rnd].SetAttrScore_VisitOrNot(true);
-                objAdvs.Remove(tempR[rnd]);
+                int rnd = UnityEngine.Random.Range(0, candidates.Count);
+                candidates[rnd].SetAttrScore_VisitOrNot(true);
+                objAdvs.Remove(candidates[rnd]);
                 counts--;
 
                 if(showLog)
                 {
-                    CharacterSpawnData tt = tempR[rnd];
-                    debugLog += string.Format("{0}({1:D2}) / ", tt.SpawnID, tt.AttrScore);
+                    CharacterSpawnData picked = candidates[rnd];
+                    debugLog += string.Format("{0}({1:D2}) / ", picked.SpawnID, picked.AttrScore);
                 }                
             }
         }
@@ -850,8 +850,8 @@ public class SpawnManager : MonoBehaviour
 
             if(showLog)
             {
-                CharacterSpawnData tt = objAdvs[limitRnd[i]];
-                debugLog += string.Format("{0}({1:D2}) / ", tt.SpawnID, tt.AttrScore);
+                CharacterSpawnData picked = objAdvs[limitRnd[i]];
+                debugLog += string.Format("{0}({1:D2}) / ", picked.SpawnID, picked.AttrScore);
             }
         }
 
@@ -1046,17 +1046,16 @@ public class SpawnManager : MonoBehaviour
         }
 
         int[,] forLogs = new int[2, 3];
-        int r = 0, u = 0;
+        int mouTotal = 0, seaTotal = 0;
         for (int i = 0; i < forLogs.GetLength(1); ++i)
         {
-            // The grade is summed by its int value 0–2, and the log reads these as N, R, U. The
-            // sea total goes to u and the mountain total to r.
+            // The grade is summed by its int value 0–2, and the log reads these as N, R, U.
             forLogs[0, i] = _spawnTimeTable_Seaside.Sum(x => x?.Count(y => (int)y.Grade == i) ?? 0);
             forLogs[1, i] = _spawnTimeTable_Forest.Sum(x => x?.Count(y => (int)y.Grade == i) ?? 0);
-            u += forLogs[0, i];
-            r += forLogs[1, i];
+            seaTotal += forLogs[0, i];
+            mouTotal += forLogs[1, i];
         }
-        Debug.Log(string.Format("### [SpawnTable] SEA({0:D2}) - N{1:D2}R{2:D2}U{3:D2} / MOU({4:D2}) - N{5:D2}R{6:D2}U{7:D2}", u, forLogs[0, 0], forLogs[0, 1], forLogs[0, 2], r, forLogs[1, 0], forLogs[1, 1], forLogs[1, 2]));
+        Debug.Log(string.Format("### [SpawnTable] SEA({0:D2}) - N{1:D2}R{2:D2}U{3:D2} / MOU({4:D2}) - N{5:D2}R{6:D2}U{7:D2}", seaTotal, forLogs[0, 0], forLogs[0, 1], forLogs[0, 2], mouTotal, forLogs[1, 0], forLogs[1, 1], forLogs[1, 2]));
     }
 
     private void AddFlockAdvsOnBasicTable()
@@ -1473,19 +1472,19 @@ public class SpawnManager : MonoBehaviour
             return null;
         }
 
-        var tempA = lowDataUnit.Split(DIConstants.SeparatorForSpawnID);
+        var unitUNames = lowDataUnit.Split(DIConstants.SeparatorForSpawnID);
 
-        for (int i = 0; i < tempA.Length; ++i)
+        for (int i = 0; i < unitUNames.Length; ++i)
         {
-            string _tempUName = DecodeSpawnTargetStringToUName(tempA[i], campInfoToSpawn);
-            tempA[i] = _tempUName;
+            string decodedUName = DecodeSpawnTargetStringToUName(unitUNames[i], campInfoToSpawn);
+            unitUNames[i] = decodedUName;
         }
 
-        spawnIDList = new string[tempA.Length];
+        spawnIDList = new string[unitUNames.Length];
 
-        for (int i = 0; i < tempA.Length; ++i)
+        for (int i = 0; i < unitUNames.Length; ++i)
         {
-            var baseData = TableDataManager.Instance.FindCharacterData(tempA[i]);
+            var baseData = TableDataManager.Instance.FindCharacterData(unitUNames[i]);
             if (baseData == null)
             {
                 Debug.Log("Error - Invalid uName");
@@ -1513,19 +1512,19 @@ public class SpawnManager : MonoBehaviour
             return null;
         }
 
-        var tempA = lowDataUnit.Split(DIConstants.SeparatorForSpawnID);
+        var unitUNames = lowDataUnit.Split(DIConstants.SeparatorForSpawnID);
 
-        for (int i = 0; i < tempA.Length; ++i)
+        for (int i = 0; i < unitUNames.Length; ++i)
         {
-            string _tempUName = DecodeSpawnTargetStringToUName(tempA[i], campInfoToSpawn);
-            tempA[i] = _tempUName;
+            string decodedUName = DecodeSpawnTargetStringToUName(unitUNames[i], campInfoToSpawn);
+            unitUNames[i] = decodedUName;
         }
 
-        spawnIDList = new string[tempA.Length];
+        spawnIDList = new string[unitUNames.Length];
 
-        for (int i = 0; i < tempA.Length; ++i)
+        for (int i = 0; i < unitUNames.Length; ++i)
         {
-            var baseData = TableDataManager.Instance.FindCharacterData(tempA[i]);
+            var baseData = TableDataManager.Instance.FindCharacterData(unitUNames[i]);
             if (baseData == null)
             {
                 Debug.Log("Error - Invalid uName");
@@ -1554,21 +1553,21 @@ public class SpawnManager : MonoBehaviour
             return null;
         }
 
-        var tempA = lowDataUnit.Split(DIConstants.SeparatorForSpawnID);
+        var unitUNames = lowDataUnit.Split(DIConstants.SeparatorForSpawnID);
 
-        for (int i = 0; i < tempA.Length; ++i)
+        for (int i = 0; i < unitUNames.Length; ++i)
         {
-            string _tempUName = DecodeSpawnTargetStringToUName(tempA[i], campInfoToSpawn);
-            tempA[i] = _tempUName;
+            string decodedUName = DecodeSpawnTargetStringToUName(unitUNames[i], campInfoToSpawn);
+            unitUNames[i] = decodedUName;
         }
 
         // lowDataMSE must not be null. Every MSE listed goes to each spawned unit.
         mseList = lowDataMSE.Split(DIConstants.SeparatorChar);
-        spawnIDList = new string[tempA.Length];
+        spawnIDList = new string[unitUNames.Length];
 
-        for (int i = 0; i < tempA.Length; ++i)
+        for (int i = 0; i < unitUNames.Length; ++i)
         {
-            var baseData = TableDataManager.Instance.FindCharacterData(tempA[i]);
+            var baseData = TableDataManager.Instance.FindCharacterData(unitUNames[i]);
             if (baseData == null)
             {
                 Debug.Log("Error - Invalid uName");

@@ -45,10 +45,7 @@ public partial class InnEventManager {
         // applying anything.
         if (curTurn == 1)
         {
-            bool bO = false;
-            bO = ApplyInnEventsOnStage("w08_stage_02");
-
-            return bO;
+            return ApplyInnEventsOnStage("w08_stage_02");
         }
 
         return false;
@@ -84,8 +81,6 @@ public partial class InnEventManager {
     {
         int curTurn = StageManager.Instance.TurnCount;
 
-        bool bO = false;
-
         // Once w09_stage_03 has occurred, the battle-start check no longer blocks anything.
         if (StageManager.Instance.IsOccuredEvent("w09_stage_03"))
         {
@@ -99,7 +94,7 @@ public partial class InnEventManager {
         string strSkillUName = reservedSkill?.UName ?? ""; 
         if(strSkillUName != "bSkill_Butter_Engagement")
         {
-            bO = ApplyInnEventsOnStage("w09_stage_02a");
+            ApplyInnEventsOnStage("w09_stage_02a");
             // Returns true, which blocks the battle start, whatever ApplyInnEventsOnStage
             // returned.
             return true;
@@ -110,9 +105,7 @@ public partial class InnEventManager {
 
     private bool CheckEvent_BeforeEndBattleOnStoryForWeek09()
     {
-        bool bO = ApplyInnEventsOnStage("w09_stage_03");
-
-        return bO;
+        return ApplyInnEventsOnStage("w09_stage_03");
     }
     #endregion
 
@@ -479,8 +472,6 @@ public partial class InnEventManager {
     {
         int curTurn = StageManager.Instance.TurnCount;
 
-        bool bO = false;
-
         // On turn 13, the X1 portal case is scheduled for turn 14 only when no 08A branch event
         // has occurred and 05Rb or 06Rc has.
         if (curTurn == 13)
@@ -498,7 +489,7 @@ public partial class InnEventManager {
         }
 
         // This method always returns false; it is used only for its side effect.
-        return bO;
+        return false;
     }
 
     #endregion

@@ -657,13 +657,13 @@ public partial class InnEventManager {
 
     private bool CheckEvent_BeforeEndBattleOnStoryForWeek14()
     {
-        bool bO = false;
+        bool isDone = false;
         if (BattleManager.Instance.DeadUNames.Exists(x => x == _charUName_chote))
         {
-            bO = ApplyInnEventsOnStage("w14_stage_04c");
+            isDone = ApplyInnEventsOnStage("w14_stage_04c");
         }
 
-        return bO;
+        return isDone;
     }
 
 
@@ -693,17 +693,17 @@ public partial class InnEventManager {
 
     private bool CheckEvent_OnEnter_ResultForWeek14()
     {
-        bool bO = false;
+        bool isDone = false;
 
         // The follow-up plays once, at night, after w14_stage_03.
         if (StageManager.Instance.IsOccuredEvent("w14_stage_03")
             && (!StageManager.Instance.IsOccuredEvent("w14_stage_03a"))
             && StageManager.Instance.CurPeriodOfDay == PeriodOfDay.NIGHT)
         {
-            bO = ApplyInnEventsOnStage("w14_stage_03a");
+            isDone = ApplyInnEventsOnStage("w14_stage_03a");
         }
 
-        return bO;
+        return isDone;
     }
 
 

@@ -150,19 +150,19 @@ public class QCondition_VisitRarePlus : QuestCondition
 		{
             if (curDoneType == QuestDoneType.NOT_YET)
             {
-                int numberOfBuckCareless = 0;
+                int rarePlusOnField = 0;
                 if (CampType.INN == _refQuest.Camp)
                 {
                     // Rare and unique guests still on the field are treated as possible future
                     // losses, so the judgement subtracts them from the current count.
-                    numberOfBuckCareless = CharacterManager.Instance.CurCharactersOnField.FindAll(x => x.Grade == CharacterGrade.RARE || x.Grade == CharacterGrade.UNIQUE)?.Count ?? 0;
+                    rarePlusOnField = CharacterManager.Instance.CurCharactersOnField.FindAll(x => x.Grade == CharacterGrade.RARE || x.Grade == CharacterGrade.UNIQUE)?.Count ?? 0;
                 }
                 else
                 {
-                    numberOfBuckCareless = CharacterManager.Instance.CurCharactersOnField.FindAll(x => x.Camp == _refQuest.Camp && (x.Grade == CharacterGrade.RARE || x.Grade == CharacterGrade.UNIQUE))?.Count ?? 0;
+                    rarePlusOnField = CharacterManager.Instance.CurCharactersOnField.FindAll(x => x.Camp == _refQuest.Camp && (x.Grade == CharacterGrade.RARE || x.Grade == CharacterGrade.UNIQUE))?.Count ?? 0;
                 }
                 // Example: target -5, count -2, two guests on field: -5 > -4 is false, so SUCCESS.
-                if (_criterion > (_curCount) - (numberOfBuckCareless))
+                if (_criterion > (_curCount) - (rarePlusOnField))
                     return QuestDoneType.FAILED;
                 else
                     return QuestDoneType.SUCCESS;

@@ -586,53 +586,53 @@ public class RecordData
         int[] limits = new int[5] { 200, 800, 1500, 2000, 2500 };
 
         // Query: 기존 평판 수치 값으로 평판 티어 재조정
-        int moduModuleIndex = 0;
+        int moduleIndex = 0;
         // tierComplete is not reset per camp, so once the mountain value finishes, the seaside
         // fallback below never runs. In practice every path through the inner loop sets it anyway.
         bool tierComplete = false;
         // Current Theme -> Moudule Index
-        if (curThemeNum <= 1) moduModuleIndex = 0;
-        else if (curThemeNum <= 3) moduModuleIndex = 1;
-        else if (curThemeNum <= 6) moduModuleIndex = 2;
-        else if (curThemeNum <= 10) moduModuleIndex = 3;
-        else moduModuleIndex = 4;
+        if (curThemeNum <= 1) moduleIndex = 0;
+        else if (curThemeNum <= 3) moduleIndex = 1;
+        else if (curThemeNum <= 6) moduleIndex = 2;
+        else if (curThemeNum <= 10) moduleIndex = 3;
+        else moduleIndex = 4;
 
         for (int i = 0; i < 2; i++)
         {
-            int val = values[i];
+            int fameValue = values[i];
 
-            // With moduModuleIndex 1 and val 1200, 200 is subtracted at tier 0, then 1000 is not
+            // With moduleIndex 1 and fameValue 1200, 200 is subtracted at tier 0, then 1000 is not
             // below 800 at tier 1, so the result is tier 1 and min(1000, 880) = 880.
             for (int j = 0; j < limits.Length; j++)
             {
                 // Tier 1, 2, 3의 경계에서 초과분만큼 잘라내고 남은 모듈러 재계산 (beg, mid)
-                if (val < limits[j])
+                if (fameValue < limits[j])
                 {
-                    remains[i] = val;
+                    remains[i] = fameValue;
                     tiers[i] = j;
                     tierComplete = true;
                     break;
                 }
                 // Tier 4, 5의 경계를 넘어갔다면 거기서 끊음 (end)
-                else if (j >= moduModuleIndex)
+                else if (j >= moduleIndex)
                 {
                     // At the cap tier the remainder may be up to 10% over that tier's limit, and
                     // anything beyond is dropped.
-                    remains[i] = Math.Min(val, Mathf.RoundToInt(limits[j] * 1.1f));
+                    remains[i] = Math.Min(fameValue, Mathf.RoundToInt(limits[j] * 1.1f));
                     tiers[i] = j;
                     tierComplete = true;
                     break;
                 }
-                else // val >= limits[j] - Tier 4, 5에 도달하지 않았다면 초과분을 누적
+                else // fameValue >= limits[j] - Tier 4, 5에 도달하지 않았다면 초과분을 누적
                 {
-                    val -= limits[j];
+                    fameValue -= limits[j];
                 }
             }
 
             if (!tierComplete)
             {
                 int lastIndex = limits.Length - 1;
-                remains[i] = Math.Min(val, limits[lastIndex]);
+                remains[i] = Math.Min(fameValue, limits[lastIndex]);
                 tiers[i] = lastIndex;
             }
         }
@@ -1636,9 +1636,9 @@ public class RecordData
         for (int i = 0; i < this.purchaseInfoOnSpaces.Count; i++)
         {
             string tKey = this.purchaseInfoOnSpaces.Keys.ToArray()[i];
-            var tLvOfTS = refTileSpaces.Find(x => x.UName == tKey);
-            if (tLvOfTS != null)
-                this.purchaseInfoOnSpaces[tKey] = (tLvOfTS.OwnedStep, tLvOfTS.BoughtStep);
+            var tileSpace = refTileSpaces.Find(x => x.UName == tKey);
+            if (tileSpace != null)
+                this.purchaseInfoOnSpaces[tKey] = (tileSpace.OwnedStep, tileSpace.BoughtStep);
         }
     }
     public void RecordPurchaseKhBonusInfos(List<KnowhowBonus> refKhBonuses)
@@ -1649,9 +1649,9 @@ public class RecordData
             // The loop runs over refKhBonuses.Count but indexes the dictionary keys, so a longer
             // list than the dictionary would throw.
             tKey = this.purchaseInfoForKnowhowBonus.Keys.ToArray()[i];
-            var tLvOfTS = refKhBonuses.Find(x => x.UID == tKey);
-            if (tLvOfTS != null)
-                this.purchaseInfoForKnowhowBonus[tKey] = tLvOfTS.PurchaseStatus;
+            var khBonus = refKhBonuses.Find(x => x.UID == tKey);
+            if (khBonus != null)
+                this.purchaseInfoForKnowhowBonus[tKey] = khBonus.PurchaseStatus;
         }
     }
     

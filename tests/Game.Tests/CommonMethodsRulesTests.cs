@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The shared rules of CommonMethods that stage and lobby jobs use for levels, doubt and turns.</summary>
+/// <summary>The shared rules of CommonMethods that the stage and the lobby use for levels, doubt and turns.</summary>
 public class CommonMethodsRulesTests : GameTest
 {
     [Fact]

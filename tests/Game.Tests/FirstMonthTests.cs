@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 /// week's lobby, where the player builds, buys knowhow and reserves a happening, and its stage, left for the title and
 /// continued; the fourth week to the monthly result and the second theme's lobby, where tokens are exchanged; then back
 /// to the title for the collection and the load of the saved slot, and a restart. What the game computed is recorded
-/// for the tests below, one a job.
+/// for the tests below.
 /// </summary>
 public class FirstMonthPlay : GameTest
 {
@@ -536,7 +536,7 @@ public class FirstMonthPlay : GameTest
     }
 }
 
-/// <summary>The jobs of a new game's first month, from the one play above.</summary>
+/// <summary>A new game's first month, from the one play above.</summary>
 public class FirstMonthTests : GameTest, IClassFixture<FirstMonthPlay>
 {
     readonly FirstMonthPlay _play;

@@ -206,7 +206,7 @@ public class FreeRunPlay : GameTest
     }
 }
 
-/// <summary>Free mode's jobs, from the one run above.</summary>
+/// <summary>Free mode, from the one run above.</summary>
 public class FreeModeTests : GameTest, IClassFixture<FreeRunPlay>
 {
     readonly FreeRunPlay _play;

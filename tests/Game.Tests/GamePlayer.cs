@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-/// <summary>The player's steps that the jobs through the start share: the boot, a new game, a stage's entry and its turns.</summary>
+/// <summary>The player's steps that the plays from the start share: the boot, a new game, a stage's entry and its turns.</summary>
 static class GamePlayer
 {
     static void Seconds(float seconds) => UnityHost.RunFrames((int)(seconds * 60));

@@ -5,7 +5,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Jobs that rest on the host's scene and prefab contents, played from the start as the player plays them: the save
+/// Parts of the game that rest on the host's scene and prefab contents, played from the start as the player plays them: the save
 /// view's new game and the test scenes.
 /// </summary>
 public class SceneJobsTests : GameTest

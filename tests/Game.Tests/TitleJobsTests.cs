@@ -5,7 +5,7 @@ using Zenvelin.SettingsGenerator;
 using Zenvelin.UGUIComponentsForSettings;
 
 /// <summary>
-/// The title menu's jobs other than new game and continue/load: settings, extras, credits
+/// The title menu's choices other than new game and continue/load: settings, extras, credits
 /// and quit, each called as the menu's buttons call them.
 /// </summary>
 public class TitleJobsTests : GameTest

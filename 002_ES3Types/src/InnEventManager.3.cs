@@ -373,13 +373,13 @@ public partial class InnEventManager {
         // not in USING state.
         if (HappeningCaseManager.Instance.HasNormalHpn("hpn_portalErrX_spec_t03") || HappeningCaseManager.Instance.HasNormalHpn("hpn_portalErrX1_spec_t03"))
         {
-            int allHopieCount = WorkerManager.Instance.WispieWorkers.Count;
+            int allWispieCount = WorkerManager.Instance.WispieWorkers.Count;
 
             var usingCountList = WorkerManager.Instance.WispieWorkers.FindAll(x => x.WorkerState == WorkerState.USING);
             // FindAll on a List never returns null, so the null guard simply yields the count.
-            int curUsingHopieCount = (usingCountList == null) ? 0 : usingCountList.Count;
+            int usingWispieCount = (usingCountList == null) ? 0 : usingCountList.Count;
 
-            if ((allHopieCount - curUsingHopieCount) >= 1)
+            if ((allWispieCount - usingWispieCount) >= 1)
             {
                 UnityEngine.Debug.Log("##### CheckUnavailableExecuteMove Step 7A");
                 ApplyInnEventsOnStage("w10_stage_09x");

@@ -215,7 +215,7 @@ public class RecordData
         int thisWeekSum = stmFor32w[(int)curDifficulty, curThemeNum - 1];
         // The chapter value is scaled by the weeks already played, out of 4. For example, 2900 in
         // week 2 gives 2900 * 2 / 4 = 1450 gold.
-        thisWeekSum = thisWeekSum * curThemeInfo.WeeklyNum / 4;
+        thisWeekSum = thisWeekSum * curThemeInfo.WeeklyNum / DIConstants.WeekCountPerMonth;
         gold       += thisWeekSum;
         goldSum    += thisWeekSum;
         // The same amount is added to the current gold, to the lifetime gold and to the current

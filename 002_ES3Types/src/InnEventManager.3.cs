@@ -610,29 +610,29 @@ public partial class InnEventManager {
         int maxCount = SkillManager.Instance.MoveSkills.Find(x => x.GroupID == 5).CostValue; // 사라 승급기 가장 Cost 높은거(최대치) 
         if (sara.WorkerState == WorkerState.RESERVED && sara.CurAP == maxCount)
         {
-            bool bDouble = false;
+            bool isWrongReservation = false;
             // A reservation that is not a promote skill, or a promote skill placed outside
             // SEASIDE, plays w14_stage_06.
             if (!sara.RefObjUName.Contains("mSkill_Sara_Promote"))
             {
-                bDouble = true;
+                isWrongReservation = true;
                 ApplyInnEventsOnStage("w14_stage_06");
             }
             else
             {
-                var wiseSkill = SkillManager.Instance.MoveSkills.Find(x => x.UName.Contains("mSkill_Sara_Promote"));
+                var promoteSkill = SkillManager.Instance.MoveSkills.Find(x => x.UName.Contains("mSkill_Sara_Promote"));
                 // The code assumes the promote skill and its tile both exist; either lookup being
                 // null would throw.
-                if (StageManager.Instance.skillTileMap.FindSkillTile(wiseSkill).Camp != CampType.SEASIDE)
+                if (StageManager.Instance.skillTileMap.FindSkillTile(promoteSkill).Camp != CampType.SEASIDE)
                 {
-                    bDouble = true;
+                    isWrongReservation = true;
                     ApplyInnEventsOnStage("w14_stage_06");
                 }
             }
 
             // The move is blocked only on EASY; other difficulties play the dialogue and let the
             // move go ahead.
-            if (bDouble && RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY)
+            if (isWrongReservation && RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY)
             {
                 return true;
             }

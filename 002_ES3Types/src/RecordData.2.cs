@@ -985,8 +985,7 @@ public class RecordData
         InitThemeProgessInfosOnlyNewGame(difficulty, testStageNum);
         // testStageNum 1 is a normal start. Any other value starts a test week and runs the test
         // inits in MakeCurThemeInfo.
-        int curWeekNum = (testStageNum == 1) ? 0 : 1;
-        MakeCurThemeInfo(curWeekNum == 0 ? false : true);
+        MakeCurThemeInfo(testStageNum != 1);
 
         // Skill lists read CurStageNum, which needs curThemeInfo, so they come after
         // MakeCurThemeInfo.
@@ -1626,7 +1625,7 @@ public class RecordData
         for (int i = 0; i < this.purchaseInfoForKnowhowBonus.Count; i++)
         {
             tKhUid = this.purchaseInfoForKnowhowBonus.Keys.ToArray()[i];
-            tKhPcLv = (byte)this.purchaseInfoForKnowhowBonus[tKhUid];
+            tKhPcLv = this.purchaseInfoForKnowhowBonus[tKhUid];
 
             if (tKhPcLv == 2) this.purchaseInfoForKnowhowBonus[tKhUid]++;
         }

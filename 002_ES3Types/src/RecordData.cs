@@ -60,12 +60,12 @@ public class CampStatInLobby
         {
             case CampType.MOUNTAIN:
                 _curFameInfo.Init(recordData.fame_MOU, recordData.intFameTier_MOU, 0);
-                _curDoubt = (int)recordData.doubt_MOU;
+                _curDoubt = recordData.doubt_MOU;
                 break;
 
             case CampType.SEASIDE:
                 _curFameInfo.Init(recordData.fame_SEA, recordData.intFameTier_SEA, 0);
-                _curDoubt = (int)recordData.doubt_SEA;
+                _curDoubt = recordData.doubt_SEA;
                 break;
         }
 
@@ -224,7 +224,7 @@ public class CampStatOnStage
         {
             case CampType.MOUNTAIN:
                 _fameInfos.Init(recordData.fame_MOU, recordData.intFameTier_MOU, 0);
-                _curDoubt = (int)recordData.doubt_MOU;
+                _curDoubt = recordData.doubt_MOU;
                 break;
 
             case CampType.SEASIDE:

@@ -840,10 +840,10 @@ public class RecordDataManager
 
     public static SaveInfo_QuestIdsPerTurn InitSaveInfo_QuestIds()
     {
-        int worldEventCnt = 20;
+        int totalIDCnt = 20;
         SaveInfo_QuestIdsPerTurn data = new()
         {
-            questUNames = new string[worldEventCnt]
+            questUNames = new string[totalIDCnt]
         };
 
         return data;

@@ -20,7 +20,7 @@ public class QCondition_CourierCB : QuestCondition
 	private string _courierSpawnID;
 
 	[NonSerialized]
-	private bool _hasNoBattle;
+	private bool _hadBattle;
 
 	[NonSerialized]
 	private FailType _failType;
@@ -96,7 +96,7 @@ public class QCondition_CourierCB : QuestCondition
 			_failType = FailType.BATTLE_ALIVE;
 			// The failure kind is recorded now and decides the result only when the courier enters
 			// or the quest ends.
-			_hasNoBattle = true;
+			_hadBattle = true;
 			return QuestDoneType.NOT_YET;
 		default:
 			return QuestDoneType.NOT_YET;

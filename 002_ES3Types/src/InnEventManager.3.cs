@@ -605,9 +605,9 @@ public partial class InnEventManager {
         }
 
         Worker sara = WorkerManager.Instance.FindStaff(WorkerType.SARA);
-        // The code assumes a skill with GroupID 5 exists; a missing one would throw. Its cost is
+        // The code assumes an M_L_PROMOTE skill exists; a missing one would throw. Its cost is
         // treated as Sara's full AP.
-        int maxCount = SkillManager.Instance.MoveSkills.Find(x => x.GroupID == 5).CostValue; // 사라 승급기 가장 Cost 높은거(최대치) 
+        int maxCount = SkillManager.Instance.MoveSkills.Find(x => x.GroupID == (int)SkillGroup.M_L_PROMOTE).CostValue; // 사라 승급기 가장 Cost 높은거(최대치) 
         if (sara.WorkerState == WorkerState.RESERVED && sara.CurAP == maxCount)
         {
             bool isWrongReservation = false;

@@ -66,10 +66,10 @@ public class SimpleEventPopup : FunctionPopupBase
 
     private void ReflectEventsInfo(SimpleEventItem simpleEvent)
     {
-        // isLast is true when more items follow. With 3 items, indices 0 and 1 show "Next" and
+        // hasNext is true when more items follow. With 3 items, indices 0 and 1 show "Next" and
         // index 2 shows "Confirm".
-        bool isLast = _currentShowingIndex == _refItemsList.Count() - 1 ? false : true;
-        SwitchCloseButton(!isLast);
+        bool hasNext = _currentShowingIndex == _refItemsList.Count() - 1 ? false : true;
+        SwitchCloseButton(!hasNext);
         
         // The card is hidden first so re-enabling it after the delay replays its appear tween.
         _simpleEventCard.gameObject.SetActive(false);

@@ -51,9 +51,9 @@ public class SkillEffectIcon : MonoBehaviour
 				// The scale pop plays only on the transition into ACTIVED, not on every refresh.
 				if (curState != SupFxState.ACTIVED)
 				{
-					TweenScale component = GetComponent<TweenScale>();
-					component.ResetToBeginning();
-					component.PlayForward();
+					TweenScale scaleTween = GetComponent<TweenScale>();
+					scaleTween.ResetToBeginning();
+					scaleTween.PlayForward();
 				}
 				break;
 			}

@@ -161,10 +161,9 @@ public class SkillManager : MonoBehaviour
                 if (clickedSkill.IsSelectable(false))
                 {
                     _isCardInProgress = true;
-                    bool stateFlag = true;
                     // The selection runs in the OnSkillMode callback, after the skill-mode view
                     // switch completes. _isCardInProgress stays true until then.
-                    StageView.Instance.OnSkillMode(stateFlag, () =>
+                    StageView.Instance.OnSkillMode(true, () =>
                     {
                         StageView.Instance.SetSkillDesc(clickedSkill);
 
@@ -179,11 +178,10 @@ public class SkillManager : MonoBehaviour
             case SkillState.SELECTED:
 
                 _isCardInProgress = true;
-                bool stateFlag2 = false;
                 // A selected skill is cancelled before the view leaves skill mode. A reserved one
                 // is cancelled inside the callback.
                 CancelSelectedInnBattleSkill(clickedSkill);
-                StageView.Instance.OnSkillMode(stateFlag2, () =>
+                StageView.Instance.OnSkillMode(false, () =>
                 {
                     StageView.Instance.skillCardListForMoveAndBattle.UpdateSkillCardUI();
                     _isCardInProgress = false;
@@ -192,8 +190,7 @@ public class SkillManager : MonoBehaviour
 
             case SkillState.RESERVED:
                 _isCardInProgress = true;
-                bool stateFlag3 = false;
-                StageView.Instance.OnSkillMode(stateFlag3, () =>
+                StageView.Instance.OnSkillMode(false, () =>
                 {
                     CancelReservedBattleInnskill(clickedSkill);
                     StageView.Instance.skillCardListForMoveAndBattle.UpdateSkillCardUI();
@@ -891,12 +888,11 @@ public class SkillManager : MonoBehaviour
                 {
                     _isOnSkillProgress = true;
                     _isCardInProgress = true;
-                    bool stateFlag = true;
 
                     // The description is set before the view switch here, while battle skills set
                     // it inside the callback.
                     StageView.Instance.SetSkillDesc(clickedSkill);
-                    StageView.Instance.OnSkillMode(stateFlag, () =>
+                    StageView.Instance.OnSkillMode(true, () =>
                     {
                         SelectInnMoveSkill(clickedSkill);
 
@@ -921,13 +917,12 @@ public class SkillManager : MonoBehaviour
             case SkillState.SELECTED:
 
                 _isCardInProgress = true;
-                bool stateFlag2 = false;
                 // The hovered tile is recorded and the cancel flag set before cancelling, so the
                 // next selection can restore hover.
                 UISkillTilePool.Instance.RecordHovered();
                 _wasSkillModeCanceled = true;
                 CancelSelectedInnMoveSkill(clickedSkill);
-                StageView.Instance.OnSkillMode(stateFlag2, () =>
+                StageView.Instance.OnSkillMode(false, () =>
                 {
                     RefSkillTileMap.UpdateAllSkillTileInfoForSkillMode();
                     StageView.Instance.skillCardListForMoveAndBattle.UpdateSkillCardUI();
@@ -1093,8 +1088,7 @@ public class SkillManager : MonoBehaviour
         // can change movement.
         ReCalculatePathForMoveSkill(true);
 
-        bool stateFlag = false;
-        StageView.Instance.OnSkillMode(stateFlag, () =>
+        StageView.Instance.OnSkillMode(false, () =>
         {
             _isTileInProgress = false;
             _isOnSkillProgress = false;

@@ -118,10 +118,8 @@ public class QCondition_CourierCB : QuestCondition
 
 	private void InitUnitInfoForCourierA()
 	{
-		int curTurnCount = CurTurnCount;
-		CharacterSpawnData characterSpawnData = AddQuestMarkOnCharSpawnData(_refCourierUName, curTurnCount, false, true);
-		string[] mseUNamesForCourier = _mseUNamesForCourier;
-		foreach (string sKillName in mseUNamesForCourier)
+		CharacterSpawnData characterSpawnData = AddQuestMarkOnCharSpawnData(_refCourierUName, CurTurnCount, false, true);
+		foreach (string sKillName in _mseUNamesForCourier)
 		{
 			characterSpawnData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(sKillName));
 		}

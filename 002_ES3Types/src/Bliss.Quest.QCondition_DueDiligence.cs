@@ -22,8 +22,7 @@ public class QCondition_DueDiligence : QuestCondition
 		string[] array = _orgParam_success.Split(DIConstants.SeparatorChar);
 		string uName = array[0];
 		int.TryParse(array[1], out _clearType);
-		int curTurnCount = CurTurnCount;
-		CharacterSpawnData characterSpawnData = AddQuestMarkOnCharSpawnData(uName, curTurnCount, false, true);
+		CharacterSpawnData characterSpawnData = AddQuestMarkOnCharSpawnData(uName, CurTurnCount, false, true);
 		characterSpawnData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData("mse_noSkill_wantsToEnter_03"));
 		characterSpawnData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData("mse_noSkill_NoStaying"));
 		_checkInfo = characterSpawnData.SpawnID;
@@ -35,7 +34,6 @@ public class QCondition_DueDiligence : QuestCondition
 		// from the save instead.
 		base.Init(refQuest);
 		string[] array = _orgParam_success.Split(DIConstants.SeparatorChar);
-		_ = array[0];
 		int.TryParse(array[1], out _clearType);
 		_checkInfo = saveInfo.paramForCheck;
 	}

@@ -794,22 +794,22 @@ public partial class InnEventManager {
         {
             charSetStr = "random"; // hop
         }
-        string[] spwanID2 = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(curTurn + 1, charSetStr, CampType.SEASIDE);
+        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(curTurn + 1, charSetStr, CampType.SEASIDE);
 
-        SpawnManager.Instance.SetCharacterBeMustVisit(spwanID2, (curTurn + 1), "mse_pioneerFest_wantsToEnter_00");
+        SpawnManager.Instance.SetCharacterBeMustVisit(spawnIDs, (curTurn + 1), "mse_pioneerFest_wantsToEnter_00");
 
-        foreach (string id in spwanID2)
+        foreach (string id in spawnIDs)
         {
-            CharacterSpawnData rnd2 = SpawnManager.Instance.FindCharSpawnDataWithSpawnID(id);
-            if (rnd2 != null)
+            CharacterSpawnData spawnData = SpawnManager.Instance.FindCharSpawnDataWithSpawnID(id);
+            if (spawnData != null)
             {
                 // quests[0] assumes the quest list is not empty; an empty list would throw even
                 // when spawn data is found.
-                rnd2.ReserveQuestMarkWhenSpawn(quests[0]);
+                spawnData.ReserveQuestMarkWhenSpawn(quests[0]);
             }
 
             // Logs even when the spawn data is missing, so the ID may print empty.
-            UnityEngine.Debug.Log($"[Quest] 영업이벤트A-{rnd2?.SpawnID} {curTurn+1}턴");
+            UnityEngine.Debug.Log($"[Quest] 영업이벤트A-{spawnData?.SpawnID} {curTurn+1}턴");
 
         }
 
@@ -830,17 +830,17 @@ public partial class InnEventManager {
         {
             charSetStr = "random/random";
         }
-        string[] spwanID2 = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(curTurn + 1, charSetStr, CampType.SEASIDE);
+        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(curTurn + 1, charSetStr, CampType.SEASIDE);
 
-        SpawnManager.Instance.SetCharacterBeMustVisit(spwanID2, (curTurn + 1), "mse_pioneerFest_wantsToEnter_00");
+        SpawnManager.Instance.SetCharacterBeMustVisit(spawnIDs, (curTurn + 1), "mse_pioneerFest_wantsToEnter_00");
 
         Quest quest = QuestManager.Instance.AllQuestItems.Find(x => x.UName == "goal_t04s03_5");
-        foreach (string id in spwanID2)
+        foreach (string id in spawnIDs)
         {
-            CharacterSpawnData rnd2 = SpawnManager.Instance.FindCharSpawnDataWithSpawnID(id);
-            if (rnd2 != null)
+            CharacterSpawnData spawnData = SpawnManager.Instance.FindCharSpawnDataWithSpawnID(id);
+            if (spawnData != null)
             {
-                rnd2.ReserveQuestMarkWhenSpawn(quest);
+                spawnData.ReserveQuestMarkWhenSpawn(quest);
             }
         }
 
@@ -861,17 +861,17 @@ public partial class InnEventManager {
         {
             charSetStr = "random";
         }
-        string[] spwanID2 = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(curTurn + 1, charSetStr, CampType.SEASIDE);
+        string[] spawnIDs = SpawnManager.Instance.AddCharactersToSpawnTimeTableByQuest(curTurn + 1, charSetStr, CampType.SEASIDE);
 
-        SpawnManager.Instance.SetCharacterBeMustVisit(spwanID2, (curTurn + 1), "mse_pioneerFest_wantsToEnter_00");
+        SpawnManager.Instance.SetCharacterBeMustVisit(spawnIDs, (curTurn + 1), "mse_pioneerFest_wantsToEnter_00");
 
         Quest quest = QuestManager.Instance.AllQuestItems.Find(x => x.UName == "goal_t04s03_5");
-        foreach (string id in spwanID2)
+        foreach (string id in spawnIDs)
         {
-            CharacterSpawnData rnd2 = SpawnManager.Instance.FindCharSpawnDataWithSpawnID(id);
-            if (rnd2 != null)
+            CharacterSpawnData spawnData = SpawnManager.Instance.FindCharSpawnDataWithSpawnID(id);
+            if (spawnData != null)
             {
-                rnd2.ReserveQuestMarkWhenSpawn(quest);
+                spawnData.ReserveQuestMarkWhenSpawn(quest);
             }
         }
 

@@ -585,10 +585,9 @@ public partial class InnEventManager
 
     public bool ShowEventToAlertBattleOnWeek31()
     {
-        // isHardMode is true only when the current difficulty is DifficultyType.EASY, so this
-        // alert fires on that difficulty alone and returns false on every other one.
-        bool isHardMode = RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY;
-        if (isHardMode == false)
+        // The alert fires on DifficultyType.EASY alone and returns false on every other difficulty.
+        bool isEasyMode = RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY;
+        if (isEasyMode == false)
         {
             return false;
         }
@@ -727,10 +726,10 @@ public partial class InnEventManager
 
     public bool ShowEventToAlertBattleOnWeek32()
     {
-        // Same test as week 31: isHardMode holds only for DifficultyType.EASY, and any other
-        // difficulty skips the week 32 battle alert.
-        bool isHardMode = RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY;
-        if (isHardMode == false)
+        // Same test as week 31: only DifficultyType.EASY goes on; any other difficulty skips the
+        // week 32 battle alert.
+        bool isEasyMode = RecordDataManager.Instance.GetCurDifficulty == DifficultyType.EASY;
+        if (isEasyMode == false)
         {
             return false;
         }

@@ -337,11 +337,11 @@ public class SkillManager : MonoBehaviour
             return false;
         }
 
-        // UIDs 310002 and 310003 are redirected to 310004 when a group 1, level 2 battle skill is
+        // UIDs 310002 and 310003 are redirected to 310004 when a B_I_GUARD level 2 battle skill is
         // already equipped.
         if(refUID == 310002 || refUID == 310003)
         {
-            if (_battleSkills.Exists(x => x.GroupID == 1 && x.Level == 2))
+            if (_battleSkills.Exists(x => x.GroupID == (int)SkillGroup.B_I_GUARD && x.Level == 2))
             {
                 refUID = 310004;
             }

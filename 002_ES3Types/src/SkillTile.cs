@@ -532,32 +532,32 @@ public class SkillTile : MonoBehaviour
 				{
 					switch (curTurnCount)
 					{
-						case 1: if (curSkill.GroupID != 1 || Camp != CampType.SEASIDE || _closeTileRow != 11) return false; break;
+						case 1: if (curSkill.GroupID != (int)SkillGroup.M_I_SIGNBOARD || Camp != CampType.SEASIDE || _closeTileRow != 11) return false; break;
 
-						case 3: if (curSkill.GroupID != 2 || Camp != CampType.SEASIDE || _closeTileRow != 7) return false; break;
+						case 3: if (curSkill.GroupID != (int)SkillGroup.M_I_FOODSTALL || Camp != CampType.SEASIDE || _closeTileRow != 7) return false; break;
 
-						case 4: if (curSkill.GroupID != 1 || Camp != CampType.MOUNTAIN || _closeTileRow != 11) return false; break;
+						case 4: if (curSkill.GroupID != (int)SkillGroup.M_I_SIGNBOARD || Camp != CampType.MOUNTAIN || _closeTileRow != 11) return false; break;
 
-						case 5: if (curSkill.GroupID != 3 || Camp != CampType.MOUNTAIN || _closeTileRow != 9) return false; break;
+						case 5: if (curSkill.GroupID != (int)SkillGroup.M_I_CAFFEINE || Camp != CampType.MOUNTAIN || _closeTileRow != 9) return false; break;
 					}
 				}
 				else if (weekCode == "theme04_stage03")
 				{
 					switch (curTurnCount)
 					{
-						case 1: if (curSkill.GroupID != 1 || Camp != CampType.MOUNTAIN || _closeTileRow < 10) return false; break;
+						case 1: if (curSkill.GroupID != (int)SkillGroup.M_I_SIGNBOARD || Camp != CampType.MOUNTAIN || _closeTileRow < 10) return false; break;
 
-						case 2: if (curSkill.GroupID != 7 || Camp != CampType.SEASIDE || _closeTileRow != 11) return false; break;
+						case 2: if (curSkill.GroupID != (int)SkillGroup.M_L_PORTAL || Camp != CampType.SEASIDE || _closeTileRow != 11) return false; break;
 					}
 				}
 				else if (weekCode == "theme11_stage04" && curTurnCount == 15)
 				{
-					if (curSkill.GroupID == 5 && Camp != CampType.SEASIDE)
+					if (curSkill.GroupID == (int)SkillGroup.M_L_PROMOTE && Camp != CampType.SEASIDE)
 					{
 						return false;
 					}
 
-					if (curSkill.GroupID == 10 && Camp != CampType.MOUNTAIN)
+					if (curSkill.GroupID == (int)SkillGroup.M_L_BUSKER && Camp != CampType.MOUNTAIN)
 					{
 						return false;
 					}

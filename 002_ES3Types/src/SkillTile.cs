@@ -297,12 +297,12 @@ public class SkillTile : MonoBehaviour
 
 	public void ClearExpiredSupEffects()
 	{
-		var findExprASE = _supFXsOnTile.FindAll(x => x.State == SupFxState.RESULT);
+		var expiredSupFXs = _supFXsOnTile.FindAll(x => x.State == SupFxState.RESULT);
 
-		if (findExprASE != null)
+		if (expiredSupFXs != null)
 		{
 			// Removes every effect in RESULT state; an empty match list leaves the tile unchanged.
-			_supFXsOnTile.RemoveAll(findExprASE.Contains);
+			_supFXsOnTile.RemoveAll(expiredSupFXs.Contains);
 		}
 	}
 

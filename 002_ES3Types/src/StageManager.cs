@@ -560,9 +560,9 @@ public class StageManager : MonoBehaviour
     public (bool, bool) TryToUpgradeFameTier()
     {
         // Both camps are always tried. The tuple order is (mountain, seaside).
-        bool m = InnManagerOnStage.Instance.CampStat_Mou.FameInfos.TryToUpgradeFameTier();
-        bool s = InnManagerOnStage.Instance.CampStat_Sea.FameInfos.TryToUpgradeFameTier();
-        return (m, s);
+        bool isMouUpgraded = InnManagerOnStage.Instance.CampStat_Mou.FameInfos.TryToUpgradeFameTier();
+        bool isSeaUpgraded = InnManagerOnStage.Instance.CampStat_Sea.FameInfos.TryToUpgradeFameTier();
+        return (isMouUpgraded, isSeaUpgraded);
     }
 
     public void PlayWeatherEffect(WeatherType weatherType)

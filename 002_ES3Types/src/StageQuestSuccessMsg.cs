@@ -31,9 +31,9 @@ public class StageQuestSuccessMsg : UIMecanimEffect
 
 		msg.localScale = Vector3.one;
 
-		var boredomChatBubble = msg.GetComponent<StageQuestSuccessMsg>();
-		_msgs.Add(boredomChatBubble);
-		boredomChatBubble.SetContents(quest);
+		var successMsg = msg.GetComponent<StageQuestSuccessMsg>();
+		_msgs.Add(successMsg);
+		successMsg.SetContents(quest);
 
 
 	}

@@ -75,9 +75,9 @@ public class LocalEventController : CountEventController
                 int themeNum = RecordDataManager.Instance.CurThemeNum;
                 // Each theme spans four stages. Example: theme 2 covers stages 5 to 8, so an
                 // occurrence stamped at any of those blocks another in that theme.
-                int days = 4 * themeNum - 3;
-                int daye = 4 * themeNum;
-                if (_tickCount >= days && _tickCount <= daye) canEffect = false;
+                int themeFirstStage = 4 * themeNum - 3;
+                int themeLastStage = 4 * themeNum;
+                if (_tickCount >= themeFirstStage && _tickCount <= themeLastStage) canEffect = false;
                 else canEffect = true;
             }
             if (!canEffect) return false;

@@ -75,8 +75,8 @@ public class LocalEventController : CountEventController
                 int themeNum = RecordDataManager.Instance.CurThemeNum;
                 // Each theme spans four stages. Example: theme 2 covers stages 5 to 8, so an
                 // occurrence stamped at any of those blocks another in that theme.
-                int themeFirstStage = 4 * themeNum - 3;
-                int themeLastStage = 4 * themeNum;
+                int themeFirstStage = DIConstants.WeekCountPerMonth * themeNum - 3;
+                int themeLastStage = DIConstants.WeekCountPerMonth * themeNum;
                 if (_tickCount >= themeFirstStage && _tickCount <= themeLastStage) canEffect = false;
                 else canEffect = true;
             }

@@ -323,8 +323,8 @@ public partial class InnEventManager
         {
             BattleSkill refBattleSkill = SkillManager.Instance.CurReservedPlayerBattleSkill;
             // A missing reserved skill counts as group 0, so the event also blocks battles started
-            // with no skill reserved. Only group 3 passes.
-            if ((refBattleSkill?.GroupID ?? 0) != 3)
+            // with no skill reserved. Only the clean group passes.
+            if ((refBattleSkill?.GroupID ?? 0) != (int)SkillGroup.B_L_CLEAN)
             {
                 return ApplyInnEventsOnStage("w28_stage_03B4", null);
             }
@@ -1181,18 +1181,18 @@ public partial class InnEventManager
 
         bool isPair = false;
 
-        // Groups 1 and 2 count as a pair only when aimed at the mountain camp, and group 3 counts
+        // Guard and engage count as a pair only when aimed at the mountain camp, and clean counts
         // for any camp. A pair shows the dialogue and rejects the reservation.
         switch (selectSkill.GroupID)
         {
-            case 1:
-            case 2:
+            case (int)SkillGroup.B_I_GUARD:
+            case (int)SkillGroup.B_L_ENGAGE:
                 if (selectCamp == CampType.MOUNTAIN)
                 {
                     isPair = true;
                 }
                 break;
-            case 3:
+            case (int)SkillGroup.B_L_CLEAN:
                 isPair = true;
                 break;
             default:

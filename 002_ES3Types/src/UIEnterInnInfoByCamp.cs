@@ -28,9 +28,9 @@ public class UIEnterInnInfoByCamp : MonoBehaviour
 		{
 			if (!CheckExistingTile(item.BuildID))
 			{
-				UIBoardTileOnStage uIBoardTileOnStage = CreateTile(item);
-				uIBoardTileOnStage.SetBoardTile(item.BuildID, item.PrefabName);
-				_boardTiles.Add(item.BuildID, uIBoardTileOnStage);
+				UIBoardTileOnStage boardTile = CreateTile(item);
+				boardTile.SetBoardTile(item.BuildID, item.PrefabName);
+				_boardTiles.Add(item.BuildID, boardTile);
 			}
 		}
 		_campType = campType;
@@ -111,53 +111,53 @@ public class UIEnterInnInfoByCamp : MonoBehaviour
 	private void RepositionActiveTiles()
 	{
 		int columns = _tableTiles.columns;
-		int num = 0;
+		int shownIndex = 0;
 		UIBoardTileOnStage lastTile = new UIBoardTileOnStage();
 		for (int i = 0; i < _boardTiles.Count; i++)
 		{
-			UIBoardTileOnStage value = _boardTiles.ElementAt(i).Value;
-			if (!value.gameObject.activeSelf)
+			UIBoardTileOnStage tile = _boardTiles.ElementAt(i).Value;
+			if (!tile.gameObject.activeSelf)
 			{
 				continue;
 			}
-			int num2 = new System.Random().Next(0, 6);
-			float num3;
+			int jitter = new System.Random().Next(0, 6);
+			float x;
 			// Tiles after the first in a row are placed half of both widths from the previous
 			// tile, overlapping by 8 (widths 100 and 80 with the previous tile at x=50 give
 			// 90+50-8=132).
-			if (num % columns != 0)
+			if (shownIndex % columns != 0)
 			{
-				float num4 = (value.GetTileWidth() + lastTile.GetTileWidth()) / 2f;
-				float num5 = Math.Abs(lastTile.transform.localPosition.x);
-				num3 = num4 + num5 - 8f;
+				float halfWidths = (tile.GetTileWidth() + lastTile.GetTileWidth()) / 2f;
+				float lastX = Math.Abs(lastTile.transform.localPosition.x);
+				x = halfWidths + lastX - 8f;
 			}
 			else
 			{
-				num3 = value.GetTileWidth() / 2f;
+				x = tile.GetTileWidth() / 2f;
 			}
 			// Row spacing is the tile height plus 20, going downward (row 2 of 60-high tiles gives
 			// y=-160).
-			float num6 = ((float)(-(num / columns)) * (value.GetTileHeight() + 20f));
+			float y = ((float)(-(shownIndex / columns)) * (tile.GetTileHeight() + 20f));
 			// Seaside boards grow leftward by mirroring x, and both axes get a 0-5 jitter.
-			value.transform.localPosition = new Vector3(((_campType == CampType.SEASIDE) ? (0f - num3) : num3) + (float)num2, num6 + (float)num2, 0f);
-			lastTile = value;
-			num++;
+			tile.transform.localPosition = new Vector3(((_campType == CampType.SEASIDE) ? (0f - x) : x) + (float)jitter, y + (float)jitter, 0f);
+			lastTile = tile;
+			shownIndex++;
 		}
 	}
 
 	private UIBoardTileOnStage CreateTile(RoomTile item)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/InGame/UIBoardTileOnStage"), Vector3.zero, Quaternion.identity) as GameObject;
-		gameObject.transform.SetParent(_tableTiles.transform);
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.name = "tile_" + item.BuildID;
+		GameObject tileObj = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/InGame/UIBoardTileOnStage"), Vector3.zero, Quaternion.identity) as GameObject;
+		tileObj.transform.SetParent(_tableTiles.transform);
+		tileObj.transform.localScale = Vector3.one;
+		tileObj.transform.localPosition = Vector3.zero;
+		tileObj.name = "tile_" + item.BuildID;
 		// A dormitory tile switches the whole table to two columns.
 		if (item.BuildID.Contains("dormitory"))
 		{
 			_tableTiles.columns = 2;
 		}
-		return gameObject.GetComponent<UIBoardTileOnStage>();
+		return tileObj.GetComponent<UIBoardTileOnStage>();
 	}
 
 	private bool CheckExistingTile(string BuildID)

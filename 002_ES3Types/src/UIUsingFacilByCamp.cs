@@ -31,10 +31,10 @@ public class UIUsingFacilByCamp : MonoBehaviour
             {
                 continue;
             }
-            UIBoardTileOnStage uIBoardTileOnStage = CreateTile(item);
-            uIBoardTileOnStage.SetBoardTile(item.BuildID, item.PrefabName);
-            uIBoardTileOnStage.InitAsFacilTile();
-            _boardTiles.Add(item.BuildID, uIBoardTileOnStage);
+            UIBoardTileOnStage boardTile = CreateTile(item);
+            boardTile.SetBoardTile(item.BuildID, item.PrefabName);
+            boardTile.InitAsFacilTile();
+            _boardTiles.Add(item.BuildID, boardTile);
         }
         // CalculateTilePosition reads _campType, so tiles must not be shown before Init has run.
         _campType = campType;
@@ -79,20 +79,20 @@ public class UIUsingFacilByCamp : MonoBehaviour
         // Two columns, with rows 228 apart. SEASIDE uses -460 for the second column, other camps
         // use 460. Each tile gets a random 0–7 jitter. For example, with 2 tiles shown and jitter
         // 4, x = 0 + 2 and y = 228 + 4.
-        int num = ((_campType != CampType.SEASIDE) ? 460 : -460);
-        int num2 = 2;
-        int num3 = new System.Random().Next(0, 8);
-        return new Vector3((float)(_shownTiles.Count % num2 * num) + (float)num3 * 0.5f, (float)(_shownTiles.Count / 2) * 228f + (float)num3, 0f);
+        int secondColumnX = ((_campType != CampType.SEASIDE) ? 460 : -460);
+        int columns = 2;
+        int jitter = new System.Random().Next(0, 8);
+        return new Vector3((float)(_shownTiles.Count % columns * secondColumnX) + (float)jitter * 0.5f, (float)(_shownTiles.Count / columns) * 228f + (float)jitter, 0f);
     }
 
     private UIBoardTileOnStage CreateTile(FacilTile item)
     {
-        GameObject obj = Instantiate(Resources.Load("Prefabs/UI/InGame/UIBoardTileOnStage"), Vector3.zero, Quaternion.identity) as GameObject;
-        obj.transform.SetParent(_tableTiles.transform);
-        obj.transform.localScale = Vector3.one;
-        obj.transform.localPosition = Vector3.zero;
-        obj.name = "tile_" + item.BuildID;
-        return obj.GetComponent<UIBoardTileOnStage>();
+        GameObject tileObj = Instantiate(Resources.Load("Prefabs/UI/InGame/UIBoardTileOnStage"), Vector3.zero, Quaternion.identity) as GameObject;
+        tileObj.transform.SetParent(_tableTiles.transform);
+        tileObj.transform.localScale = Vector3.one;
+        tileObj.transform.localPosition = Vector3.zero;
+        tileObj.name = "tile_" + item.BuildID;
+        return tileObj.GetComponent<UIBoardTileOnStage>();
     }
 
     private bool CheckExistingTile(string BuildID)

@@ -99,7 +99,7 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 		_imgCamp.spriteName = DICommonResourceNames.GetSpriteCampIconName(rewardInfos.camp);
 		_imgWrItem.spriteName = rewardInfos.cardIllust;
 		// Reused cards are reset to the unbought look before they are filled in.
-		SetShotItemToBoughtState(isBought: false);
+		SetShopItemToBoughtState(isBought: false);
 		switch (rewardInfos.camp)
 		{
 		case CampType.MOUNTAIN:
@@ -159,7 +159,7 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 		else if (FM_StageManager.Instance.TryToUpgradeByWeeklyReward(_nIndex))
 		{
 			Debug.Log("구매했다는 정보를 보여준다. 남은 토큰도 리프레시");
-			SetShotItemToBoughtState(isBought: true);
+			SetShopItemToBoughtState(isBought: true);
 			GameResultPopup_FM.Instance.RefreshToken();
 			GameResultPopup_FM.Instance.RefreshShopItem();
 			SoundManager.Instance.PlaySoundByName("sfx_tile_purchase");
@@ -187,7 +187,7 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 		}
 	}
 
-	private void SetShotItemToBoughtState(bool isBought)
+	private void SetShopItemToBoughtState(bool isBought)
 	{
 		if (isBought)
 		{
@@ -207,9 +207,8 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 	{
 		_labelInnTileName.text = "";
 		// Mountain uses icon index 1, and every other camp uses 0.
-		int num = ((camp == CampType.MOUNTAIN) ? 1 : 0);
-		int num2 = num;
-		_imgEffectIcon.spriteName = DICommonResourceNames.SpriteName_DoubtDecreaseIcon_Color[num2];
+		int iconIndex = ((camp == CampType.MOUNTAIN) ? 1 : 0);
+		_imgEffectIcon.spriteName = DICommonResourceNames.SpriteName_DoubtDecreaseIcon_Color[iconIndex];
 		_labelEffectValue.text = $"-{refValue}";
 		_objEffectIcon.SetActive(value: true);
 		_statGraphCur.SetEmpty();
@@ -219,66 +218,66 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 
 	private void SetWrItemInfos_InnTile(int refValue, CampType camp)
 	{
-		FM_TileSpace fM_TileSpace = InnTileManager.Instance.FindFmTileSpace(refValue, camp);
+		FM_TileSpace tileSpace = InnTileManager.Instance.FindFmTileSpace(refValue, camp);
 		// The name comes from the next tile, so the tile space must have a next tile of its kind.
-		_labelInnTileName.text = (fM_TileSpace.IsRoomSpace ? fM_TileSpace.NextRoomTile.L10N_Name : fM_TileSpace.NextFacilTile.L10N_Name);
+		_labelInnTileName.text = (tileSpace.IsRoomSpace ? tileSpace.NextRoomTile.L10N_Name : tileSpace.NextFacilTile.L10N_Name);
 		_imgEffectIcon.spriteName = "";
-		if (fM_TileSpace.IsRoomSpace)
+		if (tileSpace.IsRoomSpace)
 		{
-			int num = 0;
-			if (fM_TileSpace.CurSetRoomTile != null)
+			int nextCapacity = 0;
+			if (tileSpace.CurSetRoomTile != null)
 			{
-				_statGraphCur.SetGraph(fM_TileSpace.CurSetRoomTile);
+				_statGraphCur.SetGraph(tileSpace.CurSetRoomTile);
 			}
 			else
 			{
 				_statGraphCur.SetEmpty();
 			}
-			if (fM_TileSpace.NextRoomTile != null)
+			if (tileSpace.NextRoomTile != null)
 			{
-				num = fM_TileSpace.NextRoomTile.Capacity;
-				_statGraphNext.SetGraph(fM_TileSpace.NextRoomTile);
+				nextCapacity = tileSpace.NextRoomTile.Capacity;
+				_statGraphNext.SetGraph(tileSpace.NextRoomTile);
 			}
 			else
 			{
 				_statGraphNext.SetEmpty();
 			}
 			// The capacity badge is only turned on here, never off, when the capacity is 0.
-			if (num != 0)
+			if (nextCapacity != 0)
 			{
-				_labelCapacity.text = $"{num}";
+				_labelCapacity.text = $"{nextCapacity}";
 				_objCapacity.SetActive(value: true);
 			}
 			_objEffectIcon.SetActive(value: false);
 		}
 		else
 		{
-			int num2 = 0;
-			if (fM_TileSpace.CurSetFacilTile != null)
+			int hasBonusDesc = 0;
+			if (tileSpace.CurSetFacilTile != null)
 			{
-				_statGraphCur.SetGraph(fM_TileSpace.CurSetFacilTile);
+				_statGraphCur.SetGraph(tileSpace.CurSetFacilTile);
 			}
 			else
 			{
 				_statGraphCur.SetEmpty();
 			}
-			if (fM_TileSpace.NextFacilTile != null)
+			if (tileSpace.NextFacilTile != null)
 			{
-				_statGraphNext.SetGraph(fM_TileSpace.NextFacilTile);
-				if (!string.IsNullOrEmpty(fM_TileSpace.NextFacilTile.StrBonusDiffDesc))
+				_statGraphNext.SetGraph(tileSpace.NextFacilTile);
+				if (!string.IsNullOrEmpty(tileSpace.NextFacilTile.StrBonusDiffDesc))
 				{
-					num2 = 1;
+					hasBonusDesc = 1;
 				}
 			}
 			else
 			{
 				_statGraphNext.SetEmpty();
 			}
-			if (num2 != 0)
+			if (hasBonusDesc != 0)
 			{
-				string text = Localization.Get(fM_TileSpace.NextFacilTile.StrBonusDiffDesc ?? "");
-				_imgEffectIcon.spriteName = fM_TileSpace.NextFacilTile.BonusIconName;
-				_labelEffectValue.text = UITextReplacer.ReplaceToRichText(text);
+				string bonusDesc = Localization.Get(tileSpace.NextFacilTile.StrBonusDiffDesc ?? "");
+				_imgEffectIcon.spriteName = tileSpace.NextFacilTile.BonusIconName;
+				_labelEffectValue.text = UITextReplacer.ReplaceToRichText(bonusDesc);
 				_objEffectIcon.SetActive(value: true);
 			}
 			else
@@ -306,9 +305,9 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 	{
 		_labelInnTileName.text = "";
 		MoveSkillData moveSkillData = TableDataManager.Instance.FindMoveSkillData(refValue1);
-		string text = ((moveSkillData == null) ? "" : Localization.Get(moveSkillData.strDesc));
+		string skillDesc = ((moveSkillData == null) ? "" : Localization.Get(moveSkillData.strDesc));
 		_imgEffectIcon.spriteName = effectIconName;
-		_labelEffectValue.text = UITextReplacer.ReplaceToRichText(text);
+		_labelEffectValue.text = UITextReplacer.ReplaceToRichText(skillDesc);
 		_objEffectIcon.SetActive(value: true);
 		_statGraphCur.SetEmpty();
 		_statGraphNext.SetEmpty();
@@ -319,11 +318,11 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 	private void SetWrItemInfos_Knowhow(CampType camp, int refValue1, int refValue2, string effectIconName)
 	{
 		KnowhowBonus knowhowBonus = KnowhowBonusManager.Instance.FindKnowhowBonus(refValue1, camp);
-		string text = ((knowhowBonus == null) ? $"{refValue1}" : knowhowBonus.L10N_Name_FM);
-		string text2 = ((knowhowBonus == null) ? $"{refValue1}" : knowhowBonus.L10N_Desc);
+		string knowhowName = ((knowhowBonus == null) ? $"{refValue1}" : knowhowBonus.L10N_Name_FM);
+		string knowhowDesc = ((knowhowBonus == null) ? $"{refValue1}" : knowhowBonus.L10N_Desc);
 		_imgEffectIcon.spriteName = effectIconName;
-		_labelInnTileName.text = text;
-		_labelEffectValue.text = UITextReplacer.ReplaceToRichText(text2);
+		_labelInnTileName.text = knowhowName;
+		_labelEffectValue.text = UITextReplacer.ReplaceToRichText(knowhowDesc);
 		_objEffectIcon.SetActive(value: true);
 		_statGraphCur.SetEmpty();
 		_statGraphNext.SetEmpty();
@@ -360,10 +359,10 @@ public class UIGameResultShopItem_FM : MonoBehaviour
 	{
 		return intWorkerType switch
 		{
-			1 => "STRSYS_UI_COMMON_INCAP_SARA", 
-			2 => "STRSYS_UI_COMMON_INCAP_BUTTER", 
-			3 => "STRSYS_UI_COMMON_INCAP_BAMI", 
-			4 => "STRSYS_UI_COMMON_INCAP_MAY", 
+			(int)WorkerType.SARA => "STRSYS_UI_COMMON_INCAP_SARA", 
+			(int)WorkerType.BUTTER => "STRSYS_UI_COMMON_INCAP_BUTTER", 
+			(int)WorkerType.BAMI => "STRSYS_UI_COMMON_INCAP_BAMI", 
+			(int)WorkerType.MAY => "STRSYS_UI_COMMON_INCAP_MAY", 
 			_ => "", 
 		};
 	}

@@ -86,10 +86,9 @@ public class UICampStatusInfo : MonoBehaviour
 		UpdateDoubtUI(refCampStat.CurDoubt, refCampStat.MaxDoubt);
 		UpdateFameUI(animateUI: false, isByGetToken: false, 0);
 		UpdateCapacityUI(refCampStat);
-		UISprite[] array = imgSuspicionMeters;
-		foreach (UISprite uISprite in array)
+		foreach (UISprite meter in imgSuspicionMeters)
 		{
-			uISprite.transform.parent.gameObject.SetActive(value: false);
+			meter.transform.parent.gameObject.SetActive(value: false);
 		}
 	}
 
@@ -189,8 +188,8 @@ public class UICampStatusInfo : MonoBehaviour
 
 	public void UpdateFameUI(bool animateUI, bool isByGetToken, int variable)
 	{
-		var array = ((camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou.FameInfos : InnManagerOnStage.Instance.CampStat_Sea.FameInfos);
-		_statFame.SetFameValue(camp, array, animateUI, isByGetToken, variable);
+		var fameInfos = ((camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou.FameInfos : InnManagerOnStage.Instance.CampStat_Sea.FameInfos);
+		_statFame.SetFameValue(camp, fameInfos, animateUI, isByGetToken, variable);
 		if (_isFirstFameUpdateWhenStageInit)
 		{
 			_isFirstFameUpdateWhenStageInit = false;
@@ -199,8 +198,8 @@ public class UICampStatusInfo : MonoBehaviour
 
 	public void RefreshFameUIWhenUpgrade()
 	{
-		var array = ((camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou.FameInfos : InnManagerOnStage.Instance.CampStat_Sea.FameInfos);
-		_statFame.RefreshFameValue(array);
+		var fameInfos = ((camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou.FameInfos : InnManagerOnStage.Instance.CampStat_Sea.FameInfos);
+		_statFame.RefreshFameValue(fameInfos);
 	}
 
 	public void UpdateDoubtUI(int currentDoubt, int maxDoubt)
@@ -234,11 +233,11 @@ public class UICampStatusInfo : MonoBehaviour
 		}
 		lab_doubt_var.text = ((integratedDoubtVar > 0) ? $"+{integratedDoubtVar}" : $"{integratedDoubtVar}");
 		lab_doubt_var.gameObject.SetActive(value: true);
-		TweenAlpha component = lab_doubt_var.GetComponent<TweenAlpha>();
+		TweenAlpha doubtVarTween = lab_doubt_var.GetComponent<TweenAlpha>();
 		// Without a TweenAlpha the delta label stays visible until the next change folds it in.
-		if ((bool)component)
+		if ((bool)doubtVarTween)
 		{
-			component.SetOnFinished(delegate
+			doubtVarTween.SetOnFinished(delegate
 			{
 				lab_doubt_var.gameObject.SetActive(value: false);
 			});
@@ -252,10 +251,10 @@ public class UICampStatusInfo : MonoBehaviour
 			{
 				damageBg.gameObject.SetActive(value: false);
 			});
-			CameraControl component2 = Camera.main.GetComponent<CameraControl>();
-			if ((bool)component2)
+			CameraControl cameraControl = Camera.main.GetComponent<CameraControl>();
+			if ((bool)cameraControl)
 			{
-				component2.PlayCameraEffect(CameraEffectType.HURT);
+				cameraControl.PlayCameraEffect(CameraEffectType.HURT);
 			}
 			SoundManager.Instance.PlaySoundByName("sfx_doubtUp");
 		}
@@ -269,7 +268,7 @@ public class UICampStatusInfo : MonoBehaviour
 	{
 		// Delta is taken before _curCapacity is overwritten below; it only decides whether the
 		// label pulses.
-		int num = refCampStat.CurCapacity_Common - _curCapacity;
+		int capacityDelta = refCampStat.CurCapacity_Common - _curCapacity;
 		_maxCapacity = refCampStat.MaxCapacity_Common;
 		lab_capacity.text = $"{refCampStat.CurCapacity_All}/{refCampStat.MaxCapacity_All}";
 		for (int i = 0; i < _uiCapacityDots.Length; i++)
@@ -301,7 +300,7 @@ public class UICampStatusInfo : MonoBehaviour
 		}
 		_uiCapacityDotGrid.Reposition();
 		_curCapacity = refCampStat.CurCapacity_Common;
-		if (num != 0)
+		if (capacityDelta != 0)
 		{
 			TextEffect.PlayScaleAnim(lab_capacity);
 		}

@@ -36,39 +36,39 @@ public class UICheckoutVisitor : MonoBehaviour
 		CampStatOnStage campStatOnStage = ((refVisitor.Camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea);
 		RoomTile roomTile = campStatOnStage.RoomTiles.Find((RoomTile x) => x.Visitors.Exists((CharacterInStage y) => y == refVisitor));
 		bool isUsedFacility = false;
-		for (PeriodOfDay key = PeriodOfDay.MORNING; key <= PeriodOfDay.NIGHT; key = (PeriodOfDay)((int)key + 1))
+		for (PeriodOfDay period = PeriodOfDay.MORNING; period <= PeriodOfDay.NIGHT; period = (PeriodOfDay)((int)period + 1))
 		{
-			bool flag = false;
-			bool flag2 = false;
-			UsingInfoAtRoom? usingInfoAtRoom = roomTile.FindUsingInfoAtRoom(refVisitor.SpawnID, key);
+			bool usedRoom = false;
+			bool usedFacil = false;
+			UsingInfoAtRoom? usingInfoAtRoom = roomTile.FindUsingInfoAtRoom(refVisitor.SpawnID, period);
 			if (usingInfoAtRoom.HasValue)
 			{
-				flag = true;
+				usedRoom = true;
 				isUsedFacility = true;
-				_usedFacilInfos[(int)key].InitUsedRoomInfo(usingInfoAtRoom.Value);
+				_usedFacilInfos[(int)period].InitUsedRoomInfo(usingInfoAtRoom.Value);
 			}
 			// Only the first facility found for a period is shown.
 			foreach (FacilTile facilTile in campStatOnStage.FacilTiles)
 			{
-				UsingInfoAtFacil? usingInfoAtFacil = facilTile.FindUsingInfoAtFacil(refVisitor.SpawnID, key);
+				UsingInfoAtFacil? usingInfoAtFacil = facilTile.FindUsingInfoAtFacil(refVisitor.SpawnID, period);
 				if (usingInfoAtFacil.HasValue)
 				{
-					flag2 = true;
-					_usedFacilInfos[(int)key].InitUsedFacilInfo(usingInfoAtFacil.Value);
+					usedFacil = true;
+					_usedFacilInfos[(int)period].InitUsedFacilInfo(usingInfoAtFacil.Value);
 					break;
 				}
 			}
-			if (flag || flag2)
+			if (usedRoom || usedFacil)
 			{
-				_usedFacilInfos[(int)key].ShowUsedFacilitiesInfo(isUsedFacility: true);
+				_usedFacilInfos[(int)period].ShowUsedFacilitiesInfo(isUsedFacility: true);
 			}
 			else if (isUsedFacility)
 			{
-				_usedFacilInfos[(int)key].ShowUsedFacilitiesInfo(isUsedFacility: true);
+				_usedFacilInfos[(int)period].ShowUsedFacilitiesInfo(isUsedFacility: true);
 			}
 			else
 			{
-				_usedFacilInfos[(int)key].ShowUsedFacilitiesInfo(isUsedFacility: false);
+				_usedFacilInfos[(int)period].ShowUsedFacilitiesInfo(isUsedFacility: false);
 			}
 			_dayIncomeValues[0].text = "+";
 			_dayIncomeValues[1].text = "+";

@@ -23,17 +23,17 @@ public class UIQuickLoad : MonoBehaviour
 		List<Transform> childList = _gridSavePoints.GetChildList();
 		for (int i = 0; i < childList.Count; i++)
 		{
-			UISavePointInStageMenu component = childList[i].GetComponent<UISavePointInStageMenu>();
-			component.nIndex = i;
-			_savePoints.Add(component);
+			UISavePointInStageMenu savePoint = childList[i].GetComponent<UISavePointInStageMenu>();
+			savePoint.nIndex = i;
+			_savePoints.Add(savePoint);
 		}
 	}
 
 	public void InitQuickLoadSlots()
 	{
-		int num = -1;
+		int latestSavedIndex = -1;
 		// Free mode counts turns within the week; normal mode uses the stage turn count.
-		int num2 = ((!StageView.Instance.IsFreeMode) ? StageManager.Instance.TurnCount : FM_StageManager.Instance.TurnCountOnWeek);
+		int curTurn = ((!StageView.Instance.IsFreeMode) ? StageManager.Instance.TurnCount : FM_StageManager.Instance.TurnCountOnWeek);
 		for (int i = 0; i < _savePoints.Count; i++)
 		{
 			int dayInfo = i + 1;
@@ -44,7 +44,7 @@ public class UIQuickLoad : MonoBehaviour
 			{
 				_savePoints[i].SetData(dayInfo, turnInfo, RecordDataManager.Instance.AutosaveData[i]);
 				// Keeps the last saved day, so key navigation starts on the most recent autosave.
-				num = i;
+				latestSavedIndex = i;
 				continue;
 			}
 			string strName = $"{dayInfo}";
@@ -53,11 +53,11 @@ public class UIQuickLoad : MonoBehaviour
 		}
 		// The turn count is 1-based, so turn 1 uses _allTurn[0]; it must lie between 1 and the
 		// array length.
-		_currentTurn.transform.position = _allTurn[num2 - 1].transform.position;
+		_currentTurn.transform.position = _allTurn[curTurn - 1].transform.position;
 		// Exactly one slot, the latest saved one, starts selected; with no saves none does.
 		for (int j = 0; j < _savePoints.Count; j++)
 		{
-			if (j == num)
+			if (j == latestSavedIndex)
 			{
 				_savePoints[j].keyNavigation.startsSelected = true;
 				continue;

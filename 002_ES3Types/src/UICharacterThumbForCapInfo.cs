@@ -132,13 +132,13 @@ public class UICharacterThumbForCapInfo : CharacterThumbnail
 					Debug.Log($"UsingInfo_Facil Error: Null - {visitor.CharName} {periodOfDay}({(int)periodOfDay})");
 					continue;
 				}
-				UsingInfoAtFacil value = InnTileManager.Instance.FindFacilTileAtStage(visitor.FindFacilPos((int)periodOfDay), (int)visitor.Camp).FindUsingInfoAtFacil(visitor.SpawnID, periodOfDay).Value;
-				_valueVars[0] += value.totalCharge;
-				_valueVars[1] += value.varDoubt;
-				_valueVars[2] += value.varFame;
-				_valueVars[3] += value.varAbilOper;
-				_valueVars[4] += value.varAbilServ;
-				_valueVars[5] += value.varAbilFood;
+				UsingInfoAtFacil facilUse = InnTileManager.Instance.FindFacilTileAtStage(visitor.FindFacilPos((int)periodOfDay), (int)visitor.Camp).FindUsingInfoAtFacil(visitor.SpawnID, periodOfDay).Value;
+				_valueVars[0] += facilUse.totalCharge;
+				_valueVars[1] += facilUse.varDoubt;
+				_valueVars[2] += facilUse.varFame;
+				_valueVars[3] += facilUse.varAbilOper;
+				_valueVars[4] += facilUse.varAbilServ;
+				_valueVars[5] += facilUse.varAbilFood;
 			}
 			else if (visitor.StayedRoomTile((int)periodOfDay))
 			{
@@ -177,7 +177,7 @@ public class UICharacterThumbForCapInfo : CharacterThumbnail
 		default:
 			// Only room types 0 to 2 get the ordinary occupied look; any other value leaves the
 			// previous styling.
-			if ((int)roomType >= 0 && (int)roomType <= 2)
+			if (roomType >= RoomType.STANDARD && roomType <= RoomType.SUITE)
 			{
 				_imgBedIcon.color = UIColor.Brown400;
 				_imgBackground.color = Color.white;
@@ -212,47 +212,47 @@ public class UICharacterThumbForCapInfo : CharacterThumbnail
 		}
 	}
 
-	private string GetRoomLog(CharacterInStage _visitor)
+	private string GetRoomLog(CharacterInStage visitor)
 	{
-		string text = "";
-		RoomTile roomTile = ((_visitor.Camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea).RoomTiles.Find((RoomTile x) => x.Visitors.Exists((CharacterInStage y) => y == _visitor));
+		string roomLog = "";
+		RoomTile roomTile = ((visitor.Camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea).RoomTiles.Find((RoomTile x) => x.Visitors.Exists((CharacterInStage y) => y == visitor));
 		for (PeriodOfDay periodOfDay = PeriodOfDay.MORNING; periodOfDay <= PeriodOfDay.NIGHT; periodOfDay = (PeriodOfDay)((int)periodOfDay + 1))
 		{
-			UsingInfoAtRoom? usingInfoAtRoom = roomTile.FindUsingInfoAtRoom(_visitor.SpawnID, periodOfDay);
+			UsingInfoAtRoom? usingInfoAtRoom = roomTile.FindUsingInfoAtRoom(visitor.SpawnID, periodOfDay);
 			if (!usingInfoAtRoom.HasValue)
 			{
 				continue;
 			}
-			UsingInfoAtRoom value = usingInfoAtRoom.Value;
+			UsingInfoAtRoom roomUse = usingInfoAtRoom.Value;
 			int todayTurn = TodayTurn;
-			if (!value.isCheckIn)
+			if (!roomUse.isCheckIn)
 			{
 				continue;
 			}
 			// Turn shown is the day's first turn plus the period index.
-			string text2 = $"{string.Format(Localization.Get("STRSYS_UI_STAGE_TILELOG_CHECKINN"), todayTurn + (int)periodOfDay)}";
-			text += text2;
-			string arg = Localization.Get("STRSYS_UI_STAGE_TODAYLOG_GOLD");
-			string text3 = $"{arg}<color=#{ColorUtility.ToHtmlStringRGB(UIColor.Yellow)}>+{value.totalCharge}</color> ";
-			sbyte varFame = value.varFame;
-			string text4 = "";
+			string checkInLine = string.Format(Localization.Get("STRSYS_UI_STAGE_TILELOG_CHECKINN"), todayTurn + (int)periodOfDay);
+			roomLog += checkInLine;
+			string goldLabel = Localization.Get("STRSYS_UI_STAGE_TODAYLOG_GOLD");
+			string goldPart = $"{goldLabel}<color=#{ColorUtility.ToHtmlStringRGB(UIColor.Yellow)}>+{roomUse.totalCharge}</color> ";
+			sbyte varFame = roomUse.varFame;
+			string famePart = "";
 			if (varFame != 0)
 			{
-				text4 = text4 + " [FAME_" + ((_visitor.Camp == CampType.MOUNTAIN) ? "M" : "S") + "] " + TextEffect.AddPlusSign(varFame);
+				famePart = famePart + " [FAME_" + ((visitor.Camp == CampType.MOUNTAIN) ? "M" : "S") + "] " + TextEffect.AddPlusSign(varFame);
 			}
-			text = text + " " + UITextReplacer.ReplaceToRichText(text3 + text4);
+			roomLog = roomLog + " " + UITextReplacer.ReplaceToRichText(goldPart + famePart);
 		}
-		return text;
+		return roomLog;
 	}
 
-	private string GetFacilLog(CharacterInStage _visitor)
+	private string GetFacilLog(CharacterInStage visitor)
 	{
-		string text = "";
-		FacilTile facilTile = ((_visitor.Camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea).FacilTiles.Find((FacilTile x) => x.Visitors.Exists((CharacterInStage y) => y == _visitor));
+		string facilLog = "";
+		FacilTile facilTile = ((visitor.Camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea).FacilTiles.Find((FacilTile x) => x.Visitors.Exists((CharacterInStage y) => y == visitor));
 		Debug.Log("-> 이 방식으로 하면, 한 사람이 여러 개 시설을 이용했을 때 값이 제대로 출력안됨(방문시설 중 List 제일 위에 있는 시설의 정보만 받아옴");
 		if (facilTile == null)
 		{
-			return text;
+			return facilLog;
 		}
 		// Outside the checkout popup the current period is skipped, so only completed periods are
 		// listed.
@@ -262,19 +262,19 @@ public class UICharacterThumbForCapInfo : CharacterThumbnail
 			{
 				break;
 			}
-			UsingInfoAtFacil? usingInfoAtFacil = facilTile.FindUsingInfoAtFacil(_visitor.SpawnID, periodOfDay);
+			UsingInfoAtFacil? usingInfoAtFacil = facilTile.FindUsingInfoAtFacil(visitor.SpawnID, periodOfDay);
 			if (!usingInfoAtFacil.HasValue)
 			{
 				continue;
 			}
-			UsingInfoAtFacil value = usingInfoAtFacil.Value;
+			UsingInfoAtFacil facilUse = usingInfoAtFacil.Value;
 			int todayTurn = TodayTurn;
-			string text2 = string.Format(Localization.Get("STRSYS_UI_STAGE_TILELOG_USEFACIL"), todayTurn + (int)periodOfDay) + " <color=#" + ColorUtility.ToHtmlStringRGB(UIColor.SecondaryLight) + ">" + InnTileManager.Instance.FindFacilTileAtStage(value.buildID).L10N_Name + "</color>";
-			text = text + "\n" + text2;
-			string arg = Localization.Get("STRSYS_UI_STAGE_TODAYLOG_GOLD");
-			text = text + " " + UITextReplacer.ReplaceToRichText($"{arg}<color=#{ColorUtility.ToHtmlStringRGB(UIColor.Yellow)}>+{value.totalCharge}</color>");
+			string useFacilLine = string.Format(Localization.Get("STRSYS_UI_STAGE_TILELOG_USEFACIL"), todayTurn + (int)periodOfDay) + " <color=#" + ColorUtility.ToHtmlStringRGB(UIColor.SecondaryLight) + ">" + InnTileManager.Instance.FindFacilTileAtStage(facilUse.buildID).L10N_Name + "</color>";
+			facilLog = facilLog + "\n" + useFacilLine;
+			string goldLabel = Localization.Get("STRSYS_UI_STAGE_TODAYLOG_GOLD");
+			facilLog = facilLog + " " + UITextReplacer.ReplaceToRichText($"{goldLabel}<color=#{ColorUtility.ToHtmlStringRGB(UIColor.Yellow)}>+{facilUse.totalCharge}</color>");
 		}
-		return text;
+		return facilLog;
 	}
 
 	private void SetUsingInfoIcon(CharacterInStage character, RoomTile roomTile)

@@ -64,13 +64,13 @@ public class UICharacterFavorScore : MonoBehaviour
 				SetFavorScoreState(-1, _imgFavorScore[j], (DIConstants.UnlockInfos_FavorScore_Story[1, j] - 1) * (int)_favorCanGrid.cellWidth);
 				continue;
 			}
-			var (item, flag) = refCharacter.FindUnlockStoryProgressInfo(refScore);
+			var (hasEnoughFavor, hasClearedHpn) = refCharacter.FindUnlockStoryProgressInfo(refScore);
 			int state;
-			if (item && flag)
+			if (hasEnoughFavor && hasClearedHpn)
 			{
 				state = 2;
 			}
-			else if (item && !flag)
+			else if (hasEnoughFavor && !hasClearedHpn)
 			{
 				state = 1;
 			}
@@ -91,10 +91,10 @@ public class UICharacterFavorScore : MonoBehaviour
 		{
 			return;
 		}
-		int num = DIConstants.MaxFavorScore_Story((int)characterData.grade);
+		int maxFavorScore = DIConstants.MaxFavorScore_Story((int)characterData.grade);
 		for (int i = 0; i < _imgFavorGauges.Length; i++)
 		{
-			if (i < num)
+			if (i < maxFavorScore)
 			{
 				_imgFavorGauges[i].gameObject.SetActive(value: true);
 				if (i < refCharacter.FavorScore)
@@ -113,7 +113,7 @@ public class UICharacterFavorScore : MonoBehaviour
 		}
 		// Background height grows with the maximum score plus a fixed 72 of padding, e.g. 5 cells
 		// of 30 give 222.
-		_imgFavorGaugeBg.height = num * (int)_favorCanGrid.cellHeight + 72;
+		_imgFavorGaugeBg.height = maxFavorScore * (int)_favorCanGrid.cellHeight + 72;
 		_favorCanGrid.Reposition();
 		for (int j = 0; j < 3; j++)
 		{
@@ -162,8 +162,8 @@ public class UICharacterFavorScore : MonoBehaviour
 	/// </summary>
 	private bool FindUnlockStoryProgressInfo(CharacterRecordData refCharacter, FavorRank targetRank)
 	{
-		int num = (int)(targetRank + 1);
-		return refCharacter.UnlockPsStep >= num;
+		int targetStep = (int)(targetRank + 1);
+		return refCharacter.UnlockPsStep >= targetStep;
 	}
 
 	private void SetFavorScoreGraph(CharacterGrade targetGrade)

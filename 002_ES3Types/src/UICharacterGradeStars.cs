@@ -13,10 +13,10 @@ public class UICharacterGradeStars : MonoBehaviour
 	/// </summary>
 	public void SetCharacterGrade(CharacterGrade grade)
 	{
-		int num = (int)grade;
+		int lastStarIndex = (int)grade;
 		for (int i = 0; i < _starIcon.Length; i++)
 		{
-			if (i > num)
+			if (i > lastStarIndex)
 			{
 				_starIcon[i].gameObject.SetActive(value: false);
 			}

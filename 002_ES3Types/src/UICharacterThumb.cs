@@ -84,15 +84,15 @@ public class UICharacterThumb : MonoBehaviour
 		}
 		else
 		{
-			string text = "ui_thumb_" + uName + "_skin" + characterData.skinID;
+			string skinSpriteName = "ui_thumb_" + uName + "_skin" + characterData.skinID;
 			// Falls back to skin01 when the atlas lacks the requested skin sprite.
-			if (_characterThumb.GetSprite(text) == null)
+			if (_characterThumb.GetSprite(skinSpriteName) == null)
 			{
 				_characterThumb.spriteName = "ui_thumb_" + uName + "_skin01";
 			}
 			else
 			{
-				_characterThumb.spriteName = text;
+				_characterThumb.spriteName = skinSpriteName;
 			}
 		}
 		_characterThumbBg.spriteName = "ui_unitThumb_bg_" + characterData.grade.ToString().ToLower();

@@ -33,16 +33,16 @@ public class UIDialogueImageLoader : MonoBehaviour
 		// Alpha starts at 0 so the tween below fades in from fully transparent.
 		_uiSprite.alpha = 0f;
 		_isAnimating = true;
-		TweenAlpha component = _uiSprite.GetComponent<TweenAlpha>();
-		if (component != null)
+		TweenAlpha fadeTween = _uiSprite.GetComponent<TweenAlpha>();
+		if (fadeTween != null)
 		{
-			component.from = _uiSprite.alpha;
-			component.to = 1f;
-			component.duration = transitionTime;
-			component.ResetToBeginning();
-			component.PlayForward();
+			fadeTween.from = _uiSprite.alpha;
+			fadeTween.to = 1f;
+			fadeTween.duration = transitionTime;
+			fadeTween.ResetToBeginning();
+			fadeTween.PlayForward();
 			// The callback fires 0.7 s after the fade ends, not as soon as it ends.
-			component.SetOnFinished(delegate
+			fadeTween.SetOnFinished(delegate
 			{
 				StartCoroutine(DelayCallback());
 			});
@@ -80,15 +80,15 @@ public class UIDialogueImageLoader : MonoBehaviour
 		if (!_isAnimating)
 		{
 			_isAnimating = true;
-			TweenAlpha component = _uiSprite.GetComponent<TweenAlpha>();
-			if (component != null)
+			TweenAlpha fadeTween = _uiSprite.GetComponent<TweenAlpha>();
+			if (fadeTween != null)
 			{
-				component.from = _uiSprite.alpha;
-				component.to = 0f;
-				component.duration = transitionTime;
-				component.ResetToBeginning();
-				component.PlayForward();
-				component.SetOnFinished(delegate
+				fadeTween.from = _uiSprite.alpha;
+				fadeTween.to = 0f;
+				fadeTween.duration = transitionTime;
+				fadeTween.ResetToBeginning();
+				fadeTween.PlayForward();
+				fadeTween.SetOnFinished(delegate
 				{
 					Hide();
 					callback?.Invoke();

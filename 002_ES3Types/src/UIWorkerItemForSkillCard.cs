@@ -54,10 +54,10 @@ public class UIWorkerItemForSkillCard : MonoBehaviour {
 
 	public void ActivateWispItem(bool toBeActivate) {
 		// Dim means RGB 104/255 and alpha 125/255.
-		int alpha1 = toBeActivate ? 255 : 104;
-		int alpha2 = toBeActivate ? 255 : 125;
+		int rgb = toBeActivate ? 255 : 104;
+		int alpha = toBeActivate ? 255 : 125;
 
-		_wispImg.color = new Vector4(alpha1 / 255f, alpha1 / 255f, alpha1 / 255f, alpha2 / 255f);
+		_wispImg.color = new Vector4(rgb / 255f, rgb / 255f, rgb / 255f, alpha / 255f);
 	}
 
 	public void ReflectSkillStateToWispInfo(SkillState refSkillState) {

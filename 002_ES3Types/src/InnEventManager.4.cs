@@ -491,10 +491,10 @@ public partial class InnEventManager
     {
         if (StageManager.Instance.TurnCount == 1)
         {
-            // Turn 1 requires the group 5 move skill to be reserved, and turn 2 requires group 10.
+            // Turn 1 requires the promote move skill to be reserved, and turn 2 requires the busker.
             // When the skill is reserved, the move is still blocked while any hazard case uses the
             // wrong staff (SARA on turn 1, BAMI on turn 2), and those buttons are highlighted.
-            if (SkillManager.Instance.MoveSkills.Exists(x => x.GroupID == 5 && x.State == SkillState.RESERVED) == false)
+            if (SkillManager.Instance.MoveSkills.Exists(x => x.GroupID == (int)SkillGroup.M_L_PROMOTE && x.State == SkillState.RESERVED) == false)
             {
                 ApplyInnEventsOnStage("w31_stage_01a", null);
                 return true;
@@ -526,7 +526,7 @@ public partial class InnEventManager
 
         if (StageManager.Instance.TurnCount == 2)
         {
-            if (SkillManager.Instance.MoveSkills.Exists(x => x.GroupID == 10 && x.State == SkillState.RESERVED) == false)
+            if (SkillManager.Instance.MoveSkills.Exists(x => x.GroupID == (int)SkillGroup.M_L_BUSKER && x.State == SkillState.RESERVED) == false)
             {
                 ApplyInnEventsOnStage("w31_stage_02a", null);
                 return true;
@@ -562,8 +562,8 @@ public partial class InnEventManager
     {
         if (StageManager.Instance.TurnCount == 2)
         {
-            MoveSkill refSkill = SkillManager.Instance.MoveSkills.Find(x => x.GroupID == 10);
-            // Assumes the group 10 skill exists and has a tile on the map. The camp of that tile
+            MoveSkill refSkill = SkillManager.Instance.MoveSkills.Find(x => x.GroupID == (int)SkillGroup.M_L_BUSKER);
+            // Assumes the busker skill exists and has a tile on the map. The camp of that tile
             // picks the variant that w31_stage_05 branches on later.
             if (StageManager.Instance.skillTileMap.FindSkillTile(refSkill).Camp == CampType.MOUNTAIN)
             {

@@ -637,8 +637,8 @@ public partial class InnEventManager
             return false;
         }
 
-        var list = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
-        if (list?.Exists(x => x.UName == _charUName_w31_1jk) == true)
+        var innVisits = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
+        if (innVisits?.Exists(x => x.UName == _charUName_w31_1jk) == true)
         {
             return ApplyInnEventsOnStage("w31_stage_06", null);
         }
@@ -869,8 +869,8 @@ public partial class InnEventManager
             return false;
         }
 
-        var list = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
-        if (list?.Exists(x => x.UName == _charUName_w32_1gr) == true)
+        var innVisits = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
+        if (innVisits?.Exists(x => x.UName == _charUName_w32_1gr) == true)
         {
             return ApplyInnEventsOnStage("w32_stage_05", null);
         }
@@ -932,13 +932,13 @@ public partial class InnEventManager
 
     private bool CheckEvent_OnExecuteAfterUnitEnterInn_EnterInnForWeek33()
     {
-        var list = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
+        var innVisits = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
         // The mountain visitor is checked first; if both are staying, only w33_stage_07m plays.
-        if (list?.Exists(x => x.UName == "humanWizardU01") == true)
+        if (innVisits?.Exists(x => x.UName == "humanWizardU01") == true)
         {
             return ApplyInnEventsOnStage("w33_stage_07m", null);
         }
-        else if (list?.Exists(x => x.UName == "frogU01") == true)
+        else if (innVisits?.Exists(x => x.UName == "frogU01") == true)
         {
             return ApplyInnEventsOnStage("w33_stage_07s", null);
         }
@@ -994,20 +994,20 @@ public partial class InnEventManager
 
     private bool CheckEvent_OnExecuteAfterUnitEnterInn_EnterInnForWeek34()
     {
-        var list = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
-        if (list?.Exists(x => x.UName == "humanWizardU01") == true)
+        var innVisits = CharacterManager.Instance.FindVisitorsInStayingCurPeriod();
+        if (innVisits?.Exists(x => x.UName == "humanWizardU01") == true)
         {
             return ApplyInnEventsOnStage("w34_stage_02_M1", null);
         }
-        else if (list?.Exists(x => x.UName == "mosquitoU01") == true)
+        else if (innVisits?.Exists(x => x.UName == "mosquitoU01") == true)
         {
             return ApplyInnEventsOnStage("w34_stage_02_M2", null);
         }
-        else if (list?.Exists(x => x.UName == "frogU01") == true)
+        else if (innVisits?.Exists(x => x.UName == "frogU01") == true)
         {
             return ApplyInnEventsOnStage("w34_stage_01_S1", null);
         }
-        else if (list?.Exists(x => x.UName == "humanWizardU02") == true)
+        else if (innVisits?.Exists(x => x.UName == "humanWizardU02") == true)
         {
             return ApplyInnEventsOnStage("w34_stage_01_S2", null);
         }

@@ -58,8 +58,7 @@ public partial class InnEventManager
             }
             else
             {
-                unavailableGariWithNowStageNumber = true;
-                return unavailableGariWithNowStageNumber;
+                return true;
             }
         }
 

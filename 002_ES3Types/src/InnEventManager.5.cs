@@ -19,12 +19,11 @@ public partial class InnEventManager
 
         if (!hasClearedVersionArchive) return false;
 
-        // Despite its name, this flag is true when Gary is in the battle; without him the check
-        // stops here.
-        bool unavailableGariWithNowStageNumber =
+        // Without Gary in the battle the check stops here.
+        bool isGaryInBattle =
             BattleManager.Instance.HasUnitOnBattleByUName(_charUName_gary);
         // 전투 참여하지 않는 것으로 처리
-        if (!unavailableGariWithNowStageNumber)
+        if (!isGaryInBattle)
             return false;
 
         BattleSkill curReservedSkill = SkillManager.Instance.CurReservedPlayerBattleSkill;

@@ -741,11 +741,10 @@ public partial class InnEventManager
         // turn 5.
         if (RecordDataManager.Instance.GetCurDifficulty >= 0) return false;
         if (StageManager.Instance.TurnCount > 5) return false;
-        // Despite the name, this checks Moody's readiness.
-        bool garyIsBattleReady = CharacterManager.Instance.GetBattleReadyCharacters
+        bool moodyIsBattleReady = CharacterManager.Instance.GetBattleReadyCharacters
             .Exists(x => x.UName == _charUName_moody);
         // The && stops the event from being applied when Moody is not battle-ready.
-        return garyIsBattleReady == true && ApplyInnEventsOnStage("w37_stage_01A");
+        return moodyIsBattleReady == true && ApplyInnEventsOnStage("w37_stage_01A");
     }
 
     #endregion

@@ -98,22 +98,22 @@ public class TodayLogBoardTilesByCamp : MonoBehaviour
 
 
 		// 전날 소득
-		int incomeSum1 = System.Linq.Enumerable.Sum(_refCampStat.RoomTiles, x => x.IncomeSumToday);
-		int incomeSum2 = System.Linq.Enumerable.Sum(_refCampStat.FacilTiles, x => x.IncomeSumInAllDayUntilPrevPeriod);
-		int incomeSum = incomeSum1 + incomeSum2;
+		int roomIncome = System.Linq.Enumerable.Sum(_refCampStat.RoomTiles, x => x.IncomeSumToday);
+		int facilIncome = System.Linq.Enumerable.Sum(_refCampStat.FacilTiles, x => x.IncomeSumInAllDayUntilPrevPeriod);
+		int incomeSum = roomIncome + facilIncome;
 		// Income is room income for today plus facility income through the previous period.
 		TextEffect.SetAlphaByValue(_labelIncome, incomeSum);
 
 
 		// 보드타일 인포 갱신
-		foreach(UIBoardTileGroup obj in _roomTileGroups)
+		foreach(UIBoardTileGroup tileGroup in _roomTileGroups)
 		{
-			obj.UpdateTileInfo();
+			tileGroup.UpdateTileInfo();
 		}
 
-		foreach(UIBoardTileGroup obj in _facilTileGroups)
+		foreach(UIBoardTileGroup tileGroup in _facilTileGroups)
 		{
-			obj.UpdateTileInfo();
+			tileGroup.UpdateTileInfo();
 		}
 	}
 
@@ -122,9 +122,9 @@ public class TodayLogBoardTilesByCamp : MonoBehaviour
 		// Hides whatever already sits in the slot, so only the new tile shows.
 		for(int i = 0; i < parentObj.childCount; i++)
 		{
-			GameObject obj = parentObj.transform.GetChild(i).gameObject;
-			if(obj != null)
-				obj.SetActive(false);
+			GameObject child = parentObj.transform.GetChild(i).gameObject;
+			if(child != null)
+				child.SetActive(false);
 		}
 
 		GameObject objPrefab = Instantiate(Resources.Load("Prefabs/InnBoardTiles/" + tilePrefabName), Vector3.zero, Quaternion.identity) as GameObject;

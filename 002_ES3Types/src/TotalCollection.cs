@@ -66,33 +66,33 @@ public struct ColDictInfos
 		this.mementoFlags = new List<ColDictTypeBoolean>();
 		this.achieveFlags = new List<ColDictTypeBoolean>();
 		this.advFavorRanks = new List<ColDictTypePsUnlockLV>();
-		foreach (KeyValuePair<int, ValueTuple<bool, bool>> keyValuePair in baseInfo.InnEventFlags)
+		foreach (KeyValuePair<int, ValueTuple<bool, bool>> entry in baseInfo.InnEventFlags)
 		{
-			this.innEventFlags.Add(new ColDictTypeBoolean(keyValuePair.Key, keyValuePair.Value));
+			this.innEventFlags.Add(new ColDictTypeBoolean(entry.Key, entry.Value));
 		}
-		foreach (KeyValuePair<int, ValueTuple<bool, bool>> keyValuePair2 in baseInfo.InnAtticFlags)
+		foreach (KeyValuePair<int, ValueTuple<bool, bool>> entry in baseInfo.InnAtticFlags)
 		{
-			this.innAtticFlags.Add(new ColDictTypeBoolean(keyValuePair2.Key, keyValuePair2.Value));
+			this.innAtticFlags.Add(new ColDictTypeBoolean(entry.Key, entry.Value));
 		}
-		foreach (KeyValuePair<int, ValueTuple<bool, bool>> keyValuePair3 in baseInfo.ColGalleryFlags)
+		foreach (KeyValuePair<int, ValueTuple<bool, bool>> entry in baseInfo.ColGalleryFlags)
 		{
-			this.colGalleryFlags.Add(new ColDictTypeBoolean(keyValuePair3.Key, keyValuePair3.Value));
+			this.colGalleryFlags.Add(new ColDictTypeBoolean(entry.Key, entry.Value));
 		}
-		foreach (KeyValuePair<int, ValueTuple<bool, bool>> keyValuePair4 in baseInfo.ColVideoFlags)
+		foreach (KeyValuePair<int, ValueTuple<bool, bool>> entry in baseInfo.ColVideoFlags)
 		{
-			this.colVideoFlags.Add(new ColDictTypeBoolean(keyValuePair4.Key, keyValuePair4.Value));
+			this.colVideoFlags.Add(new ColDictTypeBoolean(entry.Key, entry.Value));
 		}
-		foreach (KeyValuePair<int, ValueTuple<bool, bool>> keyValuePair5 in baseInfo.MementoFlags)
+		foreach (KeyValuePair<int, ValueTuple<bool, bool>> entry in baseInfo.MementoFlags)
 		{
-			this.mementoFlags.Add(new ColDictTypeBoolean(keyValuePair5.Key, keyValuePair5.Value));
+			this.mementoFlags.Add(new ColDictTypeBoolean(entry.Key, entry.Value));
 		}
-		foreach (KeyValuePair<int, ValueTuple<bool, bool>> keyValuePair6 in baseInfo.AchieveFlags)
+		foreach (KeyValuePair<int, ValueTuple<bool, bool>> entry in baseInfo.AchieveFlags)
 		{
-			this.achieveFlags.Add(new ColDictTypeBoolean(keyValuePair6.Key, keyValuePair6.Value));
+			this.achieveFlags.Add(new ColDictTypeBoolean(entry.Key, entry.Value));
 		}
-		foreach (KeyValuePair<int, ValueTuple<PsUnlockLV, bool>> keyValuePair7 in baseInfo.AdvFavorInfos)
+		foreach (KeyValuePair<int, ValueTuple<PsUnlockLV, bool>> entry in baseInfo.AdvFavorInfos)
 		{
-			this.advFavorRanks.Add(new ColDictTypePsUnlockLV(keyValuePair7.Key, keyValuePair7.Value));
+			this.advFavorRanks.Add(new ColDictTypePsUnlockLV(entry.Key, entry.Value));
 		}
 	}
 
@@ -568,12 +568,12 @@ public class TotalCollection
         // Assumes InnAtticDatas is sorted by week ascending. The first entry past lastStageNum
         // ends the whole scan.
         List<InnAtticData> refInnAttic = TableDataManager.Instance.InnAtticDatas;
-        foreach (InnAtticData otherData in refInnAttic)
+        foreach (InnAtticData atticData in refInnAttic)
         {
 			// 현재 주차이전 문짝들은 => 로드함
-			if (otherData.week <= lastStageNum)
+			if (atticData.week <= lastStageNum)
 			{
-				int uid = otherData.uid;
+				int uid = atticData.uid;
 				// 현재 주차이전 문짝 uid가 맞고?	&&	보지 않았었다면
 				if (this._innAtticFlags.TryGetValue(uid, out ValueTuple<bool, bool> curInfo))
 				{
@@ -590,7 +590,7 @@ public class TotalCollection
 				}
 			}
 			// 현재 주차이후 문짝들은 => 로드 안함(break)
-			else if(otherData.week > lastStageNum)
+			else if(atticData.week > lastStageNum)
 			{
 				return;
 			}
@@ -616,7 +616,7 @@ public class TotalCollection
 				// 현재 적용중인 저장 데이터의 PS 단계보다, 레코드 데이터의 PS 단계가 높다면.
 				if(curInfo.Item1 < (item.IsSpawned ? (PsUnlockLV)item.UnlockPsStep : PsUnlockLV.NOSPAWN_TOTALCOLLECTION))
 				{
-					this._advUnlockPsLVs[item.UID] = new ValueTuple<PsUnlockLV, bool>((PsUnlockLV)(item.IsSpawned ? (PsUnlockLV)item.UnlockPsStep : PsUnlockLV.NOSPAWN_TOTALCOLLECTION), true);
+					this._advUnlockPsLVs[item.UID] = new ValueTuple<PsUnlockLV, bool>(item.IsSpawned ? (PsUnlockLV)item.UnlockPsStep : PsUnlockLV.NOSPAWN_TOTALCOLLECTION, true);
 				}
             }
             else

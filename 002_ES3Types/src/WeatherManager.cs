@@ -44,21 +44,21 @@ public class WeatherManager : MonoBehaviour
 	private void MakeWeatherTable() // 일자별로 사용할 날씨 테이블 생성
 	{
 		this._weatherDrawnTableByDay = new Dictionary<int, WeatherData>();
-		string[] array = (this._isFreeMode ? FM_StageManager.Instance.CurWeekInitData : StageManager.Instance.CurWeekInitData).weathersEachDay.Split(DIConstants.SeparatorChar);
-		for (int i = 0; i < array.Length; i++)
+		string[] weatherIds = (this._isFreeMode ? FM_StageManager.Instance.CurWeekInitData : StageManager.Instance.CurWeekInitData).weathersEachDay.Split(DIConstants.SeparatorChar);
+		for (int i = 0; i < weatherIds.Length; i++)
 		{
 			// A repeated or unknown id is not checked here. Whatever FindWeatherData returns is
 			// stored.
-			this._weatherDrawnTableByDay.Add(i + 1, TableDataManager.Instance.FindWeatherData(array[i]));
+			this._weatherDrawnTableByDay.Add(i + 1, TableDataManager.Instance.FindWeatherData(weatherIds[i]));
 		}
 	}
 
 	public void PlayWeatherEffectOnThisTurn() // 호출 시점에 날씨 이펙트 테이블에서 날씨를 찾아 애니메이션 적용
 	{
 		// A missing day falls back to SUNNY so that an effect still plays.
-		bool flag = this._weatherDrawnTableByDay.TryGetValue(this.DayCount, out WeatherData weatherData);
+		bool hasWeather = this._weatherDrawnTableByDay.TryGetValue(this.DayCount, out WeatherData weatherData);
 		WeatherType weatherType = WeatherType.SUNNY;
-		if (flag)
+		if (hasWeather)
 		{
 			weatherType = weatherData.weatherType;
 		}
@@ -86,8 +86,7 @@ public class WeatherManager : MonoBehaviour
 			return "icon_weather_sunny";
 		}
 		WeatherData weatherData;
-        bool flag = this._weatherDrawnTableByDay.TryGetValue(dayCount, out weatherData);
-        if (flag)
+        if (this._weatherDrawnTableByDay.TryGetValue(dayCount, out weatherData))
         {
             return weatherData.timelineImg;
         }
@@ -101,8 +100,7 @@ public class WeatherManager : MonoBehaviour
 	public void CreateWeatherEffect()
 	{
 		WeatherData weatherData;
-		bool flag = this._weatherDrawnTableByDay.TryGetValue(this.DayCount, out weatherData);
-		if (flag)
+		if (this._weatherDrawnTableByDay.TryGetValue(this.DayCount, out weatherData))
 		{
 			switch (weatherData.weatherType)
 			{
@@ -113,8 +111,8 @@ public class WeatherManager : MonoBehaviour
                     // On even turns lightning weather plays the rainy level-1 effect, and on odd
                     // turns it plays lightning. Free mode uses the turn count within the week.
                     if ((StageView.Instance.IsFreeMode ? FM_StageManager.Instance.TurnCountOnWeek : StageManager.Instance.TurnCount) % 2 == 0) {
-                        WeatherData weatherData2 = TableDataManager.Instance.FindWeatherData("w_rainy_lv1");
-                        new Weather_Rainy().Init(weatherData2);
+                        WeatherData rainyLv1Data = TableDataManager.Instance.FindWeatherData("w_rainy_lv1");
+                        new Weather_Rainy().Init(rainyLv1Data);
                     } else {
                         new Weather_Lightning().Init(weatherData);
                     }
@@ -164,21 +162,21 @@ public class WeatherManager : MonoBehaviour
 	/// </summary>
 	public int GetSameWeatherDaysCountOnThisWeek()
 	{	
-		int num = 0;
+		int sameDayCount = 0;
 		WeatherType weatherType = this._weatherDrawnTableByDay[this.DayCount].weatherType;
-		foreach (KeyValuePair<int, WeatherData> keyValuePair in this._weatherDrawnTableByDay)
+		foreach (KeyValuePair<int, WeatherData> dayEntry in this._weatherDrawnTableByDay)
 		{
-			if (keyValuePair.Key < this.DayCount)
+			if (dayEntry.Key < this.DayCount)
 			{
 				continue;
 			}
-			if (weatherType != keyValuePair.Value.weatherType)
+			if (weatherType != dayEntry.Value.weatherType)
 			{
 				break;
 			}
-			num++;
+			sameDayCount++;
 		}
-		return num;
+		return sameDayCount;
 	}
 
 	/// <summary>

@@ -22,18 +22,18 @@ public class UISkillDescPopup : MonoBehaviour {
 	public GameObject _objRefreshTween;
 
 	/// <summary>
-	/// number4 and descText4 are used only when descText4 is not empty; otherwise the third icon
-	/// shows descText3 and number3.
+	/// coolTime and cooldownString are used only when cooldownString is not empty; otherwise the
+	/// third icon shows areaDefineString and areaDuration.
 	/// </summary>
 	public void SetSkillDescPopupInfo(
 		string skillNameText, 
 		int intWorkerType,
-		int nWorker, 
-		int number3,
-		int number4,
+		int costValue, 
+		int areaDuration,
+		int coolTime,
 		String descText,
-		string descText3,
-		string descText4,
+		string areaDefineString,
+		string cooldownString,
 		string skillIcon)
 	{
 
@@ -53,8 +53,8 @@ public class UISkillDescPopup : MonoBehaviour {
 		// Adds 40 units of padding to the text height.
 		_descBg.height = (int)_descText.preferredHeight + 40;
 
-		_nWisp.text = nWorker.ToString();
-		_nNumber3.text = number3.ToString();
+		_nWisp.text = costValue.ToString();
+		_nNumber3.text = areaDuration.ToString();
 
 		_workerImg.spriteName = DICommonResourceNames.GetSpriteSkillDescPopupName_WorkerType(intWorkerType);
 
@@ -82,17 +82,17 @@ public class UISkillDescPopup : MonoBehaviour {
 		}
 
 		// Only an exact empty string hides the middle icon; null goes to the two-icon branch.
-		if (descText4 == "") {
+		if (cooldownString == "") {
 			_tooltipIcons[1].gameObject.SetActive(false);
 
-			_tooltipIcons[2].tooltipDesc = descText3;
-			_nNumber4.text = number3.ToString();
+			_tooltipIcons[2].tooltipDesc = areaDefineString;
+			_nNumber4.text = areaDuration.ToString();
 		} else {
-			_tooltipIcons[1].tooltipDesc = descText3;
+			_tooltipIcons[1].tooltipDesc = areaDefineString;
 			_tooltipIcons[1].gameObject.SetActive(true);
 
-			_tooltipIcons[2].tooltipDesc = descText4;
-			_nNumber4.text = number4.ToString();
+			_tooltipIcons[2].tooltipDesc = cooldownString;
+			_nNumber4.text = coolTime.ToString();
 		}
 
 		_skillImg.spriteName = skillIcon + "_normal";

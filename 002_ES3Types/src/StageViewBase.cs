@@ -455,13 +455,13 @@ public abstract class StageViewBase : ViewBase
     {
         // Finds the first skill of the group; if none matches or it has no name, nothing is
         // highlighted.
-        var str = (isMoveSkill) ? SkillManager.Instance.MoveSkills.Find(skill => skill.GroupID == groupID)?.UName
+        var skillUName = (isMoveSkill) ? SkillManager.Instance.MoveSkills.Find(skill => skill.GroupID == groupID)?.UName
                                 : SkillManager.Instance.BattleSkills.Find(skill => skill.GroupID == groupID)?.UName;
 
         var skillType = (isMoveSkill) ? (int)DoubleCardType.MOVE : (int)DoubleCardType.BATTLE;
 
-        if (string.IsNullOrEmpty(str) == false)
-            HighlightButtonsForTutorial(skillType, str, isActive);
+        if (string.IsNullOrEmpty(skillUName) == false)
+            HighlightButtonsForTutorial(skillType, skillUName, isActive);
     }
 
     /// <summary>

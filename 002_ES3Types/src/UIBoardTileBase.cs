@@ -237,11 +237,11 @@ public class UIBoardTileBase : MonoBehaviour
             var visitor = CharacterCreator.CreateUITodayLogCharacter(visitors[i], _spineRange[0].transform.parent);
 
             // A new Random each iteration can repeat seeds when created close together, so
-            // visitors may land at the same spot. num ranges over 0..9, so the position never
+            // visitors may land at the same spot. step ranges over 0..9, so the position never
             // reaches _spineRange[1].
             Random random = new Random();
-            var num = random.Next(0, 10);
-            visitor.transform.localPosition = Vector3.Lerp(_spineRange[0].transform.localPosition, _spineRange[1].transform.localPosition, num*0.1f);
+            var step = random.Next(0, 10);
+            visitor.transform.localPosition = Vector3.Lerp(_spineRange[0].transform.localPosition, _spineRange[1].transform.localPosition, step*0.1f);
             visitor.transform.localScale = Vector3.one * 29;
             // Indexes _spinePosition by visitor, so there must be at least as many positions as
             // visitors.

@@ -16,19 +16,19 @@ public class UICampNextSpawnInfo : MonoBehaviour
             ? SpawnManager.Instance.SpawnTimeTable_Seaside 
             : SpawnManager.Instance.SpawnTimeTable_Forest);
 
-        int num = StageView.Instance.IsFreeMode 
+        int turnIndex = StageView.Instance.IsFreeMode 
             ? FM_StageManager.Instance.TurnCountOnWeek 
             : StageManager.Instance.TurnCount;
 
         // Turn indexes past the end of the table, or empty entries, show the "none" text instead
         // of thumbnails.
-        if (refSpawnTable.Length > num && refSpawnTable[num].Count != 0)
+        if (refSpawnTable.Length > turnIndex && refSpawnTable[turnIndex].Count != 0)
         {
             for (int i = 0; i < this._nextSpawnCharacter.Length; i++)
             {
-                if (i < refSpawnTable[num].Count)
+                if (i < refSpawnTable[turnIndex].Count)
                 {
-                    this._nextSpawnCharacter[i].SetCharacterThumbnailBySpawnData(refSpawnTable[num][i]);
+                    this._nextSpawnCharacter[i].SetCharacterThumbnailBySpawnData(refSpawnTable[turnIndex][i]);
                 }
                 else
                 {

@@ -121,45 +121,45 @@ public class UIWispiesHelpItem : MonoBehaviour
     private void SetWHelpItemInfos_Doubt(int refValue, CampType camp)
     {
         // MOUNTAIN uses color index 1, every other camp uses 0.
-        int num = ((camp == CampType.MOUNTAIN) ? 1 : 0);
-        _imgStaff.spriteName = DICommonResourceNames.SpriteName_DoubtDecreaseIcon_Color[num];
+        int iconIndex = ((camp == CampType.MOUNTAIN) ? 1 : 0);
+        _imgStaff.spriteName = DICommonResourceNames.SpriteName_DoubtDecreaseIcon_Color[iconIndex];
         _labelEffectValue.text = $"-{refValue}";
-        string arg = ((camp == CampType.MOUNTAIN) ? "[DOUBT_M]" : "[DOUBT_S]");
+        string doubtTag = ((camp == CampType.MOUNTAIN) ? "[DOUBT_M]" : "[DOUBT_S]");
         CampStatOnStage campStatOnStage = ((camp == CampType.MOUNTAIN) ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea);
         // Builds "<tag> cur/max", for example "[DOUBT_M] 3/10", before the tag is replaced with
         // rich text.
-        _labelSubText.text = UITextReplacer.ReplaceToRichText($"{arg} {campStatOnStage.CurDoubt}/{campStatOnStage.MaxDoubt}");
+        _labelSubText.text = UITextReplacer.ReplaceToRichText($"{doubtTag} {campStatOnStage.CurDoubt}/{campStatOnStage.MaxDoubt}");
     }
 
     private void SetWHelpItemInfos_Exchange(int exchangeGold)
     {
         _imgStaff.spriteName = DICommonResourceNames.SpriteName_GoldIncreaseIcon;
         _labelEffectValue.text = $"+{exchangeGold}";
-        string text = "";
+        string goldGoalText = "";
         // Only the first drawn quest whose UName contains "goal_fm_gold" is shown. If none
         // matches, the sub text is empty.
         foreach (Quest drawedQuestItem in QuestManager.Instance.DrawedQuestItems)
         {
             if (drawedQuestItem.UName.Contains("goal_fm_gold"))
             {
-                text = UITextReplacer.ReplaceToRichText(drawedQuestItem.L10N_Title + " : [GOLD] " + drawedQuestItem.StrProgressInfo);
+                goldGoalText = UITextReplacer.ReplaceToRichText(drawedQuestItem.L10N_Title + " : [GOLD] " + drawedQuestItem.StrProgressInfo);
                 break;
             }
         }
-        _labelSubText.text = text;
+        _labelSubText.text = goldGoalText;
     }
 
     private void SetWHelpItemInfos_Staff(int staffType, int ap)
     {
         _imgStaff.spriteName = DICommonResourceNames.GetSpriteCommonIconName_WorkerType(staffType);
         _labelEffectValue.text = $"▲{ap}";
-        int num = 0;
+        int curAP = 0;
         // Shows 0 AP when no worker of this type exists.
         Worker worker = WorkerManager.Instance.Workers.Find((Worker x) => (int)x.WorkerType == staffType);
         if (worker != null)
         {
-            num = worker.CurAP;
+            curAP = worker.CurAP;
         }
-        _labelSubText.text = UITextReplacer.ReplaceToRichText($"{DICommonResourceNames.GetStringRichText_WorkerType(staffType)} {num}");
+        _labelSubText.text = UITextReplacer.ReplaceToRichText($"{DICommonResourceNames.GetStringRichText_WorkerType(staffType)} {curAP}");
     }
 }

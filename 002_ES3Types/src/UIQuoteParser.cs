@@ -39,7 +39,7 @@ public class UIQuoteParser
 
         // 뒤로 가며 text 에 치환
         // " 를 만나면 " 를 찾아내기 전 까지 모두 읽어온다
-        int temp = 0;
+        int passCount = 0;
         while (openingQuoteIdx != -1)
         {
             // The search always starts at the beginning of the string, so a "</>" before the first
@@ -60,8 +60,8 @@ public class UIQuoteParser
 
             // The loop stops after 11 passes; this also ends the loop when "<d>" has no closing
             // tag, since the string then never changes.
-            temp++;
-            if (temp > 10)
+            passCount++;
+            if (passCount > 10)
             {
                 Debug.Log("!!! String Error : " + input + " ");
                 break;

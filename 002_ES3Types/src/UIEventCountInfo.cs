@@ -352,19 +352,19 @@ public class UIEventCountInfo : MonoBehaviour
 
     private void SetToolTipDesc(string tooltipDesc)
     {
-        UIShowToolip uIShowToolip = _imgIcon.GetComponent<UIShowToolip>();
-        if (uIShowToolip != null)
+        UIShowToolip tooltip = _imgIcon.GetComponent<UIShowToolip>();
+        if (tooltip != null)
         {
-            uIShowToolip.tooltipDesc = tooltipDesc;
+            tooltip.tooltipDesc = tooltipDesc;
         }
 
         // 아닉세 이벤트 툴팁 설명
         if (countEventType == CountEventType.ANISE_EVENT)
         {
-            UIShowToolip uIShowToolipGroupB = _imgIconGroupB.GetComponent<UIShowToolip>();
-            if (uIShowToolipGroupB != null)
+            UIShowToolip tooltipGroupB = _imgIconGroupB.GetComponent<UIShowToolip>();
+            if (tooltipGroupB != null)
             {
-                uIShowToolipGroupB.tooltipDesc = tooltipDesc;
+                tooltipGroupB.tooltipDesc = tooltipDesc;
             }
         }
     }
@@ -381,15 +381,15 @@ public class UIEventCountInfo : MonoBehaviour
 
     private void SetGaugeCellsByGaugeObjs(bool isByGroupB = false)
     {
-        Transform go = isByGroupB ? _gaugeObjGroupB : _gaugeObj;
+        Transform gaugeRoot = isByGroupB ? _gaugeObjGroupB : _gaugeObj;
         List<UISprite> buffer = isByGroupB ? _gaugeCellsGroupB : _gaugeCells;
         
         // Only active children with a UISprite become cells, so disabling a child in the prefab
         // shortens the gauge. Cells are appended, so calling this twice would duplicate them;
         // Init's guard keeps that from happening.
-        for (int i = 0; i < go.childCount; i++)
+        for (int i = 0; i < gaugeRoot.childCount; i++)
         {
-            Transform gauge = go.GetChild(i);
+            Transform gauge = gaugeRoot.GetChild(i);
             if (gauge && gauge.gameObject.activeSelf)
             {
                 UISprite sprt = gauge.GetComponent<UISprite>();

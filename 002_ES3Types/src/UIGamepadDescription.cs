@@ -85,11 +85,11 @@ public class UIGamepadDescription : MonoBehaviour
     public void SetDescListGroup(int nIndex = -1)
     {
         // 모두 비활성화 해보자.
-        foreach (var list_of_list in _listOfLists)
+        foreach (var descList in _listOfLists)
         {
-            if (list_of_list.Count > 0)
+            if (descList.Count > 0)
             {
-                foreach (var obj in list_of_list)
+                foreach (var obj in descList)
                     obj.gameObject.SetActive(false);
             }
         }

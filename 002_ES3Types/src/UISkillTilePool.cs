@@ -47,10 +47,10 @@ public class UISkillTilePool : MonoBehaviour
         for (var i = 0; i < sortedTileList.Count; i++)
         {
             var tile = sortedTileList[i];
-            var go = CreateSkillTileButton();
-            _skillTileList.Add(go);
+            var tileButton = CreateSkillTileButton();
+            _skillTileList.Add(tileButton);
 
-            go.Init(tile);
+            tileButton.Init(tile);
 
             if (tile._parentUICtrlComponent.RefSkillTile.SkillTileType == UsableTileType.NormalTile)
             {
@@ -71,12 +71,12 @@ public class UISkillTilePool : MonoBehaviour
                     crossroadSeaIndex = i;
                     // If a camp has several CROSSROAD or CITY tiles, only the last one in row
                     // order keeps its index.
-                    go.SkillTileType = UsableTileType.CROSSROAD;
+                    tileButton.SkillTileType = UsableTileType.CROSSROAD;
                 }
                 else
                 {
                     crossroadMountainIndex = i;
-                    go.SkillTileType = UsableTileType.CROSSROAD;
+                    tileButton.SkillTileType = UsableTileType.CROSSROAD;
                 }                
             }
 
@@ -85,12 +85,12 @@ public class UISkillTilePool : MonoBehaviour
                 if (tile._parentUICtrlComponent.RefSkillTile.Camp == CampType.SEASIDE)
                 {
                     citySeaIndex = i;
-                    go.SkillTileType = UsableTileType.CITY;
+                    tileButton.SkillTileType = UsableTileType.CITY;
                 }
                 else
                 {
                     cityMountainIndex = i;
-                    go.SkillTileType = UsableTileType.CITY;
+                    tileButton.SkillTileType = UsableTileType.CITY;
                 }
             }
         }

@@ -114,14 +114,14 @@ public class ViewLoader : MonoBehaviour
 
         // The push and load wait until the panel has fully faded in, so the old view is never seen
         // changing.
-        Action a = delegate ()
+        Action afterFadeIn = delegate ()
         {
             callbackAfterFadeIn?.Invoke();
             _viewStack.Push(viewType);
             StartCoroutine(Load(_viewStack.Peek(), paramKeyInt));
         };
 
-        StartCoroutine(Fade(true, a));
+        StartCoroutine(Fade(true, afterFadeIn));
 
         // Forward loads never run a preview callback; only LoadPrevView turns the flag on.
         _isLoadingPreview = false;
@@ -137,13 +137,13 @@ public class ViewLoader : MonoBehaviour
         _loaderPanel.gameObject.SetActive(true);
         _loaderUI.gameObject.SetActive(true);
 
-        Action a = delegate ()
+        Action afterFadeIn = delegate ()
         {
             _viewStack.Push(viewType);
             StartCoroutine(Load(_viewStack.Peek(), doNotSceneTransition : true));
         };
 
-        StartCoroutine(Fade(true, a));
+        StartCoroutine(Fade(true, afterFadeIn));
 
         _isLoadingPreview = false;
         // Stored, but FinishLoading only invokes it while _isLoadingPreview is true, which this
@@ -168,12 +168,12 @@ public class ViewLoader : MonoBehaviour
         // The loading indicator stays hidden when going back; only the panel fades.
         _loaderUI.gameObject.SetActive(false);
 
-        Action a = delegate ()
+        Action afterFadeIn = delegate ()
         {
             StartCoroutine(Load(_viewStack.Peek()));
         };
 
-        StartCoroutine(Fade(true, a));
+        StartCoroutine(Fade(true, afterFadeIn));
 
         // Set after the fade starts, and read only once the later fade-out completes in
         // FinishLoading.
@@ -311,7 +311,7 @@ public class ViewLoader : MonoBehaviour
 
     void FinishLoading(ViewBase view, int paramKeyInt)
     {
-        Action a = delegate ()
+        Action afterFadeOut = delegate ()
         {
             // Runs after the fade-out, while Load and SetActive below run at once, so the view is
             // set up before it shows.
@@ -323,7 +323,7 @@ public class ViewLoader : MonoBehaviour
                 _callbackPreview = null;
             }
         };
-        StartCoroutine(Fade(false, a));
+        StartCoroutine(Fade(false, afterFadeOut));
 
         view.Load(paramKeyInt);
         view.gameObject.SetActive(true);

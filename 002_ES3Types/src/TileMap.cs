@@ -78,7 +78,7 @@ public class TileMap : MonoBehaviour
         bool hasEndCalculation = false;
         // Sum of the move costs of the tiles already crossed; it is subtracted from movement power
         // to get what is left at the current tile.
-        int mustRial = 0;
+        int spentMoveCost = 0;
         int plannedLane;
 
         Tile tile;
@@ -174,8 +174,8 @@ public class TileMap : MonoBehaviour
 
             // Example: movement power 5 with 3 already spent leaves 2; a tile costing 3 stops the
             // walk on the current tile.
-            int _cost = character.CurMovPowWhileFindPath(tile) - mustRial;
-            if (_cost < tile.CurMoveCost(character.HasImmune))
+            int remainingMovePower = character.CurMovPowWhileFindPath(tile) - spentMoveCost;
+            if (remainingMovePower < tile.CurMoveCost(character.HasImmune))
             {
                 if (tile.RelatedSkillTile != null && tile.RelatedSkillTile.HasEffectiveSpecialPath(character))
                 {
@@ -199,7 +199,7 @@ public class TileMap : MonoBehaviour
                 else { break; }
             }
 
-            mustRial += tile.CurMoveCost(character.HasImmune);
+            spentMoveCost += tile.CurMoveCost(character.HasImmune);
 
             int nextRow;
             if (tile.type == TileType.Crossroad)

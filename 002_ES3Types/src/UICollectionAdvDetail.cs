@@ -172,11 +172,11 @@ public class UICollectionAdvDetail : MonoBehaviour
         // Bounds are taken after the final skin is applied so the height reflects that skin.
         spineCharacter.skeleton.GetBounds(out x, out y, out width, out height, ref setupPose);
 
-        Rect _rect = new Rect(x, y, width, height);
+        Rect bounds = new Rect(x, y, width, height);
 
         // Height is capped at 5. y = 450 − height × 50, so height 3 gives 300 and any height of 5
         // or more gives 200.
-        spineCharacter.transform.localPosition = new Vector3(spineCharacter.transform.localPosition.x, 450f - (_rect.height > 5f ? 5f : _rect.height) * 50, 0);
+        spineCharacter.transform.localPosition = new Vector3(spineCharacter.transform.localPosition.x, 450f - (bounds.height > 5f ? 5f : bounds.height) * 50, 0);
 
 
     }

@@ -20,8 +20,8 @@ public class UIHpnDescTable : MonoBehaviour
         // opening character that is shared by every quote label.
         UIQuoteParser.QuoteParseResult result = UIQuoteParser.Parse(descText);
 
-        string _descText = result.ReplacedText;
-        List<string> _descQuote = result.Quotes;
+        string replacedText = result.ReplacedText;
+        List<string> quotes = result.Quotes;
         char openingChar = result.OpeningChar;
 
         // 리셋
@@ -36,7 +36,7 @@ public class UIHpnDescTable : MonoBehaviour
             label.gameObject.SetActive(false);
         }
 
-        if (string.IsNullOrEmpty(_descText))
+        if (string.IsNullOrEmpty(replacedText))
         {
             return;
         }
@@ -44,7 +44,7 @@ public class UIHpnDescTable : MonoBehaviour
         // Text that starts with [QUOTE] puts each quote before its matching text piece; otherwise
         // each text piece comes before its quote. The index numbers the label names in that order,
         // which sets the table order.
-        string[] splitText = _descText.Split(new string[] { "[QUOTE]" }, System.StringSplitOptions.None); //현재 [QUOTE] 태그 사용처 없음. 뭐에 관련된 텍스트인지 모르겠음.
+        string[] splitText = replacedText.Split(new string[] { "[QUOTE]" }, System.StringSplitOptions.None); //현재 [QUOTE] 태그 사용처 없음. 뭐에 관련된 텍스트인지 모르겠음.
         {
             // 텍스트 배치 순서 검토
             if (splitText[0] == "")
@@ -56,9 +56,9 @@ public class UIHpnDescTable : MonoBehaviour
                 // that many quotes.
                 for (int i = 0; i < _textDescs.Length; i++)
                 {
-                    if (i < _descQuote.Count)
+                    if (i < quotes.Count)
                     {
-                        _textDescQuotes[i].text = _descQuote[i];
+                        _textDescQuotes[i].text = quotes[i];
                         _textDescQuoteOpeningChar[i].text = openingChar.ToString();
                         _textDescQuotes[i].name = string.Format("{0}_textDescQuote", index);
                         index++;
@@ -82,9 +82,9 @@ public class UIHpnDescTable : MonoBehaviour
                         _textDescs[i].name = string.Format("{0}_textDesc", index);
                         index++;
                     }
-                    if (i < _descQuote.Count)
+                    if (i < quotes.Count)
                     {
-                        _textDescQuotes[i].text = _descQuote[i];
+                        _textDescQuotes[i].text = quotes[i];
                         _textDescQuoteOpeningChar[i].text = openingChar.ToString();
                         _textDescQuotes[i].name = string.Format("{0}_textDescQuote", index);
                         index++;

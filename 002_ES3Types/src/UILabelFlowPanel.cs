@@ -47,18 +47,18 @@ public class UILabelFlowPanel : MonoBehaviour
             }
             fTime = 0;
             fDelayTime = 0;
-            Vector3 _v = _refLabel.transform.localPosition;
-            _v.x = fromPos;
-            _refLabel.transform.localPosition = _v;
+            Vector3 pos = _refLabel.transform.localPosition;
+            pos.x = fromPos;
+            _refLabel.transform.localPosition = pos;
         }
         else
         {
             // Holds still for ScrollTerm seconds, then moves left ScrollSpeed units per second.
             if( fTime > ScrollTerm)
             {
-                Vector3 _v = _refLabel.transform.localPosition;
-                _v.x -= ScrollSpeed * Time.deltaTime;
-                _refLabel.transform.localPosition = _v;
+                Vector3 pos = _refLabel.transform.localPosition;
+                pos.x -= ScrollSpeed * Time.deltaTime;
+                _refLabel.transform.localPosition = pos;
             }
             fTime += Time.deltaTime;
         }

@@ -184,11 +184,11 @@ public class UIQuestCard : MonoBehaviour
         }
 
         //카드 뒷면 백판 세로값 조절
-        UISprite _cardBackSprite = questCardButton.GetComponent<UISprite>();
-        if (_cardBackSprite != null)
+        UISprite cardBackSprite = questCardButton.GetComponent<UISprite>();
+        if (cardBackSprite != null)
         {
             // The background height follows the text, with 12 units of padding.
-            _cardBackSprite.height = (int)_txtGoal.preferredHeight + 12;
+            cardBackSprite.height = (int)_txtGoal.preferredHeight + 12;
         }
 
         // The refresh feedback plays only when the goal text has actually changed. The first fill

@@ -17,14 +17,14 @@ public class UIMGoalPopupBase : MonoBehaviour
 
         // 지금 December고 Today는 Manager.Instance의 curWeek 혹은 Manager.Instance.RecordData의 curThemeInfo.ProgressInfo[0]    
         int innCurGold;
-        int monthlyIncomeGoal;
-        int monthlyIncomeGoal2;
+        int monthlyGoalMin;
+        int monthlyGoalMax;
 
         if (IsFreeMode)
         {
             innCurGold = InnManagerOnStage.Instance.FM_curGoldSum;
-            monthlyIncomeGoal = FM_StageManager.Instance.CurFmThemeInfo.MonthlyIncomeGoals.Item1;
-            monthlyIncomeGoal2 = FM_StageManager.Instance.CurFmThemeInfo.MonthlyIncomeGoals.Item2;
+            monthlyGoalMin = FM_StageManager.Instance.CurFmThemeInfo.MonthlyIncomeGoals.Item1;
+            monthlyGoalMax = FM_StageManager.Instance.CurFmThemeInfo.MonthlyIncomeGoals.Item2;
             
             _label_CurMonth.text = FM_StageManager.Instance.CurFmThemeInfo.L10N_MonthName;
             _label_CurWeek.text = string.Format(Localization.Get("STRSYS_UI_STAGE_COMMON_WEEKCOUNT"), FM_StageManager.Instance.CurWeek);
@@ -33,15 +33,15 @@ public class UIMGoalPopupBase : MonoBehaviour
         {
             // Outside the stage the gold comes from saved record data, not live inn gold.
             innCurGold = ViewLoader.Instance.CurrentViewType == ViewType.StageView ? InnManagerOnStage.Instance.CurGold : RecordDataManager.Instance.RecordData.gold;
-            monthlyIncomeGoal = RecordDataManager.Instance.RecordData.curThemeInfo.MonthlyIncomeGoals.Item1;
-            monthlyIncomeGoal2 = RecordDataManager.Instance.RecordData.curThemeInfo.MonthlyIncomeGoals.Item2;
+            monthlyGoalMin = RecordDataManager.Instance.RecordData.curThemeInfo.MonthlyIncomeGoals.Item1;
+            monthlyGoalMax = RecordDataManager.Instance.RecordData.curThemeInfo.MonthlyIncomeGoals.Item2;
 
             _label_CurMonth.text = RecordDataManager.Instance.CurThemeInfo.L10N_MonthName;
             _label_CurWeek.text = string.Format(Localization.Get("STRSYS_UI_STAGE_COMMON_WEEKCOUNT"), RecordDataManager.Instance.CurWeekNum);
         }
 
         // Passes both targets so the slider can mark each.
-        _incomeSlider.SetSliderInfo(innCurGold, monthlyIncomeGoal, monthlyIncomeGoal2);
+        _incomeSlider.SetSliderInfo(innCurGold, monthlyGoalMin, monthlyGoalMax);
     }
 
     private bool IsFreeMode 

@@ -83,15 +83,15 @@ public class YearlyResultView : ViewBase
 
         // The memento id is a base plus the rank's enum value, so memento ids must follow the
         // ThemeRank order.
-        int titleKr = 711037 + (int)yearlyResultInfos.YearRank;
-        MementoData memento1 = TableDataManager.Instance.FindMementoData(titleKr);
+        int mementoUid = 711037 + (int)yearlyResultInfos.YearRank;
+        MementoData rankMemento = TableDataManager.Instance.FindMementoData(mementoUid);
 
-        _yearlyRewardsIcon.SetHappeningEffectIcon(new[] { memento1.imgThumbnail, "", "0", Localization.Get(memento1.strName) });
+        _yearlyRewardsIcon.SetHappeningEffectIcon(new[] { rankMemento.imgThumbnail, "", "0", Localization.Get(rankMemento.strName) });
 
         // This runs on every load, so the achievement check and collection record repeat each time
         // the view loads.
         Managers.Instance.Achievments.Check_ByClearLastChapter(yearlyResultInfos.YearRank);
-        Managers.Instance.CurTotalCollection.RecordTotalCollection_Memento(memento1.uid);
+        Managers.Instance.CurTotalCollection.RecordTotalCollection_Memento(rankMemento.uid);
 
     }
 

@@ -275,13 +275,13 @@ public class UICollectionAdventurers : TabMenuBase
     /// </summary>
     private void OnChangeSubTab(InputAction.CallbackContext context)
     {
-        float val = context.ReadValue<float>();
+        float axis = context.ReadValue<float>();
 
-        if (val > 0.1f)
+        if (axis > 0.1f)
         {
             OnClick_ShowUniqueList();
         }
-        else if (val < -0.1f)
+        else if (axis < -0.1f)
         {
             OnClick_ShowRareList();
         }

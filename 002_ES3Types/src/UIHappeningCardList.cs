@@ -166,7 +166,7 @@ public class UIHappeningCardList : MonoBehaviour
 
     private int GetActiveItemCounts()
     {
-        var rst = 0;
+        var activeCount = 0;
         foreach (var item in _items)
         {
             HappeningCase hpnCase = item.RefHpnCase;
@@ -186,17 +186,16 @@ public class UIHappeningCardList : MonoBehaviour
                 continue;
             }
 
-            ++rst;
+            ++activeCount;
         }
-        return rst;
+        return activeCount;
     }
 
     public float GetListWidthByPhase(float hpnCardScale)
     {
         // Counts all grid children, hidden ones included; a grid of 4 cells 300 wide at scale 0.5
         // gives 0.5 × 3 × 300 = 450.
-        float rst = hpnCardScale * (grid.transform.childCount - 1) * grid.cellWidth;
-        return rst;
+        return hpnCardScale * (grid.transform.childCount - 1) * grid.cellWidth;
     }
 
     public void SetListScaleAndPos(float fScale, float posX)

@@ -423,8 +423,8 @@ public class UIHpnDescisionOption : MonoBehaviour
             _uiAbilLvBonusEffect.gameObject.SetActive(true);
             // The bonus effect is looked up by key, and its raw param1 is used as the displayed
             // value.
-            HappeningEffectData bhe = TableDataManager.Instance.FindHappeningEffectData(refHpnItemData.bonusHpnEffect);
-            string[] infos = { bhe.iconOnDecision, bhe.param1, "0", Localization.Get(bhe.descForToolTip) };    
+            HappeningEffectData bonusEffect = TableDataManager.Instance.FindHappeningEffectData(refHpnItemData.bonusHpnEffect);
+            string[] infos = { bonusEffect.iconOnDecision, bonusEffect.param1, "0", Localization.Get(bonusEffect.descForToolTip) };    
 
             _uiAbilLvBonusEffect.SetHappeningEffectIcon(infos);
 

@@ -81,10 +81,10 @@ public class UILanguageControl : UIButtonCallbackController
                 _strLangList.Add( Localization.knownLanguages[i] );
             }
 
-            string s = Localization.language;
-            SetValue( s );
+            string curLanguage = Localization.language;
+            SetValue( curLanguage );
             // The index is -1 when the current language is not in the known list.
-            _currentLangIndex = _strLangList.IndexOf( s );
+            _currentLangIndex = _strLangList.IndexOf( curLanguage );
         }
     }
 

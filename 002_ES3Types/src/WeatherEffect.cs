@@ -153,11 +153,11 @@ public class WeatherEffect : MonoBehaviour
         cameraFlare.SetActive(isActive);
     }
 
-    private void InitEffects(GameObject prefab, List<GameObject> list, int num)
+    private void InitEffects(GameObject prefab, List<GameObject> list, int count)
     {
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
-            GameObject obj = Instantiate(prefab) as GameObject;
+            GameObject obj = Instantiate(prefab);
             list.Add(obj);
             list[i].SetActive(false);
 

@@ -28,14 +28,12 @@ public class UIMGoalInfoInLobby : MonoBehaviour
     /// </summary>
     public bool QuitMenu()
     {
-        // 임시
-        bool temp = true;
-
         _outAction?.Invoke();
         _outAction = null;
 
         gameObject.SetActive(false);
-        return temp;
+        // 임시
+        return true;
     }
 
     public void UpdateUI()

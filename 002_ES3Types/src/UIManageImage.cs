@@ -76,13 +76,12 @@ public class UIManageImage : MonoBehaviour
         // state.
         LobbyManager.Instance.ReserveHpnManager.RecordReservedHpnInfo();
 
-        // 임시
-        bool temp = true;
         _outAction?.Invoke();
         // The callback is cleared so that a second QuitMenu call does not invoke it again.
         _outAction = null;
         gameObject.SetActive(false);
-        return temp;
+        // 임시
+        return true;
     }
 
     /// <summary>

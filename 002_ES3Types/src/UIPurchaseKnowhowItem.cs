@@ -31,7 +31,7 @@ public class UIPurchaseKnowhowItem : MonoBehaviour
   /// Set per slot in the inspector; together with camp these pick the bonus the slot shows.
   /// </summary>
   public byte KhCategory { get { return (byte)_khCategoryType; } }
-  public byte OrderByCategory { get { return (byte)_orderByCategory; } }
+  public byte OrderByCategory { get { return _orderByCategory; } }
   public KnowhowBonus RefKhBonus { get { return _refKhBonus; } }
 
   int _nIndex;

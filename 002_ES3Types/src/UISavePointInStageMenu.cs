@@ -46,17 +46,15 @@ public class UISavePointInStageMenu : MonoBehaviour
 
 	public void SetData(int dayInfo, int turnInfo, StageDailyRecordData stageRecordData)
 	{
-		string text = $"{dayInfo}";
 		_curTurnInfo = turnInfo;
-		_textName.text = text;
+		_textName.text = $"{dayInfo}";
 		_dayInfo = dayInfo;
 		_textSaveDate.gameObject.SetActive(value: true);
 		_screenshotSprite.spriteName = "savepoint_recorded";
 		TimeSpan timeSpan = DateTime.Now - stageRecordData.savedTime;
 		// Elapsed time is shown in whole minutes and capped at "99+" (a save 130 minutes old shows
 		// "99+"; one 42.8 minutes old shows "42").
-		string totalMin = ((timeSpan.TotalMinutes > 99.0) ? "99+" : ((int)timeSpan.TotalMinutes).ToString());
-		_totalMin = totalMin;
+		_totalMin = ((timeSpan.TotalMinutes > 99.0) ? "99+" : ((int)timeSpan.TotalMinutes).ToString());
 		UpdateLabels();
 		base.gameObject.SetActive(value: true);
 		for (int i = 0; i < _btnClick.Length; i++)
@@ -107,8 +105,8 @@ public class UISavePointInStageMenu : MonoBehaviour
 		int count = 0;
 		foreach (SaveInfo_Quest questInfo in RecordDataManager.Instance.AutosaveData[nIndex].questInfos)
 		{
-			// Quests in state 0 or 4 are left out of the summary.
-			if (questInfo.questState == 0 || questInfo.questState == 4)
+			// Quests in state NOT_DRAW or AFTER_RESULT are left out of the summary.
+			if (questInfo.questState == (int)QuestState.NOT_DRAW || questInfo.questState == (int)QuestState.AFTER_RESULT)
 			{
 				continue;
 			}
@@ -116,12 +114,12 @@ public class UISavePointInStageMenu : MonoBehaviour
 			// The first entry gets no leading newline, so the lines join without a blank first
 			// line.
 			subMessageOnly = subMessageOnly + ((count++ == 0) ? "" : "\n") + "- " + Localization.Get(questData.strTitle);
-			// Done type 2 is tagged as success and 0 as failed; other types get no tag.
-			if (questInfo.questDoneType == 2)
+			// Done type SUCCESS is tagged as success and FAILED as failed; other types get no tag.
+			if (questInfo.questDoneType == (int)QuestDoneType.SUCCESS)
 			{
 				subMessageOnly = subMessageOnly + " [" + ColorUtility.ToHtmlStringRGB(UIColor.CharNormal) + "](" + Localization.Get("STRSYS_UI_STAGERESULT_QUEST_SUCCESS") + ")[-]";
 			}
-			else if (questInfo.questDoneType == 0)
+			else if (questInfo.questDoneType == (int)QuestDoneType.FAILED)
 			{
 				subMessageOnly = subMessageOnly + " [" + ColorUtility.ToHtmlStringRGB(UIColor.CharNormal) + "](" + Localization.Get("STRSYS_UI_STAGERESULT_QUEST_FAILED") + ")[-]";
 			}

@@ -65,7 +65,7 @@ public class TimelineToolTip : MonoBehaviour
                 iconName = DICommonResourceNames.GetSpriteCommonIconName_WorkerType(workerType); 
                 // Only worker type 0 carries a cost field, so raw_data[2] must exist for that type
                 // or the index throws.
-                wispCost = (workerType == 0)? raw_data[2] : "";
+                wispCost = (workerType == (int)WorkerType.WISPIE)? raw_data[2] : "";
             }
 
             _eventLists[i].Init(eventName, iconName, wispCost);

@@ -397,7 +397,7 @@ public class UISkillCardList : MonoBehaviour {
 	/// </summary>
 	public Vector3 GetSkillCardPos(int nType, string skillName) {
 		Vector3 retVector = new Vector3(0, 0, 0);
-		if (nType == 0) { // 이동스킬
+		if (nType == (int)DoubleCardType.MOVE) { // 이동스킬
 			foreach (var moveSkill in _moveSkillCards) {
 				if (moveSkill == null) continue;
 				if (moveSkill.RefSkill.UName == skillName) {
@@ -405,7 +405,7 @@ public class UISkillCardList : MonoBehaviour {
 				}
 			}
 		}
-		else if (nType == 1) {  // 전투스킬
+		else if (nType == (int)DoubleCardType.BATTLE) {  // 전투스킬
 			foreach (var battleSkill in _battleSkillCards) {
 				if (battleSkill == null) continue;
 				if (battleSkill.RefSkill.UName == skillName) {

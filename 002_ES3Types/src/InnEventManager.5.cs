@@ -268,10 +268,10 @@ public partial class InnEventManager
     {
         SInnE_UnlockGalleryCG(799025);
 
-        int setWeekBeforeWin = StageManager.Instance.TurnCount;
+        int curTurn = StageManager.Instance.TurnCount;
         // Both quests are added starting from the turn after the current one.
-        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t09s04_2", setWeekBeforeWin+1);
-        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t09s04_4", setWeekBeforeWin + 1);
+        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t09s04_2", curTurn+1);
+        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t09s04_4", curTurn + 1);
 
         // Assumes PeriodOfDay casts to a day index that 3 minus it turns into the turns left in
         // the day; if the enum's order or count changes, the duration changes with it.
@@ -883,8 +883,8 @@ public partial class InnEventManager
     private void SInnE_diagW41_S_03QS_E()
     {
 
-        int setWeekBeforeWin = StageManager.Instance.TurnCount;
-        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t11s01_3", setWeekBeforeWin + 1);
+        int curTurn = StageManager.Instance.TurnCount;
+        QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t11s01_3", curTurn + 1);
 
     }
     #endregion

@@ -307,23 +307,23 @@ public partial class InnEventManager
     {
         if (groupID == (int)SkillGroup.M_L_BUSKER)
         {
-            SupportEffect mseData = 
+            SupportEffect noTripSupFx = 
                 InnManagerOnStage.Instance.SupFXsOnInn.Find(x => x.SupType == SupportType.I_NOTRIP_SARA);
             // The log runs only when the effect is present, but the event below plays either way.
-            if (mseData != null)
+            if (noTripSupFx != null)
             {
-                Debug.LogFormat("사라 출장 금지: {0}턴 남음", mseData.RemainedTurn);
+                Debug.LogFormat("사라 출장 금지: {0}턴 남음", noTripSupFx.RemainedTurn);
             }
             bool isDoneSword = ApplyInnEventsOnStage("w36_stage_00sr");
             return isDoneSword;
         }
         else if (groupID == (int)SkillGroup.M_L_PROMOTE)
         {
-            SupportEffect mseData =
+            SupportEffect noTripSupFx =
                 InnManagerOnStage.Instance.SupFXsOnInn.Find(x => x.SupType == SupportType.I_NOTRIP_BAMI);
-            if (mseData != null)
+            if (noTripSupFx != null)
             {
-                Debug.LogFormat("밤이 출장 금지: {0}턴 남음", mseData.RemainedTurn);
+                Debug.LogFormat("밤이 출장 금지: {0}턴 남음", noTripSupFx.RemainedTurn);
             }
             bool isDoneMadness = ApplyInnEventsOnStage("w36_stage_00bm");
             return isDoneMadness;

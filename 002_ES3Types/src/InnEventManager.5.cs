@@ -597,7 +597,7 @@ public partial class InnEventManager
             return "NOFACIL";
         }
 
-        PeriodOfDay stageNow = StageManager.Instance.CurPeriodOfDay;
+        PeriodOfDay curPeriod = StageManager.Instance.CurPeriodOfDay;
 
         // The row values are the stage rows of the facilities; each lookup below uses column 1.
         sbyte talohElevatorStgRow = 0;
@@ -605,7 +605,7 @@ public partial class InnEventManager
         sbyte talohSeafrontVillageStgRow = 2;
         sbyte talohSeaCoffeeDailyStgRow = 3;
         sbyte talohTangoPartyStgRow = 5;
-        switch (stageNow)
+        switch (curPeriod)
         {
             case PeriodOfDay.MIDDAY:
                 if (visitor.UName == _charUName_anise ||

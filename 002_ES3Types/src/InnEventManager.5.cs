@@ -599,7 +599,7 @@ public partial class InnEventManager
 
         PeriodOfDay curPeriod = StageManager.Instance.CurPeriodOfDay;
 
-        // The row values are the stage rows of the facilities; each lookup below uses column 1.
+        // The row values are the stage rows of the facilities; each lookup is on the seaside camp.
         sbyte talohElevatorStgRow = 0;
         sbyte talohAerialStgRow = 1;
         sbyte talohSeafrontVillageStgRow = 2;
@@ -611,34 +611,34 @@ public partial class InnEventManager
                 if (visitor.UName == _charUName_anise ||
             visitor.UName == _charUName_gary)
                 {
-                    return InnTileManager.Instance.FindFacilTileAtStage(talohElevatorStgRow, 1).BuildID;
+                    return InnTileManager.Instance.FindFacilTileAtStage(talohElevatorStgRow, (int)CampType.SEASIDE).BuildID;
                 }
                 else if (visitor.UName == _charUName_moody)
                 {
-                    return InnTileManager.Instance.FindFacilTileAtStage(talohSeaCoffeeDailyStgRow, 1).BuildID;
+                    return InnTileManager.Instance.FindFacilTileAtStage(talohSeaCoffeeDailyStgRow, (int)CampType.SEASIDE).BuildID;
                 }
                 break;
             case PeriodOfDay.EVENING:
                 if (visitor.UName == _charUName_anise ||
             visitor.UName == _charUName_gary)
                 {
-                    return InnTileManager.Instance.FindFacilTileAtStage(talohTangoPartyStgRow, 1).BuildID;
+                    return InnTileManager.Instance.FindFacilTileAtStage(talohTangoPartyStgRow, (int)CampType.SEASIDE).BuildID;
                 }
                 else if (visitor.UName == _charUName_moody)
                 {
-                    return InnTileManager.Instance.FindFacilTileAtStage(talohSeafrontVillageStgRow, 1).BuildID;
+                    return InnTileManager.Instance.FindFacilTileAtStage(talohSeafrontVillageStgRow, (int)CampType.SEASIDE).BuildID;
                 }
                 break;
             case PeriodOfDay.NIGHT:
                 if (visitor.UName == _charUName_anise ||
                     visitor.UName == _charUName_gary)
                 {
-                    return InnTileManager.Instance.FindFacilTileAtStage(talohAerialStgRow, 1).BuildID;
+                    return InnTileManager.Instance.FindFacilTileAtStage(talohAerialStgRow, (int)CampType.SEASIDE).BuildID;
                 }
                 else if (visitor.UName == _charUName_moody)
                 {
                     // At night Moody goes to the same row as Anise and Gary.
-                    return InnTileManager.Instance.FindFacilTileAtStage(talohAerialStgRow, 1).BuildID;
+                    return InnTileManager.Instance.FindFacilTileAtStage(talohAerialStgRow, (int)CampType.SEASIDE).BuildID;
                 }
                 break;
             default:

@@ -273,9 +273,8 @@ public partial class InnEventManager
         QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t09s04_2", curTurn+1);
         QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable("goal_t09s04_4", curTurn + 1);
 
-        // Assumes PeriodOfDay casts to a day index that 3 minus it turns into the turns left in
-        // the day; if the enum's order or count changes, the duration changes with it.
-        int mseRemainingTurn = 3 - (int)StageManager.Instance.CurPeriodOfDay;
+        // The turns left in the day are the periods after the current one, up to NIGHT.
+        int mseRemainingTurn = (int)PeriodOfDay.NIGHT - (int)StageManager.Instance.CurPeriodOfDay;
         InnManagerOnStage.Instance.AttachSupEffectForNoTripByMSE(
             "mse_noSkill_innRental_sea", mseRemainingTurn);
     }

@@ -439,9 +439,8 @@ public partial class InnEventManager
 
     private void SInnE_W48_S_03QS_E()
     {
-        // This counts the periods left in the day, assuming the period enum has four values with
-        // the last equal to 3.
-        int remainPeriodForPromote = 3 - (int)StageManager.Instance.CurPeriodOfDay;
+        // This counts the periods left in the day, after the current one up to NIGHT.
+        int remainPeriodForPromote = (int)PeriodOfDay.NIGHT - (int)StageManager.Instance.CurPeriodOfDay;
 
         if (CommonMethods.IsBamiIndoor)
         {

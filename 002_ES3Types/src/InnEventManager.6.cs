@@ -39,7 +39,7 @@ public partial class InnEventManager
         int targetTurnLenForApplyRule = (int)Math.Round(turnLength * 0.67f);   // 67%
         int generalTurnLenForApplyRule = turnLength - targetTurnLenForApplyRule;     // 33%
         float[] sectionRates = new float[turnLength];
-        float numOfHowMany = 0;
+        float rateSum = 0;
         int totalSum = 0;
         for (int i = 0; i < turnLength; i++)
         {
@@ -51,7 +51,7 @@ public partial class InnEventManager
             {
                 sectionRates[i] = UnityEngine.Random.Range(0.5f, 1.5f);
             }
-            numOfHowMany += sectionRates[i];
+            rateSum += sectionRates[i];
         }
 
         for (int i = 0; i < turnLength; i++)
@@ -59,7 +59,7 @@ public partial class InnEventManager
             // Each turn gets its share of spawnNum by weight, rounded down, so the totals fall
             // short and the shortfall is handed out below. With 10 guests, a weight of 4 out of a
             // total of 20 gives Floor(2.0) = 2.
-            numOfGuestArr[i] = Mathf.FloorToInt(sectionRates[i] / numOfHowMany * spawnNum);
+            numOfGuestArr[i] = Mathf.FloorToInt(sectionRates[i] / rateSum * spawnNum);
 
             // Three guests is the per-turn ceiling, both here and in the top-up loop below.
             if (numOfGuestArr[i] > 3)

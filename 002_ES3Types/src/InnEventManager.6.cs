@@ -180,13 +180,12 @@ public partial class InnEventManager
     {
         SInnE_ShowSpawnRow();
 
-        // The variable names do not match the units looked up, which are found by _charUName_gary
-        // and _charUName_moody. Find returns null if either unit is not on the field.
-        CharacterInStage chever = CharacterManager.Instance.CurCharactersOnField.Find(x => x.UName == _charUName_gary);
-        CharacterInStage cashew = CharacterManager.Instance.CurCharactersOnField.Find(x => x.UName == _charUName_moody);
+        // Find returns null if either unit is not on the field.
+        CharacterInStage gary = CharacterManager.Instance.CurCharactersOnField.Find(x => x.UName == _charUName_gary);
+        CharacterInStage moody = CharacterManager.Instance.CurCharactersOnField.Find(x => x.UName == _charUName_moody);
 
-        chever.ActionController.InforceToAttachSupEffectsAndActiveByNoSkillMSE("mse_noSkill_SpeedDown1");
-        cashew.ActionController.InforceToAttachSupEffectsAndActiveByNoSkillMSE("mse_noSkill_SpeedUp1");
+        gary.ActionController.InforceToAttachSupEffectsAndActiveByNoSkillMSE("mse_noSkill_SpeedDown1");
+        moody.ActionController.InforceToAttachSupEffectsAndActiveByNoSkillMSE("mse_noSkill_SpeedUp1");
 
         // Paths are recalculated after the speed effects are attached, so that booked moves
         // reflect the new speeds.

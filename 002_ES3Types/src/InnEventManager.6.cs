@@ -207,8 +207,6 @@ public partial class InnEventManager
     #region Week 45 EX
     private bool CheckUnavailableExecuteMoveWithEventForWeek45()
     {
-        int period = CommonMethods.CurTurnCount;
-
         // Only the first turn is checked. The missing booking for group 5 is reported before the
         // one for group 10, and only one event fires.
         if (CommonMethods.CurTurnCount == 1)
@@ -477,8 +475,6 @@ public partial class InnEventManager
     }
     private bool CheckUnavailableExecuteMoveWithEventForWeek48()
     {
-        int period = CommonMethods.CurTurnCount;
-
         if (CommonMethods.CurTurnCount == 1)
         {
             bool isPromote = SkillManager.Instance.IsReservedMoveSkill((int)SkillGroup.M_S_PROMOTE);

@@ -207,16 +207,16 @@ public partial class InnEventManager
     #region Week 45 EX
     private bool CheckUnavailableExecuteMoveWithEventForWeek45()
     {
-        // Only the first turn is checked. The missing booking for group 5 is reported before the
-        // one for group 10, and only one event fires.
+        // Only the first turn is checked. The missing booking for promote is reported before the
+        // one for busker, and only one event fires.
         if (CommonMethods.CurTurnCount == 1)
         {
-            if (!SkillManager.Instance.IsReservedMoveSkill(5))
+            if (!SkillManager.Instance.IsReservedMoveSkill((int)SkillGroup.M_L_PROMOTE))
             {
                 return ApplyInnEventsOnStage("w45_stage_03A1");
             }
 
-            if (!SkillManager.Instance.IsReservedMoveSkill(10))
+            if (!SkillManager.Instance.IsReservedMoveSkill((int)SkillGroup.M_L_BUSKER))
             {
                 return ApplyInnEventsOnStage("w45_stage_03A2");
             }

@@ -108,33 +108,33 @@ public partial class InnEventManager
             return;
         }
 
-        bool isExpandableA = InnTileManager.Instance.IsExpanded(3, CampType.MOUNTAIN);
-        bool isExpandableB = InnTileManager.Instance.IsExpanded(4, CampType.MOUNTAIN);
-        bool isExpandable_signA = InnTileManager.Instance.IsExpanded(3, CampType.SEASIDE);
-        bool isExpandable_signB = InnTileManager.Instance.IsExpanded(4, CampType.SEASIDE);
+        bool isExpandedMou3 = InnTileManager.Instance.IsExpanded(3, CampType.MOUNTAIN);
+        bool isExpandedMou4 = InnTileManager.Instance.IsExpanded(4, CampType.MOUNTAIN);
+        bool isExpandedSea3 = InnTileManager.Instance.IsExpanded(3, CampType.SEASIDE);
+        bool isExpandedSea4 = InnTileManager.Instance.IsExpanded(4, CampType.SEASIDE);
 
         // A camp's pair is highlighted only when neither tile is expanded, so once one tile of the
         // pair is expanded, neither tile of that camp is highlighted. This matches the condition
         // in HasRestrictionByTutorialAtExitManageInnForWeek17to19.
-        if (!isExpandableA && !isExpandableB)
+        if (!isExpandedMou3 && !isExpandedMou4)
         {
-            if (!isExpandableA)
+            if (!isExpandedMou3)
             {
                 InnLobbyView.Instance.manageInn.ShowHighlight(CampType.MOUNTAIN, 3);
             }
-            if (!isExpandableB)
+            if (!isExpandedMou4)
             {
                 InnLobbyView.Instance.manageInn.ShowHighlight(CampType.MOUNTAIN, 4);
             }
         }
 
-        if (!isExpandable_signA && !isExpandable_signB)
+        if (!isExpandedSea3 && !isExpandedSea4)
         {
-            if (!isExpandable_signA)
+            if (!isExpandedSea3)
             {
                 InnLobbyView.Instance.manageInn.ShowHighlight(CampType.SEASIDE, 3);
             }
-            if (!isExpandable_signB)
+            if (!isExpandedSea4)
             {
                 InnLobbyView.Instance.manageInn.ShowHighlight(CampType.SEASIDE, 4);
             }

@@ -274,15 +274,15 @@ public partial class InnEventManager
     {
         if  (!StageManager.Instance.IsOccuredEvent("w17_stage_02T"))
         {
-            bool isOccured = StageManager.Instance.IsOccuredEvent("w17_stage_01A");
-            bool isOccured2 = StageManager.Instance.IsOccuredEvent("w17_stage_01B");
+            bool isOccured01A = StageManager.Instance.IsOccuredEvent("w17_stage_01A");
+            bool isOccured01B = StageManager.Instance.IsOccuredEvent("w17_stage_01B");
 
-            if (isOccured)
+            if (isOccured01A)
             {
                 ApplyInnEventsOnStage("w17_stage_02A");
                 return true;
             }
-            else if (isOccured2)
+            else if (isOccured01B)
             {
                 ApplyInnEventsOnStage("w17_stage_02B");
                 return true;

@@ -40,10 +40,10 @@ public class QCondition_AvoidDeath : QuestCondition
 		base.Init(refQuest);
 		// Expects "type/limit", for example "2/3" means deaths of type 2, failing on the fourth.
 		// The limit doubles as the description text.
-		string[] array = _orgParam_success.Split(DIConstants.SeperatorForSlash, StringSplitOptions.None);
-		_paramSforDesc = array[1];
-		sbyte.TryParse(array[0], out _deathType);
-		sbyte.TryParse(array[1], out _criterion);
+		string[] paramsInOrg = _orgParam_success.Split(DIConstants.SeperatorForSlash, StringSplitOptions.None);
+		_paramSforDesc = paramsInOrg[1];
+		sbyte.TryParse(paramsInOrg[0], out _deathType);
+		sbyte.TryParse(paramsInOrg[1], out _criterion);
 		_curDeathNum = 0;
 	}
 
@@ -61,12 +61,12 @@ public class QCondition_AvoidDeath : QuestCondition
 		{
 			return QuestDoneType.NOT_YET;
 		}
-		if (!sbyte.TryParse(extraStrParam, out var result))
+		if (!sbyte.TryParse(extraStrParam, out var reportedDeathType))
 		{
 			return QuestDoneType.NOT_YET;
 		}
 		// Events of any other death type are ignored but still pass through the limit check below.
-		if (result == _deathType)
+		if (reportedDeathType == _deathType)
 		{
 			_curDeathNum++;
 		}

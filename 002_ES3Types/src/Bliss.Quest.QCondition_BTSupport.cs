@@ -42,9 +42,9 @@ public class QCondition_BTSupport : QuestCondition
 	{
 		base.Init(refQuest);
 		// Expects "count,uname"; the uname may be empty, in which case no character is marked.
-		string[] array = _orgParam_success.Split(DIConstants.SeparatorChar);
-		int.TryParse(array[0], out _criterion);
-		_checkUName = array[1];
+		string[] paramsInOrg = _orgParam_success.Split(DIConstants.SeparatorChar);
+		int.TryParse(paramsInOrg[0], out _criterion);
+		_checkUName = paramsInOrg[1];
 		if (!string.IsNullOrEmpty(_checkUName))
 		{
 			AddQuestMarkOnCharacter(_checkUName, null, _checkBeforeQuickLoad);

@@ -44,16 +44,16 @@ public class QCondition_ChkinPeriod : QuestCondition
 	{
 		base.Init(refQuest);
 		// Expects "period,compare,count". The comparisons rely on the PeriodOfDay enum order.
-		string[] array = _orgParam_success.Split(DIConstants.SeparatorChar);
-		if (!Enum.TryParse<PeriodOfDay>(array[0], out _critPeriod))
+		string[] paramsInOrg = _orgParam_success.Split(DIConstants.SeparatorChar);
+		if (!Enum.TryParse<PeriodOfDay>(paramsInOrg[0], out _critPeriod))
 		{
 			_critPeriod = PeriodOfDay.MORNING;
 		}
-		if (!Enum.TryParse<CLEAR_TYPE>(array[1], out _clearType))
+		if (!Enum.TryParse<CLEAR_TYPE>(paramsInOrg[1], out _clearType))
 		{
 			_clearType = CLEAR_TYPE.EQUAL;
 		}
-		int.TryParse(array[2], out _criterion);
+		int.TryParse(paramsInOrg[2], out _criterion);
 		_curNumber = 0;
 	}
 
@@ -69,33 +69,33 @@ public class QCondition_ChkinPeriod : QuestCondition
 		{
 			return _refQuest.QDoneType;
 		}
-		CharacterInStage characterInStage = (CharacterInStage)refObjParam;
+		CharacterInStage guest = (CharacterInStage)refObjParam;
 		// An INN quest accepts guests from either camp; otherwise the guest's camp must match.
-		if (_refQuest.Camp != CampType.INN && _refQuest.Camp != characterInStage.Camp)
+		if (_refQuest.Camp != CampType.INN && _refQuest.Camp != guest.Camp)
 		{
 			return _refQuest.QDoneType;
 		}
 		PeriodOfDay curPeriod = CommonMethods.CurPeriod;
-		bool flag = false;
+		bool isPeriodMatched = false;
 		switch (_clearType)
 		{
 		case CLEAR_TYPE.UNDER:
-			flag = curPeriod < _critPeriod;
+			isPeriodMatched = curPeriod < _critPeriod;
 			break;
 		case CLEAR_TYPE.OR_UNDER:
-			flag = curPeriod <= _critPeriod;
+			isPeriodMatched = curPeriod <= _critPeriod;
 			break;
 		case CLEAR_TYPE.EQUAL:
-			flag = curPeriod == _critPeriod;
+			isPeriodMatched = curPeriod == _critPeriod;
 			break;
 		case CLEAR_TYPE.OR_ABOVE:
-			flag = curPeriod >= _critPeriod;
+			isPeriodMatched = curPeriod >= _critPeriod;
 			break;
 		case CLEAR_TYPE.ABOVE:
-			flag = curPeriod > _critPeriod;
+			isPeriodMatched = curPeriod > _critPeriod;
 			break;
 		}
-		if (flag)
+		if (isPeriodMatched)
 		{
 			_curNumber++;
 		}

@@ -57,10 +57,10 @@ public class QCondition_ChkinSuite : QuestCondition
 	{
 		base.Init(refQuest);
 		// Expects "type,count,uname"; an unparsable type leaves ONLY_SUITE, the enum default.
-		string[] array = _orgParam_success.Split(DIConstants.SeparatorChar);
-		Enum.TryParse<CLEAR_TYPE>(array[0], out _clearType);
-		int.TryParse(array[1], out _criterion);
-		_checkUName = array[2];
+		string[] paramsInOrg = _orgParam_success.Split(DIConstants.SeparatorChar);
+		Enum.TryParse<CLEAR_TYPE>(paramsInOrg[0], out _clearType);
+		int.TryParse(paramsInOrg[1], out _criterion);
+		_checkUName = paramsInOrg[2];
 		if (!string.IsNullOrEmpty(_checkUName))
 		{
 			AddQuestMarkOnCharacter(_checkUName, "mse_noSkill_wantSuite", _checkBeforeQuickLoad);
@@ -74,9 +74,9 @@ public class QCondition_ChkinSuite : QuestCondition
 		_checkBeforeQuickLoad = true;
 		Init(refQuest);
 		_checkBeforeQuickLoad = false;
-		string[] array = saveInfo.paramForCheck.Split(DIConstants.SeparatorChar);
-		int.TryParse(array[0], out _curNumEnter);
-		int.TryParse(array[1], out _curNumMiss);
+		string[] checkInSvInfo = saveInfo.paramForCheck.Split(DIConstants.SeparatorChar);
+		int.TryParse(checkInSvInfo[0], out _curNumEnter);
+		int.TryParse(checkInSvInfo[1], out _curNumMiss);
 	}
 
 	public override QuestDoneType CheckQuestProgressState(object refObjParam, string extraStrParam)
@@ -85,23 +85,23 @@ public class QCondition_ChkinSuite : QuestCondition
 		{
 			return _refQuest.QDoneType;
 		}
-		CharacterInStage characterInStage = (CharacterInStage)refObjParam;
-		if (!string.IsNullOrEmpty(_checkUName) && characterInStage.UName != _checkUName)
+		CharacterInStage guest = (CharacterInStage)refObjParam;
+		if (!string.IsNullOrEmpty(_checkUName) && guest.UName != _checkUName)
 		{
 			return _refQuest.QDoneType;
 		}
-		if (!characterInStage.WantSuite)
+		if (!guest.WantSuite)
 		{
 			return _refQuest.QDoneType;
 		}
-		if (_refQuest.Camp != CampType.INN && _refQuest.Camp != characterInStage.Camp)
+		if (_refQuest.Camp != CampType.INN && _refQuest.Camp != guest.Camp)
 		{
 			return _refQuest.QDoneType;
 		}
 		// A null extra means a check-in, so the room is read from the guest's check-in position.
 		if (extraStrParam == null)
 		{
-			RoomType roomTypeByPosIndex = InnTileManager.Instance.GetRoomTypeByPosIndex(characterInStage.ChkInRoomPos, characterInStage.Camp);
+			RoomType roomTypeByPosIndex = InnTileManager.Instance.GetRoomTypeByPosIndex(guest.ChkInRoomPos, guest.Camp);
 			if (roomTypeByPosIndex == RoomType.SUITE)
 			{
 				_curNumEnter++;

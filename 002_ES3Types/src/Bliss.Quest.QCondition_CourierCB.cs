@@ -64,9 +64,9 @@ public class QCondition_CourierCB : QuestCondition
 	{
 		// This calls base.Init rather than Init, so no new courier is spawned or marked on load.
 		base.Init(refQuest);
-		string[] array = saveInfo.paramForCheck.Split(DIConstants.SeparatorChar);
-		_courierSpawnID = array[0];
-		_failType = (FailType)int.Parse(array[1]);
+		string[] checkInSvInfo = saveInfo.paramForCheck.Split(DIConstants.SeparatorChar);
+		_courierSpawnID = checkInSvInfo[0];
+		_failType = (FailType)int.Parse(checkInSvInfo[1]);
 	}
 
 	public override QuestDoneType CheckQuestProgressState(object refObjParam, string extraStrParam)
@@ -119,9 +119,9 @@ public class QCondition_CourierCB : QuestCondition
 	private void InitUnitInfoForCourierA()
 	{
 		CharacterSpawnData characterSpawnData = AddQuestMarkOnCharSpawnData(_refCourierUName, CurTurnCount, false, true);
-		foreach (string sKillName in _mseUNamesForCourier)
+		foreach (string mseUName in _mseUNamesForCourier)
 		{
-			characterSpawnData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(sKillName));
+			characterSpawnData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData(mseUName));
 		}
 		characterSpawnData.SetAttrScore_VisitOrNot(visitOrNot: true);
 		_courierSpawnID = characterSpawnData.SpawnID;
@@ -133,14 +133,14 @@ public class QCondition_CourierCB : QuestCondition
 		string refSupFxName = moveSkillEffectData.supFxName;
 		// The courier is found by the support effect that the first skill effect attaches, so that
 		// effect must already be on the unit.
-		CharacterInStage characterInStage = CharacterManager.Instance.CurCharactersOnField.Find((CharacterInStage x) => x.ActionController.SupFXsOnUnit.Exists((SupportEffect y) => y.UName == refSupFxName));
-		if (characterInStage == null)
+		CharacterInStage courier = CharacterManager.Instance.CurCharactersOnField.Find((CharacterInStage x) => x.ActionController.SupFXsOnUnit.Exists((SupportEffect y) => y.UName == refSupFxName));
+		if (courier == null)
 		{
 			Debug.Log("#### [AniseEvent][Courier] Failed To Find Courier On Field / " + refSupFxName);
 			return;
 		}
-		characterInStage.ActionController.AddMarkedQuest(_refQuest);
-		_courierSpawnID = characterInStage.SpawnID;
+		courier.ActionController.AddMarkedQuest(_refQuest);
+		_courierSpawnID = courier.SpawnID;
 	}
 
 	/// <summary>
@@ -156,32 +156,32 @@ public class QCondition_CourierCB : QuestCondition
 			Debug.Log($"#### [AniseEvent][Courier] Only Available Courier A And When Courier A Failed By Delayed (cur:{_refQuest.QDoneType}/{_failType})");
 			return;
 		}
-		CharacterInStage characterInStage = CharacterManager.Instance.CurCharactersOnField.Find((CharacterInStage x) => x.SpawnID == _courierSpawnID);
-		if (characterInStage == null)
+		CharacterInStage courier = CharacterManager.Instance.CurCharactersOnField.Find((CharacterInStage x) => x.SpawnID == _courierSpawnID);
+		if (courier == null)
 		{
 			Debug.Log("#### [AniseEvent][Courier] Cannot Find Courier On Field");
 			return;
 		}
 		// Builds a comma-separated list of effect names, for example "a,b", with no trailing
 		// comma.
-		string text = "";
+		string exceptSupFxNames = "";
 		for (int i = 0; i < _mseUNamesForCourier.Length; i++)
 		{
 			MoveSkillEffectData moveSkillEffectData = TableDataManager.Instance.FindMoveSkillEffectData(_mseUNamesForCourier[i]);
-			text += moveSkillEffectData.supFxName;
+			exceptSupFxNames += moveSkillEffectData.supFxName;
 			if (i < _mseUNamesForCourier.Length - 1)
 			{
-				text += ",";
+				exceptSupFxNames += ",";
 			}
 		}
-		if (characterInStage.ActionController.SupFXsOnUnit.Exists((SupportEffect x) => x.SupType == SupportType.U_COLDNESS))
+		if (courier.ActionController.SupFXsOnUnit.Exists((SupportEffect x) => x.SupType == SupportType.U_COLDNESS))
 		{
-			text = text + "," + characterInStage.ActionController.SupFXsOnUnit.Find((SupportEffect x) => x.SupType == SupportType.U_COLDNESS).UName;
+			exceptSupFxNames = exceptSupFxNames + "," + courier.ActionController.SupFXsOnUnit.Find((SupportEffect x) => x.SupType == SupportType.U_COLDNESS).UName;
 		}
-		Debug.Log("exceptSupFxNames: " + text);
-		characterInStage.ActionController.RemoveSupEffectsAllExceptSome(text);
-		characterInStage.ActionController.InforceToAttachSupEffectsAndActiveByNoSkillMSE("mse_noSkill_immune,mse_noSkill_SpeedUp2");
-		characterInStage.ActionController.RemoveMakredQuest(_refQuest);
+		Debug.Log("exceptSupFxNames: " + exceptSupFxNames);
+		courier.ActionController.RemoveSupEffectsAllExceptSome(exceptSupFxNames);
+		courier.ActionController.InforceToAttachSupEffectsAndActiveByNoSkillMSE("mse_noSkill_immune,mse_noSkill_SpeedUp2");
+		courier.ActionController.RemoveMakredQuest(_refQuest);
 		QuestManager.Instance.MakeQuestItemsAndAddToDrawnTable(_orgParam_success, CurTurnCount + 1);
 	}
 

@@ -19,9 +19,9 @@ public class QCondition_DueDiligence : QuestCondition
 	{
 		base.Init(refQuest);
 		// Expects "uname,type"; the spawn ID stands in as the saved progress.
-		string[] array = _orgParam_success.Split(DIConstants.SeparatorChar);
-		string uName = array[0];
-		int.TryParse(array[1], out _clearType);
+		string[] paramsInOrg = _orgParam_success.Split(DIConstants.SeparatorChar);
+		string uName = paramsInOrg[0];
+		int.TryParse(paramsInOrg[1], out _clearType);
 		CharacterSpawnData characterSpawnData = AddQuestMarkOnCharSpawnData(uName, CurTurnCount, false, true);
 		characterSpawnData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData("mse_noSkill_wantsToEnter_03"));
 		characterSpawnData.ReserveMSEDataWhenSpawn(TableDataManager.Instance.FindMoveSkillEffectData("mse_noSkill_NoStaying"));
@@ -33,8 +33,8 @@ public class QCondition_DueDiligence : QuestCondition
 		// Calls base.Init so a quick load does not spawn the visitor again; the spawn ID comes
 		// from the save instead.
 		base.Init(refQuest);
-		string[] array = _orgParam_success.Split(DIConstants.SeparatorChar);
-		int.TryParse(array[1], out _clearType);
+		string[] paramsInOrg = _orgParam_success.Split(DIConstants.SeparatorChar);
+		int.TryParse(paramsInOrg[1], out _clearType);
 		_checkInfo = saveInfo.paramForCheck;
 	}
 
@@ -44,15 +44,15 @@ public class QCondition_DueDiligence : QuestCondition
 		{
 			return QuestDoneType.NOT_YET;
 		}
-		CharacterInStage characterInStage = (CharacterInStage)refObjParam;
-		Debug.Log(characterInStage.CharName + " " + extraStrParam);
+		CharacterInStage visitor = (CharacterInStage)refObjParam;
+		Debug.Log(visitor.CharName + " " + extraStrParam);
 		switch (extraStrParam)
 		{
 		case "EnterInn":
 			// Type 1 fails at once on a battle start, before the visitor can enter the inn.
 			if (_clearType == 1)
 			{
-				if (characterInStage.CurBattleInfo == BattleInfo.NoBattle)
+				if (visitor.CurBattleInfo == BattleInfo.NoBattle)
 				{
 					return QuestDoneType.SUCCESS;
 				}
@@ -60,7 +60,7 @@ public class QCondition_DueDiligence : QuestCondition
 			}
 			if (_clearType == 2)
 			{
-				if (characterInStage.CurBattleInfo == BattleInfo.FriendlySupport)
+				if (visitor.CurBattleInfo == BattleInfo.FriendlySupport)
 				{
 					return QuestDoneType.SUCCESS;
 				}

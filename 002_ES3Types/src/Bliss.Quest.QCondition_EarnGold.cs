@@ -114,7 +114,7 @@ public class QCondition_EarnGold : QuestCondition
 		get
 		{
 			int uncollectedIncomeOnDayAtBothLodge = InnManagerOnStage.Instance.UncollectedIncomeOnDayAtBothLodge;
-			int num = 0;
+			int hpnGold = 0;
 			if (HappeningCaseManager.Instance.NeedExecuteHpnItemsBeforeResult != null && HappeningCaseManager.Instance.NeedExecuteHpnItemsBeforeResult.Exists((HappeningItem x) => x.HasHpnEffect_GoldType))
 			{
 				foreach (HappeningItem item in HappeningCaseManager.Instance.NeedExecuteHpnItemsBeforeResult.FindAll((HappeningItem x) => x.HasHpnEffect_GoldType))
@@ -122,12 +122,12 @@ public class QCondition_EarnGold : QuestCondition
 					if (item.HpnEffects != null)
 					{
 						// An item with no gold effect, or a value that won't parse, adds 0.
-						int.TryParse(Array.Find(item.HpnEffects, (HappeningEffect x) => x?.Type == HpnEffectType.GOLD)?.HpnEffectResultParam(true), out var result);
-						num += result;
+						int.TryParse(Array.Find(item.HpnEffects, (HappeningEffect x) => x?.Type == HpnEffectType.GOLD)?.HpnEffectResultParam(true), out var goldValue);
+						hpnGold += goldValue;
 					}
 				}
 			}
-			return uncollectedIncomeOnDayAtBothLodge + num;
+			return uncollectedIncomeOnDayAtBothLodge + hpnGold;
 		}
 	}
 }

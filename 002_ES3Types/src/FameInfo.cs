@@ -291,16 +291,16 @@ public class FameInfo
         string[] unlockFacils = _nextFTierInfoData.unlockFacils.Split(DIConstants.SeparatorChar, StringSplitOptions.RemoveEmptyEntries);
 
         // The chapter row is left out in free mode, where the chapter number is -1.
-        bool isSatisfiedPart1 = (CurChapterNumber != -1);
+        bool hasChapterRow = (CurChapterNumber != -1);
 
         // With a chapter row, 2 rooms and 1 facility, this gives 4 rows: index 0 is the chapter, 1
         // and 2 are the rooms, and 3 is the facility.
-        int infoCount = unlockRooms.Length + unlockFacils.Length + (isSatisfiedPart1 ? 1 : 0);
+        int infoCount = unlockRooms.Length + unlockFacils.Length + (hasChapterRow ? 1 : 0);
 
         FameUpgradeUIInfo[] infos = new FameUpgradeUIInfo[infoCount];
 
         // Part 1
-        if(isSatisfiedPart1)
+        if(hasChapterRow)
         {
             infos[0].category = 1;
             infos[0].l10nDesc = string.Format( Localization.Get("fTier_str_conditionChap", true), CommonMethods.GetMonthNameL10N(CommonMethods.ConvertChapNumToMonthNum(CurChapterNumber)) );
@@ -310,7 +310,7 @@ public class FameInfo
         }
 
         // Part 2
-        int partIndex = isSatisfiedPart1 ? 1 : 0;
+        int partIndex = hasChapterRow ? 1 : 0;
         int part2_endIndex = partIndex + unlockRooms.Length;
         for (int i = partIndex; i < infoCount; i++)
         {

@@ -130,7 +130,7 @@ public class FameInfo
             return _curFameValue;
         }
         int tempValue = _curFameValue + variable;
-        int tofame = DIConstants.FameCostPerToken[(int)_curFameTier];
+        int fameCostPerToken = DIConstants.FameCostPerToken[(int)_curFameTier];
         int tokenCount = 0;
         
         // The delta is clamped so fame never counts below zero. With current 30 and variable -50,
@@ -141,11 +141,11 @@ public class FameInfo
         {
             tempValue = 0;
         }
-        else if (tempValue >= tofame)
+        else if (tempValue >= fameCostPerToken)
         {
             // The cost comes from a table indexed by tier, so the table needs an entry for every
             // tier, and a zero entry would make DivRem throw.
-            tokenCount = Math.DivRem(tempValue, tofame, out tempValue);
+            tokenCount = Math.DivRem(tempValue, fameCostPerToken, out tempValue);
         }
 
         if(tokenCount > 0)

@@ -167,8 +167,8 @@ public class CameraControl : MonoBehaviour {
 			    // Immediate clamp only when dragEffect is None; otherwise a spring pulls back into
 			    // range. When nothing was out of range, a stale spring is disabled so it cannot
 			    // move the camera.
-			    var b = ConstrainToBounds(dragEffect == UIDragObject.DragEffect.None);
-			    if (!b) {
+			    var wasClamped = ConstrainToBounds(dragEffect == UIDragObject.DragEffect.None);
+			    if (!wasClamped) {
 				    var sp = GetComponent<SpringPosition>();
 				    if (sp != null) {
 					    sp.enabled = false;
@@ -319,18 +319,18 @@ public class CameraControl : MonoBehaviour {
 
     private Vector3 CalculateConstrainOffset() {
 	    // The viewport rect's corners are passed to ScreenToWorldPoint as if they were pixels.
-	    var cr = new Vector3(mCam.rect.xMin, mCam.rect.yMin, 0f);
-	    var cr2 = new Vector3(mCam.rect.xMax, mCam.rect.yMax, 0f);
+	    var viewMin = new Vector3(mCam.rect.xMin, mCam.rect.yMin, 0f);
+	    var viewMax = new Vector3(mCam.rect.xMax, mCam.rect.yMax, 0f);
 
-	    var topLeft = mCam.ScreenToWorldPoint(cr);
-	    var bottomRight = mCam.ScreenToWorldPoint(cr2);
+	    var bottomLeft = mCam.ScreenToWorldPoint(viewMin);
+	    var topRight = mCam.ScreenToWorldPoint(viewMax);
 
 	    // Only Y limits come from the serialized range; X comes from mBounds, which Press builds
 	    // with zero width around the origin.
-	    var a = new Vector2(mBounds.min.x, _yPosMIN);
-	    var b = new Vector2(mBounds.max.x, _yPosMAX);
+	    var minRect = new Vector2(mBounds.min.x, _yPosMIN);
+	    var maxRect = new Vector2(mBounds.max.x, _yPosMAX);
 
-	    var constrainRect = NGUIMath.ConstrainRect(a, b, topLeft, bottomRight);
+	    var constrainRect = NGUIMath.ConstrainRect(minRect, maxRect, bottomLeft, topRight);
 	    return constrainRect;
     }
 
@@ -397,16 +397,16 @@ public class CameraControl : MonoBehaviour {
 
 	    // Negated so content follows the pointer; each pixel of delta moves the camera by four
 	    // times scale.
-	    var v = Vector2.Scale(delta, -scale * 4f);
-	    mTrans.localPosition += (Vector3) v;
+	    var offset = Vector2.Scale(delta, -scale * 4f);
+	    mTrans.localPosition += (Vector3) offset;
 	    // Blends 67% toward the boosted momentum, so release keeps some of the drag velocity.
-	    mMomentum = Vector2.Lerp(mMomentum, mMomentum + v * (0.01f * momentumAmount), 0.67f);
+	    mMomentum = Vector2.Lerp(mMomentum, mMomentum + offset * (0.01f * momentumAmount), 0.67f);
 
 	    if (dragEffect != UIDragObject.DragEffect.MomentumAndSpring) {
-		    var b = ConstrainToBounds(true);
+		    var wasClamped = ConstrainToBounds(true);
 		    // Hitting a limit cancels momentum and wheel scroll so the camera does not push
 		    // against the edge.
-		    if (b) {
+		    if (wasClamped) {
 			    mMomentum = Vector2.zero;
 			    mScroll = 0f;
 		    }

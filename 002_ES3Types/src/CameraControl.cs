@@ -330,8 +330,7 @@ public class CameraControl : MonoBehaviour {
 	    var minRect = new Vector2(mBounds.min.x, _yPosMIN);
 	    var maxRect = new Vector2(mBounds.max.x, _yPosMAX);
 
-	    var constrainRect = NGUIMath.ConstrainRect(minRect, maxRect, bottomLeft, topRight);
-	    return constrainRect;
+	    return NGUIMath.ConstrainRect(minRect, maxRect, bottomLeft, topRight);
     }
 
     /// <summary>

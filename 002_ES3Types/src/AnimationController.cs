@@ -16,7 +16,7 @@ public class AnimationController
 
     private SkeletonAnimation _skeletonAnimation;
     private AnimationStateType _currentState;
-    private AnimationStateType _priventState;
+    private AnimationStateType _prevState;
 
     private Camera _camera;
     private OutlineFx.OutlineFx _characterOutline;
@@ -24,7 +24,7 @@ public class AnimationController
     private List<GameObject> _vfxParticle = new List<GameObject>();
 
     public AnimationStateType CurrentState => _currentState;
-    public AnimationStateType PriventState => _priventState;
+    public AnimationStateType PriventState => _prevState;
     public SkeletonAnimation SkeletonAnimation => _skeletonAnimation;
 
     public string ResourceName => _skeletonAnimation.SkeletonDataAsset.name;
@@ -88,7 +88,7 @@ public class AnimationController
     /// </summary>
     public void ChangeState(AnimationStateType type, bool returnToPrevType=false)
     {
-        _priventState = _currentState;
+        _prevState = _currentState;
         _currentState = type;
 
         bool isLoop = IsLoopingAnimation(type);
@@ -99,7 +99,7 @@ public class AnimationController
         {
             entry.Complete += (e) => 
             {
-                ChangeState(_priventState, false);
+                ChangeState(_prevState, false);
             };
         }
 

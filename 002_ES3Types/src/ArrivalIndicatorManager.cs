@@ -15,8 +15,8 @@ public class ArrivalIndicatorManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				GameObject gameObject = new GameObject("~ArrivalIndicatorManager");
-				_instance = gameObject.AddComponent<ArrivalIndicatorManager>();
+				GameObject go = new GameObject("~ArrivalIndicatorManager");
+				_instance = go.AddComponent<ArrivalIndicatorManager>();
 			}
 			return _instance;
 		}
@@ -41,9 +41,9 @@ public class ArrivalIndicatorManager : MonoBehaviour
 		}
 		if (arrivalIndicator == null)
 		{
-			GameObject original = Resources.Load<GameObject>("Prefabs/UI/InGame/Character/ArrivalIndicator");
-			GameObject obj = Object.Instantiate(original, Vector3.zero, Quaternion.identity) as GameObject;
-			arrivalIndicator = obj.GetComponent<ArrivalIndicator>();
+			GameObject prefab = Resources.Load<GameObject>("Prefabs/UI/InGame/Character/ArrivalIndicator");
+			GameObject indicatorObj = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+			arrivalIndicator = indicatorObj.GetComponent<ArrivalIndicator>();
 			_indicators.Add(arrivalIndicator);
 		}
 		// Attach runs before colouring so the indicator is bound to the new target before its

@@ -42,7 +42,7 @@ public class ArrivalIndicatorManager : MonoBehaviour
 		if (arrivalIndicator == null)
 		{
 			GameObject prefab = Resources.Load<GameObject>("Prefabs/UI/InGame/Character/ArrivalIndicator");
-			GameObject indicatorObj = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject indicatorObj = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 			arrivalIndicator = indicatorObj.GetComponent<ArrivalIndicator>();
 			_indicators.Add(arrivalIndicator);
 		}

@@ -216,7 +216,7 @@ public class CharacterInfoToolTip : MonoBehaviour
             : "STRSYS_UI_COLLECTION_ADV_CAMP_MOU");
 
         // Any camp other than SEASIDE uses index 1, so matCampTiling needs at least two entries.
-        imgCampPattern.material = matCampTiling[(int) (refCharacter.Camp == CampType.SEASIDE ? 0 : 1)];
+        imgCampPattern.material = matCampTiling[refCharacter.Camp == CampType.SEASIDE ? 0 : 1];
 
         spineCharacter.gameObject.SetActive(false);
         // The portrait stays hidden until the coroutine loads it. isActive stays false until then,

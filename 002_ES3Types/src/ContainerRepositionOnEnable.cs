@@ -20,7 +20,7 @@ public class ContainerRepositionOnEnable : MonoBehaviour
     public void Reposition()
     {
         // 컨테이너(UIWidgetContainer) 참조
-        mContainers = gameObject.GetComponents<UIWidgetContainer>() as UIWidgetContainer[];
+        mContainers = gameObject.GetComponents<UIWidgetContainer>();
 
         // An object with no UIWidgetContainer does nothing; a container can hold a UITable, a
         // UIGrid, both or neither, and each one present is repositioned.

@@ -922,7 +922,7 @@ public class DialoguePortraitPopup : MonoBehaviour
         {
             // Options stack upward at 150 units apart starting from y = 60, for example i = 2
             // gives 360, then each slides up 20.
-            GameObject button = (GameObject)Instantiate(playerChoicePrefab.gameObject, playerChoicePrefab.transform.position, Quaternion.identity);
+            GameObject button = Instantiate(playerChoicePrefab.gameObject, playerChoicePrefab.transform.position, Quaternion.identity);
             button.transform.SetParent(playerChoicePrefab.transform.parent, true);
             button.transform.localPosition = new Vector3(0f, 60 + 150 * i);
             button.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -20,13 +20,12 @@ public class BattleCharacterHUD : MonoBehaviour
 	/// Activates the HUD before writing the labels, and recolours the panel on every call so a
 	/// reused HUD picks up the new target's grade.
 	/// </summary>
-	public void ShowBattleStatusInfo(int hp, int atk, CharacterInStage _target)
+	public void ShowBattleStatusInfo(int hp, int atk, CharacterInStage target)
 	{
 		base.gameObject.SetActive(value: true);
 		statusHP.text = hp.ToString();
 		statusAtk.text = atk.ToString();
-		Color unitGradeColor = DICommonResourceNames.GetUnitGradeColor(_target.Grade, true);
-		unitStatusInfo.color = unitGradeColor;
+		unitStatusInfo.color = DICommonResourceNames.GetUnitGradeColor(target.Grade, true);
 	}
 
 	public void HideBattleStatusInfo()

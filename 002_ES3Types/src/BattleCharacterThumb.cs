@@ -151,20 +151,20 @@ public class BattleCharacterThumb : MonoBehaviour
 
 	private void ModifyTextAndAnimation(UILabel targetLabel, string modText)
 	{
-		bool flag = false;
+		bool isTextChanged = false;
 		// The scale pop plays only when the shown text actually changes.
 		if (modText != targetLabel.text)
 		{
-			flag = true;
+			isTextChanged = true;
 		}
-		if (flag)
+		if (isTextChanged)
 		{
 			targetLabel.text = modText;
-			TweenScale component = targetLabel.gameObject.GetComponent<TweenScale>();
-			if (!(component == null))
+			TweenScale scaleTween = targetLabel.gameObject.GetComponent<TweenScale>();
+			if (!(scaleTween == null))
 			{
-				component.ResetToBeginning();
-				component.PlayForward();
+				scaleTween.ResetToBeginning();
+				scaleTween.PlayForward();
 			}
 		}
 	}
@@ -172,10 +172,10 @@ public class BattleCharacterThumb : MonoBehaviour
 	private void OnHover(bool isOver)
 	{
 		// NPCs show an empty name tooltip.
-		string text = !_refCharacter.IsNPC ? _refCharacter.Body.CharName : "";
+		string tooltipName = !_refCharacter.IsNPC ? _refCharacter.Body.CharName : "";
 		if (isOver)
 		{
-			CommonToolTip.Instance.Show(text, base.transform.position);
+			CommonToolTip.Instance.Show(tooltipName, base.transform.position);
 		}
 		else
 		{

@@ -133,9 +133,9 @@ public class CharacterHUD : MonoBehaviour
 		}
 		// Converts the world position to a viewport point on the main camera, then back into the
 		// NGUI camera's world space.
-		Vector3 vector = _camera.WorldToViewportPoint(_target.transform.position);
-		vector = UICamera.mainCamera.ViewportToWorldPoint(vector);
-		base.transform.position = vector;
+		Vector3 hudPos = _camera.WorldToViewportPoint(_target.transform.position);
+		hudPos = UICamera.mainCamera.ViewportToWorldPoint(hudPos);
+		base.transform.position = hudPos;
 	}
 
 	/// <summary>
@@ -178,18 +178,18 @@ public class CharacterHUD : MonoBehaviour
 	private void SetEffectIcons()
 	{
 		List<SupportEffect> curSups = _target.ActionController.SupFXsOnUnit.FindAll((SupportEffect x) => !string.IsNullOrEmpty(x.ImgIcon));
-		List<string> list = new List<string>();
+		List<string> reservedFxDescs = new List<string>();
 		for (int i = 0; i < effectIcons.Count; i++)
 		{
 			if (curSups.Count > i)
 			{
 				SupportEffect supportEffect = curSups[i];
-				string item = UITextReplacer.ReplaceToRichText(supportEffect.L10N_SetFxDesc, false);
+				string fxDesc = UITextReplacer.ReplaceToRichText(supportEffect.L10N_SetFxDesc, false);
 				// Text is collected only when the icon actually changed and the effect is
 				// reserved, so unchanged icons do not repeat their floating text.
 				if (effectIcons[i].SetEffectState(supportEffect, supportEffect.State, supportEffect.RemainedTurn) && supportEffect.State == SupFxState.RESERVED)
 				{
-					list.Add(item);
+					reservedFxDescs.Add(fxDesc);
 				}
 			}
 			else
@@ -197,18 +197,18 @@ public class CharacterHUD : MonoBehaviour
 				effectIcons[i].SetEffectState(null);
 			}
 		}
-		if (list.Count > 0)
+		if (reservedFxDescs.Count > 0)
 		{
-			string text = "";
-			for (int j = 0; j < list.Count; j++)
+			string effectText = "";
+			for (int j = 0; j < reservedFxDescs.Count; j++)
 			{
 				if (j >= 1)
 				{
-					text += "\n";
+					effectText += "\n";
 				}
-				text += list[j];
+				effectText += reservedFxDescs[j];
 			}
-			ShowEffectText(text);
+			ShowEffectText(effectText);
 		}
 		skillEffectGrid.Reposition();
 		UpdateUIBySupportEffect();
@@ -228,16 +228,16 @@ public class CharacterHUD : MonoBehaviour
 			});
 			return;
 		}
-		Component component = UILoader.SpawnByPath("Prefabs/Effects/GetSkillEffect");
-		component.transform.SetParent(base.transform);
-		component.transform.localScale = Vector3.one;
-		component.transform.localPosition = new Vector3(0f, 44f, 0f);
-		GetSkillEffect component2 = component.GetComponent<GetSkillEffect>();
-		component2.Play(textEffect, delegate
+		Component spawned = UILoader.SpawnByPath("Prefabs/Effects/GetSkillEffect");
+		spawned.transform.SetParent(base.transform);
+		spawned.transform.localScale = Vector3.one;
+		spawned.transform.localPosition = new Vector3(0f, 44f, 0f);
+		GetSkillEffect skillEffect = spawned.GetComponent<GetSkillEffect>();
+		skillEffect.Play(textEffect, delegate
 		{
 			_refTextEffect = null;
 		});
-		_refTextEffect = component2;
+		_refTextEffect = skillEffect;
 	}
 
 	/// <summary>
@@ -247,16 +247,16 @@ public class CharacterHUD : MonoBehaviour
 	{
 		if (!(_refCharExpression != null))
 		{
-			Component component = UILoader.SpawnByPath("Prefabs/Effects/CharacterExpression");
-			component.transform.SetParent(base.transform);
-			component.transform.localScale = Vector3.one;
-			component.transform.localPosition = new Vector3(0f, 60f, 0f);
-			CharacterExpression component2 = component.GetComponent<CharacterExpression>();
-			component2.Play(expType, _target.Camp, delegate
+			Component spawned = UILoader.SpawnByPath("Prefabs/Effects/CharacterExpression");
+			spawned.transform.SetParent(base.transform);
+			spawned.transform.localScale = Vector3.one;
+			spawned.transform.localPosition = new Vector3(0f, 60f, 0f);
+			CharacterExpression expression = spawned.GetComponent<CharacterExpression>();
+			expression.Play(expType, _target.Camp, delegate
 			{
 				_refCharExpression = null;
 			});
-			_refCharExpression = component2;
+			_refCharExpression = expression;
 		}
 	}
 

@@ -84,8 +84,8 @@ public class CharacterHUDIndicator : MonoBehaviour
 		}
 		if (target.Grade == CharacterGrade.UNIQUE && target.HasUniqueHpn)
 		{
-			float num = ((target.Camp == CampType.SEASIDE) ? (targetWidth - 8f) : (0f - targetWidth + 8f));
-			uniqueCharMark.transform.localPosition = new Vector3(num, targetHeight + enterInn.height / 2, 0f);
+			float uniqueMarkPosX = ((target.Camp == CampType.SEASIDE) ? (targetWidth - 8f) : (0f - targetWidth + 8f));
+			uniqueCharMark.transform.localPosition = new Vector3(uniqueMarkPosX, targetHeight + enterInn.height / 2, 0f);
 		}
 		else
 		{
@@ -192,19 +192,19 @@ public class CharacterHUDIndicator : MonoBehaviour
 		if (target.Grade == CharacterGrade.UNIQUE && target.HasUniqueHpn)
 		{
 			uniqueCharMark.gameObject.SetActive(value: true);
-			bool flag = false;
+			bool isDimmed = false;
 			PeriodOfDay periodOfDay = ((!StageView.Instance.IsFreeMode) ? StageManager.Instance.CurPeriodOfDay : FM_StageManager.Instance.CurPeriod);
 			if (!target.WantToEnter)
 			{
-				flag = true;
+				isDimmed = true;
 			}
 			else if (target.BeGoPast || (periodOfDay == PeriodOfDay.NIGHT && target.ReadyToEnter))
 			{
-				flag = true;
+				isDimmed = true;
 			}
 			// The unique mark is faded to 0.25 when the guest is not heading in, is passing by, or
 			// is ready to enter at night.
-			uniqueCharMark.alpha = (flag ? 0.25f : 1f);
+			uniqueCharMark.alpha = (isDimmed ? 0.25f : 1f);
 		}
 	}
 
@@ -221,35 +221,35 @@ public class CharacterHUDIndicator : MonoBehaviour
 	private List<string> GetBalloonIconName(CharacterInStage target)
 	{
 		string[] promoSupFxNames = new string[4] { "sup_PromoteAttrUpSara", "sup_BuskerAttrUpBami", "sup_PioneerFestA", "sup_PioneerFestB" };
-		List<string> list = new List<string>();
+		List<string> iconNames = new List<string>();
 		if (target.NoStayType == NoStayType.JUST_NOSTAY)
 		{
-			list.Add("icon_check");
+			iconNames.Add("icon_check");
 		}
 		else
 		{
 			if (target.ActionController.SupFXsOnUnit?.Exists((SupportEffect x) => System.Array.Exists(promoSupFxNames, (string y) => y == x.UName)) ?? false)
 			{
-				list.Add("icon_promotion");
+				iconNames.Add("icon_promotion");
 			}
 			if (!string.IsNullOrEmpty(target.FacilityIDToWant))
 			{
 				FacilTile facilTile = InnTileManager.Instance.FindFacilTileAtStage(target.FacilityIDToWant);
 				if (facilTile != null)
 				{
-					list.Add("icon_" + TableDataManager.Instance.FindFacilTileData(facilTile.UName).iconImgName);
+					iconNames.Add("icon_" + TableDataManager.Instance.FindFacilTileData(facilTile.UName).iconImgName);
 				}
 			}
 			if (target.ActionController.SupFXsOnUnit?.Exists((SupportEffect x) => x.SupType == SupportType.U_WANNABUY_AE) ?? false)
 			{
-				list.Add("icon_stock");
+				iconNames.Add("icon_stock");
 			}
 			else
 			{
-				list.Add("common_icon_bed");
+				iconNames.Add("common_icon_bed");
 			}
 		}
-		return list;
+		return iconNames;
 	}
 
 	public void SetCantEnterImg(bool isTrue)

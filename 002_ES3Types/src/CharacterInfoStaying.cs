@@ -53,13 +53,13 @@ public class CharacterInfoStaying : MonoBehaviour
         RoomTile roomTile = InnTileManager.Instance.FindRoomTileAtStage(visitor.ChkInRoomPos, (int)visitor.Camp);
         // The check-in room record is counted first and must exist, because .Value on an empty
         // nullable throws.
-        UsingInfoAtRoom value = roomTile.FindUsingInfoAtRoom(visitor.SpawnID, visitor.CheckInPeriod).Value;
-        _valueVars[0] += value.totalCharge;
-        _valueVars[1] += value.varDoubt;
-        _valueVars[2] += value.varFame;
-        _valueVars[3] += value.varAbilOper;
-        _valueVars[4] += value.varAbilServ;
-        _valueVars[5] += value.varAbilFood;
+        UsingInfoAtRoom roomUse = roomTile.FindUsingInfoAtRoom(visitor.SpawnID, visitor.CheckInPeriod).Value;
+        _valueVars[0] += roomUse.totalCharge;
+        _valueVars[1] += roomUse.varDoubt;
+        _valueVars[2] += roomUse.varFame;
+        _valueVars[3] += roomUse.varAbilOper;
+        _valueVars[4] += roomUse.varAbilServ;
+        _valueVars[5] += roomUse.varAbilFood;
         for (int i = 0; i <= (int)periodOfDay; i++)
         {
             _facilitiesPos[i] = visitor.FindFacilPos(i);
@@ -67,23 +67,23 @@ public class CharacterInfoStaying : MonoBehaviour
             // neither adds nothing.
             if (visitor.UsedFacilTile(i))
             {
-                UsingInfoAtFacil value2 = InnTileManager.Instance.FindFacilTileAtStage(visitor.FindFacilPos(i), (int)visitor.Camp).FindUsingInfoAtFacil(visitor.SpawnID, (PeriodOfDay)i).Value;
-                _valueVars[0] += value2.totalCharge;
-                _valueVars[1] += value2.varDoubt;
-                _valueVars[2] += value2.varFame;
-                _valueVars[3] += value2.varAbilOper;
-                _valueVars[4] += value2.varAbilServ;
-                _valueVars[5] += value2.varAbilFood;
+                UsingInfoAtFacil facilUse = InnTileManager.Instance.FindFacilTileAtStage(visitor.FindFacilPos(i), (int)visitor.Camp).FindUsingInfoAtFacil(visitor.SpawnID, (PeriodOfDay)i).Value;
+                _valueVars[0] += facilUse.totalCharge;
+                _valueVars[1] += facilUse.varDoubt;
+                _valueVars[2] += facilUse.varFame;
+                _valueVars[3] += facilUse.varAbilOper;
+                _valueVars[4] += facilUse.varAbilServ;
+                _valueVars[5] += facilUse.varAbilFood;
             }
             else if (visitor.StayedRoomTile(i))
             {
-                value = roomTile.FindUsingInfoAtRoom(visitor.SpawnID, (PeriodOfDay)i).Value;
-                _valueVars[0] += value.totalCharge;
-                _valueVars[1] += value.varDoubt;
-                _valueVars[2] += value.varFame;
-                _valueVars[3] += value.varAbilOper;
-                _valueVars[4] += value.varAbilServ;
-                _valueVars[5] += value.varAbilFood;
+                roomUse = roomTile.FindUsingInfoAtRoom(visitor.SpawnID, (PeriodOfDay)i).Value;
+                _valueVars[0] += roomUse.totalCharge;
+                _valueVars[1] += roomUse.varDoubt;
+                _valueVars[2] += roomUse.varFame;
+                _valueVars[3] += roomUse.varAbilOper;
+                _valueVars[4] += roomUse.varAbilServ;
+                _valueVars[5] += roomUse.varAbilFood;
             }
         }
     }
@@ -110,11 +110,11 @@ public class CharacterInfoStaying : MonoBehaviour
         _imgDoubt.spriteName = DICommonResourceNames.SpriteName_DoubtDecreaseIcon_Color[(visitor.Camp != CampType.SEASIDE) ? 1 : 0];
         _imgFame.spriteName = DICommonResourceNames.SpriteName_FameIcon_Color[(visitor.Camp != CampType.SEASIDE) ? 1 : 0];
         CampStatOnStage value = ((visitor.Camp != CampType.SEASIDE) ? InnManagerOnStage.Instance.CampStat_Mou : InnManagerOnStage.Instance.CampStat_Sea);
-        RoomTile tile = InnTileManager.Instance.FindRoomTileAtStage(visitor.ChkInRoomPos, (int)visitor.Camp);
+        RoomTile checkInRoom = InnTileManager.Instance.FindRoomTileAtStage(visitor.ChkInRoomPos, (int)visitor.Camp);
         // Slot 0 is always the check-in room. Later periods fill from slot 1 in order, skipping
         // periods with no use.
-        _usingTiles[0].Init(tile, visitor, (int)visitor.CheckInPeriod);
-        int num = 1;
+        _usingTiles[0].Init(checkInRoom, visitor, (int)visitor.CheckInPeriod);
+        int slotIndex = 1;
         for (int i = 0; i < _facilitiesPos.Length; i++)
         {
             // Stops at the current period outside Result, matching the range summed in InitValues.
@@ -124,26 +124,26 @@ public class CharacterInfoStaying : MonoBehaviour
             }
             if (visitor.UsedFacilTile(i))
             {
-                FacilTile tile2 = InnTileManager.Instance.FindFacilTileAtStage(visitor.FindFacilPos(i), (int)visitor.Camp);
-                _usingTiles[num].Init(tile2, visitor, i);
-                _usingTiles[num].gameObject.SetActive(value: true);
-                num++;
+                FacilTile facilTile = InnTileManager.Instance.FindFacilTileAtStage(visitor.FindFacilPos(i), (int)visitor.Camp);
+                _usingTiles[slotIndex].Init(facilTile, visitor, i);
+                _usingTiles[slotIndex].gameObject.SetActive(value: true);
+                slotIndex++;
             }
             else if (visitor.StayedRoomTile(i))
             {
-                RoomTile tile3 = InnTileManager.Instance.FindRoomTileAtStage(visitor.ChkInRoomPos, (int)visitor.Camp);
-                _usingTiles[num].Init(tile3, visitor, i);
-                _usingTiles[num].gameObject.SetActive(value: true);
-                num++;
+                RoomTile stayRoom = InnTileManager.Instance.FindRoomTileAtStage(visitor.ChkInRoomPos, (int)visitor.Camp);
+                _usingTiles[slotIndex].Init(stayRoom, visitor, i);
+                _usingTiles[slotIndex].gameObject.SetActive(value: true);
+                slotIndex++;
             }
         }
-        if (num >= _usingTiles.Length)
+        if (slotIndex >= _usingTiles.Length)
         {
             return;
         }
         // Leftover slots are reset and hidden so tiles from a previously shown visitor do not
         // remain.
-        for (int j = num; j < _usingTiles.Length; j++)
+        for (int j = slotIndex; j < _usingTiles.Length; j++)
         {
             _usingTiles[j].ResetTile();
             _usingTiles[j].gameObject.SetActive(value: false);

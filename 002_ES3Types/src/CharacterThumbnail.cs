@@ -58,9 +58,8 @@ public class CharacterThumbnail : MonoBehaviour
 		{
 			characterThumb.spriteName = _strsprite_prefix + char_UName + "_skin01";
 		}
-		string text = "";
-		text = ((char_UName.Contains("U") || char_UName.Contains("officer")) ? "unique" : ((!char_UName.Contains("S")) ? ((!char_UName.Contains("R")) ? "normal" : "rare") : "story"));
-		characterThumbBg.spriteName = _str_bgsprite_prefix + text;
+		string grade = ((char_UName.Contains("U") || char_UName.Contains("officer")) ? "unique" : ((!char_UName.Contains("S")) ? ((!char_UName.Contains("R")) ? "normal" : "rare") : "story"));
+		characterThumbBg.spriteName = _str_bgsprite_prefix + grade;
 		characterThumbBg.color = Color.white;
 		characterThumb.gameObject.SetActive(value: true);
 		refCharacter = null;

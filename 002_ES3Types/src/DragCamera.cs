@@ -79,29 +79,29 @@ public class DragCamera : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 		 mainCameraControl !=
 		 null &&
 		 mainCameraControl.enabled)) {
-		    var sd = Managers.Instance.InputActions.FindActionMap("UI").FindAction("ScrollWheel").ReadValue<Vector2>();
+		    var wheel = Managers.Instance.InputActions.FindActionMap("UI").FindAction("ScrollWheel").ReadValue<Vector2>();
 
-		    var sdf = sd.y;
+		    var sdf = wheel.y;
 
 		    if (sdf != 0) {
-			    mainCameraControl.Scroll(sd.y * 0.25f);
+			    mainCameraControl.Scroll(wheel.y * 0.25f);
 		    }
 	    }
 
 	    // Pan and PanY skip the enabled and active checks the wheel path uses.
 	    // CameraControl.Scroll still refuses input during phases that block scrolling.
-	    var v = Managers.Instance.InputActions.FindActionMap("UI").FindAction("Pan").ReadValue<Vector2>();
+	    var pan = Managers.Instance.InputActions.FindActionMap("UI").FindAction("Pan").ReadValue<Vector2>();
 
-	    if (v.magnitude > 0.1f) {
-		    mainCameraControl.Scroll(amountKeyScroll * v.y);
+	    if (pan.magnitude > 0.1f) {
+		    mainCameraControl.Scroll(amountKeyScroll * pan.y);
 	    }
 
 	    if (Joystick.current != null) {
-		    var v2 = Managers.Instance.InputActions.FindActionMap("UI").FindAction("PanY").ReadValue<float>();
+		    var panY = Managers.Instance.InputActions.FindActionMap("UI").FindAction("PanY").ReadValue<float>();
 
-		    if (Mathf.Abs(v2) > 0.1f) {
+		    if (Mathf.Abs(panY) > 0.1f) {
 			    // PanY is negated, the reverse of Pan's y.
-			    mainCameraControl.Scroll(amountKeyScroll * (-v2));
+			    mainCameraControl.Scroll(amountKeyScroll * (-panY));
 		    }
 	    }
     }

@@ -81,9 +81,7 @@ public class DragCamera : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 		 mainCameraControl.enabled)) {
 		    var wheel = Managers.Instance.InputActions.FindActionMap("UI").FindAction("ScrollWheel").ReadValue<Vector2>();
 
-		    var sdf = wheel.y;
-
-		    if (sdf != 0) {
+		    if (wheel.y != 0) {
 			    mainCameraControl.Scroll(wheel.y * 0.25f);
 		    }
 	    }

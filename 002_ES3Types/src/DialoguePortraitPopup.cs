@@ -769,12 +769,12 @@ public class DialoguePortraitPopup : MonoBehaviour
 
             // The fade drives the panel's alpha and the text alpha from the background alpha, then
             // restores both to 1 so the next opening starts fully visible.
-            LTDescr a = LeanTween.alpha(_locationBgForReplay.gameObject, 0, 0.3f);
-            a.setOnUpdate((float alpha) => {
+            LTDescr fadeTween = LeanTween.alpha(_locationBgForReplay.gameObject, 0, 0.3f);
+            fadeTween.setOnUpdate((float alpha) => {
                 dialogueContainer.GetComponent<UIPanel>().alpha = alpha;
                 _textComment.alpha = alpha;
             });
-            a.setOnComplete(() => {
+            fadeTween.setOnComplete(() => {
                 isEnd = true;
                 dialogueContainer.SetActive(false);
                 MouseControl.SetToDefault();
@@ -854,7 +854,7 @@ public class DialoguePortraitPopup : MonoBehaviour
 
                 for (int i = 0; i < word.Length; i++)
                 {
-                    string s;
+                    string shownPart;
                     if (word.Substring(0, i + 1).Contains("<"))
                     {
                         // The scan for the closing '>' never stops at the end of the word, so a
@@ -873,13 +873,13 @@ public class DialoguePortraitPopup : MonoBehaviour
                         }
                         // An inline colour tag is revealed all at once, so the typed text never
                         // shows a half-written tag.
-                        s = ReplaceColorKeyword(word.Substring(0, i + 1));
+                        shownPart = ReplaceColorKeyword(word.Substring(0, i + 1));
                     }
                     else
                     {
-                        s = (word.Substring(0, i + 1));
+                        shownPart = (word.Substring(0, i + 1));
                     }
-                    CG_Text.text = previousText + s;
+                    CG_Text.text = previousText + shownPart;
                     yield return new WaitForSeconds(time);
                 }
             }

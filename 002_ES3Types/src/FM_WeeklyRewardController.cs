@@ -827,23 +827,23 @@ public class FM_WeeklyRewardController
             // a drawNum above 4 still returns at most four UIDs.
             int randomIndex = UnityEngine.Random.Range(i, _wrTempPool.Count);
 
-            int temp = _wrTempPool[randomIndex];
+            int pickedUid = _wrTempPool[randomIndex];
             _wrTempPool[randomIndex] = _wrTempPool[i];
-            _wrTempPool[i] = temp;
+            _wrTempPool[i] = pickedUid;
 
             switch (i)
             {
                 case 0:
-                    item0 = temp;
+                    item0 = pickedUid;
                     break;
                 case 1:
-                    item1 = temp;
+                    item1 = pickedUid;
                     break;
                 case 2:
-                    item2 = temp;
+                    item2 = pickedUid;
                     break;
                 case 3:
-                    item3 = temp;
+                    item3 = pickedUid;
                     break;
             }
         }

@@ -263,8 +263,8 @@ public class GameResultPopup_FM : FunctionPopupBase
     {
         get 
         {
-            int val = (int)FM_StageManager.Instance.Difficulty;
-            return $"{DIConstants.FM_ReRollCost[val, 0]}/{DIConstants.FM_ReRollCost[val, 1]}/{DIConstants.FM_ReRollCost[val, 2]}";
+            int diffIndex = (int)FM_StageManager.Instance.Difficulty;
+            return $"{DIConstants.FM_ReRollCost[diffIndex, 0]}/{DIConstants.FM_ReRollCost[diffIndex, 1]}/{DIConstants.FM_ReRollCost[diffIndex, 2]}";
         }
     }
 

@@ -42,7 +42,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Where text assets are read: the UNITY_RESOURCES_DIR environment variable, else the first folder
-        /// "002_ES3Types/Resources" found going upward from the current directory, then from AppContext.BaseDirectory.
+        /// "Resources" found going upward from the current directory, then from AppContext.BaseDirectory.
         /// </summary>
         internal static string ResourcesRoot
         {
@@ -53,7 +53,7 @@ namespace UnityEngine
                 foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                     for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                     {
-                        var candidate = Path.Combine(d.FullName, "002_ES3Types", "Resources");
+                        var candidate = Path.Combine(d.FullName, "Resources");
                         if (Directory.Exists(candidate)) return candidate;
                     }
                 return null;

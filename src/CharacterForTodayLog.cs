@@ -53,9 +53,10 @@ public class CharacterForTodayLog : MonoBehaviour
         _rangePos0 = pos0;
         _rangePos1 = pos1;
         _fixedPos = myPos;
-        // _nIndex is assigned after SetActive(true), so an OnEnable triggered by that call still
-        // sees the previous index for sorting.
         _nIndex = myIndex;
+        // OnEnable (at AddComponent on the spawned guest, or at SetActive above) ran before the
+        // index was set, so the animation is set up again to sort by it.
+        InitAnimation();
 
         if (CheckIsOccurHpn()) AttachHpnMark();
     }

@@ -208,7 +208,9 @@ public class DialogueTutorialPanel : MonoBehaviour
         var nodeData = DialogueManager.nodeData;
         if (DialogueManager.isActive)
         {
-            // Sets the comment index to one before curIndex, then Interact advances from there.
+            // curIndex is the page before the one shown (the first page stays); the comment index
+            // is set one before it, then Interact advances onto it.
+            curIndex = Mathf.Max(nodeData.commentIndex - 1, 0);
             nodeData.commentIndex = curIndex - 1;
         }
 

@@ -51,6 +51,7 @@ public class IntermissionStagePreparing : MonoBehaviour
             Init();
         }
 
+        _weekCode = RecordDataManager.Instance.CurWeekCode;
         if (CheckPlayingDialogueOnEnterPreparing())
         {
             _btn_start.isEnabled = false;

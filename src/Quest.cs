@@ -316,28 +316,38 @@ public class Quest
             _questCard.UpdateCardUI();
     }
 
+    // The handlers added for each character, so that RemoveCheckActionOnUnit takes the same
+    // delegate instances off again.
+    System.Collections.Generic.Dictionary<CharacterInStage, System.Action[]> _checkActionsOnUnit = new System.Collections.Generic.Dictionary<CharacterInStage, System.Action[]>();
+
     public void AddCheckActionOnUnit(CharacterInStage character)
     {
         if (character == null) return;
 
-        character.OnEnterInn += () => CheckCondition(character, "EnterInn");
-        character.OnBattleReady += () => CheckCondition(character, "BattleReady");
-        character.OnDie += () => CheckCondition(character, "Die");
-        character.OnBreakAway += () => CheckCondition(character, "BreakAway");
-        character.OnGoAway += () => CheckCondition(character, "GoAway");
+        System.Action[] actions = _checkActionsOnUnit[character] = new System.Action[]
+        {
+            () => CheckCondition(character, "EnterInn"),
+            () => CheckCondition(character, "BattleReady"),
+            () => CheckCondition(character, "Die"),
+            () => CheckCondition(character, "BreakAway"),
+            () => CheckCondition(character, "GoAway"),
+        };
+        character.OnEnterInn += actions[0];
+        character.OnBattleReady += actions[1];
+        character.OnDie += actions[2];
+        character.OnBreakAway += actions[3];
+        character.OnGoAway += actions[4];
     }
 
     public void RemoveCheckActionOnUnit(CharacterInStage character)
     {
-        if (character == null) return;
+        if (character == null || !_checkActionsOnUnit.Remove(character, out System.Action[] actions)) return;
 
-        // Each lambda here is a new delegate instance, so these removals do not match the handlers
-        // added in AddCheckActionOnUnit.
-        character.OnEnterInn -= () => CheckCondition(character, "EnterInn");
-        character.OnBattleReady -= () => CheckCondition(character, "BattleReady");
-        character.OnDie -= () => CheckCondition(character, "Die");
-        character.OnBreakAway -= () => CheckCondition(character, "BreakAway");
-        character.OnGoAway -= () => CheckCondition(character, "GoAway");
+        character.OnEnterInn -= actions[0];
+        character.OnBattleReady -= actions[1];
+        character.OnDie -= actions[2];
+        character.OnBreakAway -= actions[3];
+        character.OnGoAway -= actions[4];
     }
 
 
@@ -457,8 +467,7 @@ public class Quest
         if(_questCard == null)
             Debug.Log("아마도 퀵로드 때 발생할 오류로 보인다.");
 
-        // The card must exist here, since the refresh runs even after the null warning above.
-        _questCard.UpdateCardUI();
+        _questCard?.UpdateCardUI();
 
         SoundManager.Instance.PlaySoundByName(seSoundName);
     }

@@ -23,6 +23,7 @@ public class SoundManager : MonoBehaviour
     Dictionary<string, List<float>> _soundOneShots = new Dictionary<string, List<float>>();
     int MaxDuplicateOneShotAudioClips = 10;
     IEnumerator BgmFadeInOut;
+    IEnumerator _bgmStopFade;
     bool _isInPlayingFootStep = false;
     bool _isAnimatingText = false;
     
@@ -52,8 +53,8 @@ public class SoundManager : MonoBehaviour
         if (bgmPlayer.isPlaying)
         {
             // The same track already playing is left as it is, so calling this again does not
-            // restart it or fade it.
-            if (_playingBGMName == soundDataAsset.name)
+            // restart it or fade it, unless StopBGM's fade is running and would stop it.
+            if (_playingBGMName == soundDataAsset.name && BgmFadeInOut != _bgmStopFade)
             {
                 return;
             }
@@ -118,7 +119,7 @@ public class SoundManager : MonoBehaviour
         {
             StopCoroutine(BgmFadeInOut);
         }
-        BgmFadeInOut = FadeMixerGroup.StartFade(bgmPlayer.outputAudioMixerGroup.audioMixer, "BGM", 0.7f, 0f,
+        BgmFadeInOut = _bgmStopFade = FadeMixerGroup.StartFade(bgmPlayer.outputAudioMixerGroup.audioMixer, "BGM", 0.7f, 0f,
             isFinishedCallback =>
             {
                 bgmPlayer.Stop();
@@ -170,11 +171,17 @@ public class SoundManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Does nothing unless a clip is set and the last track's asset is in the cache. It also
+    /// Cancels a running fade, so a pause or stop still fading out cannot end the resumed music.
+    /// Does nothing more unless a clip is set and the last track's asset is in the cache. It also
     /// restarts playback if the player was paused or stopped.
     /// </summary>
     public void ResumeBGM()
     {
+        if (BgmFadeInOut != null)
+        {
+            StopCoroutine(BgmFadeInOut);
+        }
+
         if (bgmPlayer.clip == null)
         {
             return;

@@ -301,7 +301,7 @@ public abstract class StageViewBase : ViewBase
 
     /// <summary>
     /// Must be called with the same onStage value as the matching OnBrowsingMode, since only the
-    /// on-stage path restores camera mode and the bottom buttons.
+    /// on-stage path restores camera mode.
     /// </summary>
     public void OffBrowsingMode(bool onStage = true)
     {
@@ -317,8 +317,7 @@ public abstract class StageViewBase : ViewBase
 
 		MouseControl.ShowAndHideCursor(false);
 
-		if(onStage)
-			SetBottomUIButtonsActive(true);
+		SetBottomUIButtonsActive(true);
 
 		_isOnBrowsingMode = false;
 

@@ -1,10 +1,11 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
 /// Played from the start at a later week: a leader's skill unlocked
-/// mid-week, whose staff member joins the stage; the thirteenth week's lobby, the first to exchange tokens.
+/// mid-week, whose staff member joins the stage; the third week's log of the day; the thirteenth week's lobby, the first to exchange tokens.
 /// </summary>
 public class LaterWeekTests : GameTest
 {
@@ -24,6 +25,29 @@ public class LaterWeekTests : GameTest
         Assert.Equal(SkillState.NORMAL, promote.State);
         Assert.Equal(promote.CostValue, WorkerManager.Instance.FindStaff(WorkerType.SARA).CurAP);
         Assert.True(CommonMethods.HasEnoughCost(promote.CostType, promote.CostValue));
+        Assert.Empty(UnityHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheStageMenusTodayLogDrawsEachTilesGuestsInTheirOrder()
+    {
+        GamePlayer.NewGame(3);
+        GamePlayer.EnterStage();
+        // The player plays on until a tile held two guests in the period before, with nothing open over the stage.
+        static bool TwoOnATile() => new[] { InnManagerOnStage.Instance.CampStat_Mou, InnManagerOnStage.Instance.CampStat_Sea }.Any(camp =>
+            camp.RoomTiles.Any(room => CharacterManager.Instance.GetCharactersStayedRoomOnPrevPeriod(room.BelongingCamp, (sbyte)room.PosIndex)?.Count >= 2)
+            || camp.FacilTiles.Any(facil => facil.VisitorsInPrevPeriod?.Count >= 2));
+        GamePlayer.PlayStage(() => ViewLoader.Instance.CurrentViewType == ViewType.StageView
+            && !(PhaseManager.Instance.CurrentType == PhaseType.Move && PhaseManager.Instance.IsRequireUserReady && TwoOnATile()
+                 && PopupBase.Popups.Count == 0 && DialoguePortraitPopup.Instance.isEnd));
+        Assert.Equal(ViewType.StageView, ViewLoader.Instance.CurrentViewType);
+
+        // Each tile's guests are sorted by their place in its list, from 10.
+        StageView.Instance.OpenMenuPopup(StageMenuTab.TODAY_LOG);
+        Seconds(1);
+        var tiles = Object.FindObjectsOfType<CharacterForTodayLog>().GroupBy(guest => guest.transform.parent).ToList();
+        Assert.NotEmpty(tiles);
+        Assert.All(tiles, tile => Assert.Equal(Enumerable.Range(10, tile.Count()), tile.Select(guest => guest.GetComponent<MeshRenderer>().sortingOrder).OrderBy(x => x)));
         Assert.Empty(UnityHost.Exceptions);
     }
 

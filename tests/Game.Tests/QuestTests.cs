@@ -130,6 +130,9 @@ public class QuestTests : GameTest
         int paid = int.Parse(questB.RewardsOnResult[0].QuestResultParam);
         Assert.InRange(paid, 6, 7);
         Assert.Equal(paid, stock);
+        // Both marks came off the courier, and their quests' checks off its events.
+        Assert.Empty(courier.ActionController.MarkedQuestsOnUnit);
+        Assert.All(new[] { courier.OnEnterInn, courier.OnBattleReady, courier.OnDie, courier.OnBreakAway, courier.OnGoAway }, handlers => Assert.Null(handlers));
         Assert.Empty(UnityHost.Exceptions);
     }
 }

@@ -101,6 +101,29 @@ public class TitleJobsTests : GameTest
     }
 
     [Fact]
+    public void MusicPlayedAgainOrResumedWhileFadingOutKeepsPlaying()
+    {
+        OpenTitleMenu();
+        var sound = SoundManager.Instance;
+        sound.PlayBGMByName("bgm_battleReady");
+        Seconds(1);
+        Assert.True(sound.bgmPlayer.isPlaying);
+
+        sound.StopBGM();
+        Seconds(0.2f);
+        sound.PlayBGMByName("bgm_battleReady");
+        Seconds(1);
+        Assert.True(sound.bgmPlayer.isPlaying);
+
+        sound.PauseBGM();
+        Seconds(0.2f);
+        sound.ResumeBGM();
+        Seconds(1);
+        Assert.True(sound.bgmPlayer.isPlaying);
+        Assert.Empty(UnityHost.Exceptions);
+    }
+
+    [Fact]
     public void CreditsOpenAndGoBackToTheTitle()
     {
         OpenTitleMenu().PopupCredit();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class Quest
@@ -318,7 +319,7 @@ public class Quest
 
     // The handlers added for each character, so that RemoveCheckActionOnUnit takes the same
     // delegate instances off again.
-    System.Collections.Generic.Dictionary<CharacterInStage, System.Action[]> _checkActionsOnUnit = new System.Collections.Generic.Dictionary<CharacterInStage, System.Action[]>();
+    Dictionary<CharacterInStage, System.Action[]> _checkActionsOnUnit = new Dictionary<CharacterInStage, System.Action[]>();
 
     public void AddCheckActionOnUnit(CharacterInStage character)
     {
